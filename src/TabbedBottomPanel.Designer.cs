@@ -1,0 +1,40 @@
+using System.ComponentModel;
+using System.Windows.Forms;
+
+namespace FTM.UI.Common {
+	partial class TabbedBottomPanel {
+		/// <summary>
+		///     Required designer variable.
+		/// </summary>
+		private IContainer components = null;
+
+		/// <summary>
+		///     Clean up any resources being used.
+		/// </summary>
+		protected override void Dispose(bool disposing) {
+			if (disposing && (components != null)) {
+				components.Dispose();
+			}
+			base.Dispose(disposing);
+		}
+
+		#region Component Designer generated code
+		/// <summary>
+		///     Required method for Designer support - do not modify
+		///     the contents of this method with the code editor.
+		/// </summary>
+		private void InitializeComponent() {
+			System.ComponentModel.ComponentResourceManager resources = new System.ComponentModel.ComponentResourceManager(typeof(TabbedBottomPanel));
+			this.SuspendLayout();
+			// 
+			// TabbedBottomPanel
+			// 
+			this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Inherit;
+			resources.ApplyResources(this, "$this");
+			this.Name = "TabbedBottomPanel";
+			this.Paint += new System.Windows.Forms.PaintEventHandler(this.TabbedBottomPanel_onPaint);
+			this.ResumeLayout(false);
+		}
+		#endregion
+	}
+}

@@ -1,0 +1,12 @@
+namespace FTM.UI.Common.TreeVaultAccountCreate
+{
+    /// <summary>
+    /// Payment options offered when creating an account.
+    /// </summary>
+    public enum PaymentMethod
+    {
+        CreditCard,
+        PayPal,
+        Amazon
+    }
+}

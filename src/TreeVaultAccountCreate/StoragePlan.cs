@@ -1,0 +1,12 @@
+namespace FTM.UI.Common.TreeVaultAccountCreate
+{
+    /// <summary>
+    /// Storage plans offered when creating an account.
+    /// </summary>
+    public enum StoragePlan
+    {
+        SmartFamily,
+        BigFamily,
+        MegaFamily
+    }
+}
