@@ -6,7 +6,6 @@ using Microsoft.Practices.SmartClient.Library;
 
 namespace FTM.UI.Common
 {
-	using WebServiceProxies;
 
 	/// <summary>
 	/// The controller for this module.  This is instantiated when the module is loaded and
