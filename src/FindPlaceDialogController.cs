@@ -1,9 +1,7 @@
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
-using Microsoft.Practices.CompositeUI.UIElements;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library;
-using Microsoft.Practices.SmartClient.Library.Services;
 using TaldaTor.Shared.Interfaces;
 
 namespace FTM.UI.Common {
