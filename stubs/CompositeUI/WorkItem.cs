@@ -140,10 +140,14 @@ namespace Microsoft.Practices.CompositeUI
 				return;
 			foreach (WorkItem child in new List<WorkItem>(WorkItems))
 				child.Terminate();
+			// The work item owns what it built: its items are torn down and disposed.
 			foreach (object item in new List<object>(SmartParts))
 				SmartParts.Remove(item);
 			foreach (object item in new List<object>(Items))
+			{
 				Items.Remove(item);
+				(item as IDisposable)?.Dispose();
+			}
 			Status = WorkItemStatus.Terminated;
 			Services.Get<IWorkItemActivationService>()?.ChangeStatus(this);
 			Terminated?.Invoke(this, EventArgs.Empty);

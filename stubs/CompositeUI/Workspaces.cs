@@ -225,6 +225,12 @@ namespace Microsoft.Practices.SmartClient.Library.Workspaces
 		{
 			WindowSmartPartInfo info = SmartPartInfoReader.Read<WindowSmartPartInfo>(smartPart, smartPartInfo);
 			Control control = (Control)smartPart;
+			if (_forms.TryGetValue(smartPart, out Form previous))
+			{
+				previous.Controls.Remove(control);
+				_forms.Remove(smartPart);
+				previous.Dispose();
+			}
 			Form form = new Form
 			{
 				Text = info.Title ?? control.Text,
@@ -243,24 +249,28 @@ namespace Microsoft.Practices.SmartClient.Library.Workspaces
 			form.Controls.Add(control);
 			_forms[smartPart] = form;
 			ActiveSmartPart = smartPart;
-			form.FormClosed += (s, e) => Forget(smartPart, form);
-			if (info.Modal)
+			// The window lives as long as its smart part: after a modal window closes, the caller
+			// still reads the form's DialogResult through the smart part's Parent.
+			control.Disposed += (s, e) =>
 			{
-				form.ShowDialog(_owner ?? Form.ActiveForm);
 				Forget(smartPart, form);
 				form.Dispose();
-			}
-			else
+			};
+			form.FormClosed += (s, e) =>
 			{
+				if (!form.Modal)
+					Forget(smartPart, form);
+			};
+			if (info.Modal)
+				form.ShowDialog(_owner ?? Form.ActiveForm);
+			else
 				form.Show(_owner ?? Form.ActiveForm);
-			}
 		}
 
 		private void Forget(object smartPart, Form form)
 		{
 			if (_forms.TryGetValue(smartPart, out Form shown) && shown == form)
 			{
-				form.Controls.Remove((Control)smartPart);
 				_forms.Remove(smartPart);
 				if (ActiveSmartPart == smartPart)
 					ActiveSmartPart = null;
