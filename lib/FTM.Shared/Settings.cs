@@ -1,0 +1,48 @@
+using System;
+using System.Configuration;
+using System.Diagnostics;
+
+namespace FTM.Shared
+{
+	public sealed partial class Settings
+	{
+		/// <summary>
+		/// Writes every setting to the user's settings file. A setting still at its default is
+		/// written as its value: Mono's settings provider writes such a setting as an empty
+		/// value, which reads back as an empty string or colour after a restart.
+		/// </summary>
+		public override void Save()
+		{
+			foreach (SettingsProperty property in Properties)
+			{
+				var value = this[property.Name];
+			}
+			foreach (SettingsPropertyValue value in PropertyValues)
+			{
+				if (value.UsingDefaultValue)
+				{
+					value.PropertyValue = value.PropertyValue;
+				}
+			}
+			base.Save();
+		}
+
+		/// <summary>
+		/// Saves the settings like <see cref="Save"/>, but a failure to write the user's settings
+		/// file is traced instead of thrown. Returns true when the settings were saved.
+		/// </summary>
+		public bool TrySave()
+		{
+			try
+			{
+				Save();
+				return true;
+			}
+			catch (Exception ex)
+			{
+				Trace.TraceWarning("Settings could not be saved: {0}", ex.Message);
+				return false;
+			}
+		}
+	}
+}
