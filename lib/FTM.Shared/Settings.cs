@@ -7,24 +7,32 @@ namespace FTM.Shared
 	public sealed partial class Settings
 	{
 		/// <summary>
-		/// Writes every setting to the user's settings file. A setting still at its default is
-		/// written as its value: Mono's settings provider writes such a setting as an empty
-		/// value, which reads back as an empty string or colour after a restart.
+		/// Writes every setting to the user's settings file.
 		/// </summary>
 		public override void Save()
 		{
-			foreach (SettingsProperty property in Properties)
+			KeepDefaultValues(this);
+			base.Save();
+		}
+
+		/// <summary>
+		/// Marks every setting still at its default as set to that value, so that saving writes
+		/// it: Mono's settings provider writes such a setting as an empty value, which reads back
+		/// as an empty string or colour after a restart.
+		/// </summary>
+		public static void KeepDefaultValues(ApplicationSettingsBase settings)
+		{
+			foreach (SettingsProperty property in settings.Properties)
 			{
-				var value = this[property.Name];
+				var value = settings[property.Name];
 			}
-			foreach (SettingsPropertyValue value in PropertyValues)
+			foreach (SettingsPropertyValue value in settings.PropertyValues)
 			{
 				if (value.UsingDefaultValue)
 				{
 					value.PropertyValue = value.PropertyValue;
 				}
 			}
-			base.Save();
 		}
 
 		/// <summary>
