@@ -6,8 +6,8 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.Threading.Tasks;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
@@ -22,7 +22,7 @@ namespace FTM.UI.Common
         /// <summary>
         /// One parser is shared by every dialog instance.
         /// </summary>
-        static TaldaTor.Shared.NameAuthority s_nauth = new TaldaTor.Shared.NameAuthority();
+        static MyFamily.Shared.NameAuthority s_nauth = new MyFamily.Shared.NameAuthority();
         HiddenMenuManager _hiddenMenu;
         string _role;
         IPerson _selectedPerson;

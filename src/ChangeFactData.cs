@@ -6,8 +6,8 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Forms;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 using FTM.Data;
 using FTM.Shared;
@@ -16,8 +16,8 @@ using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 
-using FactComparer = TaldaTor.Shared.ChronologicalFactComparer;
-using DateComparer = TaldaTor.Shared.FactDateComparer;
+using FactComparer = MyFamily.Shared.ChronologicalFactComparer;
+using DateComparer = MyFamily.Shared.FactDateComparer;
 
 namespace FTM.UI.Common
 {

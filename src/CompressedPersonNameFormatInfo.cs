@@ -1,7 +1,7 @@
 using System;
 using System.Globalization;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
 using System.Windows.Controls;
 using System.Windows;

@@ -20,9 +20,9 @@ namespace FTM.UI.Common
   {
     private string _filename = "";
     private bool _navToPerson;
-    private TaldaTor.Shared.Interfaces.IPerson _navPerson;
-    private TaldaTor.Shared.Interfaces.IPerson _earliestPerson;
-    private TaldaTor.Shared.Interfaces.IPerson _mostRecentPerson;
+    private MyFamily.Shared.Interfaces.IPerson _navPerson;
+    private MyFamily.Shared.Interfaces.IPerson _earliestPerson;
+    private MyFamily.Shared.Interfaces.IPerson _mostRecentPerson;
 
     public delegate void LoadFileStatisticsCallback();
     public delegate void FinalizeStatisticsCallback();
@@ -122,7 +122,7 @@ namespace FTM.UI.Common
       get { return _navToPerson; }
     }
 
-    public TaldaTor.Shared.Interfaces.IPerson NavPerson
+    public MyFamily.Shared.Interfaces.IPerson NavPerson
     {
       get { return _navPerson; }
     }

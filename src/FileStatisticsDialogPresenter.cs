@@ -6,8 +6,8 @@ namespace FTM.UI.Common
     using System.Threading;
     using System.Threading.Tasks;
     using Microsoft.Practices.SmartClient.Library;
-    using TaldaTor.Shared;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared;
+    using MyFamily.Shared.Interfaces;
     using FTM.Data.DB;
     using FTM.Sources;
 

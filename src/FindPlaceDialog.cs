@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 using Microsoft.Practices.ObjectBuilder;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.SmartClient.Library.Workspaces;

@@ -4,7 +4,7 @@ using Microsoft.Practices.CompositeUI.UIElements;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Services;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common {
 	public class FindPlaceDialogController : WorkItemController {

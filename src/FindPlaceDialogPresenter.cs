@@ -7,8 +7,8 @@ using FTM.Data.NextDB.Sort;
 using FTM.Shared;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.SmartClient.Library;
-using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Data;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common {
     public class FindPlaceDialogPresenter : Presenter<IFindPlaceDialog> {
@@ -45,7 +45,7 @@ namespace FTM.UI.Common {
         }
 
         internal IPlace GetPlace(PlaceID placeID) {
-            IPlace p = ((TaldaTor.Shared.Manager2<PlaceID, IPlace, TaldaTor.Shared.Place>)_dataManager.Places).Get(placeID);
+            IPlace p = ((MyFamily.Shared.Manager2<PlaceID, IPlace, MyFamily.Shared.Place>)_dataManager.Places).Get(placeID);
             return p;
         }
     }

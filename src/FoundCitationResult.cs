@@ -2,9 +2,9 @@ namespace FTM.UI.Common
 {
     using System.Text.RegularExpressions;
     using FTM.Shared;
-    using TaldaTor.Shared;
-    using TaldaTor.Shared.Data;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared;
+    using MyFamily.Shared.Data;
+    using MyFamily.Shared.Interfaces;
 
     /// <summary>
     /// Find/replace result for a citation. Fields are searched in enum order: citation text,

@@ -1,7 +1,7 @@
 using System;
 using System.Text.RegularExpressions;
 using FTM.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

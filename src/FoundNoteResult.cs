@@ -1,9 +1,9 @@
 using System;
 using System.Text.RegularExpressions;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Data;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {
@@ -155,7 +155,7 @@ namespace FTM.UI.Common
         {
             var change = GetShortHighlightedChange();
             return !string.IsNullOrEmpty(change)
-                ? string.Format(GlobalStrings.FindReplaceNoteWhatFound, TaldaTor.Shared.StringExtensions.ToProper(_noteType), RtfUtils.RtfToText(change, false))
+                ? string.Format(GlobalStrings.FindReplaceNoteWhatFound, MyFamily.Shared.StringExtensions.ToProper(_noteType), RtfUtils.RtfToText(change, false))
                 : string.Empty;
         }
 

@@ -1,8 +1,8 @@
 using System;
 using System.Text.RegularExpressions;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

@@ -2,8 +2,8 @@ namespace FTM.UI.Common
 {
     using System.Text.RegularExpressions;
     using FTM.Shared;
-    using TaldaTor.Shared;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared;
+    using MyFamily.Shared.Interfaces;
 
     /// <summary>
     /// Find/replace result for a place. The place name is searched first, then the display name.

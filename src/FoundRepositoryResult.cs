@@ -2,7 +2,7 @@ namespace FTM.UI.Common
 {
     using System.Text.RegularExpressions;
     using FTM.Shared;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared.Interfaces;
 
     /// <summary>
     /// Find/replace result for a repository. Fields are searched in enum order: address, email,

@@ -1,7 +1,7 @@
 namespace FTM.UI.Common
 {
     using FTM.Shared;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared.Interfaces;
     using System.Text.RegularExpressions;
 
     /// <summary>

@@ -8,7 +8,7 @@ namespace FTM.UI.Common
     using System.Windows.Forms;
     using FTM.Shared;
     using FTM.Shared.Utilities;
-    using TaldaTor.Shared;
+    using MyFamily.Shared;
 
     /// <summary>
     /// Textbox for gps entry and display.

@@ -8,7 +8,7 @@ using System.Windows.Media;
 using FTM.Shared;
 using FTM.Shared.Controls;
 using FTM.UI.Common.ColorCoding;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Data;
 using Color = System.Drawing.Color;
 using ColorCodingUtil = FTM.Shared.Controls.ColorCodingUtil;
 

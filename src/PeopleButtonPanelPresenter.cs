@@ -7,11 +7,11 @@ using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;
 using FTM.Shared.Controls;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using FTM.Data;
 using System.Drawing;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Data;
 
 namespace FTM.UI.Common
 {

@@ -1,5 +1,5 @@
 using System.Windows.Forms;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 using FTM.Shared;
 using System.ComponentModel;
 

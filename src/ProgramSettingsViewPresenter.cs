@@ -3,7 +3,7 @@ using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library;
 
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 using FTM.Shared;
 using Microsoft.Practices.CompositeUI.Collections;
@@ -151,7 +151,7 @@ namespace FTM.UI.Common
         internal void PlaceNameFormatChanged()
         {
             // a new HomeCountry has been specified
-            TaldaTor.Shared.PlaceAuthority.HomeCountry = TaldaTor.Shared.PlaceNameFormatInfo.HomeCountry = FTM.Shared.Settings.Default.ExcludedCountry;
+            MyFamily.Shared.PlaceAuthority.HomeCountry = MyFamily.Shared.PlaceNameFormatInfo.HomeCountry = FTM.Shared.Settings.Default.ExcludedCountry;
 
             if (this.GlobalRefresh != null)
             {

@@ -5,7 +5,7 @@ using System.Windows.Controls;
 using System.Windows.Media;
 using FTM.Shared.Controls;
 using FTM.UI.Common.ColorCoding;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Data;
 
 namespace FTM.UI.Common {
     /// <summary>

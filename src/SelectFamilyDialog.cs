@@ -3,9 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.Windows.Forms;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 using System.Collections;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

@@ -1,4 +1,4 @@
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -5,8 +5,8 @@ using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
-using TaldaTor.Shared.Interfaces;
-using TaldaTor.Shared.ComplexTypes;
+using MyFamily.Shared.Interfaces;
+using MyFamily.Shared.ComplexTypes;
 
 namespace FTM.UI.Common {
   public class SoundexCalculatorDialogPresenter : IDisposable {

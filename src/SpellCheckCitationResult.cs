@@ -1,7 +1,7 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Sources;
 using FTM.Shared;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Data;
 using System.Text.RegularExpressions;
 
 namespace FTM.UI.Common {
@@ -11,7 +11,7 @@ namespace FTM.UI.Common {
     /// </summary>
     class SpellCheckCitationResult : FoundResult {
         private enum FieldSwitch { CitationText, Location, Abbreviation, Footnote, None };
-        private TaldaTor.Shared.Interfaces.ICitation _result;
+        private MyFamily.Shared.Interfaces.ICitation _result;
         private FieldSwitch fieldSwitch;
         /// <summary>
         /// Label of the field being checked. Each DoFind step sets it for the field it moves to.
@@ -19,7 +19,7 @@ namespace FTM.UI.Common {
         private string _fieldFoundIn = GlobalStrings.CitationText;
 
 
-        public SpellCheckCitationResult(TaldaTor.Shared.Interfaces.ICitation result) : base(result) {
+        public SpellCheckCitationResult(MyFamily.Shared.Interfaces.ICitation result) : base(result) {
             _result = result;
 
         }
@@ -43,8 +43,8 @@ namespace FTM.UI.Common {
                     case FieldSwitch.Abbreviation:
                         // Footnote is visited only when the citation carries neither record flag.
                         // Otherwise matching ends after Abbreviation.
-                        if (((_result.Info & TaldaTor.Shared.Source.CitationInfoBits.HasSharpenedRecord) != TaldaTor.Shared.Source.CitationInfoBits.HasSharpenedRecord) &&
-                            ((_result.Info & TaldaTor.Shared.Source.CitationInfoBits.HasEvidenceExplainedRecord) != TaldaTor.Shared.Source.CitationInfoBits.HasEvidenceExplainedRecord)
+                        if (((_result.Info & MyFamily.Shared.Source.CitationInfoBits.HasSharpenedRecord) != MyFamily.Shared.Source.CitationInfoBits.HasSharpenedRecord) &&
+                            ((_result.Info & MyFamily.Shared.Source.CitationInfoBits.HasEvidenceExplainedRecord) != MyFamily.Shared.Source.CitationInfoBits.HasEvidenceExplainedRecord)
                             ) {
                             _fieldFoundIn = GlobalStrings.Footnote;
                             fieldSwitch = FieldSwitch.Footnote;

@@ -1,9 +1,9 @@
 using FTM.Data.Commands;
 using FTM.Data.Commands.Fact;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Data;
+using MyFamily.Shared.Interfaces;
 using System.Text.RegularExpressions;
 
 namespace FTM.UI.Common

@@ -1,7 +1,7 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Shared;
-using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Data;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using FTM.Data.Commands.Media;
-using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Data;
+using MyFamily.Shared.Interfaces;
 using FTM.Shared;
 
 namespace FTM.UI.Common

@@ -1,7 +1,7 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Notes;
 using FTM.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

@@ -1,8 +1,8 @@
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Tasks;
 using FTM.Shared;
-using TaldaTor.Shared.Data;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Data;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common
 {

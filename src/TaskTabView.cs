@@ -9,9 +9,9 @@ using System.Text;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.CompositeUI.SmartParts;
 
-using TaldaTor.Shared.Interfaces;
-using TaldaTor.Shared.Services;
-using TaldaTor.Shared.Data;
+using MyFamily.Shared.Interfaces;
+using MyFamily.Shared.Services;
+using MyFamily.Shared.Data;
 
 using FTM.Shared;
 using FTM.Shared.Controls;

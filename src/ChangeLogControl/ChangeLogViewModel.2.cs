@@ -22,8 +22,8 @@ using FTM.UI.Common.Services;
 using FTM.UI.Common.Views;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using Process = System.Diagnostics.Process;
 using CommandManager = FTM.Shared.Commands.CommandManager;
 

@@ -3,7 +3,7 @@ using System.Diagnostics;
 using System.Windows;
 using FTM.UI.Common.CEF;
 using InstallerLib;
-using TaldaTor.Shared.LocationConfiguration;
+using MyFamily.Shared.LocationConfiguration;
 using FTM.Shared;
 using EventArgs = System.EventArgs;
 using WebBrowserDocumentCompletedEventArgs = System.Windows.Forms.WebBrowserDocumentCompletedEventArgs;

@@ -2,7 +2,7 @@ using FTM.Connectivity;
 using FTM.Shared;
 using InstallerLib.Common;
 using Microsoft.Web.WebView2.Wpf;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using System;
 using System.ComponentModel;
 using System.Windows;
@@ -244,17 +244,17 @@ namespace FTM.UI.Common.HistoricalWeatherDialog
             switch (Utils.GetFtmCloudServiceId())
             {
                 case Utils.FtmCloudServiceId.FTM_PROD:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
                 case Utils.FtmCloudServiceId.FTM_BETA:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherStageURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherStageURL;
                 case Utils.FtmCloudServiceId.FTM_QA:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherQAURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherQAURL;
                 case Utils.FtmCloudServiceId.FTM_DEV:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherDevURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherDevURL;
                 case Utils.FtmCloudServiceId.FTM_PENTEST:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherPentestURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherPentestURL;
                 default:
-                    return TaldaTor.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
+                    return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
             }
         }
 

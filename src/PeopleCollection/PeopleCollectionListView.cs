@@ -16,8 +16,8 @@ using Media = System.Windows.Media;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.PeopleCollection
 {

@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using System.Xml;
 using System.Windows;
 using FTM.Data.DB;

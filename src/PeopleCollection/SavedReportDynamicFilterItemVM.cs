@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using FTM.Data.DB;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using Newtonsoft.Json;
 
 namespace FTM.UI.Common.PeopleCollection

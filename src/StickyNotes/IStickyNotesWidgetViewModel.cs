@@ -1,6 +1,6 @@
 using System.Windows;
 using FTM.Shared;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 
 namespace FTM.UI.Common.StickyNotes
 {

@@ -1,6 +1,6 @@
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 using Sync.SMK;
 using System;
 using System.Collections.ObjectModel;

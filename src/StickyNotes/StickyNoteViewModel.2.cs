@@ -6,9 +6,9 @@ using FTM.Shared;
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
-using TaldaTor.Shared.Wpf;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
+using MyFamily.Shared.Wpf;
 
 namespace FTM.UI.Common.StickyNotes
 {

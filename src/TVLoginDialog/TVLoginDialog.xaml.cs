@@ -53,7 +53,7 @@ namespace FTM.UI.Common.TVLoginDialog
             var connectionManager = _workItem.Services.Get<IConnectionManager>();
             var messageBoxService = _workItem.Services.Get<IFTMMessageBoxService>();
             var existenceOriginalFileWatcher = _workItem.Services.Get<FTM.Shared.TreeVault.IExistenceOriginalFileWatcher>();
-            var treeVaultService = (ITreeVaultSharingService)_workItem.Services.Get<TaldaTor.Shared.Interfaces.ITreeVaultSharingBaseService>(); 
+            var treeVaultService = (ITreeVaultSharingService)_workItem.Services.Get<MyFamily.Shared.Interfaces.ITreeVaultSharingBaseService>(); 
  
             DataContext = new TreeVaultVM(WorkItem, ManageExecute, RegisterExecute, CloseExecute, _loginDelegate);
         }

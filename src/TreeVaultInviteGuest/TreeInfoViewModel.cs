@@ -1,7 +1,7 @@
 using FTM.Shared.Controls.ImageProcessing;
 using FTM.Shared.TreeVault;
 using FTM.Shared.ViewModels;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 using System;
 using System.Windows.Media.Imaging;
 

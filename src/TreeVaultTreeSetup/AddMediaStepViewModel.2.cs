@@ -10,7 +10,7 @@ using FTM.UI.Common.Services;
 using FTM.UI.Common.Services.SyncedDataManagers;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
-using TaldaTor.Shared.LocationConfiguration;
+using MyFamily.Shared.LocationConfiguration;
 using Sync.SMK;
 using Utils = FTM.Shared.Utils;
 
@@ -208,7 +208,7 @@ namespace FTM.UI.Common.TreeVaultTreeSetup
 				if (userProfile.IsMediaAllowed != true)
 					return;
 
-				var dataManager = serviceCollection?.Get<TaldaTor.Shared.Interfaces.IDataService>() as DataManager;
+				var dataManager = serviceCollection?.Get<MyFamily.Shared.Interfaces.IDataService>() as DataManager;
 				if (dataManager == null)
 					return;
 

@@ -8,7 +8,7 @@ using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
-using TaldaTor.Shared.LocationConfiguration;
+using MyFamily.Shared.LocationConfiguration;
 using Sync.SMK;
 using Utils = FTM.Shared.Utils;
 
@@ -27,7 +27,7 @@ namespace FTM.UI.Common.TreeVaultTreeSetup
 		public override async void OnAppeared()
 		{
 			var serviceCollection = WorkItem?.RootWorkItem?.Services;
-			var dataManager = serviceCollection?.Get<TaldaTor.Shared.Interfaces.IDataService>() as DataManager;
+			var dataManager = serviceCollection?.Get<MyFamily.Shared.Interfaces.IDataService>() as DataManager;
 			if (dataManager == null)
 				return;
 

@@ -10,7 +10,7 @@ using FTM.UI.Common.Services.SyncedDataManagers;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.CompositeUI.Collections;
-using TaldaTor.Shared;
+using MyFamily.Shared;
 using Sync.SMK;
 
 namespace FTM.UI.Common.TreeVaultTreeSetup

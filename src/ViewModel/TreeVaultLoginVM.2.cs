@@ -7,7 +7,7 @@ using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.Helpers;
 using Microsoft.Practices.CompositeUI;
-using TaldaTor.Shared.LocationConfiguration;
+using MyFamily.Shared.LocationConfiguration;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -2,7 +2,7 @@ using FTM.Connectivity;
 using FTM.Shared;
 using FTM.UI.Common;
 using FTM.UI.Common.TreeVaultAccountManagerDialog;
-using TaldaTor.Shared.LocationConfiguration;
+using MyFamily.Shared.LocationConfiguration;
 using System;
 using System.Windows.Forms;
 using System.Windows.Input;

@@ -8,7 +8,7 @@ using System.Windows.Controls;
 using System.Windows.Controls.Primitives;
 using System.Windows.Input;
 using System.Windows.Media;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using FTM.Shared;
 using FTM.Shared.Controls.WPFCommands;
 using FTM.UI.Common.HistoryTreeListView.ViewModels;

@@ -1,5 +1,5 @@
 using FTM.Data.DB.SQLite;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
 {

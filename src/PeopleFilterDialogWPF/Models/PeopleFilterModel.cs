@@ -7,7 +7,7 @@ using FTM.UI.Common.PeopleFilterDialogWPF.Services;
 using FTM.UI.Common.PeopleFilterDialogWPF.Services.Interface;
 using FTM.UI.Common.PeopleFilterDialogWPF.ViewModels;
 using FTM.UI.Common.PeopleFilterDialogWPF.Views;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using System;
 using System.Collections.Generic;
 using System.Dynamic;

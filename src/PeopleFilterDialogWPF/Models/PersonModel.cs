@@ -1,5 +1,5 @@
 using FTM.UI.Common.PeopleFilterDialogWPF.Models.Interface;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
 {

@@ -3,8 +3,8 @@ using System.Threading.Tasks;
 using FTM.UI.Common.PeopleFilterDialogWPF.FiltersEventArgs;
 using FTM.UI.Common.PeopleFilterDialogWPF.Models.Interface;
 using FTM.Shared;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
 {

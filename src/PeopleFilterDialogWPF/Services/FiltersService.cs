@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.DB.SQLite;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using FTM.UI.Common.PeopleFilterDialogWPF.Helpers;
 using FTM.UI.Common.PeopleFilterDialogWPF.Models.Interface;
 using FTM.UI.Common.PeopleFilterDialogWPF.Services.Interface;

@@ -5,8 +5,8 @@ using System.Threading.Tasks;
 using FTM.UI.Common.PeopleFilterDialogWPF.Helpers;
 using FTM.UI.Common.PeopleFilterDialogWPF.Services.Interface;
 using FTM.UI.Common.PeopleFilterDialogWPF.FiltersEventArgs;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using Settings = FTM.Shared.Settings;
 using Strings = FTM.Shared.GlobalStrings;
 

@@ -4,8 +4,8 @@ using FTM.Data;
 using FTM.Shared;
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.StickyNotes.SimpleStickyNotesPopup
 {

@@ -1,6 +1,6 @@
 using System.Text;
 using FTM.Shared.ViewModels;
-using TaldaTor.Shared.Contacts;
+using MyFamily.Shared.Contacts;
 using System;
 using System.Linq;
 using System.Net;

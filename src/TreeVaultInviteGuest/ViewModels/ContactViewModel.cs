@@ -1,5 +1,5 @@
 using FTM.Shared.ViewModels;
-using TaldaTor.Shared.Contacts;
+using MyFamily.Shared.Contacts;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 {

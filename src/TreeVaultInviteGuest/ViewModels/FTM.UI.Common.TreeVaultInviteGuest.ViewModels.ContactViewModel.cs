@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using TaldaTor.Shared.Contacts;
+using MyFamily.Shared.Contacts;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 {

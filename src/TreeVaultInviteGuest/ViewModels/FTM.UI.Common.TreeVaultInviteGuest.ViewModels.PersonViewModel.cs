@@ -1,11 +1,11 @@
 using System;
 using System.Linq;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using System.Windows.Media.Imaging;
 using System.Diagnostics;
 using System.Globalization;
-using ContactProvider = TaldaTor.Shared.Contacts.ContactProvider;
+using ContactProvider = MyFamily.Shared.Contacts.ContactProvider;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 {
@@ -85,7 +85,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                 if (string.IsNullOrEmpty(personName) && FTMPersonName is not null)
                 {
                     personName = FTMPersonName.ToString("R");
-                    return TaldaTor.Shared.PersonName.IsEmptyOrUnknown(personName) ? null : personName;
+                    return MyFamily.Shared.PersonName.IsEmptyOrUnknown(personName) ? null : personName;
                 }
 
                 return personName;

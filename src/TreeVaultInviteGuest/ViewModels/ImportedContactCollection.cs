@@ -1,7 +1,7 @@
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 {
     using Microsoft.Practices.CompositeUI;
-    using TaldaTor.Shared.Contacts;
+    using MyFamily.Shared.Contacts;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
@@ -15,7 +15,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
     using WindowsContacts;
     using WinPeopleContacts;
     using OutlookNewContacts;
-    using TaldaTor.Shared.Interfaces;
+    using MyFamily.Shared.Interfaces;
     using FTM.UI.Common.ValidationRules;
     using FTM.Shared.ViewModels;
 

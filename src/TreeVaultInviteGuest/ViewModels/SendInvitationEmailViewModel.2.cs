@@ -8,7 +8,7 @@ using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest.Controls;
 using FTM.UI.Common.ValidationRules;
 using Microsoft.Practices.CompositeUI;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 using System;
 using System.Collections.ObjectModel;
 using System.Collections.Specialized;

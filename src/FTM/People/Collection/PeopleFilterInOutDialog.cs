@@ -11,8 +11,8 @@ using Microsoft.Practices.ObjectBuilder;
 using FTM.Shared;
 using FTM.Data.DB.SQLite;
 using FTM.Data.Sort;
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.People.Collection {
     [SmartPart, ToolboxItem(false)]

@@ -1,5 +1,5 @@
-using TaldaTor.Shared;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
 using System;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
