@@ -1,0 +1,224 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using FTM.Data.DB;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data.NextDB
+{
+	public interface IFtmDatabaseNext
+	{
+		IDbSettingsManager DbSettingsManager { get; }
+		IDbChangeLogManager DbChangeLogManager { get; }
+		IDbDynamicFilterManager DbDynamicFilterManager { get; }
+		IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+	}
+
+	/// <summary>The tree's own settings, kept in its Setting table.</summary>
+	public interface IDbSettingsManager
+	{
+		string Get(string name);
+		int? GetInt(string name);
+		void Set(string name, string value);
+		bool FilePrivitized { get; set; }
+		int YourselfPerson { get; set; }
+		int LastVisitedWS { get; set; }
+		int MacroCommandMaxCount { get; }
+		void ChangeMacroCommandMaxCount(int count);
+	}
+
+	/// <summary>One entry of the change log.</summary>
+	public class MacroCommand
+	{
+		public long ID { get; set; }
+		public DateTime Date { get; set; }
+		public string Description { get; set; }
+		public int OwnerType { get; set; }
+		public long OwnerID { get; set; }
+		public int OperationType { get; set; }
+		public bool Hidden { get; set; }
+	}
+
+	public interface IDbChangeLogManager
+	{
+		int MacroCommandCount { get; }
+		IList<MacroCommand> ReadMacroCommandsWithoutCommands();
+		void HideMacroCommandById(long id);
+		Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId);
+		void ReduceChangeLogSize(int maxCount);
+	}
+
+	public interface IDbDynamicFilter : IPersonGroupInfo
+	{
+		long ID { get; }
+		string Name { get; set; }
+		bool ResultSetIsReady { get; set; }
+		void SetSingleColor(int? color);
+		void Save();
+	}
+
+	public interface IDbDynamicFilterManager
+	{
+		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false);
+		IDbDynamicFilter Get(int id);
+		void SaveObject(IDbDynamicFilter filter);
+		void RemoveObject(IDbDynamicFilter filter);
+		IEnumerable<long> GetDynamicFilterPersons(int id);
+	}
+
+	public interface IDbDynamicFilterItemManager
+	{
+		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
+	}
+
+	public class FtmDatabaseNext : IFtmDatabaseNext
+	{
+		public FtmDatabaseNext(DataManager dm)
+		{
+			DbSettingsManager = new DbSettingsManager(dm.Db);
+			DbChangeLogManager = new DbChangeLogManager(dm.Db);
+			DbDynamicFilterManager = new DbDynamicFilterManager(dm);
+			DbDynamicFilterItemManager = new DbDynamicFilterItemManager(dm.Db);
+		}
+
+		public IDbSettingsManager DbSettingsManager { get; }
+		public IDbChangeLogManager DbChangeLogManager { get; }
+		public IDbDynamicFilterManager DbDynamicFilterManager { get; }
+		public IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+	}
+
+	public class DbSettingsManager : IDbSettingsManager
+	{
+		private readonly TreeDb _db;
+
+		public DbSettingsManager(TreeDb db) { _db = db; }
+
+		public string Get(string name) => _db.Scalar("SELECT Value FROM Setting WHERE Name = $p0", name) as string;
+		public int? GetInt(string name) => int.TryParse(Get(name), out int v) ? v : (int?)null;
+		public void Set(string name, string value) => _db.Execute("INSERT OR REPLACE INTO Setting (Name, Value) VALUES ($p0, $p1)", name, value);
+
+		public bool FilePrivitized { get => GetInt("FilePrivitized") == 1; set => Set("FilePrivitized", value ? "1" : "0"); }
+		public int YourselfPerson { get => GetInt("YourselfPerson") ?? 0; set => Set("YourselfPerson", value.ToString()); }
+		public int LastVisitedWS { get => GetInt("LastVisitedWS") ?? 0; set => Set("LastVisitedWS", value.ToString()); }
+		public int MacroCommandMaxCount => GetInt("MacroCommandMaxCount") ?? 1000;
+		public void ChangeMacroCommandMaxCount(int count) => Set("MacroCommandMaxCount", count.ToString());
+	}
+
+	public class DbChangeLogManager : IDbChangeLogManager
+	{
+		private readonly TreeDb _db;
+
+		public DbChangeLogManager(TreeDb db) { _db = db; }
+
+		public int MacroCommandCount => Convert.ToInt32(_db.Scalar("SELECT COUNT(*) FROM MacroCommand"));
+
+		/// <summary>The entries, newest first.</summary>
+		public IList<MacroCommand> ReadMacroCommandsWithoutCommands()
+			=> _db.Query("SELECT * FROM MacroCommand ORDER BY ID DESC").Select(r => new MacroCommand
+			{
+				ID = Row.L(r, "ID"),
+				Date = DateTime.Parse(Row.S(r, "Date")),
+				Description = Row.S(r, "Description"),
+				OwnerType = (int)Row.L(r, "OwnerType"),
+				OwnerID = Row.L(r, "OwnerID"),
+				OperationType = (int)Row.L(r, "OperationType"),
+				Hidden = Row.L(r, "Hidden") != 0
+			}).ToList();
+
+		public void HideMacroCommandById(long id) => _db.Execute("UPDATE MacroCommand SET Hidden = 1 WHERE ID = $p0", id);
+
+		public Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId) => new Commands.CommandUnrollChanges(_db, fromMacroCommandId);
+
+		/// <summary>Forgets the oldest entries beyond the count (they can no longer be undone).</summary>
+		public void ReduceChangeLogSize(int maxCount)
+		{
+			_db.Execute("DELETE FROM MicroCommand WHERE MacroCommandID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
+			_db.Execute("DELETE FROM MacroCommand WHERE ID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
+		}
+	}
+
+	public class DbDynamicFilter : IDbDynamicFilter
+	{
+		private readonly DataManager _dm;
+
+		public DbDynamicFilter(DataManager dm, Dictionary<string, object> r)
+		{
+			_dm = dm;
+			ID = Row.L(r, "ID");
+			Name = Row.S(r, "Name");
+			Type = (GroupType)Row.L(r, "Type");
+			GroupColor = r["Color"] == null ? (int?)null : (int)Row.L(r, "Color");
+			ResultSetIsReady = Row.L(r, "ResultSetIsReady") != 0;
+		}
+
+		public long ID { get; }
+		public long GroupID => ID;
+		public string Name { get; set; }
+		public string PersonName => Name;
+		public GroupType Type { get; }
+		public int? GroupColor { get; private set; }
+		public bool ResultSetIsReady { get; set; }
+		public PersonID RootPersonID => PersonID.None;
+		public int PersonsCount => _dm.GetDynamicFilterPersons((int)ID).Count();
+
+		public void SetSingleColor(int? color) => GroupColor = color;
+
+		public void Save() => _dm.NextDB.DbDynamicFilterManager.SaveObject(this);
+
+		public override string ToString() => Name;
+	}
+
+	public class DbDynamicFilterManager : IDbDynamicFilterManager
+	{
+		private readonly DataManager _dm;
+
+		public DbDynamicFilterManager(DataManager dm) { _dm = dm; }
+
+		/// <summary>A new saved list; the given people are stored as its result.</summary>
+		public IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false)
+		{
+			long id = _dm.Db.Insert("DynamicFilter", new Dictionary<string, object>
+			{
+				["Name"] = name, ["Type"] = groupType, ["DynamicType"] = (int)type, ["Color"] = color, ["IsFrozen"] = isFrozen ? 1 : 0, ["ResultSetIsReady"] = resultSetIsReady ? 1 : 0
+			});
+			foreach (long p in personIds)
+				_dm.Db.Execute("INSERT INTO DynamicFilterPerson (FilterID, PersonID) VALUES ($p0, $p1)", id, p);
+			return Get((int)id);
+		}
+
+		public IDbDynamicFilter Get(int id) { var r = _dm.Db.Row("DynamicFilter", id); return r == null ? null : new DbDynamicFilter(_dm, r); }
+
+		public void SaveObject(IDbDynamicFilter filter)
+			=> _dm.Db.Update("DynamicFilter", filter.ID, new Dictionary<string, object> { ["Name"] = filter.Name, ["Color"] = filter.GroupColor, ["ResultSetIsReady"] = filter.ResultSetIsReady ? 1 : 0 });
+
+		public void RemoveObject(IDbDynamicFilter filter)
+		{
+			foreach (int item in _dm.GetAllDynamicFilterItemIds((int)filter.ID))
+				_dm.Db.Delete("DynamicFilterItem", item);
+			_dm.Db.Execute("DELETE FROM DynamicFilterPerson WHERE FilterID = $p0", filter.ID);
+			_dm.Db.Delete("DynamicFilter", filter.ID);
+		}
+
+		public IEnumerable<long> GetDynamicFilterPersons(int id) => _dm.GetDynamicFilterPersons(id);
+	}
+
+	public class DbDynamicFilterItemManager : IDbDynamicFilterItemManager
+	{
+		private readonly TreeDb _db;
+
+		public DbDynamicFilterItemManager(TreeDb db) { _db = db; }
+
+		/// <summary>A new item at the end of the filter's list.</summary>
+		public int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent)
+		{
+			int order = Convert.ToInt32(_db.Scalar("SELECT COALESCE(MAX(OrderNum), -1) + 1 FROM DynamicFilterItem WHERE FilterID = $p0", filterId));
+			long id = _db.Insert("DynamicFilterItem", new Dictionary<string, object>
+			{
+				["FilterID"] = filterId, ["Json"] = json, ["Sql"] = sql, ["OperationID"] = operationId, ["IncludeID"] = includeId,
+				["IsInclude"] = isInclude, ["OrderNum"] = order, ["Parent"] = parent, ["InvalidatingTables"] = invalidatingTables
+			});
+			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
+			return (int)id;
+		}
+	}
+}

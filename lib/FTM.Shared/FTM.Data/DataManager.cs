@@ -1,0 +1,316 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using FTM.Data.DB;
+using FTM.Data.NextDB;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+	/// <summary>The open tree file: the data service the host registers.</summary>
+	public class DataManager : IDataService, IDisposable
+	{
+		private readonly TreeDb _db;
+		private PersonID _currentPerson;
+
+		/// <summary>Opens the tree file; a path that doesn't exist becomes an empty tree.</summary>
+		public DataManager(string fileName)
+		{
+			FileName = fileName;
+			_db = new TreeDb(fileName);
+			People = new FtmPersonManager(this);
+			FactTypes = new FactTypeManager(this);
+			Places = new PlaceManager(this);
+			Relationships = new RelationshipManager(this);
+			MasterSources = new MasterSourceManager(this);
+			Citations = new CitationManager(this);
+			Media = new MediaCollection(this);
+			NextDB = new FtmDatabaseNext(this);
+		}
+
+		public TreeDb Db => _db;
+		public string FileName { get; }
+		public bool IsReadOnly => false;
+		public bool IsDisposed { get; private set; }
+		public IPersonManager People { get; }
+		public IFactTypeManager FactTypes { get; }
+		public IPlaceManager Places { get; }
+		public IRelationshipManager Relationships { get; }
+		public IMasterSourceManager MasterSources { get; }
+		public ICitationManager Citations { get; }
+		public IMediaCollection Media { get; }
+		public IFtmDatabaseNext NextDB { get; }
+
+		/// <summary>Media files with a relative name are looked up beside the tree file, in "&lt;tree&gt; Media".</summary>
+		public string MediaDirectory => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FileName)), Path.GetFileNameWithoutExtension(FileName) + " Media");
+
+		public PersonID HomePerson
+		{
+			get => (int)(NextDB.DbSettingsManager.GetInt("HomePerson") ?? 0);
+			set => NextDB.DbSettingsManager.Set("HomePerson", ((int)value).ToString());
+		}
+
+		public PersonID CurrentPerson => _currentPerson.IsValid ? _currentPerson : HomePerson;
+
+		public void SetCurrentPerson(PersonID id) => _currentPerson = id;
+
+		/// <summary>Runs the edit as one entry of the change log.</summary>
+		public void RunCommand(string description, Action edit, OwnerType ownerType = OwnerType.Person, long ownerId = 0, int operationType = 0)
+		{
+			_db.BeginCommand(description, (int)ownerType, ownerId, operationType);
+			try
+			{
+				edit();
+			}
+			finally
+			{
+				_db.EndCommand();
+			}
+		}
+
+		internal IDate ReadDate(string text)
+		{
+			if (string.IsNullOrEmpty(text))
+				return null;
+			try
+			{
+				return new DateAuthority().ParseDate(text);
+			}
+			catch (DateParseException e)
+			{
+				return MyFamily.Shared.Date.CreateInstance(e.FirstDate, e.SecondDate);
+			}
+		}
+
+		internal long PlaceId(string name)
+		{
+			if (string.IsNullOrWhiteSpace(name))
+				return 0;
+			object id = _db.Scalar("SELECT ID FROM Place WHERE Name = $p0", name.Trim());
+			if (id != null)
+				return (long)id;
+			var match = (PlaceName)new PlaceAuthority().FindMatch(name).Name;
+			return _db.Insert("Place", new Dictionary<string, object> { ["Name"] = name.Trim(), ["Code"] = match.Code, ["Latitude"] = match.Latitude, ["Longitude"] = match.Longitude });
+		}
+
+		internal long AddFact(string ownerColumn, long ownerId, FactData data)
+		{
+			long id = 0;
+			RunCommand("Add fact", () =>
+			{
+				IDate date = ReadDate(data.Date);
+				id = _db.Insert("Fact", new Dictionary<string, object>
+				{
+					[ownerColumn] = ownerId,
+					["FactTypeID"] = (int)data.Type,
+					["Date"] = date?.ToString() ?? data.Date,
+					["SortDate"] = date?.SortValue ?? 0,
+					["PlaceID"] = PlaceId(data.Place) is long p && p != 0 ? (object)p : null,
+					["Text"] = data.Text,
+					["Private"] = data.IsPrivate ? 1 : 0,
+					["Preferred"] = Convert.ToInt64(_db.Scalar("SELECT COUNT(*) FROM Fact WHERE " + ownerColumn + " = $p0 AND FactTypeID = $p1", ownerId, (int)data.Type)) == 0 ? 1 : 0
+				});
+			}, ownerColumn == "PersonID" ? OwnerType.Person : OwnerType.Relationship, ownerId);
+			return id;
+		}
+
+		internal object Owner(OwnerType type, long id)
+			=> type == OwnerType.Person ? (object)People.Get((int)id) : type == OwnerType.Relationship ? Relationships.Get((RelationshipID)(int)id) : null;
+
+		internal IList<ICitation> GetCitations(OwnerType type, long id)
+			=> _db.Query("SELECT c.* FROM Citation c JOIN CitationLink l ON l.CitationID = c.ID WHERE l.OwnerType = $p0 AND l.OwnerID = $p1 ORDER BY c.ID", (int)type, id)
+				.Select(r => (ICitation)new FtmCitation(this, r)).ToList();
+
+		internal IList<INote> GetNotes(OwnerType type, long id)
+			=> _db.Query("SELECT * FROM Note WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (INote)new FtmNote(r)).ToList();
+
+		internal IList<ITask> GetTasks(OwnerType type, long id)
+			=> _db.Query("SELECT * FROM Task WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (ITask)new FtmTask(r, Owner(type, id))).ToList();
+
+		internal IList<IWebLink> GetWebLinks(OwnerType type, long id)
+			=> _db.Query("SELECT * FROM WebLink WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (IWebLink)new FtmWebLink(r, Owner(type, id))).ToList();
+
+		/// <summary>Deletes the person, their facts and their places as a child or partner, as one change log entry.</summary>
+		public void DeletePerson(PersonID id)
+		{
+			RunCommand("Delete person " + People.Get(id)?.Name, () =>
+			{
+				foreach (var r in _db.Query("SELECT ID FROM Fact WHERE PersonID = $p0", (int)id))
+					_db.Delete("Fact", (long)r["ID"]);
+				foreach (var r in _db.Query("SELECT ID FROM ChildRelationship WHERE PersonID = $p0", (int)id))
+					_db.Delete("ChildRelationship", (long)r["ID"]);
+				foreach (var r in _db.Query("SELECT ID, Person1ID FROM Relationship WHERE Person1ID = $p0 OR Person2ID = $p0", (int)id))
+					_db.Update("Relationship", (long)r["ID"], new Dictionary<string, object> { [Row.L(r, "Person1ID") == (int)id ? "Person1ID" : "Person2ID"] = null });
+				_db.Delete("Person", (int)id);
+			}, OwnerType.Person, (int)id, 3);
+		}
+
+		public IList<string> GetSurnames()
+			=> _db.Query("SELECT DISTINCT FamilyName FROM Person WHERE FamilyName <> '' ORDER BY FamilyName").Select(r => (string)r["FamilyName"]).ToList();
+
+		public int SurnameCount => GetSurnames().Count;
+
+		public int MarriageCount => Convert.ToInt32(_db.Scalar("SELECT COUNT(*) FROM Fact WHERE FactTypeID = $p0", (int)FactTypeID.Marriage));
+
+		/// <summary>Generations of the person's ancestors, the person included.</summary>
+		public int GetGenerationCount(PersonID id)
+		{
+			IPerson person = People.Get(id);
+			if (person == null)
+				return 0;
+			int best = 0;
+			foreach (var parents in person.GetParents())
+				foreach (var p in new[] { parents.Primary, parents.Secondary }.Where(p => p != null))
+					best = Math.Max(best, GetGenerationCount(p.ID));
+			return best + 1;
+		}
+
+		public int? EarliestBirthDate => BirthYears().Cast<int?>().Min();
+		public int? MostRecentBirthDate => BirthYears().Cast<int?>().Max();
+		public double AverageLifespan
+		{
+			get
+			{
+				var spans = People.Count == 0 ? new List<int>() : _db.Query("SELECT b.SortDate AS B, d.SortDate AS D FROM Fact b JOIN Fact d ON d.PersonID = b.PersonID AND d.FactTypeID = $p1 WHERE b.FactTypeID = $p0 AND b.SortDate > 0 AND d.SortDate > 0", (int)FactTypeID.Birth, (int)FactTypeID.Death)
+					.Select(r => (int)((Row.L(r, "D") - Row.L(r, "B")) / 365.25)).ToList();
+				return spans.Count == 0 ? 0 : spans.Average();
+			}
+		}
+
+		private IEnumerable<int> BirthYears()
+			=> _db.Query("SELECT SortDate FROM Fact WHERE FactTypeID = $p0 AND SortDate > 0", (int)FactTypeID.Birth)
+				.Select(r => { SerialDayNumber.ToGregorian((int)Row.L(r, "SortDate"), out int y, out _, out _); return y; });
+
+		private int _autoSaveSuspended;
+		public void SuspendAutoSaveAllChanges() => _autoSaveSuspended++;
+		public void ResumeAutoSaveAllChanges() => _autoSaveSuspended--;
+
+		#region Dynamic filters (saved lists)
+
+		public IList<IPersonGroupInfo> GetDynamicFilters()
+			=> _db.Query("SELECT ID FROM DynamicFilter ORDER BY ID").Select(r => (IPersonGroupInfo)NextDB.DbDynamicFilterManager.Get((int)Row.L(r, "ID"))).ToList();
+
+		public int[] GetAllDynamicFilterItemIds(int filterId)
+			=> _db.Query("SELECT ID FROM DynamicFilterItem WHERE FilterID = $p0 ORDER BY OrderNum, ID", filterId).Select(r => (int)Row.L(r, "ID")).ToArray();
+
+		public void GetDynamicFilterItem(int itemId, out string json, out string sql, out int operationId, out int includeId, out int isInclude, out int orderNum, out long invalidatingTables, out int parent)
+		{
+			var r = _db.Row("DynamicFilterItem", itemId);
+			json = Row.S(r, "Json");
+			sql = Row.S(r, "Sql");
+			operationId = (int)Row.L(r, "OperationID");
+			includeId = (int)Row.L(r, "IncludeID");
+			isInclude = (int)Row.L(r, "IsInclude");
+			orderNum = (int)Row.L(r, "OrderNum");
+			invalidatingTables = Row.L(r, "InvalidatingTables");
+			parent = (int)Row.L(r, "Parent");
+		}
+
+		/// <summary>
+		/// Runs each item's SQL against the tree (its first column, or the column named ID, is a person ID) and
+		/// combines them in order: an include item adds its people, an exclude item takes them away. A list that
+		/// starts with an exclude item starts from everyone.
+		/// </summary>
+		public List<int> GetPersonsFromFilterData(IList<Tuple<string, int>> items)
+		{
+			var result = new List<int>();
+			var set = new HashSet<int>();
+			bool first = true;
+			foreach (var item in items)
+			{
+				if (first && item.Item2 == 0)
+					foreach (var r in _db.Query("SELECT ID FROM Person ORDER BY ID"))
+						if (set.Add((int)Row.L(r, "ID")))
+							result.Add((int)Row.L(r, "ID"));
+				first = false;
+				var ids = RunFilterSql(item.Item1);
+				if (item.Item2 != 0)
+				{
+					foreach (int id in ids)
+						if (set.Add(id))
+							result.Add(id);
+				}
+				else
+				{
+					set.ExceptWith(ids);
+					result.RemoveAll(id => !set.Contains(id));
+				}
+			}
+			return result;
+		}
+
+		private List<int> RunFilterSql(string sql)
+		{
+			if (string.IsNullOrWhiteSpace(sql))
+				return new List<int>();
+			return _db.Query(sql).Select(r => Convert.ToInt32(r.ContainsKey("ID") ? r["ID"] : r.Values.First())).Distinct().ToList();
+		}
+
+		public int GetPersonsCountInFilterItemList(int itemId)
+			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql")).Count;
+
+		/// <summary>The stored result of the saved list; worked out again when it is stale.</summary>
+		public IEnumerable<long> GetDynamicFilterPersons(int filterId)
+		{
+			var filter = _db.Row("DynamicFilter", filterId);
+			if (filter == null)
+				return new List<long>();
+			if (Row.L(filter, "ResultSetIsReady") == 0)
+				RefreshDynamicFilter(filterId);
+			return _db.Query("SELECT PersonID FROM DynamicFilterPerson WHERE FilterID = $p0", filterId).Select(r => Row.L(r, "PersonID")).ToList();
+		}
+
+		public void RefreshDynamicFilter(int filterId)
+		{
+			var items = GetAllDynamicFilterItemIds(filterId).Select(id => _db.Row("DynamicFilterItem", id))
+				.Select(r => Tuple.Create(Row.S(r, "Sql"), (int)Row.L(r, "IsInclude"))).ToList();
+			var ids = GetPersonsFromFilterData(items);
+			_db.Execute("DELETE FROM DynamicFilterPerson WHERE FilterID = $p0", filterId);
+			foreach (int id in ids)
+				_db.Execute("INSERT INTO DynamicFilterPerson (FilterID, PersonID) VALUES ($p0, $p1)", filterId, id);
+			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 1 WHERE ID = $p0", filterId);
+		}
+
+		public void QueueRefreshDynamicFilter(int filterId) => RefreshDynamicFilter(filterId);
+
+		public int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent)
+			=> NextDB.DbDynamicFilterItemManager.AddDynamicFilterItem(filterId, json, sql, operationId, includeId, isInclude, invalidatingTables, parent);
+
+		public int AddOldVersionDynamicFilterItem(long filterId, int oldItemId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent)
+		{
+			int id = AddDynamicFilterItem(filterId, json, sql, operationId, includeId, isInclude, 0, parent);
+			_db.Execute("UPDATE DynamicFilterItem SET OrderNum = $p0 WHERE ID = $p1", orderNum, id);
+			return id;
+		}
+
+		public void UpdateDynamicFilterItem(int itemId, long filterId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent, long invalidatingTables)
+		{
+			_db.Update("DynamicFilterItem", itemId, new Dictionary<string, object>
+			{
+				["FilterID"] = filterId, ["Json"] = json, ["Sql"] = sql, ["OperationID"] = operationId, ["IncludeID"] = includeId,
+				["IsInclude"] = isInclude, ["OrderNum"] = orderNum, ["Parent"] = parent, ["InvalidatingTables"] = invalidatingTables
+			});
+			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
+		}
+
+		public void RemoveDynamicFilterItem(int itemId)
+		{
+			long filterId = Row.L(_db.Row("DynamicFilterItem", itemId), "FilterID");
+			_db.Delete("DynamicFilterItem", itemId);
+			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
+		}
+
+		#endregion
+
+		public void Dispose()
+		{
+			if (!IsDisposed)
+			{
+				_db.Dispose();
+				IsDisposed = true;
+			}
+		}
+	}
+}

@@ -1,0 +1,125 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Data
+{
+	public class FtmPersonManager : IPersonManager
+	{
+		private readonly DataManager _dm;
+
+		public FtmPersonManager(DataManager dm) { _dm = dm; }
+
+		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Person"));
+
+		public IPerson Get(PersonID id) => _dm.Db.Row("Person", (int)id) == null ? null : new FtmPerson(_dm, id);
+
+		public IPerson Find(Predicate<IPerson> match) => GetAll().FirstOrDefault(p => match(p));
+
+		public IList<IPerson> GetAll() => _dm.Db.Query("SELECT ID FROM Person ORDER BY ID").Select(r => (IPerson)new FtmPerson(_dm, (int)Row.L(r, "ID"))).ToList();
+
+		/// <summary>Stores a new person (one change log entry) and returns it.</summary>
+		public IPerson Create(PersonData data)
+		{
+			long id = 0;
+			_dm.RunCommand("Add person " + data.Name, () =>
+			{
+				id = _dm.Db.Insert("Person", new Dictionary<string, object>
+				{
+					["Sex"] = (int)data.Sex,
+					["GivenName"] = data.Name?.GivenName ?? "",
+					["FamilyName"] = data.Name?.FamilyName ?? "",
+					["NameSuffix"] = data.Name?.NameSuffix ?? ""
+				});
+			}, OwnerType.Person, 0, 1);
+			return Get((int)id);
+		}
+	}
+
+	public class FactTypeManager : IFactTypeManager
+	{
+		private readonly DataManager _dm;
+
+		public FactTypeManager(DataManager dm) { _dm = dm; }
+
+		public IFactType Get(FactTypeID id) { var r = _dm.Db.Row("FactType", (int)id); return r == null ? null : new FtmFactType(r); }
+
+		/// <summary>The fact types that have any of the given Info bits.</summary>
+		public IList<IFactType> FindAll(FactTypeInfo info)
+			=> _dm.Db.Query("SELECT * FROM FactType WHERE (Info & $p0) <> 0 ORDER BY Name", (int)info).Select(r => (IFactType)new FtmFactType(r)).ToList();
+	}
+
+	public class PlaceManager : IPlaceManager
+	{
+		private readonly DataManager _dm;
+
+		public PlaceManager(DataManager dm) { _dm = dm; }
+
+		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Place"));
+		public IPlace Get(PlaceID id) => _dm.Db.Row("Place", (int)id) == null ? null : new FtmPlace(_dm, id);
+	}
+
+	public class RelationshipManager : IRelationshipManager
+	{
+		private readonly DataManager _dm;
+
+		public RelationshipManager(DataManager dm) { _dm = dm; }
+
+		public IRelationship Get(RelationshipID id) => _dm.Db.Row("Relationship", (int)id) == null ? null : new FtmRelationship(_dm, id);
+
+		public IRelationship Get(PersonID primary, PersonID secondary)
+		{
+			object id = _dm.Db.Scalar("SELECT ID FROM Relationship WHERE (Person1ID = $p0 AND Person2ID = $p1) OR (Person1ID = $p1 AND Person2ID = $p0)", (int)primary, (int)secondary);
+			return id == null ? null : Get((RelationshipID)(int)(long)id);
+		}
+
+		/// <summary>Stores a new couple (one change log entry).</summary>
+		public IRelationship Create(PersonID primary, PersonID secondary, RelationshipNature nature)
+		{
+			long id = 0;
+			_dm.RunCommand("Add relationship", () =>
+			{
+				id = _dm.Db.Insert("Relationship", new Dictionary<string, object>
+				{
+					["Person1ID"] = primary.IsValid ? (object)(int)primary : null,
+					["Person2ID"] = secondary.IsValid ? (object)(int)secondary : null,
+					["Nature"] = (int)nature,
+					["Status"] = (int)RelationshipStatus.Ongoing
+				});
+			}, OwnerType.Relationship, 0, 1);
+			return Get((RelationshipID)(int)id);
+		}
+
+		/// <summary>Adds a child to the couple (one change log entry).</summary>
+		public void AddChild(RelationshipID parents, PersonID child, RelationshipNature nature = RelationshipNature.Natural)
+		{
+			_dm.RunCommand("Add child", () => _dm.Db.Insert("ChildRelationship", new Dictionary<string, object>
+			{
+				["RelationshipID"] = (int)parents,
+				["PersonID"] = (int)child,
+				["Nature"] = (int)nature
+			}), OwnerType.Person, (int)child, 1);
+		}
+	}
+
+	public class MasterSourceManager : IMasterSourceManager
+	{
+		private readonly DataManager _dm;
+
+		public MasterSourceManager(DataManager dm) { _dm = dm; }
+
+		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM MasterSource"));
+		public IMasterSource Get(SourceID id) { var r = _dm.Db.Row("MasterSource", (int)id); return r == null ? null : new FtmMasterSource(r); }
+	}
+
+	public class CitationManager : ICitationManager
+	{
+		private readonly DataManager _dm;
+
+		public CitationManager(DataManager dm) { _dm = dm; }
+
+		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Citation"));
+		public ICitation Get(CitationID id) { var r = _dm.Db.Row("Citation", (int)id); return r == null ? null : new FtmCitation(_dm, r); }
+	}
+}

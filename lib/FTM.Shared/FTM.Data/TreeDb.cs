@@ -1,0 +1,169 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using Microsoft.Data.Sqlite;
+using Newtonsoft.Json;
+
+namespace FTM.Data
+{
+	/// <summary>
+	/// The SQLite tree file. Every row change goes through Insert/Update/Delete, which record it as a
+	/// micro command of the open macro command (the change log), so that it can be undone.
+	/// </summary>
+	public class TreeDb : IDisposable
+	{
+		private readonly SqliteConnection _connection;
+		private long _macroCommandId;
+		private int _macroDepth;
+
+		static TreeDb()
+		{
+			SQLitePCL.Batteries_V2.Init();
+		}
+
+		/// <summary>Opens the file; a path that doesn't exist gets an empty tree from data/schema.sql.</summary>
+		public TreeDb(string fileName)
+		{
+			bool create = !File.Exists(fileName);
+			_connection = new SqliteConnection(new SqliteConnectionStringBuilder { DataSource = fileName, Pooling = false }.ToString());
+			_connection.Open();
+			if (create)
+				Execute(ReadText("schema.sql"));
+		}
+
+		public static string ReadText(string name)
+		{
+			using (var stream = typeof(TreeDb).Assembly.GetManifestResourceStream("FTM.Shared.data." + name))
+			using (var reader = new StreamReader(stream))
+				return reader.ReadToEnd();
+		}
+
+		public SqliteConnection Connection => _connection;
+
+		public int Execute(string sql, params object[] args)
+		{
+			using (var cmd = Command(sql, args))
+				return cmd.ExecuteNonQuery();
+		}
+
+		public object Scalar(string sql, params object[] args)
+		{
+			using (var cmd = Command(sql, args))
+			{
+				object o = cmd.ExecuteScalar();
+				return o is DBNull ? null : o;
+			}
+		}
+
+		public List<Dictionary<string, object>> Query(string sql, params object[] args)
+		{
+			var rows = new List<Dictionary<string, object>>();
+			using (var cmd = Command(sql, args))
+			using (var reader = cmd.ExecuteReader())
+			{
+				while (reader.Read())
+				{
+					var row = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+					for (int i = 0; i < reader.FieldCount; i++)
+						row[reader.GetName(i)] = reader.IsDBNull(i) ? null : reader.GetValue(i);
+					rows.Add(row);
+				}
+			}
+			return rows;
+		}
+
+		public Dictionary<string, object> Row(string table, long id) => Query("SELECT * FROM " + table + " WHERE ID = $p0", id).FirstOrDefault();
+
+		/// <summary>Values are bound as $p0, $p1, ... in order.</summary>
+		private SqliteCommand Command(string sql, object[] args)
+		{
+			var cmd = _connection.CreateCommand();
+			cmd.CommandText = sql;
+			for (int i = 0; i < args.Length; i++)
+				cmd.Parameters.AddWithValue("$p" + i, args[i] ?? DBNull.Value);
+			return cmd;
+		}
+
+		/// <summary>Starts a macro command; nested calls join the outer one.</summary>
+		public void BeginCommand(string description, int ownerType = 0, long ownerId = 0, int operationType = 0)
+		{
+			if (_macroDepth++ == 0)
+			{
+				Execute("INSERT INTO MacroCommand (Date, Description, OwnerType, OwnerID, OperationType) VALUES ($p0, $p1, $p2, $p3, $p4)",
+					DateTime.Now.ToString("s"), description, ownerType, ownerId, operationType);
+				_macroCommandId = (long)Scalar("SELECT last_insert_rowid()");
+			}
+		}
+
+		public void EndCommand()
+		{
+			if (--_macroDepth == 0)
+				_macroCommandId = 0;
+		}
+
+		public long Insert(string table, Dictionary<string, object> values)
+		{
+			var names = values.Keys.ToList();
+			Execute("INSERT INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "$p" + i)) + ")",
+				names.Select(n => values[n]).ToArray());
+			long id = (long)Scalar("SELECT last_insert_rowid()");
+			Record(table, id, 1, null, Row(table, id));
+			return id;
+		}
+
+		public void Update(string table, long id, Dictionary<string, object> values)
+		{
+			var old = Row(table, id);
+			var names = values.Keys.ToList();
+			var args = names.Select(n => values[n]).Concat(new object[] { id }).ToArray();
+			Execute("UPDATE " + table + " SET " + string.Join(", ", names.Select((n, i) => n + " = $p" + i)) + " WHERE ID = $p" + names.Count, args);
+			Record(table, id, 2, old, Row(table, id));
+		}
+
+		public void Delete(string table, long id)
+		{
+			var old = Row(table, id);
+			if (old == null)
+				return;
+			Execute("DELETE FROM " + table + " WHERE ID = $p0", id);
+			Record(table, id, 3, old, null);
+		}
+
+		private void Record(string table, long id, int action, Dictionary<string, object> oldRow, Dictionary<string, object> newRow)
+		{
+			if (_macroCommandId == 0)
+				return;
+			Execute("INSERT INTO MicroCommand (MacroCommandID, TableName, RowID, Action, OldRow, NewRow) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
+				_macroCommandId, table, id, action, oldRow == null ? null : JsonConvert.SerializeObject(oldRow), newRow == null ? null : JsonConvert.SerializeObject(newRow));
+		}
+
+		/// <summary>Undoes the micro commands of the macro commands from the given one to the newest, newest first, and removes them from the log.</summary>
+		public void Unroll(long fromMacroCommandId)
+		{
+			using (var tx = _connection.BeginTransaction())
+			{
+				foreach (var micro in Query("SELECT * FROM MicroCommand WHERE MacroCommandID >= $p0 ORDER BY ID DESC", fromMacroCommandId))
+				{
+					string table = (string)micro["TableName"];
+					long rowId = (long)micro["RowID"];
+					long action = (long)micro["Action"];
+					if (action == 1)
+						Execute("DELETE FROM " + table + " WHERE ID = $p0", rowId);
+					else
+					{
+						var old = JsonConvert.DeserializeObject<Dictionary<string, object>>((string)micro["OldRow"]);
+						var names = old.Keys.ToList();
+						Execute("INSERT OR REPLACE INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "$p" + i)) + ")",
+							names.Select(n => old[n]).ToArray());
+					}
+				}
+				Execute("DELETE FROM MicroCommand WHERE MacroCommandID >= $p0", fromMacroCommandId);
+				Execute("DELETE FROM MacroCommand WHERE ID >= $p0", fromMacroCommandId);
+				tx.Commit();
+			}
+		}
+
+		public void Dispose() => _connection.Dispose();
+	}
+}
