@@ -30,6 +30,17 @@ namespace FTM.Data
 			NextDB = new FtmDatabaseNext(this);
 		}
 
+		/// <summary>Writes the sample tree of data/ (schema plus sample.sql) to a new file and opens it.</summary>
+		public static DataManager CreateSample(string fileName)
+		{
+			var dm = new DataManager(fileName);
+			dm.Db.Execute(TreeDb.ReadText("sample.sql"));
+			// Sort day numbers come from the date texts.
+			foreach (var r in dm.Db.Query("SELECT ID, Date FROM Fact WHERE Date IS NOT NULL"))
+				dm.Db.Execute("UPDATE Fact SET SortDate = $p0 WHERE ID = $p1", dm.ReadDate(Row.S(r, "Date"))?.SortValue ?? 0, Row.L(r, "ID"));
+			return dm;
+		}
+
 		public TreeDb Db => _db;
 		public string FileName { get; }
 		public bool IsReadOnly => false;
