@@ -2,7 +2,7 @@ using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.Commands;
 using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library;
-using TaldaTor.Shared.Interfaces;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common {
 	public class FindPlaceDialogController : WorkItemController {
