@@ -1,7 +1,11 @@
 using System;
 using System.Drawing;
+using System.IO;
+using FTM.Data;
+using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI;
+using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
@@ -50,6 +54,18 @@ namespace FTM.Host
 			RootWorkItem.Run();
 			RootWorkItem.Activate();
 
+			ToolStripMenuItem file = new ToolStripMenuItem("&File");
+			_menu.Items.Add(file);
+			AddJob(file, "&Open...", () =>
+			{
+				using (OpenFileDialog dialog = new OpenFileDialog { Filter = "Trees (*.ftm)|*.ftm|All files (*.*)|*.*", CheckFileExists = false })
+				{
+					if (dialog.ShowDialog(this) == DialogResult.OK)
+						OpenTree(dialog.FileName);
+				}
+			});
+			AddJob(file, "&Close", CloseTree);
+
 			ToolStripMenuItem jobs = new ToolStripMenuItem("&Jobs");
 			_menu.Items.Add(jobs);
 			AddJob(jobs, "Edit categories (A1)", () =>
@@ -61,6 +77,51 @@ namespace FTM.Host
 		}
 
 		public WorkItem RootWorkItem { get; }
+
+		/// <summary>The sample tree of data/, written to the user's folder on first use.</summary>
+		public static string SampleTreePath
+		{
+			get { return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "FTM.Host", "Sample.ftm"); }
+		}
+
+		/// <summary>
+		/// Opens a tree (the sample tree when no path is given; a new tree when the file doesn't
+		/// exist), registers it as the data service, selects its home person and tells the library.
+		/// </summary>
+		public void OpenTree(string path)
+		{
+			CloseTree();
+			DataManager tree;
+			if (path == null && !File.Exists(SampleTreePath))
+			{
+				Directory.CreateDirectory(Path.GetDirectoryName(SampleTreePath));
+				tree = DataManager.CreateSample(SampleTreePath);
+			}
+			else
+			{
+				tree = new DataManager(path ?? SampleTreePath);
+			}
+			RootWorkItem.Services.Add<IDataService>(tree);
+			if (!tree.HomePerson.IsValid && tree.People.Count > 0)
+				tree.HomePerson = tree.People.Find(p => true).ID;
+			RootWorkItem.State["SelectedPerson"] = tree.People.Get(tree.HomePerson);
+			RootWorkItem.EventTopics["FtmDatabaseOpened"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			Text = Path.GetFileNameWithoutExtension(tree.FileName) + " - Family tree";
+			ReportStatus("Opened " + tree.FileName);
+		}
+
+		/// <summary>Tells the library the tree is closing, then unregisters and closes it.</summary>
+		public void CloseTree()
+		{
+			IDataService tree = RootWorkItem.Services.Get<IDataService>();
+			if (tree == null)
+				return;
+			RootWorkItem.EventTopics["FtmDatabaseClosing"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			RootWorkItem.State["SelectedPerson"] = null;
+			RootWorkItem.Services.Remove<IDataService>();
+			(tree as IDisposable)?.Dispose();
+			Text = "Family tree";
+		}
 
 		public string StatusText
 		{
@@ -109,6 +170,7 @@ namespace FTM.Host
 
 		protected override void OnFormClosed(FormClosedEventArgs e)
 		{
+			CloseTree();
 			foreach (System.Configuration.ApplicationSettingsBase settings in _module.Settings)
 				settings.Save();
 			RootWorkItem.Terminate();

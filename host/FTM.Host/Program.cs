@@ -13,6 +13,7 @@ namespace FTM.Host
 			using (MainForm form = new MainForm())
 			{
 				Application.ThreadException += (s, e) => form.ReportFailure(e.Exception);
+				form.OpenTree(args.Length > 0 ? args[0] : null);
 				Application.Run(form);
 			}
 		}
