@@ -29,6 +29,11 @@ namespace Microsoft.Practices.CompositeUI
 			set { _values[key] = value; }
 		}
 
+		public ICollection<string> Keys
+		{
+			get { return _values.Keys; }
+		}
+
 		public bool Contains(string key)
 		{
 			return _values.ContainsKey(key);

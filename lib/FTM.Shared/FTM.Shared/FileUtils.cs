@@ -1,0 +1,30 @@
+using System.IO;
+
+namespace FTM.Shared
+{
+	public static class FileUtils
+	{
+		/// <summary>
+		/// The file of the open tree; null when no tree is open. Set by whoever opens or closes the
+		/// tree.
+		/// </summary>
+		public static string FtmTreeDataFilePath { get; set; }
+
+		public static string TempDirectory => Path.GetTempPath();
+
+		public static string GetFileNameWithoutExtension(string path)
+		{
+			return Path.GetFileNameWithoutExtension(path);
+		}
+
+		public static bool Exists(string path)
+		{
+			return File.Exists(path);
+		}
+
+		public static void Delete(string path)
+		{
+			File.Delete(path);
+		}
+	}
+}

@@ -1,0 +1,57 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+
+namespace FTM.Shared
+{
+	public static class Utils
+	{
+		private const string HelpFileName = "Help.chm";
+
+		/// <summary>
+		/// The help file beside the program.
+		/// </summary>
+		public static string GetHelpFilePath()
+		{
+			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);
+		}
+
+		/// <summary>
+		/// Opens the address with the platform's default browser. A blank address does nothing.
+		/// </summary>
+		public static void OpenUrlInBrowser(string url)
+		{
+			if (string.IsNullOrWhiteSpace(url))
+			{
+				return;
+			}
+
+			OpenWithDefaultHandler(url);
+		}
+
+		public static string FileNameWithoutExtension(string fileName)
+		{
+			return Path.GetFileNameWithoutExtension(fileName);
+		}
+
+		/// <summary>
+		/// Hands the file or address to the platform's default handler. When there is none it
+		/// writes what it was asked to open to the console and returns false; it never throws.
+		/// </summary>
+		internal static bool OpenWithDefaultHandler(string target)
+		{
+			try
+			{
+				using (Process.Start(new ProcessStartInfo(target) { UseShellExecute = true }))
+				{
+				}
+				return true;
+			}
+			catch (Exception)
+			{
+				Console.WriteLine("Open: " + target);
+				return false;
+			}
+		}
+	}
+}
