@@ -8,5 +8,13 @@ namespace FTM.Shared.Services.MessageBoxService
 		public string Format { get; set; }
 
 		public string[] Values { get; set; }
+
+		/// <summary>
+		/// The format, unfilled: what a text box shows when it gets the object itself.
+		/// </summary>
+		public override string ToString()
+		{
+			return Format;
+		}
 	}
 }
