@@ -150,10 +150,10 @@ namespace FTM.UI.Common.StickyNotes
                         {
                             switch (dataService.People.Get((MyFamily.Shared.Interfaces.PersonID)(int)stickyNote.PersonID)?.Sex)
                             {
-                                case MyFamily.Shared.Interfaces.Sex.men:
+                                case MyFamily.Shared.Interfaces.Sex.Male:
                                     AuthorAffinity = GlobalStrings.StickyNotes_HimselfRelationship;
                                     break;
-                                case MyFamily.Shared.Interfaces.Sex.women:
+                                case MyFamily.Shared.Interfaces.Sex.Female:
                                     AuthorAffinity = GlobalStrings.StickyNotes_HerselfRelationship;
                                     break;
                                 default:

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
+using FTM.Shared.Commands;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 
@@ -28,6 +29,8 @@ namespace FTM.Data
 			Citations = new CitationManager(this);
 			Media = new MediaCollection(this);
 			NextDB = new FtmDatabaseNext(this);
+			CommandManager = new CommandManager(this);
+			CommandManager.Current = CommandManager;
 		}
 
 		/// <summary>Writes the sample tree of data/ (schema plus sample.sql) to a new file and opens it.</summary>
@@ -53,6 +56,8 @@ namespace FTM.Data
 		public ICitationManager Citations { get; }
 		public IMediaCollection Media { get; }
 		public IFtmDatabaseNext NextDB { get; }
+		/// <summary>The commands of this tree; the host registers it as a service.</summary>
+		public CommandManager CommandManager { get; }
 
 		/// <summary>Media files with a relative name are looked up beside the tree file, in "&lt;tree&gt; Media".</summary>
 		public string MediaDirectory => Path.Combine(Path.GetDirectoryName(Path.GetFullPath(FileName)), Path.GetFileNameWithoutExtension(FileName) + " Media");
@@ -68,9 +73,9 @@ namespace FTM.Data
 		public void SetCurrentPerson(PersonID id) => _currentPerson = id;
 
 		/// <summary>Runs the edit as one entry of the change log.</summary>
-		public void RunCommand(string description, Action edit, OwnerType ownerType = OwnerType.Person, long ownerId = 0, int operationType = 0)
+		public void RunCommand(string description, Action edit, CommandOwner ownerType = CommandOwner.Person, long ownerId = 0, CommandOperationType operationType = CommandOperationType.All)
 		{
-			_db.BeginCommand(description, (int)ownerType, ownerId, operationType);
+			_db.BeginCommand(description, (int)ownerType, ownerId, (int)operationType);
 			try
 			{
 				edit();
@@ -119,11 +124,11 @@ namespace FTM.Data
 					["Date"] = date?.ToString() ?? data.Date,
 					["SortDate"] = date?.SortValue ?? 0,
 					["PlaceID"] = PlaceId(data.Place) is long p && p != 0 ? (object)p : null,
-					["Text"] = data.Text,
+					["Text"] = data.Text?.Value,
 					["Private"] = data.IsPrivate ? 1 : 0,
 					["Preferred"] = Convert.ToInt64(_db.Scalar("SELECT COUNT(*) FROM Fact WHERE " + ownerColumn + " = $p0 AND FactTypeID = $p1", ownerId, (int)data.Type)) == 0 ? 1 : 0
 				});
-			}, ownerColumn == "PersonID" ? OwnerType.Person : OwnerType.Relationship, ownerId);
+			}, ownerColumn == "PersonID" ? CommandOwner.Person : CommandOwner.Relationship, ownerId, CommandOperationType.Add);
 			return id;
 		}
 
@@ -132,16 +137,10 @@ namespace FTM.Data
 
 		internal IList<ICitation> GetCitations(OwnerType type, long id)
 			=> _db.Query("SELECT c.* FROM Citation c JOIN CitationLink l ON l.CitationID = c.ID WHERE l.OwnerType = $p0 AND l.OwnerID = $p1 ORDER BY c.ID", (int)type, id)
-				.Select(r => (ICitation)new FtmCitation(this, r)).ToList();
+				.Select(r => (ICitation)new FtmCitation(this, (int)Row.L(r, "ID"))).ToList();
 
 		internal IList<INote> GetNotes(OwnerType type, long id)
-			=> _db.Query("SELECT * FROM Note WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (INote)new FtmNote(r)).ToList();
-
-		internal IList<ITask> GetTasks(OwnerType type, long id)
-			=> _db.Query("SELECT * FROM Task WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (ITask)new FtmTask(r, Owner(type, id))).ToList();
-
-		internal IList<IWebLink> GetWebLinks(OwnerType type, long id)
-			=> _db.Query("SELECT * FROM WebLink WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (IWebLink)new FtmWebLink(r, Owner(type, id))).ToList();
+			=> _db.Query("SELECT * FROM Note WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (INote)new FtmNote(this, (int)Row.L(r, "ID"))).ToList();
 
 		/// <summary>Deletes the person, their facts and their places as a child or partner, as one change log entry.</summary>
 		public void DeletePerson(PersonID id)
@@ -155,7 +154,7 @@ namespace FTM.Data
 				foreach (var r in _db.Query("SELECT ID, Person1ID FROM Relationship WHERE Person1ID = $p0 OR Person2ID = $p0", (int)id))
 					_db.Update("Relationship", (long)r["ID"], new Dictionary<string, object> { [Row.L(r, "Person1ID") == (int)id ? "Person1ID" : "Person2ID"] = null });
 				_db.Delete("Person", (int)id);
-			}, OwnerType.Person, (int)id, 3);
+			}, CommandOwner.Person, (int)id, CommandOperationType.Delete);
 		}
 
 		public IList<string> GetSurnames()
@@ -321,6 +320,8 @@ namespace FTM.Data
 			{
 				_db.Dispose();
 				IsDisposed = true;
+				if (CommandManager.Current == CommandManager)
+					CommandManager.Current = null;
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FTM.Shared.Commands;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data
@@ -32,7 +33,7 @@ namespace FTM.Data
 					["FamilyName"] = data.Name?.FamilyName ?? "",
 					["NameSuffix"] = data.Name?.NameSuffix ?? ""
 				});
-			}, OwnerType.Person, 0, 1);
+			}, CommandOwner.Person, 0, CommandOperationType.Add);
 			return Get((int)id);
 		}
 	}
@@ -87,7 +88,7 @@ namespace FTM.Data
 					["Nature"] = (int)nature,
 					["Status"] = (int)RelationshipStatus.Ongoing
 				});
-			}, OwnerType.Relationship, 0, 1);
+			}, CommandOwner.Relationship, 0, CommandOperationType.Add);
 			return Get((RelationshipID)(int)id);
 		}
 
@@ -99,7 +100,7 @@ namespace FTM.Data
 				["RelationshipID"] = (int)parents,
 				["PersonID"] = (int)child,
 				["Nature"] = (int)nature
-			}), OwnerType.Person, (int)child, 1);
+			}), CommandOwner.Child, (int)child, CommandOperationType.Add);
 		}
 	}
 
@@ -110,7 +111,7 @@ namespace FTM.Data
 		public MasterSourceManager(DataManager dm) { _dm = dm; }
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM MasterSource"));
-		public IMasterSource Get(SourceID id) { var r = _dm.Db.Row("MasterSource", (int)id); return r == null ? null : new FtmMasterSource(r); }
+		public IMasterSource Get(SourceID id) { var r = _dm.Db.Row("MasterSource", (int)id); return r == null ? null : new FtmMasterSource(_dm, id); }
 	}
 
 	public class CitationManager : ICitationManager
@@ -120,6 +121,6 @@ namespace FTM.Data
 		public CitationManager(DataManager dm) { _dm = dm; }
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Citation"));
-		public ICitation Get(CitationID id) { var r = _dm.Db.Row("Citation", (int)id); return r == null ? null : new FtmCitation(_dm, r); }
+		public ICitation Get(CitationID id) { var r = _dm.Db.Row("Citation", (int)id); return r == null ? null : new FtmCitation(_dm, id); }
 	}
 }

@@ -79,7 +79,11 @@ namespace FTM.Data
 		public IFactType Type => _dm.FactTypes.Get((int)Row.L(R, "FactTypeID"));
 		public IDate Date => _dm.ReadDate(Row.S(R, "Date"));
 		public IPlace Place { get { long p = Row.L(R, "PlaceID"); return p == 0 ? null : new FtmPlace(_dm, (int)p); } }
-		public string Text => Row.S(R, "Text");
+		public string Text
+		{
+			get => Row.S(R, "Text");
+			set => _dm.Db.Update("Fact", (int)ID, new Dictionary<string, object> { ["Text"] = value });
+		}
 		public bool IsPrivate => Row.L(R, "Private") != 0;
 		public bool IsPreferred => Row.L(R, "Preferred") != 0;
 		public object Owner
@@ -153,8 +157,8 @@ namespace FTM.Data
 		public object PreferredMediaFileCrop => null;
 		public IList<ICitation> Citations => _dm.GetCitations(OwnerType.Person, (int)ID);
 		public IList<INote> Notes => _dm.GetNotes(OwnerType.Person, (int)ID);
-		public IList<ITask> Tasks => _dm.GetTasks(OwnerType.Person, (int)ID);
-		public IList<IWebLink> WebLinks => _dm.GetWebLinks(OwnerType.Person, (int)ID);
+		public ITaskCollection Tasks => new TaskCollection(_dm, OwnerType.Person, (int)ID);
+		public IWebLinkCollection WebLinks => new WebLinkCollection(_dm, OwnerType.Person, (int)ID);
 
 		/// <summary>The couples this person is a child of, preferred first.</summary>
 		public IList<IRelationship> GetParents()
@@ -240,8 +244,16 @@ namespace FTM.Data
 		public MediaID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Media", (int)ID);
 		public string Filename => Row.S(R, "Filename");
-		public string Caption => Row.S(R, "Caption");
-		public string Description => Row.S(R, "Description");
+		public string Caption
+		{
+			get => Row.S(R, "Caption");
+			set => _dm.Db.Update("Media", (int)ID, new Dictionary<string, object> { ["Caption"] = value });
+		}
+		public string Description
+		{
+			get => Row.S(R, "Description");
+			set => _dm.Db.Update("Media", (int)ID, new Dictionary<string, object> { ["Description"] = value });
+		}
 		public Image Thumbnail => null;
 
 		/// <summary>The image file, relative paths from the tree's media folder; null when it is missing.</summary>
@@ -265,99 +277,206 @@ namespace FTM.Data
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public class FtmMasterSource : IMasterSource
+	/// <summary>A row read and written field by field; a change goes through TreeDb.Update, so it is part of the open command.</summary>
+	public abstract class FtmRow
 	{
-		public FtmMasterSource(Dictionary<string, object> r)
+		protected readonly DataManager _dm;
+		private readonly string _table;
+		private readonly long _id;
+
+		protected FtmRow(DataManager dm, string table, long id)
 		{
-			ID = (int)Row.L(r, "ID");
-			Title = Row.S(r, "Title");
-			Author = Row.S(r, "Author");
-			PublisherName = Row.S(r, "PublisherName");
-			PublisherLocation = Row.S(r, "PublisherLocation");
-			CallNumber = Row.S(r, "CallNumber");
-			Comment = Row.S(r, "Comment");
+			_dm = dm;
+			_table = table;
+			_id = id;
+		}
+
+		protected Dictionary<string, object> R => _dm.Db.Row(_table, _id);
+		protected string S(string column) => Row.S(R, column);
+		protected void Set(string column, object value) => _dm.Db.Update(_table, _id, new Dictionary<string, object> { [column] = value });
+		public override bool Equals(object obj) => obj is FtmRow r && r.GetType() == GetType() && r._id == _id;
+		public override int GetHashCode() => (int)_id;
+	}
+
+	public class FtmMasterSource : FtmRow, IMasterSource
+	{
+		public FtmMasterSource(DataManager dm, SourceID id) : base(dm, "MasterSource", (int)id)
+		{
+			ID = id;
 		}
 
 		public SourceID ID { get; }
-		public string Title { get; }
-		public string Author { get; }
-		public string PublisherName { get; }
-		public string PublisherLocation { get; }
-		public string CallNumber { get; }
-		public string Comment { get; }
+		public string Title => S("Title");
+		public string Author => S("Author");
+		public string PublisherName => S("PublisherName");
+		public string PublisherLocation => S("PublisherLocation");
+		public string CallNumber => S("CallNumber");
+		public string Comment { get => S("Comment"); set => Set("Comment", value); }
+		public override string ToString() => Title;
 	}
 
-	public class FtmCitation : ICitation
+	public class FtmCitation : FtmRow, ICitation
 	{
-		private readonly DataManager _dm;
-		private readonly Dictionary<string, object> _r;
-
-		public FtmCitation(DataManager dm, Dictionary<string, object> r)
+		public FtmCitation(DataManager dm, CitationID id) : base(dm, "Citation", (int)id)
 		{
-			_dm = dm;
-			_r = r;
+			ID = id;
 		}
 
-		public CitationID ID => (int)Row.L(_r, "ID");
-		public IMasterSource MasterSource => _dm.MasterSources.Get((int)Row.L(_r, "MasterSourceID"));
-		public string CitationText => Row.S(_r, "CitationText");
-		public string Location => Row.S(_r, "Location");
-		public string Footnote => Row.S(_r, "Footnote");
-		public string Abbreviation => Row.S(_r, "Abbreviation");
+		public CitationID ID { get; }
+		public IMasterSource MasterSource => _dm.MasterSources.Get((int)Row.L(R, "MasterSourceID"));
+		public string CitationText { get => S("CitationText"); set => Set("CitationText", value); }
+		public string Location { get => S("Location"); set => Set("Location", value); }
+		public string Footnote { get => S("Footnote"); set => Set("Footnote", value); }
+		public string Abbreviation { get => S("Abbreviation"); set => Set("Abbreviation", value); }
 		public string Info => MasterSource?.Title + ", " + Location;
+		public override string ToString() => Info;
 	}
 
-	public class FtmNote : INote
+	public class FtmNote : FtmRow, INote
 	{
-		public FtmNote(Dictionary<string, object> r)
+		public FtmNote(DataManager dm, NoteID id) : base(dm, "Note", (int)id)
 		{
-			ID = (int)Row.L(r, "ID");
-			Type = (NoteType)Row.L(r, "Type");
-			Text = Row.S(r, "Text");
+			ID = id;
 		}
 
 		public NoteID ID { get; }
-		public NoteType Type { get; }
-		public string Text { get; }
+		public NoteType Type => (NoteType)Row.L(R, "Type");
+		public string Text { get => S("Text"); set => Set("Text", value); }
 	}
 
-	public class FtmTask : ITask
+	public class FtmTask : FtmRow, ITask
 	{
-		public FtmTask(Dictionary<string, object> r, object owner)
+		public FtmTask(DataManager dm, TaskID id, object owner) : base(dm, "Task", (int)id)
 		{
-			ID = (int)Row.L(r, "ID");
-			Text = Row.S(r, "Text");
-			Priority = (int)Row.L(r, "Priority");
-			CreateDate = DateTime.TryParse(Row.S(r, "CreateDate"), out var c) ? c : DateTime.MinValue;
-			DueDate = DateTime.TryParse(Row.S(r, "DueDate"), out var d) ? d : (DateTime?)null;
-			IsComplete = Row.L(r, "IsComplete") != 0;
-			Categories = Row.S(r, "Categories");
+			ID = id;
 			Owner = owner;
 		}
 
 		public TaskID ID { get; }
-		public string Text { get; }
-		public int Priority { get; }
-		public DateTime CreateDate { get; }
-		public DateTime? DueDate { get; }
-		public bool IsComplete { get; }
-		public string Categories { get; }
 		public object Owner { get; }
+		public string Text { get => S("Text"); set => Set("Text", value); }
+		public int Priority { get => (int)Row.L(R, "Priority"); set => Set("Priority", value); }
+		public DateTime CreateDate => DateTime.TryParse(S("CreateDate"), out var c) ? c : DateTime.MinValue;
+		public DateTime? DueDate
+		{
+			get => DateTime.TryParse(S("DueDate"), out var d) ? d : (DateTime?)null;
+			set => Set("DueDate", value?.ToString("s"));
+		}
+		public bool IsComplete { get => Row.L(R, "IsComplete") != 0; set => Set("IsComplete", value ? 1 : 0); }
+
+		/// <summary>The task's categories, one a line in the Categories column; adding or removing one stores it.</summary>
+		public ICollection<string> Categories => new TaskCategories(this);
+
+		private class TaskCategories : System.Collections.ObjectModel.Collection<string>
+		{
+			private readonly FtmTask _task;
+
+			public TaskCategories(FtmTask task)
+				: base(task.S("Categories").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList())
+			{
+				_task = task;
+			}
+
+			private void Save() => _task.Set("Categories", string.Join("\n", this));
+			protected override void InsertItem(int index, string item) { base.InsertItem(index, item); Save(); }
+			protected override void SetItem(int index, string item) { base.SetItem(index, item); Save(); }
+			protected override void RemoveItem(int index) { base.RemoveItem(index); Save(); }
+			protected override void ClearItems() { base.ClearItems(); Save(); }
+		}
 	}
 
-	public class FtmWebLink : IWebLink
+	public class FtmWebLink : FtmRow, IWebLink
 	{
-		public FtmWebLink(Dictionary<string, object> r, object owner)
+		public FtmWebLink(DataManager dm, WebLinkID id, object owner) : base(dm, "WebLink", (int)id)
 		{
-			ID = (int)Row.L(r, "ID");
-			Name = Row.S(r, "Name");
-			URL = Row.S(r, "URL");
+			ID = id;
 			Owner = owner;
 		}
 
 		public WebLinkID ID { get; }
-		public string Name { get; }
-		public string URL { get; }
 		public object Owner { get; }
+		public string Name { get => S("Name"); set => Set("Name", value); }
+		public string URL { get => S("URL"); set => Set("URL", value); }
+		public override string ToString() => Name;
+	}
+
+	/// <summary>The tasks of one owner.</summary>
+	public class TaskCollection : ITaskCollection
+	{
+		private readonly DataManager _dm;
+		private readonly OwnerType _ownerType;
+		private readonly long _ownerId;
+
+		public TaskCollection(DataManager dm, OwnerType ownerType, long ownerId)
+		{
+			_dm = dm;
+			_ownerType = ownerType;
+			_ownerId = ownerId;
+		}
+
+		public int Count => GetAll().Count;
+
+		public IList<ITask> GetAll()
+			=> _dm.Db.Query("SELECT ID FROM Task WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)_ownerType, _ownerId)
+				.Select(r => (ITask)new FtmTask(_dm, (int)Row.L(r, "ID"), _dm.Owner(_ownerType, _ownerId))).ToList();
+
+		public ITask Get(TaskID id) => GetAll().FirstOrDefault(t => t.ID == id);
+
+		public ITask Create(TaskData data)
+		{
+			long id = _dm.Db.Insert("Task", new Dictionary<string, object>
+			{
+				["OwnerType"] = (int)_ownerType, ["OwnerID"] = _ownerId, ["Text"] = data.Text, ["Priority"] = data.Priority,
+				["CreateDate"] = DateTime.Now.ToString("s"), ["DueDate"] = data.DueDate?.ToString("s"), ["IsComplete"] = data.Complete ? 1 : 0
+			});
+			return new FtmTask(_dm, (int)id, _dm.Owner(_ownerType, _ownerId));
+		}
+
+		public TaskData Delete(ITask task)
+		{
+			var data = new TaskData { Text = task.Text, Priority = task.Priority, DueDate = task.DueDate, Complete = task.IsComplete };
+			_dm.Db.Delete("Task", (int)task.ID);
+			return data;
+		}
+
+		public IEnumerator<ITask> GetEnumerator() => GetAll().GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
+	}
+
+	/// <summary>The web links of one owner.</summary>
+	public class WebLinkCollection : IWebLinkCollection
+	{
+		private readonly DataManager _dm;
+		private readonly OwnerType _ownerType;
+		private readonly long _ownerId;
+
+		public WebLinkCollection(DataManager dm, OwnerType ownerType, long ownerId)
+		{
+			_dm = dm;
+			_ownerType = ownerType;
+			_ownerId = ownerId;
+		}
+
+		public int Count => GetAll().Count;
+
+		public IList<IWebLink> GetAll()
+			=> _dm.Db.Query("SELECT ID FROM WebLink WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)_ownerType, _ownerId)
+				.Select(r => (IWebLink)new FtmWebLink(_dm, (int)Row.L(r, "ID"), _dm.Owner(_ownerType, _ownerId))).ToList();
+
+		public IWebLink Create(WebLinkData data)
+		{
+			long id = _dm.Db.Insert("WebLink", new Dictionary<string, object> { ["OwnerType"] = (int)_ownerType, ["OwnerID"] = _ownerId, ["Name"] = data.Name, ["URL"] = data.URL });
+			return new FtmWebLink(_dm, (int)id, _dm.Owner(_ownerType, _ownerId));
+		}
+
+		public WebLinkData Delete(IWebLink link)
+		{
+			var data = new WebLinkData { Name = link.Name, URL = link.URL };
+			_dm.Db.Delete("WebLink", (int)link.ID);
+			return data;
+		}
+
+		public IEnumerator<IWebLink> GetEnumerator() => GetAll().GetEnumerator();
+		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 }

@@ -85,21 +85,32 @@ namespace FTM.Data
 			return cmd;
 		}
 
-		/// <summary>Starts a macro command; nested calls join the outer one.</summary>
-		public void BeginCommand(string description, int ownerType = 0, long ownerId = 0, int operationType = 0)
+		/// <summary>Starts a macro command; nested calls join the outer one. True when this call started it.</summary>
+		public bool BeginCommand(string description, int ownerType = 0, long ownerId = 0, int operationType = 0)
 		{
-			if (_macroDepth++ == 0)
-			{
-				Execute("INSERT INTO MacroCommand (Date, Description, OwnerType, OwnerID, OperationType) VALUES ($p0, $p1, $p2, $p3, $p4)",
-					DateTime.Now.ToString("s"), description, ownerType, ownerId, operationType);
-				_macroCommandId = (long)Scalar("SELECT last_insert_rowid()");
-			}
+			if (_macroDepth++ != 0)
+				return false;
+			Execute("INSERT INTO MacroCommand (Date, Description, OwnerType, OwnerID, OperationType) VALUES ($p0, $p1, $p2, $p3, $p4)",
+				DateTime.Now.ToString("s"), description, ownerType, ownerId, operationType);
+			_macroCommandId = (long)Scalar("SELECT last_insert_rowid()");
+			return true;
 		}
 
+		/// <summary>Names the record the open macro command is about.</summary>
+		public void UpdateCommand(string description, int ownerType, long ownerId)
+		{
+			if (_macroCommandId != 0)
+				Execute("UPDATE MacroCommand SET Description = $p0, OwnerType = $p1, OwnerID = $p2 WHERE ID = $p3", description, ownerType, ownerId, _macroCommandId);
+		}
+
+		/// <summary>Ends the macro command; one that changed no row leaves no entry in the change log.</summary>
 		public void EndCommand()
 		{
-			if (--_macroDepth == 0)
-				_macroCommandId = 0;
+			if (--_macroDepth != 0)
+				return;
+			if (Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MicroCommand WHERE MacroCommandID = $p0", _macroCommandId)) == 0)
+				Execute("DELETE FROM MacroCommand WHERE ID = $p0", _macroCommandId);
+			_macroCommandId = 0;
 		}
 
 		public long Insert(string table, Dictionary<string, object> values)

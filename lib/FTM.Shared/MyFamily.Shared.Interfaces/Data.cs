@@ -28,13 +28,55 @@ namespace MyFamily.Shared.Interfaces
 		public static readonly FactTypeID SourceCitation = 20;
 	}
 
+	/// <summary>The fact type of new fact values.</summary>
+	public class FactTypeData
+	{
+		public FactTypeData(FactTypeID id)
+		{
+			ID = id;
+		}
+
+		public FactTypeID ID { get; }
+	}
+
+	/// <summary>The description of a fact.</summary>
+	public class Text
+	{
+		public Text(string value)
+		{
+			Value = value;
+		}
+
+		public string Value { get; }
+
+		public static implicit operator Text(string value) => value == null ? null : new Text(value);
+		public static implicit operator string(Text text) => text?.Value;
+		public override string ToString() => Value;
+	}
+
 	/// <summary>The values of a new fact.</summary>
 	public class FactData
 	{
+		public FactData()
+		{
+		}
+
+		public FactData(FactTypeData type)
+		{
+			Type = type.ID;
+		}
+
+		public FactData(FactTypeData type, Text text, IDate date, IPlace place) : this(type)
+		{
+			Text = text;
+			Date = date?.ToString();
+			Place = place?.DisplayName;
+		}
+
 		public FactTypeID Type { get; set; }
 		public string Date { get; set; }
 		public string Place { get; set; }
-		public string Text { get; set; }
+		public Text Text { get; set; }
 		public bool IsPrivate { get; set; }
 	}
 

@@ -78,7 +78,7 @@ namespace MyFamily.Shared.Interfaces
 		IFactType Type { get; }
 		IDate Date { get; }
 		IPlace Place { get; }
-		string Text { get; }
+		string Text { get; set; }
 		bool IsPrivate { get; }
 		bool IsPreferred { get; }
 	}
@@ -111,19 +111,59 @@ namespace MyFamily.Shared.Interfaces
 		IList<INote> Notes { get; }
 	}
 
+	/// <summary>What a note belongs to.</summary>
+	public enum NoteOwner
+	{
+		Person,
+		Fact,
+		FactOnRelationship,
+		Relationship,
+		Media,
+		Citation,
+		Place
+	}
+
+	/// <summary>A note and its owner; only the member that NoteOwner names is set.</summary>
 	public interface INoteItemOwner
 	{
-		object NoteOwner { get; }
+		NoteOwner NoteOwner { get; }
+		IPlace Place { get; }
+		IMedia Media { get; }
+		ICitation Source { get; }
+		IPerson Person { get; }
+		IFact Fact { get; }
+		IRelationship Relationship { get; }
+		INote Note { get; }
+		NoteType NoteType { get; }
+	}
+
+	public interface ITaskCollection : IEnumerable<ITask>
+	{
+		int Count { get; }
+		ITask Get(TaskID id);
+		IList<ITask> GetAll();
+		ITask Create(TaskData data);
+		/// <summary>Removes the task and gives back its values.</summary>
+		TaskData Delete(ITask task);
 	}
 
 	public interface ITaskContainer
 	{
-		IList<ITask> Tasks { get; }
+		ITaskCollection Tasks { get; }
+	}
+
+	public interface IWebLinkCollection : IEnumerable<IWebLink>
+	{
+		int Count { get; }
+		IList<IWebLink> GetAll();
+		IWebLink Create(WebLinkData data);
+		/// <summary>Removes the link and gives back its values.</summary>
+		WebLinkData Delete(IWebLink link);
 	}
 
 	public interface IWebLinkContainer
 	{
-		IList<IWebLink> WebLinks { get; }
+		IWebLinkCollection WebLinks { get; }
 	}
 
 	public interface IMediaContainer
@@ -174,8 +214,8 @@ namespace MyFamily.Shared.Interfaces
 	public interface IMedia : IIdentifiable<MediaID>
 	{
 		string Filename { get; }
-		string Caption { get; }
-		string Description { get; }
+		string Caption { get; set; }
+		string Description { get; set; }
 		Image Thumbnail { get; }
 		Image GetMediaImage();
 	}
@@ -187,39 +227,39 @@ namespace MyFamily.Shared.Interfaces
 		string PublisherName { get; }
 		string PublisherLocation { get; }
 		string CallNumber { get; }
-		string Comment { get; }
+		string Comment { get; set; }
 	}
 
 	public interface ICitation : IIdentifiable<CitationID>
 	{
 		IMasterSource MasterSource { get; }
-		string CitationText { get; }
-		string Location { get; }
-		string Footnote { get; }
-		string Abbreviation { get; }
+		string CitationText { get; set; }
+		string Location { get; set; }
+		string Footnote { get; set; }
+		string Abbreviation { get; set; }
 		string Info { get; }
 	}
 
 	public interface INote : IIdentifiable<NoteID>
 	{
 		NoteType Type { get; }
-		string Text { get; }
+		string Text { get; set; }
 	}
 
 	public interface ITask : IIdentifiable<TaskID>, IOwned
 	{
-		string Text { get; }
-		int Priority { get; }
+		string Text { get; set; }
+		int Priority { get; set; }
 		DateTime CreateDate { get; }
-		DateTime? DueDate { get; }
-		bool IsComplete { get; }
-		string Categories { get; }
+		DateTime? DueDate { get; set; }
+		bool IsComplete { get; set; }
+		ICollection<string> Categories { get; }
 	}
 
 	public interface IWebLink : IIdentifiable<WebLinkID>, IOwned
 	{
-		string Name { get; }
-		string URL { get; }
+		string Name { get; set; }
+		string URL { get; set; }
 	}
 
 	public interface IRepository : IIdentifiable<RepositoryID>

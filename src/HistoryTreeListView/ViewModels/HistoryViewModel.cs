@@ -27,7 +27,7 @@ namespace FTM.UI.Common.HistoryTreeListView.ViewModels
 
             // Any means no filter; any other value keeps only entries with that command type.
             IEnumerable<HistoryEntryEx> source = 
-                (groupByChanges == CommandOperationType.Any) ?
+                (groupByChanges == CommandOperationType.All) ?
                     historyEntries : 
                     historyEntries.Where(x => x.CommandType == groupByChanges);
 

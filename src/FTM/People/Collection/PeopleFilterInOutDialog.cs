@@ -130,9 +130,9 @@ namespace FTM.People.Collection {
         public PeopleFilterInOutDialog() {
             InitializeComponent();
 
-            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Sex_Male));
-            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Sex_Female));
-            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Sex_Unknown));
+            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Male));
+            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Female));
+            cbxSex.Items.Add(SexFormatInfo.Format(Sex.Unknown));
 
             // Order matters here
             cbxRelChildNature.Items.Add(RelationshipNature.Relationship_BioChild);
@@ -780,10 +780,10 @@ namespace FTM.People.Collection {
                 if (_type != null && (int)_type.ID == (int)WellknownFactTypeID.FactType_Sex) {
                     // Sex is matched by code: Male is "0", Female "1" and anything else "2". The
                     // comparison uses the same formatted strings that filled cbxSex.
-                    if (_value.Equals(SexFormatInfo.Format(Sex.Sex_Male))) {
+                    if (_value.Equals(SexFormatInfo.Format(Sex.Male))) {
                         _value = "0";
                     }
-                    else if (_value.Equals(SexFormatInfo.Format(Sex.Sex_Female))) {
+                    else if (_value.Equals(SexFormatInfo.Format(Sex.Female))) {
                         _value = "1";
                     }
                     else {
