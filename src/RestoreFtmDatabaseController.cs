@@ -1,4 +1,3 @@
-using DevExpress.XtraExport;
 using DevExpress.XtraPrinting;
 using FTM.Shared;
 using FTM.Shared.Controls;

@@ -1,4 +1,3 @@
-using DevExpress.XtraPrinting.Native.WebClientUIControl;
 using FTM.Data;
 using FTM.Data.NextDB;
 using FTM.Data.NextDB.Managers;
