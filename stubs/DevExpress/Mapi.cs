@@ -51,7 +51,8 @@ namespace DevExpress.XtraPrinting.Native
 				.Where(r => !string.IsNullOrEmpty(r.Address))
 				.Select(r => string.IsNullOrEmpty(r.Name) ? r.Address : $"{EncodeWord(r.Name)} <{r.Address}>");
 			var eml = new StringBuilder();
-			eml.Append("To: ").Append(string.Join(", ", to)).Append("\r\n");
+			if (to.Any())
+				eml.Append("To: ").Append(string.Join(", ", to)).Append("\r\n");
 			eml.Append("Subject: ").Append(EncodeWord(subject)).Append("\r\n");
 			eml.Append("Date: ").Append(DateTime.UtcNow.ToString("r")).Append("\r\n");
 			eml.Append("X-Unsent: 1\r\n");
