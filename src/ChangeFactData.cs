@@ -778,7 +778,7 @@ namespace FTM.UI.Common
                     _pfd.DataManager = _presenter.DataService;
                     
                     FTM.Data.FtmPersonManager personManager = (FTM.Data.FtmPersonManager)_presenter.DataService.People;
-                    var sortOrder = (Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName) ? FtmPersonSortOrder.Name_LnFnMn : FtmPersonSortOrder.Name_LnFn;
+                    var sortOrder = (Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName) ? FtmPersonSortOrder.LastNameFirstH : FtmPersonSortOrder.LastNameFirst;
                     var task = personManager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
                     var task2 = personManager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
                     _pfd.SetPersonListTask(task, task2);

@@ -106,12 +106,12 @@ namespace FTM.UI.Common {
             // Any of the AKA, title or married-name options switches to sorting by the displayed
             // name.
             var sortOption = Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName
-                                 ? FtmPersonSortOrder.LAST_NAME_DISPLAY_ORDER_SORT
-                                 : FtmPersonSortOrder.LAST_NAME_SORT;
+                                 ? FtmPersonSortOrder.LastNameFirstH
+                                 : FtmPersonSortOrder.LastNameFirst;
 
             var sortMgr = (FtmPersonManager)this.dataService.People;
-            var sortAliveTask = sortMgr.GetSortedBySortOrder(sortOption, FtmPersonSortOrder.DeathDate, PersonFormatInfo.Default);
-            var sortNotLivingTask = sortMgr.GetSortedBySortOrder(sortOption, FtmPersonSortOrder.DeathDate, PersonFormatInfo.Default);
+            var sortAliveTask = sortMgr.GetSortedBySortOrder(sortOption, FtmSortDirection.Ascending, PersonFormatInfo.Default);
+            var sortNotLivingTask = sortMgr.GetSortedBySortOrder(sortOption, FtmSortDirection.Ascending, PersonFormatInfo.Default);
 
             pfd.SetPersonListTask(sortAliveTask, sortNotLivingTask);
             pfd.FilterList = selectedItemIds;

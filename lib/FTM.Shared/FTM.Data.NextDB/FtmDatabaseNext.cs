@@ -71,7 +71,7 @@ namespace FTM.Data.NextDB
 		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 	}
 
-	public class FtmDatabaseNext : IFtmDatabaseNext
+	public class FtmDatabaseNext : IFtmDatabaseNext, IDbManagersProvider
 	{
 		public FtmDatabaseNext(DataManager dm)
 		{
@@ -79,12 +79,14 @@ namespace FTM.Data.NextDB
 			DbChangeLogManager = new DbChangeLogManager(dm.Db);
 			DbDynamicFilterManager = new DbDynamicFilterManager(dm);
 			DbDynamicFilterItemManager = new DbDynamicFilterItemManager(dm.Db);
+			DbPlaceManager = new DbPlaceManager(dm.Db);
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
 		public IDbChangeLogManager DbChangeLogManager { get; }
 		public IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		public IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+		public IDbPlaceManager DbPlaceManager { get; }
 	}
 
 	public class DbSettingsManager : IDbSettingsManager

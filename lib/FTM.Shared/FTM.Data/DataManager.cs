@@ -48,7 +48,7 @@ namespace FTM.Data
 		public string FileName { get; }
 		public bool IsReadOnly => false;
 		public bool IsDisposed { get; private set; }
-		public IPersonManager People { get; }
+		public PersonManager People { get; }
 		public IFactTypeManager FactTypes { get; }
 		public IPlaceManager Places { get; }
 		public IRelationshipManager Relationships { get; }

@@ -1,27 +1,31 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
+using FTM.Data.Sort;
 using FTM.Shared.Commands;
+using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data
 {
-	public class FtmPersonManager : IPersonManager
+	public class FtmPersonManager : PersonManager
 	{
 		private readonly DataManager _dm;
+		private Tuple<FtmPersonSortOrder, FtmSortDirection> _currentOrder = Tuple.Create(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending);
 
 		public FtmPersonManager(DataManager dm) { _dm = dm; }
 
-		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Person"));
+		public override int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Person"));
 
-		public IPerson Get(PersonID id) => _dm.Db.Row("Person", (int)id) == null ? null : new FtmPerson(_dm, id);
+		public override IPerson Get(PersonID id) => _dm.Db.Row("Person", (int)id) == null ? null : new FtmPerson(_dm, id);
 
-		public IPerson Find(Predicate<IPerson> match) => GetAll().FirstOrDefault(p => match(p));
+		public override IPerson Find(Predicate<IPerson> match) => GetAll().FirstOrDefault(p => match(p));
 
 		public IList<IPerson> GetAll() => _dm.Db.Query("SELECT ID FROM Person ORDER BY ID").Select(r => (IPerson)new FtmPerson(_dm, (int)Row.L(r, "ID"))).ToList();
 
 		/// <summary>Stores a new person (one change log entry) and returns it.</summary>
-		public IPerson Create(PersonData data)
+		public override IPerson Create(PersonData data)
 		{
 			long id = 0;
 			_dm.RunCommand("Add person " + data.Name, () =>
@@ -36,6 +40,41 @@ namespace FTM.Data
 			}, CommandOwner.Person, 0, CommandOperationType.Add);
 			return Get((int)id);
 		}
+
+		/// <summary>The order the person lists were last sorted by; LastNameFirst ascending until then.</summary>
+		public Tuple<FtmPersonSortOrder, FtmSortDirection> GetCurrentSortedOrder() => _currentOrder;
+
+		/// <summary>Everyone, in the current order.</summary>
+		public Task<IFtmPersonSortedList> GetSorted() => GetSortedBySortOrder(_currentOrder.Item1, _currentOrder.Item2, PersonFormatInfo.Default);
+
+		/// <summary>Everyone in the given name order, people of equal names by ID; the order becomes the current one.</summary>
+		public override Task<IFtmPersonSortedList> GetSortedBySortOrder(FtmPersonSortOrder order, FtmSortDirection direction, PersonFormatInfo format)
+		{
+			_currentOrder = Tuple.Create(order, direction);
+			var rows = _dm.Db.Query("SELECT ID, GivenName, FamilyName, NameSuffix FROM Person");
+			return Task.Run(() =>
+			{
+				var names = new Dictionary<int, string[]>();
+				var keys = new Dictionary<int, string>();
+				foreach (var r in rows)
+				{
+					int id = (int)Row.L(r, "ID");
+					var name = new PersonName(Row.S(r, "GivenName"), Row.S(r, "FamilyName"), Row.S(r, "NameSuffix"));
+					bool displayed = order == FtmPersonSortOrder.LastNameFirstH || order == FtmPersonSortOrder.FirstNameFirstH;
+					string given = displayed ? name.ToString("G", format) : Join(name.GivenName, name.FamilyName, name.NameSuffix);
+					string last = displayed ? name.ToString("L", format) : (name.FamilyName.Length > 0 ? name.FamilyName + ", " : "") + Join(name.GivenName, name.NameSuffix);
+					names[id] = new[] { given, last };
+					keys[id] = order == FtmPersonSortOrder.FirstNameFirst || order == FtmPersonSortOrder.FirstNameFirstH
+						? Join(name.GivenName, name.FamilyName, name.NameSuffix) : name.FamilyName + "\u0001" + Join(name.GivenName, name.NameSuffix);
+				}
+				var ids = keys.Keys.OrderBy(id => keys[id], StringComparer.CurrentCultureIgnoreCase).ThenBy(id => id).ToList();
+				if (direction == FtmSortDirection.Descending)
+					ids.Reverse();
+				return (IFtmPersonSortedList)new FtmPersonSortedList(_dm, ids, names);
+			});
+		}
+
+		private static string Join(params string[] parts) => string.Join(" ", parts.Where(p => !string.IsNullOrEmpty(p)));
 	}
 
 	public class FactTypeManager : IFactTypeManager
@@ -51,14 +90,14 @@ namespace FTM.Data
 			=> _dm.Db.Query("SELECT * FROM FactType WHERE (Info & $p0) <> 0 ORDER BY Name", (int)info).Select(r => (IFactType)new FtmFactType(r)).ToList();
 	}
 
-	public class PlaceManager : IPlaceManager
+	public class PlaceManager : Manager2<PlaceID, IPlace, Place>, IPlaceManager
 	{
 		private readonly DataManager _dm;
 
 		public PlaceManager(DataManager dm) { _dm = dm; }
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Place"));
-		public IPlace Get(PlaceID id) => _dm.Db.Row("Place", (int)id) == null ? null : new FtmPlace(_dm, id);
+		public override IPlace Get(PlaceID id) => _dm.Db.Row("Place", (int)id) == null ? null : new FtmPlace(_dm, id);
 	}
 
 	public class RelationshipManager : IRelationshipManager

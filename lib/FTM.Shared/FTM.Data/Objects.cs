@@ -43,7 +43,7 @@ namespace FTM.Data
 		public override string ToString() => Label;
 	}
 
-	public class FtmPlace : IPlace
+	public class FtmPlace : MyFamily.Shared.Place
 	{
 		private readonly DataManager _dm;
 
@@ -53,12 +53,12 @@ namespace FTM.Data
 			ID = id;
 		}
 
-		public PlaceID ID { get; }
+		public override PlaceID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Place", (int)ID);
-		public IPlaceName Name { get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; } }
-		public string DisplayName => Row.S(R, "Name");
-		public double? Latitude => Row.D(R, "Latitude");
-		public double? Longitude => Row.D(R, "Longitude");
+		public override IPlaceName Name { get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; } }
+		public override string DisplayName => Row.S(R, "Name");
+		public override double? Latitude => Row.D(R, "Latitude");
+		public override double? Longitude => Row.D(R, "Longitude");
 		public override bool Equals(object obj) => obj is FtmPlace p && p.ID == ID;
 		public override int GetHashCode() => (int)ID;
 		public override string ToString() => DisplayName;

@@ -48,7 +48,7 @@ namespace MyFamily.Shared.Interfaces
 		string FileName { get; }
 		bool IsReadOnly { get; }
 		bool IsDisposed { get; }
-		IPersonManager People { get; }
+		PersonManager People { get; }
 		IFactTypeManager FactTypes { get; }
 		IPlaceManager Places { get; }
 		IRelationshipManager Relationships { get; }

@@ -138,3 +138,16 @@ namespace MyFamily.Shared
 		}
 	}
 }
+
+namespace MyFamily.Shared
+{
+	/// <summary>A place of the tree.</summary>
+	public abstract class Place : IPlace
+	{
+		public abstract PlaceID ID { get; }
+		public abstract IPlaceName Name { get; }
+		public abstract string DisplayName { get; }
+		public abstract double? Latitude { get; }
+		public abstract double? Longitude { get; }
+	}
+}

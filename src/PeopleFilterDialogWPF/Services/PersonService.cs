@@ -46,11 +46,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
             IsInitializing = true;
             // When AKA, title or married-name options are on, the FirstNameNoDefAll sort order is
             // used instead of FirstName.
-            Data.FtmPersonSortOrder sortBy = Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName ? Data.FtmPersonSortOrder.FirstNameNoDefAll : Data.FtmPersonSortOrder.FirstName;
+            Data.FtmPersonSortOrder sortBy = Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName ? Data.FtmPersonSortOrder.FirstNameFirstH : Data.FtmPersonSortOrder.FirstNameFirst;
             OnLoadedState("Started loading the task from PersonManager");
             try
             {
-                await _personManager.GetSortedBySortOrder(sortBy, Data.FtmPersonSortOrder.Descending, PersonFormatInfo.Default)
+                await _personManager.GetSortedBySortOrder(sortBy, Data.FtmSortDirection.Descending, PersonFormatInfo.Default)
                    .ContinueWith(r =>
                    {
                        // After Clear the loaded list is disposed at once, because nothing will

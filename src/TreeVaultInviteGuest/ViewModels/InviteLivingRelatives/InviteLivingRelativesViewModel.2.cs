@@ -576,8 +576,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
         FtmPersonSortOrder sortOrder = Settings.Default.NameOptionsUseAKA ||
                                        Settings.Default.NameOptionsUseTitle ||
                                        Settings.Default.NameOptionsUseMarriedName
-          ? FtmPersonSortOrder.LastNameAlphabetic
-          : FtmPersonSortOrder.NameAlphabetic;
+          ? FtmPersonSortOrder.LastNameFirstH
+          : FtmPersonSortOrder.LastNameFirst;
 
         FtmPersonManager manager = (FtmPersonManager)dbManager.People;
 
@@ -585,8 +585,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
         filterDialog.DataManager = dbManager;
 
         // Two separate tasks are created, one for the full list and one for the filtered list.
-        var personListTask = manager.GetSortedBySortOrder(sortOrder, FtmPersonSortOrder.SortBasedOnTreeRelation, PersonFormatInfo.Default);
-        var filteredPersonListTask = manager.GetSortedBySortOrder(sortOrder, FtmPersonSortOrder.SortBasedOnTreeRelation, PersonFormatInfo.Default);
+        var personListTask = manager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
+        var filteredPersonListTask = manager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
 
         filterDialog.SetPersonListTask(personListTask, filteredPersonListTask);
         filterDialog.FilterList = new List<int>();

@@ -510,12 +510,12 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
 			{
 				// Interactive order is used when any AKA, title or married-name display option is
 				// on. Otherwise people are sorted by birthday.
-				var sortOrder = Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName ? FtmPersonSortOrder.Interactive : FtmPersonSortOrder.Birthday;
+				var sortOrder = Settings.Default.NameOptionsUseAKA || Settings.Default.NameOptionsUseTitle || Settings.Default.NameOptionsUseMarriedName ? FtmPersonSortOrder.LastNameFirstH : FtmPersonSortOrder.LastNameFirst;
 				var manager = (FtmPersonManager)dbManager.People;
 				peopleFilterDialog.ViewModel = new ChangedFilterItem("Untitled", new List<int>(), 0);
 				peopleFilterDialog.DataManager = dbManager;
-				var script = manager.GetSortedBySortOrder(sortOrder, FtmPersonSortOrder.Surname, PersonFormatInfo.Default);
-				var script2 = manager.GetSortedBySortOrder(sortOrder, FtmPersonSortOrder.Surname, PersonFormatInfo.Default);
+				var script = manager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
+				var script2 = manager.GetSortedBySortOrder(sortOrder, FtmSortDirection.Ascending, PersonFormatInfo.Default);
 				peopleFilterDialog.SetPersonListTask(script, script2);
 				peopleFilterDialog.FilterList = new List<int>();
 				// Cancelling the picker yields an empty list, not null.
