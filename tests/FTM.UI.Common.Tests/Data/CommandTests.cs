@@ -12,6 +12,8 @@ using Xunit;
 namespace FTM.UI.Common.Tests.Data
 {
 	/// <summary>Edits made through the command creators, as the task tab makes them.</summary>
+	// One collection for the tree tests: opening a tree sets the static CommandManager.Current.
+	[Collection("Tree file")]
 	public class CommandTests
 	{
 		private static string NewPath() => Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");

@@ -9,6 +9,7 @@ using Xunit;
 namespace FTM.UI.Common.Tests.Data
 {
 	/// <summary>The tree database through the data service, as the host opens it.</summary>
+	[Collection("Tree file")]
 	public class DataLayerTests
 	{
 		private static string NewPath() => Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");

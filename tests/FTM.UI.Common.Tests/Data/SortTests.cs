@@ -11,6 +11,7 @@ using Xunit;
 namespace FTM.UI.Common.Tests.Data
 {
 	/// <summary>The sorted person and place lists that the people filter, media link and find place dialogs read.</summary>
+	[Collection("Tree file")]
 	public class SortTests
 	{
 		private static string NewPath() => Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");
