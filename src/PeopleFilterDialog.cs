@@ -605,7 +605,7 @@ namespace FTM.UI.Common
 
                     dynamic json = PrepareJson();
                     json.PersonID = selectedPerson;
-                    json.Type = FilterType.IncludePerson;
+                    json.Type = FilterType.Person;
                     ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json), _generator.GenerateSQL(json), 0, 0, true, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json)));
 
                     continueTask = UpdateFilterList();
@@ -643,7 +643,7 @@ namespace FTM.UI.Common
             Cursor = Cursors.WaitCursor;
 
             dynamic json = PrepareJson();
-            json.Type = FilterType.IncludePersons;
+            json.Type = FilterType.AllPersons;
             // The existing rules are removed first, so the filter is left with a single
             // include-everyone rule.
             ViewModel.RemoveAllItems();
@@ -663,7 +663,7 @@ namespace FTM.UI.Common
         private bool ShowFilterInOutDialod(bool isFilterIn, dynamic json, out dynamic sql)
         {
             sql=null;
-            if (json.Type == FilterType.IncludePersonAndAncestors)
+            if (json.Type == FilterType.ManyPerson_Ancestor)
             {
                 if (_ancestorDlg == null)
                 {
@@ -756,7 +756,7 @@ namespace FTM.UI.Common
                     }
                     dynamic json = PrepareJson();
                     json.PersonID = person.ID;
-                    json.Type = FilterType.IncludePersonAndAncestors;
+                    json.Type = FilterType.ManyPerson_Ancestor;
                     json.IncludeAllParents = _ancestorDlg.IncludeAllParents;
                     json.IncludeAllSpouses = _ancestorDlg.IncludeAllSpouses;
                     json.AncestorsGenerations = _ancestorDlg.MaxAncestorGen;
@@ -797,7 +797,7 @@ namespace FTM.UI.Common
                 }
                 dynamic json = PrepareJson();
                 json.PersonID = person.ID;
-                json.Type = FilterType.IncludePersonAndDescendants;
+                json.Type = FilterType.Person_Ancestor_AncestorCriteria_Match;
 
                 ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json), _generator.GenerateSQL(json), 0, 0, true, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json)));
                 RefreshFilterList();
@@ -858,7 +858,7 @@ namespace FTM.UI.Common
                 int selectedPerson = _filteredPersonList.GetObjectIdByIndex(lstFilter.SelectedIndices[0]);
                 dynamic json = PrepareJson();
                 json.PersonID = selectedPerson;
-                json.Type = FilterType.IncludePerson;
+                json.Type = FilterType.Person;
                 // Type stays IncludePerson. The false argument marks the rule as an exclusion, as
                 // in btnFilterOut.
                 ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json), _generator.GenerateSQL(json), 0, 0, false, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json)));

@@ -255,7 +255,7 @@ namespace FTM.Data
 		{
 			if (string.IsNullOrWhiteSpace(sql))
 				return new List<int>();
-			return _db.Query(sql).Select(r => Convert.ToInt32(r.ContainsKey("ID") ? r["ID"] : r.Values.First())).Distinct().ToList();
+			return _db.QueryStored(sql).Select(r => Convert.ToInt32(r.ContainsKey("ID") ? r["ID"] : r.Values.First())).Distinct().ToList();
 		}
 
 		public int GetPersonsCountInFilterItemList(int itemId)

@@ -73,6 +73,22 @@ namespace FTM.Data
 			return rows;
 		}
 
+		private const string ParametersMark = "\n-- parameters ";
+
+		/// <summary>SQL kept as text (a filter item) with the values it binds as $p0, $p1, ... after it.</summary>
+		public static string WithParameters(string sql, params object[] args)
+			=> args.Length == 0 ? sql : sql + ParametersMark + JsonConvert.SerializeObject(args);
+
+		/// <summary>Runs SQL made by WithParameters, binding its values.</summary>
+		public List<Dictionary<string, object>> QueryStored(string stored)
+		{
+			int mark = stored.LastIndexOf(ParametersMark, StringComparison.Ordinal);
+			if (mark < 0)
+				return Query(stored);
+			var args = JsonConvert.DeserializeObject<object[]>(stored.Substring(mark + ParametersMark.Length));
+			return Query(stored.Substring(0, mark), args);
+		}
+
 		public Dictionary<string, object> Row(string table, long id) => Query("SELECT * FROM " + table + " WHERE ID = $p0", id).FirstOrDefault();
 
 		/// <summary>Values are bound as $p0, $p1, ... in order.</summary>

@@ -9,7 +9,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
         /// BirthDupH and EducationAttendance get fixed criteria ids and flags. For them hasAnyData
         /// is ignored, and HasDate, HasPlace and HasDescription stay false.
         /// </summary>
-        public FactTypeUIDecorator(IFactType factType, FilterType filterType = FilterType.All, bool hasAnyData = true)
+        public FactTypeUIDecorator(IFactType factType, FilterType filterType = FilterType.AllPersons, bool hasAnyData = true)
         {
             switch (factType.ID)
             {

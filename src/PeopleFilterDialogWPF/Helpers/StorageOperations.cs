@@ -218,7 +218,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
         {
             {
                 0,
-                new FilterCriteriaModel(FilterCriteria.EQUAL)
+                new FilterCriteriaModel(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary | Enums.EnableOptions.DateItem
@@ -226,7 +226,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 1,
-                new FilterCriteriaModel(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary | Enums.EnableOptions.DateItem
@@ -234,7 +234,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 2,
-                new FilterCriteriaModel(FilterCriteria.EARLIER_THAN)
+                new FilterCriteriaModel(FilterCriteria.Filter_Before)
                 {
                     Name = "Is before",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary | Enums.EnableOptions.DateItem
@@ -242,7 +242,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 3,
-                new FilterCriteriaModel(FilterCriteria.LATER_THAN)
+                new FilterCriteriaModel(FilterCriteria.Filter_After)
                 {
                     Name = "Is after",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary | Enums.EnableOptions.DateItem
@@ -250,7 +250,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 4,
-                new FilterCriteriaModel(FilterCriteria.BLANK)
+                new FilterCriteriaModel(FilterCriteria.Filter_Blank)
                 {
                     Name = "Is blank",
                     Options = Enums.EnableOptions.Empty
@@ -258,7 +258,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 5,
-                new FilterCriteriaModel(FilterCriteria.NOT_BLANK)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotBlank)
                 {
                     Name = "Is not blank",
                     Options = Enums.EnableOptions.Empty
@@ -266,7 +266,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 6,
-                new FilterCriteriaModel(FilterCriteria.CONTAINS)
+                new FilterCriteriaModel(FilterCriteria.Filter_Contains)
                 {
                     Name = "Contains",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary| Enums.EnableOptions.DateItem
@@ -274,7 +274,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 7,
-                new FilterCriteriaModel(FilterCriteria.NOT_CONTAINS)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotContains)
                 {
                     Name = "Does not contain",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary | Enums.EnableOptions.DateItem
@@ -282,7 +282,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 8,
-                new FilterCriteriaModel(FilterCriteria.EXISTS)
+                new FilterCriteriaModel(FilterCriteria.Filter_Exists)
                 {
                     Name = "Exists",
                     Options = Enums.EnableOptions.Empty
@@ -290,7 +290,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 9,
-                new FilterCriteriaModel(FilterCriteria.NOT_EXISTS)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotExists)
                 {
                     Name = "Does Not Exists",
                     Options = Enums.EnableOptions.Empty
@@ -298,7 +298,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 10,
-                new FilterCriteriaModel(FilterCriteria.CONTAINS)
+                new FilterCriteriaModel(FilterCriteria.Filter_Contains)
                 {
                     Name = "Contains",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary
@@ -306,7 +306,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 11,
-                new FilterCriteriaModel(FilterCriteria.NOT_CONTAINS)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotContains)
                 {
                     Name = "Does not contain",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.Binary
@@ -314,7 +314,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 12,
-                new FilterCriteriaModel<Sex>(FilterCriteria.EQUAL)
+                new FilterCriteriaModel<Sex>(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.Binary| Enums.EnableOptions.ValueItem,
@@ -323,7 +323,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 13,
-                new FilterCriteriaModel<Sex>(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel<Sex>(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.Binary | Enums.EnableOptions.ValueItem,
@@ -332,7 +332,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 14,
-                new FilterCriteriaModel(FilterCriteria.EQUAL)
+                new FilterCriteriaModel(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.NumberItem
@@ -340,7 +340,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 15,
-                new FilterCriteriaModel(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.NumberItem
@@ -348,7 +348,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 16,
-                new FilterCriteriaModel(FilterCriteria.LESS_THAN)
+                new FilterCriteriaModel(FilterCriteria.Filter_Less_Than)
                 {
                     Name = "Less than",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.NumberItem
@@ -356,7 +356,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 17,
-                new FilterCriteriaModel(FilterCriteria.GREATER_THAN)
+                new FilterCriteriaModel(FilterCriteria.Filter_Greater_Than)
                 {
                     Name = "Greater than",
                     Options = Enums.EnableOptions.Text | Enums.EnableOptions.NumberItem
@@ -364,7 +364,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 18,
-                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.EQUAL)
+                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,
@@ -373,7 +373,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 19,
-                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,
@@ -382,7 +382,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 20,
-                new FilterCriteriaModel<RelationshipStatus>(FilterCriteria.EQUAL)
+                new FilterCriteriaModel<RelationshipStatus>(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,
@@ -392,7 +392,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 21,
-                new FilterCriteriaModel<RelationshipStatus>(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel<RelationshipStatus>(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,
@@ -401,7 +401,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 22,
-                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.EQUAL)
+                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.Filter_Equal)
                 {
                     Name = "Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,
@@ -410,7 +410,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             },
             {
                 23,
-                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.NOT_EQUAL)
+                new FilterCriteriaModel<RelationshipNature>(FilterCriteria.Filter_NotEqual)
                 {
                     Name = "Does not Equal",
                     Options = Enums.EnableOptions.Combobox | Enums.EnableOptions.ValueItem,

@@ -23,7 +23,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
             HasAlternateFact = hasAltrFact;
             HasBinaryOperators = hasBinaty;
             // An unknown part has no standard name, so the given label is used instead.
-            if (FilterPart == FilterFactTypeInfo.FilterPartUnknown)
+            if (FilterPart == FilterFactTypeInfo.None)
             {
                 Name = label;
                 return;

@@ -84,14 +84,14 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
     {
       dynamic json = GlobalStaticFiltersFunctions.PrepareJson();
       json.PersonID = id;
-      json.Type = Data.DB.SQLite.FilterType.OneIndividual;
+      json.Type = Data.DB.SQLite.FilterType.Person;
       CreateAndExecuteFilter(json, true, Properties.Resources.FilterInclude);
     }
 
     public void IncludeAll()
     {
       dynamic json = GlobalStaticFiltersFunctions.PrepareJson();
-      json.Type = Data.DB.SQLite.FilterType.All;
+      json.Type = Data.DB.SQLite.FilterType.AllPersons;
       // The stack is cleared here and cleared again inside CreateAndExecuteFilter, then the All
       // filter is added as the only include.
       ClearFilters(false);
@@ -118,7 +118,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
     {
       dynamic json = GlobalStaticFiltersFunctions.PrepareJson();
       json.PersonID = id;
-      json.Type = Data.DB.SQLite.FilterType.DesndantsTree;
+      json.Type = Data.DB.SQLite.FilterType.Person_Ancestor_AncestorCriteria_Match;
       CreateAndExecuteFilter(json, true, Properties.Resources.FilterDescendants);
     }
 
@@ -140,14 +140,14 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
     {
       dynamic json = GlobalStaticFiltersFunctions.PrepareJson();
       json.PersonID = id;
-      json.Type = Data.DB.SQLite.FilterType.OneIndividual;
+      json.Type = Data.DB.SQLite.FilterType.Person;
       CreateAndExecuteFilter(json, false, Properties.Resources.FilterExclude);
     }
 
     public void ExcludeAll()
     {
       dynamic json = GlobalStaticFiltersFunctions.PrepareJson();
-      json.Type = Data.DB.SQLite.FilterType.All;
+      json.Type = Data.DB.SQLite.FilterType.AllPersons;
       CreateAndExecuteFilter(json, false, Properties.Resources.FilterExcludeAll, clearFilters: true);
     }
 

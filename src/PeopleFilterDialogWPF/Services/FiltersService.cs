@@ -47,7 +47,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
 
             // Every fact type is wrapped as a general filter, so an empty fact table yields an
             // empty list rather than null.
-            return factTypes.Select(x => new FactTypeUIDecorator(x, FilterType.FTGeneral, true)).ToList<IFactTypeUIDecorator>();
+            return factTypes.Select(x => new FactTypeUIDecorator(x, FilterType.AllFields, true)).ToList<IFactTypeUIDecorator>();
         }
 
         /// <summary>
@@ -68,14 +68,14 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
             var list = new List<IFactTypePartModel>();
 
             if (factInfo.HasDate)
-                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.FilterPartDate));
+                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.Date));
             if (factInfo.HasPlace)
-                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.FilterPartPlace));
+                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.Place));
             if (factInfo.HasDescription)
-                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.FilterPartDescription));
+                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.Description));
             // A fact with none of the four flags yields an empty list.
             if (factInfo.HasAnyData)
-                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.FilterPartMisc));
+                list.Add(StorageOperations.GetFilterPartModel(FilterFactTypeInfo.AnyData));
 
             return list;
         }
@@ -96,11 +96,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
                     // ascending id order.
                     return new List<FactTypeUIDecorator>
                                  {
-                                     new FactTypeUIDecorator(GetFactById(1), FilterType.FTCombined, true),
-                                     new FactTypeUIDecorator(GetFactById(48), FilterType.FTCombined, true),
-                                     new FactTypeUIDecorator(GetFactById(2), FilterType.FTCombined, true),
-                                     new FactTypeUIDecorator(GetFactById(4), FilterType.FTCombined, true),
-                                     new FactTypeUIDecorator(GetFactById(3), FilterType.FTCombined, true),
+                                     new FactTypeUIDecorator(GetFactById(1), FilterType.ManyPersons_IsFamily, true),
+                                     new FactTypeUIDecorator(GetFactById(48), FilterType.ManyPersons_IsFamily, true),
+                                     new FactTypeUIDecorator(GetFactById(2), FilterType.ManyPersons_IsFamily, true),
+                                     new FactTypeUIDecorator(GetFactById(4), FilterType.ManyPersons_IsFamily, true),
+                                     new FactTypeUIDecorator(GetFactById(3), FilterType.ManyPersons_IsFamily, true),
                                  }.ToList<IFactTypeUIDecorator>();
                 case FilterGroups.All:
                     return GetAllFacts();
@@ -109,21 +109,21 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
                     // operations lookups, so several entries share criteria.
                     return new List<FactTypeUIDecorator>
                                  {
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AnyFact, FilterType.FTOtherFactDateOrPlace, 2, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllDates, FilterType.FTOtherFactDate, 10, false, true, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllFields,FilterType.FTOtherFactField, 11, false, true, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllPlaces,FilterType.FTOtherFactPlace, 11, false, true, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllDesc, FilterType.FTOtherFactDesc, 11, false, true, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllNote,FilterType.FTOtherFactNote, 12, false, false, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_Media,FilterType.FTOtherFactMedia, 11, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_MediaInfo,FilterType.FTOtherFactMediaDesc, 11, false, false, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_MediaNote,FilterType.FTOtherFactMediaNote, 11, false, false, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceInfo,FilterType.FTOtherFactSourceDesc, 12, false, false, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceNote,FilterType.FTOtherFactSourceNote, 11, false, false, true, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SpouseCount, FilterType.FTOtherSpouceCount, 13, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_ChildRelNature, FilterType.FTOtherUnionRelStatus, 14, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_RelStatus, FilterType.FTOtherChildRelStatus, 15, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_UnionRelNature, FilterType.FTOtherUnionRelStatus, 16, false, false, false, true)
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AnyFact, FilterType.FactType, 2, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllDates, FilterType.AllDates, 10, false, true, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllFields,FilterType.AllReasons, 11, false, true, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllPlaces,FilterType.AllPlaces, 11, false, true, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllDesc, FilterType.AllDescriptions, 11, false, true, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_AllNote,FilterType.AllNotes, 12, false, false, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_Media,FilterType.AllMedia, 11, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_MediaInfo,FilterType.MediaInfo, 11, false, false, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_MediaNote,FilterType.MediaNote, 11, false, false, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceInfo,FilterType.SourceInfo, 12, false, false, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceNote,FilterType.SourceNote, 11, false, false, true, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SpouseCount, FilterType.ManyPersons_SpouseCount, 13, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_ChildRelNature, FilterType.UnionRelNature, 14, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_RelStatus, FilterType.Family_Status, 15, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_UnionRelNature, FilterType.UnionRelNature, 16, false, false, false, true)
                                 }.ToList<IFactTypeUIDecorator>();
             }
             // Any group value not matched above returns null, so callers must check for it.

@@ -77,7 +77,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
             dynamic jsonSettings = GlobalStaticFiltersFunctions.PrepareJson();
 
             jsonSettings.PersonID = selectedID;
-            jsonSettings.Type = FilterType.Ancestors;
+            jsonSettings.Type = FilterType.ManyPerson_Ancestor;
             jsonSettings.IncludeAllParents = this.IncludeAllParents;
             jsonSettings.IncludeAllSpouses = this.IncludeAllSpouses;
             jsonSettings.AncestorsGenerations = this.GenerationAncestors;

@@ -17,31 +17,31 @@ namespace FTM.People.Collection
         {
             switch (criteria)
             {
-                case FilterCriteria.Equal:
+                case FilterCriteria.Filter_Equal:
                     return GlobalStrings.PeopleFilter_Criteria_Equal;
-                case FilterCriteria.NotEqual:
+                case FilterCriteria.Filter_NotEqual:
                     return GlobalStrings.PeopleFilter_Criteria_NotEqual;
-                case FilterCriteria.Before:
+                case FilterCriteria.Filter_Before:
                     return GlobalStrings.PeopleFilter_Criteria_Before;
-                case FilterCriteria.After:
+                case FilterCriteria.Filter_After:
                     return GlobalStrings.PeopleFilter_Criteria_After;
-                case FilterCriteria.Contains:
+                case FilterCriteria.Filter_Contains:
                     return GlobalStrings.PeopleFilter_Criteria_Contains;
-                case FilterCriteria.DoesNotContain:
+                case FilterCriteria.Filter_NotContains:
                     return GlobalStrings.PeopleFilter_Criteria_DoesNotContain;
-                case FilterCriteria.Blank:
+                case FilterCriteria.Filter_Blank:
                     return GlobalStrings.PeopleFilter_Criteria_Blank;
-                case FilterCriteria.NotBlank:
+                case FilterCriteria.Filter_NotBlank:
                     return GlobalStrings.PeopleFilter_Criteria_NotBlank;
-                case FilterCriteria.Exists:
+                case FilterCriteria.Filter_Exists:
                     return GlobalStrings.PeopleFilter_Criteria_Exists;
                 // The member and resource names both keep the spelling DoesNotExists and must
                 // match exactly.
-                case FilterCriteria.DoesNotExists:
+                case FilterCriteria.Filter_NotExists:
                     return GlobalStrings.PeopleFilter_Criteria_DoesNotExists;
-                case FilterCriteria.GreaterThan:
+                case FilterCriteria.Filter_Greater_Than:
                     return GlobalStrings.PeopleFilter_Criteria_GreaterThan;
-                case FilterCriteria.LessThan:
+                case FilterCriteria.Filter_Less_Than:
                     return GlobalStrings.PeopleFilter_Criteria_LessThan;
             }
             // Reached for any value with no case above, including a number cast to FilterCriteria

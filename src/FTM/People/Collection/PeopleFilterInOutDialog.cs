@@ -75,11 +75,11 @@ namespace FTM.People.Collection {
             set {
                 switch (value) {
                     case 1:
-                        { rbtnFacts.Checked = true; _json.Type = (int)FilterType.OtherFactType; break; }
+                        { rbtnFacts.Checked = true; _json.Type = (int)FilterType.AllFields; break; }
                     case 2:
                         { rbtnOther.Checked = true; break; }
                     default:
-                        { rbtnVital.Checked = true; _json.Type = (int)FilterType.OtherVitalType; break; }
+                        { rbtnVital.Checked = true; _json.Type = (int)FilterType.ManyPersons_IsFamily; break; }
                 }
             }
         }
@@ -227,8 +227,8 @@ namespace FTM.People.Collection {
             _json = json;
             try {
                 FilterType filterType = (FilterType)(int)_json.Type;
-                if (filterType == FilterType.OtherFactType) { rbtnFacts.Checked = true; }
-                else if (filterType == FilterType.OtherVitalType) { rbtnVital.Checked = true; }
+                if (filterType == FilterType.AllFields) { rbtnFacts.Checked = true; }
+                else if (filterType == FilterType.ManyPersons_IsFamily) { rbtnVital.Checked = true; }
                 else {
                     rbtnOther.Checked = true;
                     // The position in _filterTypes becomes the combo index, so _filterTypes must
@@ -249,10 +249,10 @@ namespace FTM.People.Collection {
                 // _factTypeInfoList, which the fact-type selection above has just rebuilt, so this
                 // block must run after that one.
                 switch ((FilterFactTypeInfo)(int)_json.FactTypeInfo) {
-                    case FilterFactTypeInfo.FilterFactTypeInfo_Value: _info |= (FactTypeInfo)int.MaxValue;  break;
-                    case FilterFactTypeInfo.FilterFactTypeInfo_Date: _info |= FactTypeInfo.Date; break;
-                    case FilterFactTypeInfo.FilterFactTypeInfo_Place: _info |= FactTypeInfo.Place; break;
-                    case FilterFactTypeInfo.FilterFactTypeInfo_AnyData: _info |= FactTypeInfo.Desc; break;
+                    case FilterFactTypeInfo.AnyData: _info |= (FactTypeInfo)int.MaxValue;  break;
+                    case FilterFactTypeInfo.Date: _info |= FactTypeInfo.Date; break;
+                    case FilterFactTypeInfo.Place: _info |= FactTypeInfo.Place; break;
+                    case FilterFactTypeInfo.Description: _info |= FactTypeInfo.Desc; break;
                 }
                 __FactInfo = _factTypeInfoList.IndexOf(_info);
             } catch { }
@@ -672,10 +672,10 @@ namespace FTM.People.Collection {
                     // the marker would otherwise be saved as Date. The saved codes pair with
                     // SetJson: Any Data is stored as FilterFactTypeInfo_Value and Desc as
                     // FilterFactTypeInfo_AnyData.
-                    if (((int)_info & int.MaxValue) == int.MaxValue) { _json.FactTypeInfo = (int)FilterFactTypeInfo.FilterFactTypeInfo_Value; }
-                    else if (((int)_info & (int)FactTypeInfo.Date) == (int)FactTypeInfo.Date) { _json.FactTypeInfo = (int)FilterFactTypeInfo.FilterFactTypeInfo_Date; }
-                    else if (((int)_info & (int)FactTypeInfo.Place) == (int)FactTypeInfo.Place) { _json.FactTypeInfo = (int)FilterFactTypeInfo.FilterFactTypeInfo_Place; }
-                    else if (((int)_info & (int)FactTypeInfo.Desc) == (int)FactTypeInfo.Desc) { _json.FactTypeInfo = (int)FilterFactTypeInfo.FilterFactTypeInfo_AnyData; }
+                    if (((int)_info & int.MaxValue) == int.MaxValue) { _json.FactTypeInfo = (int)FilterFactTypeInfo.AnyData; }
+                    else if (((int)_info & (int)FactTypeInfo.Date) == (int)FactTypeInfo.Date) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Date; }
+                    else if (((int)_info & (int)FactTypeInfo.Place) == (int)FactTypeInfo.Place) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Place; }
+                    else if (((int)_info & (int)FactTypeInfo.Desc) == (int)FactTypeInfo.Desc) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Description; }
                 }
 
                 _criteria = _filterCriteriaList[cbxFilterCriteria.SelectedIndex];
@@ -693,29 +693,29 @@ namespace FTM.People.Collection {
                 if (_factTypeList == null) {   // Must be an 'Other...'
                     _selectedFactType = cbxFactTypes.SelectedIndex;
                     switch (_selectedFactType) {
-                        case 0: { _json.Type = FilterType.OtherAnyFact; break; }
-                        case 1: { _json.Type = FilterType.OtherAnyDate; break; }
-                        case 2: { _json.Type = FilterType.OtherAnyText; break; }
-                        case 3: { _json.Type = FilterType.OtherAnyPlace; break;  }
-                        case 4: { _json.Type = FilterType.OtherAnyDescription; break; }
-                        case 5: { _json.Type = FilterType.OtherPersonNote; break; }
-                        case 6: { _json.Type = FilterType.OtherMediaPhoto; break; }
-                        case 7: { _json.Type = FilterType.OtherMediaAudio; break;  }
-                        case 8: { _json.Type = FilterType.OtherMediaDocument; break; }
-                        case 9: { _json.Type = FilterType.OtherQuotedSource; break; }
-                        case 10: { _json.Type = FilterType.OtherUnquotedSource; break; }
-                        case 11: { _json.Type = FilterType.OtherNumberOfRelationships; break; }
-                        case 12: { _json.Type = FilterType.OtherChildRelationshipNature; break; }
-                        case 13: { _json.Type = FilterType.OtherUnionRelationshipStatus; break; }
-                        case 14: { _json.Type = FilterType.OtherUnionRelationshipNature; break; }
-                        case 15: { _json.Type = FilterType.OtherStickyNote; break; }
+                        case 0: { _json.Type = FilterType.FactType; break; }
+                        case 1: { _json.Type = FilterType.AllDates; break; }
+                        case 2: { _json.Type = FilterType.AllReasons; break; }
+                        case 3: { _json.Type = FilterType.AllPlaces; break;  }
+                        case 4: { _json.Type = FilterType.AllDescriptions; break; }
+                        case 5: { _json.Type = FilterType.AllNotes; break; }
+                        case 6: { _json.Type = FilterType.AllMedia; break; }
+                        case 7: { _json.Type = FilterType.MediaInfo; break;  }
+                        case 8: { _json.Type = FilterType.MediaNote; break; }
+                        case 9: { _json.Type = FilterType.SourceInfo; break; }
+                        case 10: { _json.Type = FilterType.SourceNote; break; }
+                        case 11: { _json.Type = FilterType.ManyPersons_SpouseCount; break; }
+                        case 12: { _json.Type = FilterType.ChildRelNature; break; }
+                        case 13: { _json.Type = FilterType.Family_Status; break; }
+                        case 14: { _json.Type = FilterType.UnionRelNature; break; }
+                        case 15: { _json.Type = FilterType.StickyNotes; break; }
                         default: throw new Exception();
                     }
                 }
                 else {
                     _selectedFactType = (int)(_type?.ID ?? 0);
                     _json.FactType = (int)_type.ID;
-                    _json.Type = rbtnFacts.Checked ? (int)FilterType.OtherFactType : (int)FilterType.OtherVitalType;
+                    _json.Type = rbtnFacts.Checked ? (int)FilterType.AllFields : (int)FilterType.ManyPersons_IsFamily;
                 }
 
                 _vital = rbtnVital.Checked;
