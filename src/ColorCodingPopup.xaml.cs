@@ -55,9 +55,9 @@ namespace FTM.UI.Common
             var groupSingleColor = _personAncestorsColorSelector.GroupSingleColor;
             // With no preset and no custom colour chosen, there is nothing to apply, so no event
             // is raised.
-            if (_initializing || (groupSingleColor == SingleColors.None && !_personAncestorsColorSelector.IsCheckedCustomColor)) return;
+            if (_initializing || (groupSingleColor == SingleColors.Undefiend && !_personAncestorsColorSelector.IsCheckedCustomColor)) return;
 
-            _personAncestorsColorSelector_GroupColorSelected(groupSingleColor == SingleColors.None ? _personAncestorsColorSelector.CustomColor : ColorCodingUtil.GetSingleColorNullableValue(groupSingleColor));
+            _personAncestorsColorSelector_GroupColorSelected(groupSingleColor == SingleColors.Undefiend ? _personAncestorsColorSelector.CustomColor : ColorCodingUtil.GetSingleColorNullableValue(groupSingleColor));
         }
 
         private void PersonAncestorsQuadCheckBoxOnCheckedOrUnchecked(object sender, RoutedEventArgs routedEventArgs)
