@@ -1,6 +1,5 @@
 using MyFamily.Shared.Interfaces;
 using FTM.Shared;
-using FTM.Shared.Resources;
 using FTM.Shared.ViewModels;
 
 namespace FTM.UI.Common

@@ -14,7 +14,7 @@ namespace FTM.UI.Common
             OwnerHandle = ownerHWnd;
         }
 
-        public IntPtr OwnerHandle { get; protected set; }
+        public IntPtr OwnerHandle { get; set; }
 
         public IntPtr Handle { get; set; }
 
