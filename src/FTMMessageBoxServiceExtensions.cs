@@ -1,13 +1,14 @@
 using System.Diagnostics;
 using System.Windows.Forms;
 using FTM.Shared;
-using FTM.Shared.Extenstions;
 using FTM.Shared.Services;
 using FTM.UI.Common.Helpers;
 using FTM.UI.Common.Services;
-using FTM.UI.CustomMessageBoxes;
+using FTM.UI.Common.CustomMessageBoxes;
 using FTM.Shared.Helpers;
 using FTM.UI.Common.Properties;
+using Settings = FTM.Shared.Settings;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common
 {

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Windows;
-using WebServiceProxies;
 using FTM.Shared;
 using FTM.Shared.Controls;
 using FTM.Shared.Services;
