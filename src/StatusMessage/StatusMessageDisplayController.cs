@@ -103,8 +103,8 @@ namespace FTM.UI.Common.StatusMessage
         private static bool IsSuppressed(FtmStatusMessage message)
         {
             return (message.StatusType == FtmStatusType.Warning && !Shared.Settings.Default.DisplayImprobableDataWarnings)
-                   || (message.StatusType == FtmStatusType.FtmTrial && !Shared.Settings.Default.DisplayNonCriticalWarnings)
-                   || (message.StatusType == FtmStatusType.Message && !Shared.Settings.Default.DisplayInformationalStatus);
+                   || (message.StatusType == FtmStatusType.Error && !Shared.Settings.Default.DisplayNonCriticalWarnings)
+                   || (message.StatusType == FtmStatusType.Info && !Shared.Settings.Default.DisplayInformationalStatus);
         }
 
         public IStatusMessageCloseController StatusMessageCloseController

@@ -158,7 +158,7 @@ namespace FTM.UI.Common.TreeVault
                 GlobalStrings.CannotUploadToTreeVault,
                 GlobalStrings.UploadToTreeVaultFailedMessage,
                 MessageBoxService.Image.Warning,
-                buttons, defaultButtonInfo: assistanceButtonInfo, ownerWindow: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle).ShowDialog();
+                buttons, defaultButton: assistanceButtonInfo, ownerHandle: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle).ShowDialog();
             return false;
         }
 
@@ -218,7 +218,7 @@ namespace FTM.UI.Common.TreeVault
                 GlobalStrings.CannotUploadToTreeVault, 
                 GlobalStrings.UploadToTreeVaultFailedMessage,
                 MessageBoxService.Image.Warning,
-                buttons, defaultButtonInfo: assistanceButtonInfo, ownerWindow: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle).ShowDialog();
+                buttons, defaultButton: assistanceButtonInfo, ownerHandle: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle).ShowDialog();
         }
 
         public static IMessageBox GetLockedByNokDialog(IFTMMessageBoxService messageBoxService)

@@ -23,6 +23,7 @@ namespace FTM.Data.NextDB
 		bool FilePrivitized { get; set; }
 		int YourselfPerson { get; set; }
 		int LastVisitedWS { get; set; }
+		string LastUsedPeopleSubWorkspace { get; set; }
 		int MacroCommandMaxCount { get; }
 		void ChangeMacroCommandMaxCount(int count);
 	}
@@ -100,6 +101,7 @@ namespace FTM.Data.NextDB
 		public bool FilePrivitized { get => GetInt("FilePrivitized") == 1; set => Set("FilePrivitized", value ? "1" : "0"); }
 		public int YourselfPerson { get => GetInt("YourselfPerson") ?? 0; set => Set("YourselfPerson", value.ToString()); }
 		public int LastVisitedWS { get => GetInt("LastVisitedWS") ?? 0; set => Set("LastVisitedWS", value.ToString()); }
+		public string LastUsedPeopleSubWorkspace { get => Get("LastUsedPeopleSubWorkspace"); set => Set("LastUsedPeopleSubWorkspace", value); }
 		public int MacroCommandMaxCount => GetInt("MacroCommandMaxCount") ?? 1000;
 		public void ChangeMacroCommandMaxCount(int count) => Set("MacroCommandMaxCount", count.ToString());
 	}

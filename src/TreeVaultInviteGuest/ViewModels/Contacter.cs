@@ -164,13 +164,13 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                                 GlobalStrings.WindowTitleBlank,
                                 GlobalStrings.GoogleContactAccessProblemTitle,
                                 GlobalStrings.GoogleContactAccessProblemDesc,
-                                ftmIcon: MessageBoxService.Image.Warning,
-                                buttonInfos: new MessageBoxService.ButtonInfo[]
+                                image: MessageBoxService.Image.Warning,
+                                leftToRightButtons: new MessageBoxService.ButtonInfo[]
                                 {
                                     okButton,
                                 },
                                 defaultButton: okButton,
-                                ownerWindowHandle: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle);
+                                ownerHandle: System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle);
 
                             try
                             {
@@ -358,15 +358,15 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                                 GlobalStrings.WindowsPeople,
                                 GlobalStrings.AllowAccessToPeopleContacts,
                                 GlobalStrings.AllowAccessToPeopleContactsDetailed,
-                                ftmIcon: MessageBoxService.Image.PrivacyIcon,
-                                buttonInfos: new MessageBoxService.ButtonInfo[]
+                                image: MessageBoxService.Image.PrivacyIcon,
+                                leftToRightButtons: new MessageBoxService.ButtonInfo[]
                                 {
                                     MessageBoxPredefinedButtonInfoFactory.CreateOpenUriButton(GlobalStrings.LearnMoreLargeEllipsis, LocationProvider.Current.LearnMoreConnectNoContactsURL),
                                     MessageBoxButtonFactory.CreateClosingFirstButton(GlobalStrings.OpenSettings),
                                     MessageBoxPredefinedButtonInfoFactory.CreateCancel()
                                 },
                                 defaultButton: MessageBoxButtonFactory.CreateClosingFirstButton(GlobalStrings.OpenSettings),
-                                ownerWindowHandle: FTMApplicationContext.Instance.MainForm.Handle);
+                                ownerHandle: FTMApplicationContext.Instance.MainForm.Handle);
                         // A result of 1 opens the contacts privacy page in Settings. Other results
                         // just close the box.
                         if (messageBox.ShowDialog() == 1)
