@@ -16,7 +16,7 @@ namespace FTM.Host
 	/// The host's main window: it creates the root work item, registers the services the library
 	/// asks for, gives it the workspaces it names, loads the module and runs each job from a menu.
 	/// </summary>
-	public class MainForm : Form
+	public partial class MainForm : Form
 	{
 		private readonly ToolStripStatusLabel _status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
 		private readonly MenuStrip _menu = new MenuStrip();
@@ -29,6 +29,7 @@ namespace FTM.Host
 
 			RootWorkItem = new WorkItem();
 			RootWorkItem.Services.AddNew<WorkItemActivationService, IWorkItemActivationService>();
+			AddMessages();
 
 			// The workspaces the library shows its views in, by the names it uses (the zones are
 			// FTM.UI.Common.Constants.ZoneNames).
@@ -73,6 +74,7 @@ namespace FTM.Host
 				RootWorkItem.Commands["CategoyEditCategories"].Execute();
 				ReportStatus("Categories: " + string.Join(", ", (RootWorkItem.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
 			});
+			AddMessageJobs(jobs);
 			ReportStatus("Ready");
 		}
 
@@ -108,6 +110,7 @@ namespace FTM.Host
 			RootWorkItem.EventTopics["FtmDatabaseOpened"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
 			Text = Path.GetFileNameWithoutExtension(tree.FileName) + " - Family tree";
 			ReportStatus("Opened " + tree.FileName);
+			OnTreeOpened(tree);
 		}
 
 		/// <summary>Tells the library the tree is closing, then unregisters and closes it.</summary>
@@ -119,6 +122,7 @@ namespace FTM.Host
 			RootWorkItem.EventTopics["FtmDatabaseClosing"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
 			RootWorkItem.State["SelectedPerson"] = null;
 			RootWorkItem.Services.Remove<IDataService>();
+			RootWorkItem.Services.Remove<FTM.Data.NextDB.IFtmDatabaseNext>();
 			(tree as IDisposable)?.Dispose();
 			Text = "Family tree";
 		}
