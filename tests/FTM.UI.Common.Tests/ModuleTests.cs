@@ -18,7 +18,7 @@ namespace FTM.UI.Common.Tests
 				DeckWorkspace main = (DeckWorkspace)host.RootWorkItem.Workspaces["MainWorkspace"];
 				Assert.Contains(HiddenBrowserView.Instance, main.Controls.Cast<System.Windows.Forms.Control>());
 				Assert.False(HiddenBrowserView.Instance.Visible);
-				host.RootWorkItem.Commands["CategoyEditCategories"].Execute();
+				CategoryEditorTests.RunCommand(host, view => ((System.Windows.Forms.Form)view.Parent).Close());
 				Assert.True(host.RootWorkItem.State.Contains("SelectedCategories"));
 			}
 		}

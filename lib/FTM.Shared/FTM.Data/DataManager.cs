@@ -11,7 +11,7 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Data
 {
 	/// <summary>The open tree file: the data service the host registers.</summary>
-	public class DataManager : IDataService, IDisposable
+	public class DataManager : IDataService, ICategoryContainer, IDisposable
 	{
 		private readonly TreeDb _db;
 		private PersonID _currentPerson;
@@ -313,6 +313,28 @@ namespace FTM.Data
 		}
 
 		#endregion
+
+		/// <summary>The tree's categories of a kind, one a line in the setting "Categories.&lt;kind&gt;".</summary>
+		public ICollection<string> GetCategories(string categoryType) => new TreeCategories(NextDB.DbSettingsManager, "Categories." + categoryType);
+
+		private class TreeCategories : System.Collections.ObjectModel.Collection<string>
+		{
+			private readonly IDbSettingsManager _settings;
+			private readonly string _name;
+
+			public TreeCategories(IDbSettingsManager settings, string name)
+				: base((settings.Get(name) ?? "").Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList())
+			{
+				_settings = settings;
+				_name = name;
+			}
+
+			private void Save() => _settings.Set(_name, string.Join("\n", this));
+			protected override void InsertItem(int index, string item) { base.InsertItem(index, item); Save(); }
+			protected override void SetItem(int index, string item) { base.SetItem(index, item); Save(); }
+			protected override void RemoveItem(int index) { base.RemoveItem(index); Save(); }
+			protected override void ClearItems() { base.ClearItems(); Save(); }
+		}
 
 		public void Dispose()
 		{

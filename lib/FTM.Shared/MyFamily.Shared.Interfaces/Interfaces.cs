@@ -152,6 +152,13 @@ namespace MyFamily.Shared.Interfaces
 		ITaskCollection Tasks { get; }
 	}
 
+	/// <summary>The tree's categories of one kind (the category editor's CategoryType).</summary>
+	public interface ICategoryContainer
+	{
+		/// <summary>The categories of the kind; adding or removing one stores it.</summary>
+		ICollection<string> GetCategories(string categoryType);
+	}
+
 	public interface IWebLinkCollection : IEnumerable<IWebLink>
 	{
 		int Count { get; }
