@@ -29,6 +29,12 @@ namespace FTM.Shared
 			OpenWithDefaultHandler(url);
 		}
 
+		/// <summary>The program's folder of user settings (the browsers keep their data in it).</summary>
+		public static string GetAppUserSettingsRootPath()
+		{
+			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FTM");
+		}
+
 		public static string FileNameWithoutExtension(string fileName)
 		{
 			return Path.GetFileNameWithoutExtension(fileName);
