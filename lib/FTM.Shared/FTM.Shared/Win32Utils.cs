@@ -56,4 +56,20 @@ namespace FTM.Shared
 			return form != null ? form.Handle : IntPtr.Zero;
 		}
 	}
+
+	public static class Win32
+	{
+		[DllImport("user32.dll", CharSet = CharSet.Auto, EntryPoint = "FindWindowEx")]
+		private static extern IntPtr NativeFindWindowEx(IntPtr parent, IntPtr childAfter, string className, string windowName);
+
+		/// <summary>The child window of the given class after childAfter; IntPtr.Zero when none, and off Windows, where windows have no classes.</summary>
+		public static IntPtr FindWindowEx(IntPtr parent, IntPtr childAfter, string className, string windowName)
+		{
+			if (Environment.OSVersion.Platform != PlatformID.Win32NT)
+			{
+				return IntPtr.Zero;
+			}
+			return NativeFindWindowEx(parent, childAfter, className, windowName);
+		}
+	}
 }
