@@ -8,6 +8,7 @@ using FTM.Shared.Controls;
 using MyFamily.Shared.Interfaces;
 using MyFamily.Shared;
 using FTM.UI.Common.Properties;
+using Settings = FTM.Shared.Settings;
 using FTM.Shared.Controls.Hints;
 
 namespace FTM.UI.Common
