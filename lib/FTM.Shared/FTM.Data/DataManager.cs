@@ -56,6 +56,8 @@ namespace FTM.Data
 		public ICitationManager Citations { get; }
 		public IMediaCollection Media { get; }
 		public IFtmDatabaseNext NextDB { get; }
+		/// <summary>The settings kept in the tree file.</summary>
+		public IDbSettingsManager Settings => NextDB.DbSettingsManager;
 		/// <summary>The sticky notes of this tree.</summary>
 		public StickyNoteManager StickyNoteManager { get; } = new StickyNoteManager();
 		/// <summary>The commands of this tree; the host registers it as a service.</summary>
