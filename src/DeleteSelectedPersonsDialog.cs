@@ -72,7 +72,7 @@ namespace FTM.UI.Common {
         /// Adds a filter item whose query returns just this one person ID, so the filter dialog
         /// starts with each given person selected.
         /// </summary>
-        private void AddFilterForPersonID(PeopleCollectionListView.ChangedFilterItem filter, PersonID iD) {
+        private void AddFilterForPersonID(FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem filter, PersonID iD) {
             filter.AddItem(new FTM.UI.Common.PeopleCollection.DynamicFilterItemVM(
               this.dataService,
               -1,
@@ -94,7 +94,7 @@ namespace FTM.UI.Common {
             // The filter dialog is registered in the work item. OnClosed removes and disposes it.
             PeopleFilterDialog pfd = this.workItem.Items.AddNew<PeopleFilterDialog>();
             List<int> selectedItemIds = new List<int>();
-            PeopleCollectionListView.ChangedFilterItem viewModel = new PeopleCollectionListView.ChangedFilterItem("Untitled", new List<int>(), 0);
+            FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem viewModel = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem("Untitled", new List<int>(), 0);
 
             if (initialPersons != null) {
                 foreach (IPerson person in initialPersons) {

@@ -48,7 +48,7 @@ namespace FTM.UI.Common
         private FindPersonManager _findPersonManager;
         private const int collapsedHeight = 440;
         private const int expandedHeight = 627;
-        private PeopleCollectionListView.ChangedFilterItem _viewModel;
+        private FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem _viewModel;
         /// <summary>
         /// Cache key for the blank row. It shares the cache with person IDs, so it must never equal
         /// a person ID cast to int.
@@ -99,7 +99,7 @@ namespace FTM.UI.Common
             btnFindNext.Enabled = btnFindPrev.Enabled = false;
         }
 
-        public PeopleCollectionListView.ChangedFilterItem ViewModel
+        public FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem ViewModel
         {
             get { return _viewModel; }
             set

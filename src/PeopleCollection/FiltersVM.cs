@@ -5,13 +5,9 @@ using System.Windows;
 using FTM.Shared;
 using FTM.Shared.ViewModels;
 using MyFamily.Shared;
-using MyFamily.Services.Contracts;
-using MyFamily.Shared.DataTypes;
 using System.Collections.Specialized;
 using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Messaging;
 using FTM.Shared.Services;
-using FTM.Services.Contracts;
 using FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView;
 using System.Diagnostics;
 using FTM.Shared.Helpers;
@@ -152,7 +148,7 @@ namespace FTM.UI.Common.PeopleCollection
                     // is current before the display switches to it.
                     RefreshAndUpdateCurrentDynamicFilter();
                 }
-                Presenter.SetListType(_applyFilter ? PersonListDisplayType.FilteredList : PersonListDisplayType.All, false);
+                Presenter.SetListType(_applyFilter ? PersonListDisplayType.Filter : PersonListDisplayType.Index, false);
                 RaisePropertyChanged("ApplyFilter");
                 SaveCommand.RaiseCanExecuteChanged();
             }
@@ -218,7 +214,7 @@ namespace FTM.UI.Common.PeopleCollection
                 currentFilter = _presenter?.Filter?.FilterGroupId == -1 ? _presenter.Filter : null;
                 if (currentFilter == null)
                 {
-                    currentFilter = new PeopleCollectionListView.ChangedFilterItem(Properties.Resources.DefaultSavedListTitle, new List <int>(), 0);
+                    currentFilter = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem(Properties.Resources.DefaultSavedListTitle, new List <int>(), 0);
                 }
             }
             
@@ -249,7 +245,7 @@ namespace FTM.UI.Common.PeopleCollection
 
         private void CreateNewFilter(bool needSave = false)
         {
-            FilterItem newFilter = new PeopleCollectionListView.ChangedFilterItem(Properties.Resources.DefaultSavedListTitle, new List<int>(), 0);
+            FilterItem newFilter = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem(Properties.Resources.DefaultSavedListTitle, new List<int>(), 0);
 
             bool haveFilter, wasCancelled;
             var isSaved = false;
@@ -371,7 +367,7 @@ namespace FTM.UI.Common.PeopleCollection
                 // The dialog edits a copy with a suggested title that is unique among the existing
                 // real-data filter titles, so cancelling leaves the presenter's filter untouched.
                 var filterToSaveCopy = new FilterItem(filterToSave, 
-                    SavedListsVM.GetSuggestedTitleForNewFilter(suggestedName, titlesCollection: from ff in _savedListsVm.RealDataFilter select ff.FilterTitle));
+                    SavedListsVM.GetSuggestedTitleForNewFilter(suggestedName, existingTitles: from ff in _savedListsVm.RealDataFilter select ff.FilterTitle));
 
                 var filterSaveDialogViewModel = new FilterSaveEditDialogVM(_dataManager, filterToSaveCopy, (IPeopleFilterSupport)_presenter,
                     () =>

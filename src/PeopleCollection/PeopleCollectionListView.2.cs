@@ -1,53 +1,9 @@
-using FTM.UI.Common.GestureMode;
-using FTM.UI.Common.UI;
 using System;
-using System.Collections;
-using System.Collections.Concurrent;
 using System.Collections.Generic;
-using System.Linq;
 using System.Threading.Tasks;
-using System.Windows;
-using System.Windows.Forms;
-using DevExpress.Data;
-using DevExpress.Utils;
-using DevExpress.Utils.Menu;
-using DevExpress.XtraBars;
-using DevExpress.XtraEditors;
-using DevExpress.XtraGrid;
-using DevExpress.XtraGrid.Columns;
-using DevExpress.XtraGrid.Localization;
-using DevExpress.XtraGrid.Views.Base.ViewInfo;
-using DevExpress.XtraGrid.Views.Grid;
-using FamilyInfo = FTM.Data.DB.FamilyInfo;
-using FTM.Data.DB;
-using FTM.Data.DB.Utils;
-using FTM.Randomizer;
 using FTM.Shared;
-using FTM.Shared.Controls;
-using FTM.Shared.Dispatcher;
-using FTM.Shared.Helpers;
-using FTM.Shared.Synchronization;
-using FTM.Shared.Utils;
-using FTM.UI.Common.ColorCoding;
-using FTM.UI.Common.CustomMessageBoxes;
-using FTM.UI.Common.Helpers;
-using FTM.UI.Common.PeopleCollection.Storage;
-using FTM.UI.Common.PeopleCollection.ViewModels;
-using FTM.UI.Common.PeopleCollection.Views;
-using FTM.UI.Common.Properties;
-using FTM.UI.Common.Services;
-using FTMWorkspace.Plugins.Common;
 using Microsoft.Practices.CompositeUI;
-using MyFamily.Shared;
-using MyFamily.Shared.DB;
 using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.UI;
-using MyFamily.Shared.Utils;
-using FTM.Data.DB.SQLite2;
-using PersonInfo = FTM.Data.DB.PersonInfo;
-using FTM.Data.DB.SQLite.FilterManager;
-using FTM.Data.DB.SQLite.FilterManager.Filter;
-using FTM.UI.Common.PeopleFilterDialogWPF.Views;
 
 namespace FTM.UI.Common.PeopleCollection
 {
@@ -66,7 +22,7 @@ namespace FTM.UI.Common.PeopleCollection
         /// <summary>
         /// Returns the ids of the people that pass the filter, starting from sourceFilter.
         /// </summary>
-        List<int> ShowPeopleFilterDialog(List<int> sourceFilter, PeopleCollectionListView.ChangedFilterItem filter,
+        List<int> ShowPeopleFilterDialog(List<int> sourceFilter, Views.PeopleCollectionListView.ChangedFilterItem filter,
             out bool cancelled, bool forceSetSaveButton = false);
 
         WorkItem WorkItem { get; }

@@ -129,9 +129,9 @@ namespace FTM.UI.Common.PeopleCollection
 			colHints.Text = GlobalStrings.Hints;
 			colFSID.TextAlign = HorizontalAlignment.Left;
 
-			colColor.Tag = ColumnType.ColorCoding;
-			colName.Tag = ColumnType.PersonName;
-			colDate.Tag = ColumnType.IndexedData;
+			colColor.Tag = ColumnType.Color;
+			colName.Tag = ColumnType.Name;
+			colDate.Tag = ColumnType.Date;
 			colHints.Tag = ColumnType.Hints;
 			colFSID.Tag = ColumnType.FSID;
 			InitializeToolStripMenu();
@@ -501,7 +501,7 @@ namespace FTM.UI.Common.PeopleCollection
 
 			var connectionManager = _presenter?.WorkItem?.RootWorkItem?.Services?.Get<IConnectionManager>();
 			if (connectionManager != null)
-				lstPeople.IsNetworkOnline = connectionManager.ConnectionState == ConnectionState.Online;
+				lstPeople.IsNetworkOnline = connectionManager.ConnectionState == ConnectionState.Connected;
 
 			lstPeople.VirtualListSize = (_presenter?.CountItems ?? 0) + _headers.Count;
 
@@ -2362,7 +2362,7 @@ namespace FTM.UI.Common.PeopleCollection
 
 		private System.Windows.Forms.Label label1;
 		private System.Windows.Forms.Label label2;
-		private FTM.UI.Common.PeopleCollection.PersonListView lstPeople;
+		private FTM.UI.Common.PersonListView lstPeople;
 		private System.Windows.Forms.ComboBox cbxSort;
 		private System.Windows.Forms.ColumnHeader colName;
 		private System.Windows.Forms.Button btnFindNext;
@@ -2485,7 +2485,7 @@ namespace FTM.UI.Common.PeopleCollection
 			this.toolStripMenuItem5 = new System.Windows.Forms.ToolStripSeparator();
 			this.tsbYearOnly = new System.Windows.Forms.ToolStripMenuItem();
 			this.bigImgPeopleCollectionListView = new System.Windows.Forms.ImageList(this.components);
-			this.lstPeople = new FTM.UI.Common.PeopleCollection.PersonListView();
+			this.lstPeople = new FTM.UI.Common.PersonListView();
 			this.colName = new System.Windows.Forms.ColumnHeader();
 			this.colColor = new System.Windows.Forms.ColumnHeader();
 			this.colHints = new System.Windows.Forms.ColumnHeader();

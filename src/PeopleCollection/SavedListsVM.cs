@@ -284,13 +284,13 @@ namespace FTM.UI.Common.PeopleCollection
             Filters.Clear();
         }
 
-        private bool ShowSaveEditDialog(PeopleCollectionListView.FilterSaveEditDialogVM dialogViewModel)
+        private bool ShowSaveEditDialog(FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.FilterSaveEditDialogVM dialogViewModel)
         {
             Window savedEditDialog;
             if (dialogViewModel.DisplayEditView)
-                savedEditDialog = new PeopleCollectionListView.FilterEditDialog();
+                savedEditDialog = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.FilterEditDialog();
             else
-                savedEditDialog = new PeopleCollectionListView.FilterSaveDialog();
+                savedEditDialog = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.FilterSaveDialog();
 
             savedEditDialog.DataContext = dialogViewModel;
 
@@ -379,7 +379,7 @@ namespace FTM.UI.Common.PeopleCollection
 
             try
             {
-                var vm = new PeopleCollectionListView.FilterSaveEditDialogVM(_dataManager, RealDataFilter, _peopleFilterSupport, () => new FilterItem());
+                var vm = new FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.FilterSaveEditDialogVM(_dataManager, RealDataFilter, _peopleFilterSupport, () => new FilterItem());
 
                 if (ShowSaveEditDialog(vm))
                 {
@@ -447,7 +447,7 @@ namespace FTM.UI.Common.PeopleCollection
         /// that is both changed and deleted appears once in the scope, because Union drops
         /// duplicates.
         /// </summary>
-        private void SaveChanges(ICollection<PeopleCollectionListView.ChangedFilterItem> changedItems, ICollection<PeopleCollectionListView.ChangedFilterItem> deletedItems)
+        private void SaveChanges(ICollection<FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem> changedItems, ICollection<FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem> deletedItems)
         {
             //NOTE: the selecting by Union() will eliminate duplicates (modified and deleted items)
 

@@ -10,12 +10,12 @@ namespace FTM.UI.Common.PeopleCollection
         /// Filter is fixed at construction; the handler reports back through IsCancel and
         /// ResultFilteredList.
         /// </summary>
-        public ShowPeopleFilterDialogEventArgs(PeopleCollectionListView.ChangedFilterItem filter)
+        public ShowPeopleFilterDialogEventArgs(FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem filter)
         {
             Filter = filter;
         }
 
-        public PeopleCollectionListView.ChangedFilterItem Filter { get; }
+        public FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView.ChangedFilterItem Filter { get; }
         public bool IsCancel { get; set; }
         /// <summary>
         /// Stays null unless a handler assigns it.
