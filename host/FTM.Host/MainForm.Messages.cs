@@ -49,6 +49,9 @@ namespace FTM.Host
 			_statusPanel = new StatusMessagePanel { Visible = false, Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right };
 			_statusPanel.SetBounds(0, _menu.Bottom, ClientSize.Width, _statusPanel.Height);
 			Controls.Add(_statusPanel);
+			// The banner's queue works on its own thread and marshals to the panel's thread: the
+			// hidden panel's window is made here, on the UI thread.
+			IntPtr handle = _statusPanel.Handle;
 		}
 
 		private void AddMessageJobs(ToolStripMenuItem jobs)

@@ -28,6 +28,8 @@ namespace FTM.UI.Common.Tests
 		[Fact]
 		public void SplashShowsStatusLinesInOrderAndClosesOnlyAfterAllowToClose()
 		{
+			// The splash's worker reports to the context it starts on: this thread's, pumped below.
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			using (SplashForm splash = new SplashForm())
 			{
 				splash.Show();
