@@ -11,7 +11,7 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Data
 {
 	/// <summary>The open tree file: the data service the host registers.</summary>
-	public class DataManager : IDataService, IDisposable
+	public class DataManager : IDataService, IKinshipManager, IDisposable
 	{
 		private readonly TreeDb _db;
 		private PersonID _currentPerson;
@@ -29,6 +29,7 @@ namespace FTM.Data
 			Citations = new CitationManager(this);
 			Media = new MediaCollection(this);
 			NextDB = new FtmDatabaseNext(this);
+			Kinship = new KinshipManager(this);
 			CommandManager = new CommandManager(this);
 			CommandManager.Current = CommandManager;
 		}
@@ -67,6 +68,15 @@ namespace FTM.Data
 			get => (int)(NextDB.DbSettingsManager.GetInt("HomePerson") ?? 0);
 			set => NextDB.DbSettingsManager.Set("HomePerson", ((int)value).ToString());
 		}
+
+		/// <summary>The person of the tree who is the user ("yourself"); None when not set.</summary>
+		public PersonID YourselfPerson => NextDB.DbSettingsManager.YourselfPerson;
+
+		/// <summary>How two people of the tree are related.</summary>
+		public KinshipManager Kinship { get; }
+
+		public IKinship CalculateKinship(PersonID from, PersonID to) => Kinship.CalculateKinship(from, to);
+		public bool IsAncestor(IKinship kinship) => Kinship.IsAncestor(kinship);
 
 		public PersonID CurrentPerson => _currentPerson.IsValid ? _currentPerson : HomePerson;
 
