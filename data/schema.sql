@@ -17,6 +17,8 @@ CREATE TABLE Task (ID INTEGER PRIMARY KEY, OwnerType INTEGER NOT NULL, OwnerID I
 CREATE TABLE WebLink (ID INTEGER PRIMARY KEY, OwnerType INTEGER NOT NULL, OwnerID INTEGER NOT NULL, Name TEXT, URL TEXT);
 CREATE TABLE Repository (ID INTEGER PRIMARY KEY, Name TEXT, Address TEXT, Phone TEXT, Email TEXT);
 CREATE TABLE Setting (Name TEXT PRIMARY KEY, Value TEXT);
+-- The records the user visited (the history list): RecordID is the person's (media's, ...) ID, Type a HistoryEntryType.
+CREATE TABLE History (ID INTEGER PRIMARY KEY, RecordID INTEGER NOT NULL, Type INTEGER NOT NULL, Name TEXT, Description TEXT, Time TEXT NOT NULL);
 -- Saved lists: a filter and its items. Each item's Sql selects person IDs (a column named ID); IsInclude 1 adds them, 0 takes them away, in OrderNum order.
 CREATE TABLE DynamicFilter (ID INTEGER PRIMARY KEY, Name TEXT NOT NULL, Type INTEGER NOT NULL DEFAULT 0, DynamicType INTEGER NOT NULL DEFAULT 0, Color INTEGER, IsFrozen INTEGER NOT NULL DEFAULT 0, ResultSetIsReady INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE DynamicFilterItem (ID INTEGER PRIMARY KEY, FilterID INTEGER NOT NULL, Json TEXT, Sql TEXT, OperationID INTEGER NOT NULL DEFAULT 0, IncludeID INTEGER NOT NULL DEFAULT 0, IsInclude INTEGER NOT NULL DEFAULT 1, OrderNum INTEGER NOT NULL DEFAULT 0, Parent INTEGER NOT NULL DEFAULT 0, InvalidatingTables INTEGER NOT NULL DEFAULT 0);

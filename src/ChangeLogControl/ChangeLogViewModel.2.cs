@@ -509,11 +509,11 @@ namespace FTM.UI.Common.ChangeLogControl
 				if(_historyRecordsSelectedItem == GlobalStrings.AllRecords)
 					history = LoadHistoryListFromChangeLog();
 				else if(_historyRecordsSelectedItem == GlobalStrings.Person)
-					history = LoadHistoryListFromChangeLog(HistoryEntryType.PersonHistoryEntry);
+					history = LoadHistoryListFromChangeLog(HistoryEntryType.Person);
 				else if(_historyRecordsSelectedItem == GlobalStrings.Media)
-					history = LoadHistoryListFromChangeLog(HistoryEntryType.MediaHistoryEntry);
+					history = LoadHistoryListFromChangeLog(HistoryEntryType.Media);
 				else if(_historyRecordsSelectedItem == GlobalStrings.Source)
-					history = LoadHistoryListFromChangeLog(HistoryEntryType.SourceHistoryEntry);
+					history = LoadHistoryListFromChangeLog(HistoryEntryType.Citation);
 
 				// Null when the selected record filter matches none of the four choices.
 				if(history == null)
@@ -589,18 +589,18 @@ namespace FTM.UI.Common.ChangeLogControl
 					case CommandOwner.Individual:
 					case CommandOwner.Place:
 					case CommandOwner.Relationship:
-						return HistoryEntryType.PersonHistoryEntry;
+						return HistoryEntryType.Person;
 					case CommandOwner.Source:
 					case CommandOwner.Repository:
 					case CommandOwner.Citation:
-						return HistoryEntryType.SourceHistoryEntry;
+						return HistoryEntryType.Citation;
 
 					case CommandOwner.Media:
-						return HistoryEntryType.MediaHistoryEntry;
+						return HistoryEntryType.Media;
 				}
 
 
-			return HistoryEntryType.AllChangesHistoryEntry;
+			return HistoryEntryType.Other;
 		}
 
 		public void Refresh(bool clearOnly)

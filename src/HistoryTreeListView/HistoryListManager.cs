@@ -73,7 +73,7 @@ namespace FTM.UI.Common.HistoryTreeListView
                 InitHistoryList();
 
             // Returns the cached list itself, so callers see later additions and removals.
-            if (type == HistoryEntryType.ShowHistory)
+            if (type == HistoryEntryType.Workarea)
                 return _historyEntries;
 
             // GroupBy keeps first-appearance order, and First takes the earliest entry per id.

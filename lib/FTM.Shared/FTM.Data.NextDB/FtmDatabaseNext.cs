@@ -1,7 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
+using FTM.Shared;
+using FTM.Shared.Commands;
 using FTM.Data.DB;
+using FTM.Data.NextDB.Managers;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data.NextDB
@@ -12,6 +16,10 @@ namespace FTM.Data.NextDB
 		IDbChangeLogManager DbChangeLogManager { get; }
 		IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
+		void SuspendUpdateOperations();
+		void ResumeUpdateOperations();
+		bool UpdateOperationsSuspended { get; }
 	}
 
 	/// <summary>The tree's own settings, kept in its Setting table.</summary>
@@ -25,27 +33,6 @@ namespace FTM.Data.NextDB
 		int LastVisitedWS { get; set; }
 		int MacroCommandMaxCount { get; }
 		void ChangeMacroCommandMaxCount(int count);
-	}
-
-	/// <summary>One entry of the change log.</summary>
-	public class MacroCommand
-	{
-		public long ID { get; set; }
-		public DateTime Date { get; set; }
-		public string Description { get; set; }
-		public int OwnerType { get; set; }
-		public long OwnerID { get; set; }
-		public int OperationType { get; set; }
-		public bool Hidden { get; set; }
-	}
-
-	public interface IDbChangeLogManager
-	{
-		int MacroCommandCount { get; }
-		IList<MacroCommand> ReadMacroCommandsWithoutCommands();
-		void HideMacroCommandById(long id);
-		Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId);
-		void ReduceChangeLogSize(int maxCount);
 	}
 
 	public interface IDbDynamicFilter : IPersonGroupInfo
@@ -76,7 +63,7 @@ namespace FTM.Data.NextDB
 		public FtmDatabaseNext(DataManager dm)
 		{
 			DbSettingsManager = new DbSettingsManager(dm.Db);
-			DbChangeLogManager = new DbChangeLogManager(dm.Db);
+			DbChangeLogManager = new DbChangeLogManager(dm.Db, this);
 			DbDynamicFilterManager = new DbDynamicFilterManager(dm);
 			DbDynamicFilterItemManager = new DbDynamicFilterItemManager(dm.Db);
 			DbPlaceManager = new DbPlaceManager(dm.Db);
@@ -87,6 +74,11 @@ namespace FTM.Data.NextDB
 		public IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		public IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
 		public IDbPlaceManager DbPlaceManager { get; }
+
+		private int _updatesSuspended;
+		public void SuspendUpdateOperations() => _updatesSuspended++;
+		public void ResumeUpdateOperations() => _updatesSuspended--;
+		public bool UpdateOperationsSuspended => _updatesSuspended > 0;
 	}
 
 	public class DbSettingsManager : IDbSettingsManager
@@ -104,39 +96,6 @@ namespace FTM.Data.NextDB
 		public int LastVisitedWS { get => GetInt("LastVisitedWS") ?? 0; set => Set("LastVisitedWS", value.ToString()); }
 		public int MacroCommandMaxCount => GetInt("MacroCommandMaxCount") ?? 1000;
 		public void ChangeMacroCommandMaxCount(int count) => Set("MacroCommandMaxCount", count.ToString());
-	}
-
-	public class DbChangeLogManager : IDbChangeLogManager
-	{
-		private readonly TreeDb _db;
-
-		public DbChangeLogManager(TreeDb db) { _db = db; }
-
-		public int MacroCommandCount => Convert.ToInt32(_db.Scalar("SELECT COUNT(*) FROM MacroCommand"));
-
-		/// <summary>The entries, newest first.</summary>
-		public IList<MacroCommand> ReadMacroCommandsWithoutCommands()
-			=> _db.Query("SELECT * FROM MacroCommand ORDER BY ID DESC").Select(r => new MacroCommand
-			{
-				ID = Row.L(r, "ID"),
-				Date = DateTime.Parse(Row.S(r, "Date")),
-				Description = Row.S(r, "Description"),
-				OwnerType = (int)Row.L(r, "OwnerType"),
-				OwnerID = Row.L(r, "OwnerID"),
-				OperationType = (int)Row.L(r, "OperationType"),
-				Hidden = Row.L(r, "Hidden") != 0
-			}).ToList();
-
-		public void HideMacroCommandById(long id) => _db.Execute("UPDATE MacroCommand SET Hidden = 1 WHERE ID = $p0", id);
-
-		public Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId) => new Commands.CommandUnrollChanges(_db, fromMacroCommandId);
-
-		/// <summary>Forgets the oldest entries beyond the count (they can no longer be undone).</summary>
-		public void ReduceChangeLogSize(int maxCount)
-		{
-			_db.Execute("DELETE FROM MicroCommand WHERE MacroCommandID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
-			_db.Execute("DELETE FROM MacroCommand WHERE ID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
-		}
 	}
 
 	public class DbDynamicFilter : IDbDynamicFilter

@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using FTM.Data.DB;
 using FTM.Data.NextDB;
+using FTM.Shared;
 using FTM.Shared.Commands;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
@@ -11,7 +12,7 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Data
 {
 	/// <summary>The open tree file: the data service the host registers.</summary>
-	public class DataManager : IDataService, IKinshipManager, IDisposable
+	public class DataManager : IDataService, IKinshipManager, IKinshipManagerTransactionService, IDisposable
 	{
 		private readonly TreeDb _db;
 		private PersonID _currentPerson;
@@ -203,6 +204,32 @@ namespace FTM.Data
 			=> _db.Query("SELECT SortDate FROM Fact WHERE FactTypeID = $p0 AND SortDate > 0", (int)FactTypeID.Birth)
 				.Select(r => { SerialDayNumber.ToGregorian((int)Row.L(r, "SortDate"), out int y, out _, out _); return y; });
 
+		/// <summary>Kinship is worked out from the tree's rows, so its transaction is the tree's.</summary>
+		public void BeginTransaction() => _db.BeginTransaction();
+		public void CommitTransaction() => _db.CommitTransaction();
+		public void RollbackTransaction() => _db.RollbackTransaction();
+
+		#region History (records visited)
+
+		/// <summary>The visits, oldest first.</summary>
+		public IList<HistoryEntry> GetAllHistory()
+			=> _db.Query("SELECT * FROM History ORDER BY ID").Select(r => new HistoryEntry((int)Row.L(r, "RecordID"), Row.S(r, "Name"), Row.S(r, "Description"),
+				(HistoryEntryType)Row.L(r, "Type"), DateTime.Parse(Row.S(r, "Time")))).ToList();
+
+		public void AddHistoryEntry(HistoryEntry entry)
+			=> _db.Execute("INSERT INTO History (RecordID, Type, Name, Description, Time) VALUES ($p0, $p1, $p2, $p3, $p4)",
+				entry.ID, (int)entry.Type, entry.Name, entry.Description, entry.Time.ToString("s"));
+
+		/// <summary>Removes the stored visit with the entry's record, type and time.</summary>
+		public void RemoveHistoryEntry(HistoryEntry entry)
+			=> _db.Execute("DELETE FROM History WHERE RecordID = $p0 AND Type = $p1 AND Time = $p2", entry.ID, (int)entry.Type, entry.Time.ToString("s"));
+
+		/// <summary>Removes the oldest visit; false when there is none.</summary>
+		public bool RemoveTopHistoryEntry()
+			=> _db.Execute("DELETE FROM History WHERE ID = (SELECT MIN(ID) FROM History)") > 0;
+
+		#endregion
+
 		private int _autoSaveSuspended;
 		public void SuspendAutoSaveAllChanges() => _autoSaveSuspended++;
 		public void ResumeAutoSaveAllChanges() => _autoSaveSuspended--;
@@ -293,7 +320,14 @@ namespace FTM.Data
 			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 1 WHERE ID = $p0", filterId);
 		}
 
-		public void QueueRefreshDynamicFilter(int filterId) => RefreshDynamicFilter(filterId);
+		/// <summary>Refreshes the list now; while NextDB updates are suspended it is only marked stale.</summary>
+		public void QueueRefreshDynamicFilter(int filterId)
+		{
+			if (NextDB.UpdateOperationsSuspended)
+				_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
+			else
+				RefreshDynamicFilter(filterId);
+		}
 
 		public int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent)
 			=> NextDB.DbDynamicFilterItemManager.AddDynamicFilterItem(filterId, json, sql, operationId, includeId, isInclude, invalidatingTables, parent);

@@ -30,7 +30,26 @@ namespace FTM.Data
 			_connection.Open();
 			if (create)
 				Execute(ReadText("schema.sql"));
+			else
+				AddMissingTables();
 		}
+
+		/// <summary>A tree made with an older schema gets the tables added to it since (each CREATE TABLE of schema.sql is one line).</summary>
+		private void AddMissingTables()
+		{
+			foreach (string line in ReadText("schema.sql").Split('\n').Where(l => l.StartsWith("CREATE TABLE ")))
+			{
+				string table = line.Substring(13).Split(' ', '(')[0];
+				if (Scalar("SELECT name FROM sqlite_master WHERE type = 'table' AND name = $p0", table) == null)
+					Execute(line);
+			}
+		}
+
+		/// <summary>A change log entry was stored: its macro command ID.</summary>
+		public event Action<long> CommandStored;
+
+		/// <summary>The change log entries from the given ID on were undone.</summary>
+		public event Action<long> Unrolled;
 
 		public static string ReadText(string name)
 		{
@@ -124,10 +143,33 @@ namespace FTM.Data
 		{
 			if (--_macroDepth != 0)
 				return;
-			if (Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MicroCommand WHERE MacroCommandID = $p0", _macroCommandId)) == 0)
-				Execute("DELETE FROM MacroCommand WHERE ID = $p0", _macroCommandId);
+			long id = _macroCommandId;
 			_macroCommandId = 0;
+			if (Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MicroCommand WHERE MacroCommandID = $p0", id)) == 0)
+				Execute("DELETE FROM MacroCommand WHERE ID = $p0", id);
+			else
+				CommandStored?.Invoke(id);
 		}
+
+		private int _transactionDepth;
+		private int _recordingPaused;
+
+		/// <summary>Starts a transaction; nested ones are savepoints inside the outer one.</summary>
+		public void BeginTransaction() => Execute("SAVEPOINT t" + ++_transactionDepth);
+
+		/// <summary>Keeps the changes of the innermost transaction.</summary>
+		public void CommitTransaction() => Execute("RELEASE t" + _transactionDepth--);
+
+		/// <summary>Undoes the changes of the innermost transaction.</summary>
+		public void RollbackTransaction()
+		{
+			Execute("ROLLBACK TO t" + _transactionDepth);
+			Execute("RELEASE t" + _transactionDepth--);
+		}
+
+		/// <summary>While paused, row changes are not recorded in the change log.</summary>
+		public void PauseRecording() => _recordingPaused++;
+		public void ResumeRecording() => _recordingPaused--;
 
 		public long Insert(string table, Dictionary<string, object> values)
 		{
@@ -159,35 +201,60 @@ namespace FTM.Data
 
 		private void Record(string table, long id, int action, Dictionary<string, object> oldRow, Dictionary<string, object> newRow)
 		{
-			if (_macroCommandId == 0)
+			if (_macroCommandId == 0 || _recordingPaused > 0)
 				return;
 			Execute("INSERT INTO MicroCommand (MacroCommandID, TableName, RowID, Action, OldRow, NewRow) VALUES ($p0, $p1, $p2, $p3, $p4, $p5)",
 				_macroCommandId, table, id, action, oldRow == null ? null : JsonConvert.SerializeObject(oldRow), newRow == null ? null : JsonConvert.SerializeObject(newRow));
 		}
 
-		/// <summary>Undoes the micro commands of the macro commands from the given one to the newest, newest first, and removes them from the log.</summary>
-		public void Unroll(long fromMacroCommandId)
+		/// <summary>
+		/// Undoes the micro commands of the macro commands from the given one to the newest, newest first, and removes
+		/// them from the log, in one transaction. Progress goes from 0 to 1; a cancel undoes nothing. With ignoreErrors a
+		/// row change that can't be undone is passed over, otherwise the unroll fails and the tree is left as it was.
+		/// </summary>
+		public void Unroll(long fromMacroCommandId, IProgress<double> progress = null, System.Threading.CancellationToken ct = default, bool ignoreErrors = false)
 		{
-			using (var tx = _connection.BeginTransaction())
+			BeginTransaction();
+			try
 			{
-				foreach (var micro in Query("SELECT * FROM MicroCommand WHERE MacroCommandID >= $p0 ORDER BY ID DESC", fromMacroCommandId))
+				var micros = Query("SELECT * FROM MicroCommand WHERE MacroCommandID >= $p0 ORDER BY ID DESC", fromMacroCommandId);
+				for (int i = 0; i < micros.Count; i++)
 				{
-					string table = (string)micro["TableName"];
-					long rowId = (long)micro["RowID"];
-					long action = (long)micro["Action"];
-					if (action == 1)
-						Execute("DELETE FROM " + table + " WHERE ID = $p0", rowId);
-					else
+					ct.ThrowIfCancellationRequested();
+					try
 					{
-						var old = JsonConvert.DeserializeObject<Dictionary<string, object>>((string)micro["OldRow"]);
-						var names = old.Keys.ToList();
-						Execute("INSERT OR REPLACE INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "$p" + i)) + ")",
-							names.Select(n => old[n]).ToArray());
+						UndoMicroCommand(micros[i]);
 					}
+					catch (SqliteException) when (ignoreErrors)
+					{
+					}
+					progress?.Report((i + 1) / (double)micros.Count);
 				}
 				Execute("DELETE FROM MicroCommand WHERE MacroCommandID >= $p0", fromMacroCommandId);
 				Execute("DELETE FROM MacroCommand WHERE ID >= $p0", fromMacroCommandId);
-				tx.Commit();
+				CommitTransaction();
+			}
+			catch
+			{
+				RollbackTransaction();
+				throw;
+			}
+			Unrolled?.Invoke(fromMacroCommandId);
+		}
+
+		private void UndoMicroCommand(Dictionary<string, object> micro)
+		{
+			string table = (string)micro["TableName"];
+			long rowId = (long)micro["RowID"];
+			long action = (long)micro["Action"];
+			if (action == 1)
+				Execute("DELETE FROM " + table + " WHERE ID = $p0", rowId);
+			else
+			{
+				var old = JsonConvert.DeserializeObject<Dictionary<string, object>>((string)micro["OldRow"]);
+				var names = old.Keys.ToList();
+				Execute("INSERT OR REPLACE INTO " + table + " (" + string.Join(", ", names) + ") VALUES (" + string.Join(", ", names.Select((n, i) => "$p" + i)) + ")",
+					names.Select(n => old[n]).ToArray());
 			}
 		}
 

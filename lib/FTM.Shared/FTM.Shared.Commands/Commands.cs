@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FTM.Data;
+using FTM.Shared;
 
 namespace FTM.Shared.Commands
 {
@@ -65,7 +66,21 @@ namespace FTM.Shared.Commands
 		public CommandManager(DataManager dataManager)
 		{
 			_dataManager = dataManager;
+			dataManager.Db.CommandStored += id => CommandAdded?.Invoke(this, new EventArgs<FTMCommand>(LoggedCommand.Read(dataManager.Db, id)));
+			dataManager.Db.Unrolled += id => CommandUnexecuted?.Invoke(this, new EventArgs<FTMCommand>(new LoggedCommand("Rollback", CommandOwner.Empty, id, CommandOperationType.All)));
 		}
+
+		/// <summary>An entry was added to the change log.</summary>
+		public event EventHandler<EventArgs<FTMCommand>> CommandAdded;
+
+		/// <summary>
+		/// A command of the log was run again. Every edit of this tree is stored when it ends (CommandAdded)
+		/// and nothing here runs a logged command again, so nothing raises it.
+		/// </summary>
+		public event EventHandler<EventArgs<FTMCommand>> CommandExecuted;
+
+		/// <summary>Entries of the change log were undone; the command's OwnerId is the first entry undone.</summary>
+		public event EventHandler<EventArgs<FTMCommand>> CommandUnexecuted;
 
 		/// <summary>The command manager of the tree opened last; null when none is open.</summary>
 		public static CommandManager Current { get; internal set; }
@@ -79,6 +94,19 @@ namespace FTM.Shared.Commands
 			=> _dataManager.Db.UpdateCommand(command.Description, (int)command.Owner, command.OwnerId);
 
 		internal void End() => _dataManager.Db.EndCommand();
+	}
+
+	/// <summary>A change log entry as it is stored.</summary>
+	public class LoggedCommand : FTMCommand
+	{
+		public LoggedCommand(string description, CommandOwner owner, long ownerId, CommandOperationType operationType)
+			: base(description, owner, ownerId, operationType) { }
+
+		internal static LoggedCommand Read(TreeDb db, long macroCommandId)
+		{
+			var r = db.Row("MacroCommand", macroCommandId);
+			return new LoggedCommand(Row.S(r, "Description"), (CommandOwner)Row.L(r, "OwnerType"), Row.L(r, "OwnerID"), (CommandOperationType)Row.L(r, "OperationType"));
+		}
 	}
 
 	/// <summary>

@@ -63,6 +63,12 @@ namespace MyFamily.Shared.Interfaces
 		int MarriageCount { get; }
 		int GetGenerationCount(PersonID id);
 		void SuspendAutoSaveAllChanges();
+
+		/// <summary>The records visited, oldest first (the history list).</summary>
+		IList<FTM.Shared.HistoryEntry> GetAllHistory();
+		void AddHistoryEntry(FTM.Shared.HistoryEntry entry);
+		void RemoveHistoryEntry(FTM.Shared.HistoryEntry entry);
+		bool RemoveTopHistoryEntry();
 		void ResumeAutoSaveAllChanges();
 
 		IList<IPersonGroupInfo> GetDynamicFilters();

@@ -40,11 +40,11 @@ namespace FTM.UI.Common.Tests.Data
 
 				var entry = dm.NextDB.DbChangeLogManager.ReadMacroCommandsWithoutCommands().First();
 				Assert.Equal(entriesBefore + 1, dm.NextDB.DbChangeLogManager.MacroCommandCount);
-				Assert.Equal((int)CommandOwner.Person, entry.OwnerType);
-				Assert.Equal((int)john.ID, entry.OwnerID);
-				Assert.Equal((int)CommandOperationType.Add, entry.OperationType);
+				Assert.Equal(CommandOwner.Person, entry.Owner);
+				Assert.Equal((int)john.ID, entry.OwnerId);
+				Assert.Equal(CommandOperationType.Add, entry.Type);
 
-				dm.NextDB.DbChangeLogManager.GetUnrollCommand(entry.ID).Execute();
+				dm.NextDB.DbChangeLogManager.GetUnrollCommand(entry.Id.Value).Execute();
 				Assert.Equal(tasksBefore, john.Tasks.Count);
 				Assert.Equal(entriesBefore, dm.NextDB.DbChangeLogManager.MacroCommandCount);
 			}

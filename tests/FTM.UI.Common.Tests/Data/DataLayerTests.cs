@@ -94,7 +94,7 @@ namespace FTM.UI.Common.Tests.Data
 				dm.People.Create(new PersonData { Name = new PersonName("Peter", "Smith", "") });
 				var entry = dm.NextDB.DbChangeLogManager.ReadMacroCommandsWithoutCommands().First();
 				Assert.Contains("Peter", entry.Description);
-				dm.NextDB.DbChangeLogManager.GetUnrollCommand(entry.ID).Execute();
+				dm.NextDB.DbChangeLogManager.GetUnrollCommand(entry.Id.Value).Execute();
 				Assert.Equal(before, dm.People.Count);
 				Assert.Equal(0, dm.NextDB.DbChangeLogManager.MacroCommandCount);
 			}
