@@ -31,3 +31,4 @@ INSERT INTO DynamicFilter (ID, Name, Type, DynamicType, ResultSetIsReady) VALUES
 INSERT INTO DynamicFilterItem (FilterID, Json, Sql, OperationID, IncludeID, IsInclude, OrderNum) VALUES
  (1, '{"Type":"FamilyName","Value":"Smith"}', 'SELECT ID FROM Person WHERE FamilyName = ''Smith''', 0, 0, 1, 0),
  (1, '{"Type":"BirthPlace","Value":"Salem"}', 'SELECT PersonID AS ID FROM Fact WHERE FactTypeID = 3 AND PlaceID = 2', 0, 0, 0, 1);
+INSERT INTO StickyNote (PersonID, Text, Author, AuthorEmail, AuthorPersonID, Date, Status) VALUES (1, 'Grandmother says he came over on the Ocean Queen.', 'Margaret Smith', 'margaret@example.org', 7, '2024-02-01T09:30:00', 0);

@@ -16,6 +16,8 @@ CREATE TABLE Note (ID INTEGER PRIMARY KEY, OwnerType INTEGER NOT NULL, OwnerID I
 CREATE TABLE Task (ID INTEGER PRIMARY KEY, OwnerType INTEGER NOT NULL, OwnerID INTEGER NOT NULL, Text TEXT, Priority INTEGER NOT NULL DEFAULT 0, CreateDate TEXT, DueDate TEXT, IsComplete INTEGER NOT NULL DEFAULT 0, Categories TEXT);
 CREATE TABLE WebLink (ID INTEGER PRIMARY KEY, OwnerType INTEGER NOT NULL, OwnerID INTEGER NOT NULL, Name TEXT, URL TEXT);
 CREATE TABLE Repository (ID INTEGER PRIMARY KEY, Name TEXT, Address TEXT, Phone TEXT, Email TEXT);
+-- Sticky notes on people; Status 0 new, 1 read, 2 completed. AuthorPersonID is the author's own person in the tree, when known.
+CREATE TABLE StickyNote (ID INTEGER PRIMARY KEY, PersonID INTEGER NOT NULL, Text TEXT, Author TEXT, AuthorEmail TEXT, AuthorPersonID INTEGER, Date TEXT NOT NULL, Status INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE Setting (Name TEXT PRIMARY KEY, Value TEXT);
 -- The records the user visited (the history list): RecordID is the person's (media's, ...) ID, Type a HistoryEntryType.
 CREATE TABLE History (ID INTEGER PRIMARY KEY, RecordID INTEGER NOT NULL, Type INTEGER NOT NULL, Name TEXT, Description TEXT, Time TEXT NOT NULL);

@@ -31,6 +31,7 @@ namespace FTM.Data
 			Media = new MediaCollection(this);
 			NextDB = new FtmDatabaseNext(this);
 			Kinship = new KinshipManager(this);
+			StickyNoteManager = new FtmStickyNoteManager(_db);
 			CommandManager = new CommandManager(this);
 			CommandManager.Current = CommandManager;
 		}
@@ -72,6 +73,9 @@ namespace FTM.Data
 
 		/// <summary>The person of the tree who is the user ("yourself"); None when not set.</summary>
 		public PersonID YourselfPerson => NextDB.DbSettingsManager.YourselfPerson;
+
+		/// <summary>The sticky notes on the tree's people.</summary>
+		public StickyNoteManager StickyNoteManager { get; }
 
 		/// <summary>How two people of the tree are related.</summary>
 		public KinshipManager Kinship { get; }

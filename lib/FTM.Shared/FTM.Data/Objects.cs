@@ -134,7 +134,7 @@ namespace FTM.Data
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public class FtmPerson : IPerson
+	public class FtmPerson : IPerson, IStickyNoteContainer
 	{
 		private readonly DataManager _dm;
 
@@ -174,6 +174,13 @@ namespace FTM.Data
 		public IRelationship GetPreferredRelationship() => GetRelationships(false).FirstOrDefault();
 
 		public string GetAutoReferenceNumber() => ((int)ID).ToString();
+
+		public int PersonId => (int)ID;
+		public StickyNoteManager StickyNoteManager => _dm.StickyNoteManager;
+		public IList<IStickyNote> GetStickyNotes() => _dm.StickyNoteManager.GetStickyNotes(ID);
+		public int GetStickyNoteCount() => _dm.StickyNoteManager.GetStickyNoteCount(ID);
+		public int GetUnreadStickyNoteCount() => _dm.StickyNoteManager.GetUnreadStickyNoteCount(ID);
+		public void RemoveStickyNote(IStickyNote note) => _dm.StickyNoteManager.RemoveStickyNote(note);
 
 		/// <summary>"ls": "Family, Given (birth-death)"; other formats as PersonName.</summary>
 		public string ToString(string format)

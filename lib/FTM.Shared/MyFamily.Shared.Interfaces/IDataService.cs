@@ -54,6 +54,7 @@ namespace MyFamily.Shared.Interfaces
 		IRelationshipManager Relationships { get; }
 		IMasterSourceManager MasterSources { get; }
 		ICitationManager Citations { get; }
+		MyFamily.Shared.StickyNoteManager StickyNoteManager { get; }
 		PersonID HomePerson { get; set; }
 		PersonID CurrentPerson { get; }
 		void SetCurrentPerson(PersonID id);
