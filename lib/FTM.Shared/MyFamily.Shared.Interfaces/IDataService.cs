@@ -54,6 +54,7 @@ namespace MyFamily.Shared.Interfaces
 		IRelationshipManager Relationships { get; }
 		IMasterSourceManager MasterSources { get; }
 		ICitationManager Citations { get; }
+		MyFamily.Shared.StickyNoteManager StickyNoteManager { get; }
 		PersonID HomePerson { get; set; }
 		PersonID CurrentPerson { get; }
 		void SetCurrentPerson(PersonID id);
@@ -63,6 +64,12 @@ namespace MyFamily.Shared.Interfaces
 		int MarriageCount { get; }
 		int GetGenerationCount(PersonID id);
 		void SuspendAutoSaveAllChanges();
+
+		/// <summary>The records visited, oldest first (the history list).</summary>
+		IList<FTM.Shared.HistoryEntry> GetAllHistory();
+		void AddHistoryEntry(FTM.Shared.HistoryEntry entry);
+		void RemoveHistoryEntry(FTM.Shared.HistoryEntry entry);
+		bool RemoveTopHistoryEntry();
 		void ResumeAutoSaveAllChanges();
 
 		IList<IPersonGroupInfo> GetDynamicFilters();
