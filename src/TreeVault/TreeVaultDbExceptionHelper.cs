@@ -7,7 +7,7 @@ using FTM.UI.Common.Services;
 using FTM.Shared;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
-using Sync.JALTALOR;
+using Sync.SMK;
 
 namespace FTM.UI.Common.TreeVault
 {

@@ -4,7 +4,8 @@ using FTM.Shared.Controls;
 using FTM.Shared.Controls.WPFValidation;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
-using FTM.Shared.Utils;
+using FTM.UI.Common.CustomMessageBoxes;
+using static FTM.Shared.Utils;
 using MyFamily.Shared.LocationConfiguration;
 using Sync.SMK;
 using Sync.SMK.Services.GeneralClient;
@@ -26,6 +27,7 @@ using System.Windows;
 using System.Windows.Input;
 using System.Windows.Threading;
 using Error = Sync.SMK.SSO.Model.Error;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.ViewModel
 {

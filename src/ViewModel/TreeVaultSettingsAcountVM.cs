@@ -11,7 +11,6 @@ using FTM.UI.Common.AccountOptions.ViewModel;
 using FTM.UI.Common.TreeVaultAccountCreate.ChangePasswordDialog;
 using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
 using Sync.SMK;
-using Sync.SMK.ExpiredTokenUI;
 using Sync.SMK.Utils;
 
 namespace FTM.UI.Common.ViewModel

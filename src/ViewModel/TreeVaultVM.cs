@@ -1,9 +1,9 @@
 using FTM.Connectivity;
-using FTM.UI.Common.Services;
+using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using System;
-using Sync.JALTALOR;
+using Sync.SMK;
 using IMessageBoxService = FTM.Shared.Services.IMessageBoxService;
 
 namespace FTM.UI.Common.ViewModel
@@ -37,7 +37,7 @@ namespace FTM.UI.Common.ViewModel
             if (_connectionManager != null)
             {
                 // The flag starts from the current state and is then kept current by the event.
-                IsConnected = _connectionManager.ConnectionState == ConnectionState.Online;
+                IsConnected = _connectionManager.ConnectionState == ConnectionState.Connected;
                 _connectionManager.ConnectionStateChangedEvent += ConnectionManager_ConnectionStateChangedEvent;
             }
             // The services are resolved from the work item here; a missing one is passed in as
@@ -122,7 +122,7 @@ namespace FTM.UI.Common.ViewModel
 
         private void ConnectionManager_ConnectionStateChangedEvent(object sender, ConnectionStateChangedEventArgs e)
         {
-            IsConnected = e.CurrentState == ConnectionState.Online;
+            IsConnected = e.CurrentState == ConnectionState.Connected;
         }
 
         /// <summary>

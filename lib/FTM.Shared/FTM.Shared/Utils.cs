@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 
 namespace FTM.Shared
 {
@@ -51,6 +53,23 @@ namespace FTM.Shared
 			{
 				Console.WriteLine("Open: " + target);
 				return false;
+			}
+		}
+
+		/// <summary>
+		/// Usage events of the program, written to the trace.
+		/// </summary>
+		public static class InstrumentationTracer
+		{
+			public static void TraceEvent(TraceEventType type, int id, string name, IDictionary<string, object> properties = null)
+			{
+				var text = properties == null ? string.Empty : " " + string.Join(", ", properties.Select(p => p.Key + "=" + p.Value));
+				Trace.WriteLine(string.Format("{0} {1} {2}{3}", type, id, name, text));
+			}
+
+			public static void TraceEvent(TraceEventType type, EventId id, string name, IDictionary<string, object> properties = null)
+			{
+				TraceEvent(type, (int)id, name, properties);
 			}
 		}
 	}

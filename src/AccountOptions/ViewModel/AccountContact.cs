@@ -1,4 +1,4 @@
-using Sync.JALTALOR;
+using Sync.SMK;
 using FTM.Shared.ViewModels;
 using System;
 

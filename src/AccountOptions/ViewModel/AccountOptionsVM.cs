@@ -2,7 +2,7 @@ using FTM.Shared;
 using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.ViewModel;
-using Sync.JALTALOR;
+using Sync.SMK;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;

@@ -1,4 +1,4 @@
-using Sync.JALTALOR;
+using Sync.SMK;
 
 namespace FTM.UI.Common.AccountOptions.ViewModel
 {

@@ -9,9 +9,7 @@ using FTM.Shared;
 using FTM.Shared.Services;
 using FTM.UI.Common.TreeVaultAccountCreate.ChangePasswordDialog;
 using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
-using FTM.UI.LoginRegistration.StartPageContainer;
 using FTM.UI.PlanModule.Views.SyncUI.TreeVaultAccountCreate;
-using FTM.UI.ViewModel;
 using Sync.SMK;
 using Sync.SMK.Utils;
 

@@ -8,7 +8,6 @@ namespace FTM.UI.Common.TreeVaultAccountCreate.EnterTreeVaultIDDialog
 	using FTM.Shared;
 	using FTM.Shared.Services;
 	using FTM.Shared.ViewModels;
-	using MyFamily.Shared.EventArgObjects;
 	using Sync.SMK;
 	using Sync.SMK.Utils;
 

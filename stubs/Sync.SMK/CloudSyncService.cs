@@ -1,0 +1,184 @@
+// Stand-in for Sync.SMK's cloud service: sign-in, profile and the cloud pages, plain and local.
+// An account registered through SSORegisterAsync can sign in with its password; a wrong
+// password fails with the SSO IncorrectPassword error (HTTP 400), an unknown e-mail with
+// UserNotFound (HTTP 400). Sign-in state is in memory. The cloud pages are addresses on this
+// machine (PagesBaseUrl, http://127.0.0.1:4780/ by default). No network.
+using System;
+using System.Runtime.InteropServices;
+using System.Security;
+using System.Threading;
+using System.Threading.Tasks;
+using Sync.SMK.Services.GeneralClient;
+using Sync.SMK.SSO.Model;
+using Sync.SMK.SSO.Services;
+
+namespace Sync.SMK
+{
+	public interface ICloudSyncService
+	{
+		bool IsLoggedIn { get; }
+
+		string UserEmail { get; }
+
+		/// <summary>The signed-in account's id (its e-mail here).</summary>
+		string Id { get; }
+
+		bool InMaintenance { get; }
+
+		bool SuppressIsExpiredNotification { get; }
+
+		event EventHandler<LoginStateChangedArgs> LoginStateChanged;
+
+		Task SSOLoginAsync(string email, SecureString password, CancellationToken cancellationToken);
+
+		Task SSOLoginAsync(string email, string password, CancellationToken cancellationToken);
+
+		Task SSORegisterAsync(string email, string firstName, string lastName, string password, DateTime birthDate,
+			string country, string state, string phone, string language, CancellationToken cancellationToken);
+
+		Task SSOLogoutAsync();
+
+		IUserProfileService GetUserProfileService();
+
+		ISSOUserProfile SSOGetUserProfileService();
+
+		ISSOUserProfile SSOGetNewUserProfileService();
+	}
+
+	public interface ICloudSyncManagementService
+	{
+		string GetRestorePasswordUrl(string email);
+	}
+
+	/// <summary>Signs in in the caller's place (the sign-in view model calls it instead of SSOLoginAsync).</summary>
+	public interface ILoginDelegate
+	{
+		Task Login(string email, SecureString password, CancellationToken cancellationToken);
+	}
+
+	public class LocalCloudSyncService : ICloudSyncService, ICloudSyncManagementService
+	{
+		private readonly LocalCloud _cloud;
+		private LocalAccount _account;
+
+		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
+		{
+			_cloud = cloud ?? new LocalCloud();
+			PagesBaseUrl = pagesBaseUrl ?? "http://127.0.0.1:4780/";
+		}
+
+		public string PagesBaseUrl { get; }
+
+		public LocalCloud Cloud => _cloud;
+
+		public bool IsLoggedIn => _account != null;
+
+		public string UserEmail => _account?.Email;
+
+		public string Id => _account?.Email;
+
+		public bool InMaintenance => false;
+
+		public bool SuppressIsExpiredNotification => false;
+
+		public event EventHandler<LoginStateChangedArgs> LoginStateChanged;
+
+		public Task SSOLoginAsync(string email, SecureString password, CancellationToken cancellationToken)
+		{
+			return SSOLoginAsync(email, ToPlain(password), cancellationToken);
+		}
+
+		public async Task SSOLoginAsync(string email, string password, CancellationToken cancellationToken)
+		{
+			await Task.Yield();
+			cancellationToken.ThrowIfCancellationRequested();
+			var account = _cloud.Find(email);
+			if (account == null)
+			{
+				throw new HttpApiException(400, "User not found", new Error(Error.CodeEnum.UserNotFound, "User not found"));
+			}
+			if (!LocalCloud.CheckPassword(account, password))
+			{
+				throw new HttpApiException(400, "Incorrect password", new Error(Error.CodeEnum.IncorrectPassword, "Incorrect password"));
+			}
+			_account = account;
+			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(true, account.Email));
+		}
+
+		public async Task SSORegisterAsync(string email, string firstName, string lastName, string password, DateTime birthDate,
+			string country, string state, string phone, string language, CancellationToken cancellationToken)
+		{
+			await Task.Yield();
+			cancellationToken.ThrowIfCancellationRequested();
+			if (_cloud.Find(email) != null)
+			{
+				throw new HttpApiException(400, "User already exists", new Error(Error.CodeEnum.UserAlreadyExists, "User already exists"));
+			}
+			var account = new LocalAccount
+			{
+				Email = email,
+				FirstName = firstName,
+				LastName = lastName,
+				BirthDate = birthDate,
+				Country = country,
+				State = state,
+				Language = language
+			};
+			if (!string.IsNullOrEmpty(phone))
+			{
+				account.Phones.Add(phone);
+			}
+			LocalCloud.SetPassword(account, password);
+			_cloud.Save(account);
+		}
+
+		public async Task SSOLogoutAsync()
+		{
+			await Task.Yield();
+			if (_account == null)
+			{
+				return;
+			}
+			_account = null;
+			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(false, null));
+		}
+
+		public IUserProfileService GetUserProfileService()
+		{
+			return _account == null ? null : new LocalUserProfileService(_cloud, _account.Email);
+		}
+
+		public ISSOUserProfile SSOGetUserProfileService()
+		{
+			return new LocalSSOUserProfile(_cloud, () => _account?.Email);
+		}
+
+		public ISSOUserProfile SSOGetNewUserProfileService()
+		{
+			return new LocalSSOUserProfile(_cloud, () => null);
+		}
+
+		public string GetRestorePasswordUrl(string email)
+		{
+			var url = PagesBaseUrl + "restore-password";
+			return string.IsNullOrWhiteSpace(email) ? url : url + "?email=" + Uri.EscapeDataString(email);
+		}
+
+		private static string ToPlain(SecureString value)
+		{
+			if (value == null)
+			{
+				return string.Empty;
+			}
+			var ptr = Marshal.SecureStringToGlobalAllocUnicode(value);
+			try
+			{
+				return Marshal.PtrToStringUni(ptr);
+			}
+			finally
+			{
+				Marshal.ZeroFreeGlobalAllocUnicode(ptr);
+			}
+		}
+	}
+}

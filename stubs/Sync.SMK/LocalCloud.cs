@@ -1,0 +1,107 @@
+// Stand-in for the TreeVault cloud's account store: the accounts registered through the
+// stand-in, kept in a JSON file under the user's folder (~/.ftm/cloud/accounts.json; the folder
+// is $FTM_CLOUD where set). No network. A password is kept as a salted SHA-256 hash.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Security.Cryptography;
+using System.Text;
+using Newtonsoft.Json;
+
+namespace Sync.SMK
+{
+	public class LocalAccount
+	{
+		public string Email { get; set; }
+		public string FirstName { get; set; }
+		public string LastName { get; set; }
+		public DateTime BirthDate { get; set; }
+		public string Country { get; set; }
+		public string State { get; set; }
+		public string Language { get; set; }
+		public string Salt { get; set; }
+		public string PasswordHash { get; set; }
+		public bool IsGuestAccount { get; set; }
+		public long DocumentsDBSize { get; set; }
+		public long DocumentsMediaSize { get; set; }
+		/// <summary>Phone numbers, digits only with the country code first ("15550100001").</summary>
+		public List<string> Phones { get; set; } = new List<string>();
+		public List<string> VerifiedPhones { get; set; } = new List<string>();
+		public Dictionary<string, string> PendingCodes { get; set; } = new Dictionary<string, string>();
+		public bool IsTwoFactorAuthentication { get; set; }
+		public int PasswordResets { get; set; }
+	}
+
+	public class LocalCloud
+	{
+		private readonly string _path;
+		private readonly object _lock = new object();
+
+		public LocalCloud(string folder = null)
+		{
+			folder = folder ?? DefaultFolder;
+			_path = Path.Combine(folder, "accounts.json");
+		}
+
+		public static string DefaultFolder
+		{
+			get
+			{
+				var env = Environment.GetEnvironmentVariable("FTM_CLOUD");
+				if (!string.IsNullOrEmpty(env))
+				{
+					return env;
+				}
+				return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.UserProfile), ".ftm", "cloud");
+			}
+		}
+
+		public LocalAccount Find(string email)
+		{
+			lock (_lock)
+			{
+				return Load().FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+			}
+		}
+
+		public void Save(LocalAccount account)
+		{
+			lock (_lock)
+			{
+				var all = Load().Where(a => !string.Equals(a.Email, account.Email, StringComparison.OrdinalIgnoreCase)).ToList();
+				all.Add(account);
+				Directory.CreateDirectory(Path.GetDirectoryName(_path));
+				File.WriteAllText(_path, JsonConvert.SerializeObject(all, Formatting.Indented));
+			}
+		}
+
+		public static void SetPassword(LocalAccount account, string password)
+		{
+			account.Salt = Guid.NewGuid().ToString("N");
+			account.PasswordHash = Hash(account.Salt, password);
+		}
+
+		public static bool CheckPassword(LocalAccount account, string password)
+		{
+			return account.PasswordHash != null && account.PasswordHash == Hash(account.Salt, password ?? string.Empty);
+		}
+
+		private static string Hash(string salt, string password)
+		{
+			using (var sha = SHA256.Create())
+			{
+				return Convert.ToBase64String(sha.ComputeHash(Encoding.UTF8.GetBytes(salt + ":" + password)));
+			}
+		}
+
+		private List<LocalAccount> Load()
+		{
+			if (!File.Exists(_path))
+			{
+				return new List<LocalAccount>();
+			}
+			return JsonConvert.DeserializeObject<List<LocalAccount>>(File.ReadAllText(_path)) ?? new List<LocalAccount>();
+		}
+	}
+}

@@ -1,0 +1,94 @@
+// Stand-in for Sync.SMK's user profile service: the profile and used size of the signed-in
+// account, read from the local account store. Every subscription question answers
+// unpaid/expired: IsExpired is true, IsTrialAccount, IsAboutToExpire and IsMediaAllowed false,
+// and no guests may be invited.
+using System;
+using System.Threading;
+using System.Threading.Tasks;
+using Sync.SMK.FTMCloud.Model;
+
+namespace Sync.SMK
+{
+	public interface IUserProfileService
+	{
+		bool? IsGuestAccount { get; }
+
+		bool IsExpired { get; }
+
+		bool IsTrialAccount { get; }
+
+		bool IsAboutToExpire { get; }
+
+		bool IsMediaAllowed { get; }
+
+		int LimitToInviteGuests { get; }
+
+		Task<bool?> GetIsExpired(CancellationToken cancellationToken = default(CancellationToken));
+
+		Task UpdateIsExpired(CancellationToken cancellationToken = default(CancellationToken));
+
+		Task<UserSize> GetUserSizeAsync(TimeSpan? timeout = null);
+
+		Task<UserProfile> GetProfileAsync(CancellationToken cancellationToken);
+	}
+
+	public class LocalUserProfileService : IUserProfileService
+	{
+		private readonly LocalCloud _cloud;
+		private readonly string _email;
+
+		public LocalUserProfileService(LocalCloud cloud, string email)
+		{
+			_cloud = cloud;
+			_email = email;
+		}
+
+		private LocalAccount Account => _cloud.Find(_email);
+
+		public bool? IsGuestAccount => Account?.IsGuestAccount;
+
+		public bool IsExpired => true;
+
+		public bool IsTrialAccount => false;
+
+		public bool IsAboutToExpire => false;
+
+		public bool IsMediaAllowed => false;
+
+		public int LimitToInviteGuests => 0;
+
+		public Task<bool?> GetIsExpired(CancellationToken cancellationToken = default(CancellationToken))
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			return Task.FromResult<bool?>(IsExpired);
+		}
+
+		public Task UpdateIsExpired(CancellationToken cancellationToken = default(CancellationToken))
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			return Task.CompletedTask;
+		}
+
+		public Task<UserSize> GetUserSizeAsync(TimeSpan? timeout = null)
+		{
+			var account = Account;
+			return Task.FromResult(account == null ? null : new UserSize
+			{
+				DocumentsDBSize = account.DocumentsDBSize,
+				DocumentsMediaSize = account.DocumentsMediaSize
+			});
+		}
+
+		public Task<UserProfile> GetProfileAsync(CancellationToken cancellationToken)
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			var account = Account;
+			return Task.FromResult(account == null ? null : new UserProfile
+			{
+				Email = account.Email,
+				FirstName = account.FirstName,
+				LastName = account.LastName
+			});
+		}
+	}
+}
