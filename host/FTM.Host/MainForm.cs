@@ -1,6 +1,7 @@
 using System;
 using System.Drawing;
 using System.IO;
+using FTM.Connectivity;
 using FTM.Data;
 using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
@@ -9,6 +10,7 @@ using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
+using Sync.SMK;
 
 namespace FTM.Host
 {
@@ -29,6 +31,12 @@ namespace FTM.Host
 
 			RootWorkItem = new WorkItem();
 			RootWorkItem.Services.AddNew<WorkItemActivationService, IWorkItemActivationService>();
+			// The cloud and its sign-in: the local stand-in (accounts under ~/.ftm/cloud); the
+			// connection state follows the machine's network.
+			LocalCloudSyncService cloud = new LocalCloudSyncService();
+			RootWorkItem.Services.Add<ICloudSyncService>(cloud);
+			RootWorkItem.Services.Add<ICloudSyncManagementService>(cloud);
+			RootWorkItem.Services.Add<IConnectionManager>(new ConnectionManager());
 
 			// The workspaces the library shows its views in, by the names it uses (the zones are
 			// FTM.UI.Common.Constants.ZoneNames).
