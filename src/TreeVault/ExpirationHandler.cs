@@ -4,7 +4,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using FTM.Shared.TreeVault;
 using FTM.Shared.ViewModels;
-using FTM.UI.Common.Wizards;
 using Microsoft.Practices.CompositeUI;
 using Sync.SMK.Services.GeneralClient;
 using Sync.SMK;

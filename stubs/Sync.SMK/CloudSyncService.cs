@@ -60,6 +60,7 @@ namespace Sync.SMK
 	{
 		private readonly LocalCloud _cloud;
 		private LocalAccount _account;
+		private bool _paidPlanForTest;
 
 		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
 		{
@@ -145,7 +146,7 @@ namespace Sync.SMK
 
 		public IUserProfileService GetUserProfileService()
 		{
-			return _account == null ? null : new LocalUserProfileService(_cloud, _account.Email);
+			return _account == null ? null : new LocalUserProfileService(_cloud, _account.Email, () => _paidPlanForTest);
 		}
 
 		public ISSOUserProfile SSOGetUserProfileService()
@@ -156,6 +157,15 @@ namespace Sync.SMK
 		public ISSOUserProfile SSOGetNewUserProfileService()
 		{
 			return new LocalSSOUserProfile(_cloud, () => null);
+		}
+
+		/// <summary>
+		/// For a test's own call only: the signed-in account answers as paid until this instance
+		/// ends. Kept in memory; no start, setting or file sets it.
+		/// </summary>
+		public void SetPaidPlanForTest(bool paid)
+		{
+			_paidPlanForTest = paid;
 		}
 
 		public string GetRestorePasswordUrl(string email)

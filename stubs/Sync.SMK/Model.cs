@@ -39,6 +39,8 @@ namespace Sync.SMK.FTMCloud.Model
 
 namespace Sync.SMK.SSO.Model
 {
+	using Sync.SMK.Services.GeneralClient;
+
 	public class SsoUserProfile
 	{
 		public string Email { get; set; }
@@ -61,7 +63,7 @@ namespace Sync.SMK.SSO.Model
 		public bool Enabled { get; set; }
 	}
 
-	public class Error
+	public class Error : ApiErrorContent
 	{
 		public enum CodeEnum
 		{
@@ -82,16 +84,22 @@ namespace Sync.SMK.SSO.Model
 		}
 
 		public CodeEnum Code { get; }
-
-		public string Message { get; }
 	}
 }
 
 namespace Sync.SMK.Services.GeneralClient
 {
+	/// <summary>The error body of a failed call: its message and a page that explains it.</summary>
+	public class ApiErrorContent
+	{
+		public string Message { get; set; }
+
+		public string ExplanationURL { get; set; }
+	}
+
 	public class HttpApiException : Exception
 	{
-		public HttpApiException(int errorCode, string message, object errorContent = null)
+		public HttpApiException(int errorCode, string message, ApiErrorContent errorContent = null)
 			: base(message)
 		{
 			ErrorCode = errorCode;
@@ -101,6 +109,6 @@ namespace Sync.SMK.Services.GeneralClient
 		/// <summary>The HTTP status code.</summary>
 		public int ErrorCode { get; }
 
-		public object ErrorContent { get; }
+		public ApiErrorContent ErrorContent { get; }
 	}
 }

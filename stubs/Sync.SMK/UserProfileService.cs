@@ -1,7 +1,7 @@
 // Stand-in for Sync.SMK's user profile service: the profile and used size of the signed-in
 // account, read from the local account store. Every subscription question answers
-// unpaid/expired: IsExpired is true, IsTrialAccount, IsAboutToExpire and IsMediaAllowed false,
-// and no guests may be invited.
+// unpaid/expired: IsExpired is true (unless a test's own call set a paid plan on the service),
+// IsTrialAccount, IsAboutToExpire and IsMediaAllowed false, and no guests may be invited.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -30,24 +30,45 @@ namespace Sync.SMK
 		Task<UserSize> GetUserSizeAsync(TimeSpan? timeout = null);
 
 		Task<UserProfile> GetProfileAsync(CancellationToken cancellationToken);
+
+		ISubscriptionService SubscriptionService { get; }
+	}
+
+	public interface ISubscriptionService
+	{
+		Task UpdateSubscriptionPrices(CancellationToken cancellationToken);
+	}
+
+	/// <summary>No prices are fetched: there is nothing to buy here.</summary>
+	public class LocalSubscriptionService : ISubscriptionService
+	{
+		public Task UpdateSubscriptionPrices(CancellationToken cancellationToken)
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			return Task.CompletedTask;
+		}
 	}
 
 	public class LocalUserProfileService : IUserProfileService
 	{
 		private readonly LocalCloud _cloud;
 		private readonly string _email;
+		private readonly Func<bool> _paid;
 
-		public LocalUserProfileService(LocalCloud cloud, string email)
+		public LocalUserProfileService(LocalCloud cloud, string email, Func<bool> paid)
 		{
 			_cloud = cloud;
 			_email = email;
+			_paid = paid;
 		}
+
+		public ISubscriptionService SubscriptionService { get; } = new LocalSubscriptionService();
 
 		private LocalAccount Account => _cloud.Find(_email);
 
 		public bool? IsGuestAccount => Account?.IsGuestAccount;
 
-		public bool IsExpired => true;
+		public bool IsExpired => !_paid();
 
 		public bool IsTrialAccount => false;
 

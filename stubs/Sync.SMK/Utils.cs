@@ -19,6 +19,11 @@ namespace Sync.SMK.Utils
 			return api != null && (api.ErrorCode == 502 || api.ErrorCode == 503 || api.ErrorCode == 504);
 		}
 
+		public static bool IsServerUnavailableError(this HttpApiException exception)
+		{
+			return IsServerUnavailableFromException(exception);
+		}
+
 		public static void Process(this Exception exception, Action<object, EventArgs> getAssistance = null)
 		{
 			Trace.WriteLine("TreeVault: " + exception);
