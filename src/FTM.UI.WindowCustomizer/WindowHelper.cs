@@ -33,7 +33,7 @@ namespace FTM.UI.WindowCustomizer
 		/// <summary>
 		/// Makes the WinForms form the owner of the WPF window.
 		/// </summary>
-		public static void SetOwner(Window window, System.Windows.Forms.Form owner)
+		public static void SetOwner(this Window window, System.Windows.Forms.Form owner)
 		{
 			if (owner != null)
 			{
@@ -44,7 +44,7 @@ namespace FTM.UI.WindowCustomizer
 		/// <summary>
 		/// Takes the icon off the title bar.
 		/// </summary>
-		public static void HideIcon(Window window)
+		public static void HideIcon(this Window window)
 		{
 			window.Icon = null;
 			OnHandle(window, handle =>
@@ -54,12 +54,12 @@ namespace FTM.UI.WindowCustomizer
 			});
 		}
 
-		public static void DisableMinimize(Window window)
+		public static void DisableMinimize(this Window window)
 		{
 			OnHandle(window, handle => SetWindowLong(handle, GWL_STYLE, GetWindowLong(handle, GWL_STYLE) & ~WS_MINIMIZEBOX));
 		}
 
-		public static void DisableMaximize(Window window)
+		public static void DisableMaximize(this Window window)
 		{
 			OnHandle(window, handle => SetWindowLong(handle, GWL_STYLE, GetWindowLong(handle, GWL_STYLE) & ~WS_MAXIMIZEBOX));
 		}

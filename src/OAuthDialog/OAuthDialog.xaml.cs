@@ -1,4 +1,3 @@
-using FTM.Shared.Validation;
 using FTM.UI.WindowCustomizer;
 using System;
 using System.Windows;

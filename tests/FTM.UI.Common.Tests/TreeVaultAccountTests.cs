@@ -1,11 +1,15 @@
+using System;
 using System.IO;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.AccountOptions.ViewModel;
+using FTM.UI.Common.OAuthDialog;
 using FTM.UI.Common.TreeVault;
 using Microsoft.Practices.CompositeUI;
 using Sync.SMK;
+using WebServiceProxies.OAuth2;
 using Xunit;
 
 namespace FTM.UI.Common.Tests
@@ -51,6 +55,51 @@ namespace FTM.UI.Common.Tests
 
 			Assert.Null(await new ExpirationHandler(workItem).CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true));
 			Assert.Equal(0, manage);
+		}
+
+		[Fact]
+		public void OAuthReturnsTheCodeOfTheLocalRedirect()
+		{
+			var previous = OAuthRedirectLocalHostListener.OpenUrl;
+			// The provider's page, as a browser would follow it: straight back to the redirect.
+			OAuthRedirectLocalHostListener.OpenUrl = url => Task.Run(() => new WebClient().DownloadString(url.Query.Substring("?redirect_uri=".Length) + "?code=abc123"));
+			try
+			{
+				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth?redirect_uri=http://localhost:" + port + "/"), new[] { 4501, 5501, 6501 }, true);
+				var closed = new TaskCompletionSource<bool>();
+				vm.CloseRequest += (s, ok) => closed.TrySetResult(ok);
+				vm.InitializeListenerAndProcessAuth();
+				Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(10)));
+				Assert.True(closed.Task.Result);
+				Assert.Equal("abc123", vm.Result);
+				vm.DisposeListener();
+			}
+			finally
+			{
+				OAuthRedirectLocalHostListener.OpenUrl = previous;
+			}
+		}
+
+		[Fact]
+		public void OAuthCancelGivesNoCode()
+		{
+			var previous = OAuthRedirectLocalHostListener.OpenUrl;
+			OAuthRedirectLocalHostListener.OpenUrl = url => { };
+			try
+			{
+				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth"), new[] { 4501, 5501, 6501 }, false);
+				bool? closed = null;
+				vm.CloseRequest += (s, ok) => closed = ok;
+				vm.InitializeListenerAndProcessAuth();
+				vm.CancelCommand.Execute(null);
+				vm.DisposeListener();
+				Assert.False(closed);
+				Assert.Null(vm.Result);
+			}
+			finally
+			{
+				OAuthRedirectLocalHostListener.OpenUrl = previous;
+			}
 		}
 
 		[Fact]
