@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.AccountOptions.ViewModel;
 using FTM.UI.Common.OAuthDialog;
+using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
 using FTM.UI.Common.TreeVault;
 using Microsoft.Practices.CompositeUI;
 using Sync.SMK;
@@ -100,6 +101,43 @@ namespace FTM.UI.Common.Tests
 			{
 				OAuthRedirectLocalHostListener.OpenUrl = previous;
 			}
+		}
+
+		[Fact]
+		public void AccountPagesValidateTheirFields()
+		{
+			var credentials = new EnterCredentialsVM { FirstName = "A", LastName = "Lee", Email = "ann@example", Password = "secret", ConfirmPassword = "secret" };
+			credentials.UpdateCanContinue();
+			Assert.False(credentials.CanContinue);
+			Assert.NotNull(credentials["FirstName"]);
+			Assert.Null(credentials["LastName"]);
+			Assert.NotNull(credentials["Password"]);
+
+			credentials.FirstName = "Ann";
+			credentials.Email = "ann@example.org";
+			credentials.Password = "secret123";
+			credentials.ConfirmPassword = "secret124";
+			credentials.UpdateCanContinue();
+			Assert.False(credentials.CanContinue);
+			Assert.NotNull(credentials["ConfirmPassword"]);
+
+			credentials.ConfirmPassword = "secret123";
+			credentials.UpdateCanContinue();
+			Assert.True(credentials.CanContinue);
+			Assert.Null(credentials["Email"]);
+			Assert.Null(credentials["Password"]);
+
+			var phone = new EnterPhoneNumberVM { PhoneNumber = "555010000" };
+			Assert.False(phone.CanContinue);
+			phone.PhoneNumber = "5550100001";
+			Assert.True(phone.CanContinue);
+			Assert.Equal("+15550100001", phone.FullPhoneNumber);
+
+			var code = new VerificationCodeVM(null) { Code1 = "1", Code2 = "2", Code3 = "3", Code4 = "4", Code5 = "5" };
+			Assert.False(code.CanContinue);
+			code.Code6 = "6";
+			Assert.True(code.CanContinue);
+			Assert.Equal("123456", code.VerificationCode);
 		}
 
 		[Fact]
