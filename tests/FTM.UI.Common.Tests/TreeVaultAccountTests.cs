@@ -1,0 +1,149 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Threading;
+using System.Threading.Tasks;
+using FTM.Shared.TreeVault;
+using FTM.UI.Common.AccountOptions.ViewModel;
+using FTM.UI.Common.OAuthDialog;
+using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
+using FTM.UI.Common.TreeVault;
+using Microsoft.Practices.CompositeUI;
+using Sync.SMK;
+using WebServiceProxies.OAuth2;
+using Xunit;
+
+namespace FTM.UI.Common.Tests
+{
+	public class TreeVaultAccountTests
+	{
+		// TreeVaultLoginVM (F1) holds WPF types (RelayCommand<Window>), which don't load under Mono:
+		// its sign-in is followed through the code, not run here.
+		private static async Task<(WorkItem, LocalCloudSyncService)> SignedIn()
+		{
+			var cloud = new LocalCloudSyncService(new LocalCloud(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
+			await cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new System.DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None);
+			await cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None);
+			var workItem = new WorkItem();
+			workItem.Services.Add<ICloudSyncService>(cloud);
+			return (workItem, cloud);
+		}
+
+		[Fact]
+		public async Task ExpiredProfileIsReportedAndLeadsToSubscription()
+		{
+			var (workItem, cloud) = await SignedIn();
+			int manage = 0;
+			workItem.Commands["ManageTreeVaultSubscription"].ExecuteAction += (s, e) => manage++;
+			var handler = new ExpirationHandler(workItem);
+
+			Assert.True(handler.IsExpired);
+			Assert.True(await handler.CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true));
+			Assert.Equal(1, manage);
+
+			cloud.SetPaidPlanForTest(true);
+			Assert.False(await handler.CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true));
+			Assert.Equal(1, manage);
+		}
+
+		[Fact]
+		public async Task ExpiryCheckWithoutSignInGivesNoAnswer()
+		{
+			var (workItem, cloud) = await SignedIn();
+			await cloud.SSOLogoutAsync();
+			int manage = 0;
+			workItem.Commands["ManageTreeVaultSubscription"].ExecuteAction += (s, e) => manage++;
+
+			Assert.Null(await new ExpirationHandler(workItem).CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true));
+			Assert.Equal(0, manage);
+		}
+
+		[Fact]
+		public void OAuthReturnsTheCodeOfTheLocalRedirect()
+		{
+			var previous = OAuthRedirectLocalHostListener.OpenUrl;
+			// The provider's page, as a browser would follow it: straight back to the redirect.
+			OAuthRedirectLocalHostListener.OpenUrl = url => Task.Run(() => new WebClient().DownloadString(url.Query.Substring("?redirect_uri=".Length) + "?code=abc123"));
+			try
+			{
+				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth?redirect_uri=http://localhost:" + port + "/"), new[] { 4501, 5501, 6501 }, true);
+				var closed = new TaskCompletionSource<bool>();
+				vm.CloseRequest += (s, ok) => closed.TrySetResult(ok);
+				vm.InitializeListenerAndProcessAuth();
+				Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(10)));
+				Assert.True(closed.Task.Result);
+				Assert.Equal("abc123", vm.Result);
+				vm.DisposeListener();
+			}
+			finally
+			{
+				OAuthRedirectLocalHostListener.OpenUrl = previous;
+			}
+		}
+
+		[Fact]
+		public void OAuthCancelGivesNoCode()
+		{
+			var previous = OAuthRedirectLocalHostListener.OpenUrl;
+			OAuthRedirectLocalHostListener.OpenUrl = url => { };
+			try
+			{
+				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth"), new[] { 4501, 5501, 6501 }, false);
+				bool? closed = null;
+				vm.CloseRequest += (s, ok) => closed = ok;
+				vm.InitializeListenerAndProcessAuth();
+				vm.CancelCommand.Execute(null);
+				vm.DisposeListener();
+				Assert.False(closed);
+				Assert.Null(vm.Result);
+			}
+			finally
+			{
+				OAuthRedirectLocalHostListener.OpenUrl = previous;
+			}
+		}
+
+		[Fact]
+		public void AccountPagesValidateTheirFields()
+		{
+			var credentials = new EnterCredentialsVM { FirstName = "A", LastName = "Lee", Email = "ann@example", Password = "secret", ConfirmPassword = "secret" };
+			credentials.UpdateCanContinue();
+			Assert.False(credentials.CanContinue);
+			Assert.NotNull(credentials["FirstName"]);
+			Assert.Null(credentials["LastName"]);
+			Assert.NotNull(credentials["Password"]);
+
+			credentials.FirstName = "Ann";
+			credentials.Email = "ann@example.org";
+			credentials.Password = "secret123";
+			credentials.ConfirmPassword = "secret124";
+			credentials.UpdateCanContinue();
+			Assert.False(credentials.CanContinue);
+			Assert.NotNull(credentials["ConfirmPassword"]);
+
+			credentials.ConfirmPassword = "secret123";
+			credentials.UpdateCanContinue();
+			Assert.True(credentials.CanContinue);
+			Assert.Null(credentials["Email"]);
+			Assert.Null(credentials["Password"]);
+
+			var phone = new EnterPhoneNumberVM { PhoneNumber = "555010000" };
+			Assert.False(phone.CanContinue);
+			phone.PhoneNumber = "5550100001";
+			Assert.True(phone.CanContinue);
+			Assert.Equal("+15550100001", phone.FullPhoneNumber);
+
+			var code = new VerificationCodeVM(null) { Code1 = "1", Code2 = "2", Code3 = "3", Code4 = "4", Code5 = "5" };
+			Assert.False(code.CanContinue);
+			code.Code6 = "6";
+			Assert.True(code.CanContinue);
+			Assert.Equal("123456", code.VerificationCode);
+		}
+
+		[Fact]
+		public void PhoneContactIsShownInGroups()
+		{
+			Assert.Equal("1 555 010 00 01", new AccountContact("1", "5550100001", false).Name);
+		}
+	}
+}
