@@ -434,7 +434,7 @@ namespace FTM.Data
 
 		public TaskData Delete(ITask task)
 		{
-			var data = new TaskData { Text = task.Text, Priority = task.Priority, DueDate = task.DueDate, Complete = task.IsComplete };
+			var data = new TaskData { ID = task.ID, Text = task.Text, Priority = task.Priority, DueDate = task.DueDate, Complete = task.IsComplete };
 			_dm.Db.Delete("Task", (int)task.ID);
 			return data;
 		}
@@ -471,7 +471,7 @@ namespace FTM.Data
 
 		public WebLinkData Delete(IWebLink link)
 		{
-			var data = new WebLinkData { Name = link.Name, URL = link.URL };
+			var data = new WebLinkData { ID = link.ID, Name = link.Name, URL = link.URL };
 			_dm.Db.Delete("WebLink", (int)link.ID);
 			return data;
 		}

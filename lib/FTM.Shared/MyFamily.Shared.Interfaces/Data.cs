@@ -89,6 +89,8 @@ namespace MyFamily.Shared.Interfaces
 
 	public class TaskData
 	{
+		/// <summary>The ID the task had; set on the values of a deleted task.</summary>
+		public TaskID ID { get; set; }
 		public string Text { get; set; }
 		public int Priority { get; set; }
 		public DateTime? DueDate { get; set; }
@@ -97,6 +99,8 @@ namespace MyFamily.Shared.Interfaces
 
 	public class WebLinkData
 	{
+		/// <summary>The ID the link had; set on the values of a deleted link.</summary>
+		public WebLinkID ID { get; set; }
 		public string Name { get; set; }
 		public string URL { get; set; }
 	}
