@@ -68,6 +68,9 @@ namespace Microsoft.Practices.SmartClient.Library
 
 	public interface IWorkItemActivationService
 	{
+		/// <summary>The active work item; the root while no other is.</summary>
+		WorkItem ActiveWorkItem { get; }
+
 		void ChangeStatus(WorkItem item);
 	}
 
