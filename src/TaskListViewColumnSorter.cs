@@ -47,15 +47,15 @@ namespace FTM.UI.Common
                     break;
 
                 case 2:
-                    // Column 2 sorts on the shown text of sub-item 3, so each item must have at
-                    // least four sub-items.
-                    string subX = (x as ListViewItem).SubItems[3].Text;
-                    string subY = (y as ListViewItem).SubItems[3].Text;
+                    // Column 2 sorts on the shown categories of sub-item 2.
+                    string subX = (x as ListViewItem).SubItems[2].Text;
+                    string subY = (y as ListViewItem).SubItems[2].Text;
                     compareResult = subX.CompareTo(subY);
                     break;
 
                 case 3:
-                    compareResult = taskX.DueDate.HasValue ? taskX.DueDate.Value.CompareTo(taskY.DueDate) : 1;
+                    // Tasks without a due date come after those with one.
+                    compareResult = taskX.DueDate.HasValue ? (taskY.DueDate.HasValue ? taskX.DueDate.Value.CompareTo(taskY.DueDate.Value) : -1) : (taskY.DueDate.HasValue ? 1 : 0);
                     break;
 
                 case 4:
@@ -66,9 +66,9 @@ namespace FTM.UI.Common
                     break;
             }
 
-            // Ties fall through completion, then priority, then text. Each step is skipped for one
-            // column number, and any step taken forces ascending, so tie-breaks never follow the
-            // column's direction.
+            // Ties fall through completion, then priority, then text. The completion and text steps
+            // are skipped for their own columns (priority too for the text column), and any step
+            // taken forces ascending, so tie-breaks never follow the column's direction.
             if (compareResult == 0 && Column != 0)
             {
                 compareResult = taskX.IsComplete.CompareTo(taskY.IsComplete);
@@ -81,7 +81,7 @@ namespace FTM.UI.Common
                 order = SortOrder.Ascending;  // don't change order
             }
 
-            if (compareResult == 0 && Column != 2)
+            if (compareResult == 0 && Column != 1)
             {
                 compareResult = taskX.Text.CompareTo(taskY.Text);
                 order = SortOrder.Ascending;  // don't change order

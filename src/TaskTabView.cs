@@ -10,7 +10,6 @@ using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.CompositeUI.SmartParts;
 
 using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Services;
 using MyFamily.Shared.Data;
 
 using FTM.Shared;
@@ -609,6 +608,7 @@ namespace FTM.UI.Common
 				// Set the column number that is to be sorted; default to ascending.
 				this.columnSorter.Column = e.Column;
 				this.columnSorter.Order = SortOrder.Ascending;
+				Properties.Settings.Default.TaskSortColumn = e.Column;
 			}
 
 			// Perform the sort with these new sort options.

@@ -6,6 +6,7 @@ using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
+using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
@@ -37,7 +38,7 @@ namespace FTM.Host
 			Panel peopleWorkspace = new Panel();
 			AddDeck("zoneButtons", peopleWorkspace, DockStyle.Top, 40);
 			AddDeck("zoneMiniNav", peopleWorkspace, DockStyle.Top, 160);
-			AddDeck("zoneBottom", peopleWorkspace, DockStyle.Bottom, 200);
+			AddZone(new TabWorkspace(), "zoneBottom", peopleWorkspace, DockStyle.Bottom, 220);
 			AddDeck("zoneTopRight", peopleWorkspace, DockStyle.Right, 300);
 			AddDeck("zoneBottomRight", peopleWorkspace, DockStyle.Right, 300);
 			AddDeck("zoneCenter", peopleWorkspace, DockStyle.Fill);
@@ -48,6 +49,8 @@ namespace FTM.Host
 			Controls.Add(statusStrip);
 			Controls.Add(_menu);
 			MainMenuStrip = _menu;
+
+			People = new PeopleWorkspace(RootWorkItem, ReportStatus);
 
 			_module = RootWorkItem.Items.AddNew<FTM.UI.Common.Module>();
 			_module.Load();
@@ -78,6 +81,9 @@ namespace FTM.Host
 
 		public WorkItem RootWorkItem { get; }
 
+		/// <summary>The panels around the people index, open while a tree is.</summary>
+		public PeopleWorkspace People { get; }
+
 		/// <summary>The sample tree of data/, written to the user's folder on first use.</summary>
 		public static string SampleTreePath
 		{
@@ -106,6 +112,9 @@ namespace FTM.Host
 				tree.HomePerson = tree.People.Find(p => true).ID;
 			RootWorkItem.State["SelectedPerson"] = tree.People.Get(tree.HomePerson);
 			RootWorkItem.EventTopics["FtmDatabaseOpened"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			// The people workspace shows a person; an empty tree has none to show.
+			if (RootWorkItem.State["SelectedPerson"] != null)
+				People.Open();
 			Text = Path.GetFileNameWithoutExtension(tree.FileName) + " - Family tree";
 			ReportStatus("Opened " + tree.FileName);
 		}
@@ -117,6 +126,7 @@ namespace FTM.Host
 			if (tree == null)
 				return;
 			RootWorkItem.EventTopics["FtmDatabaseClosing"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			People.Close();
 			RootWorkItem.State["SelectedPerson"] = null;
 			RootWorkItem.Services.Remove<IDataService>();
 			(tree as IDisposable)?.Dispose();
@@ -130,15 +140,21 @@ namespace FTM.Host
 
 		private DeckWorkspace AddDeck(string name, Control parent, DockStyle dock, int extent = 0)
 		{
-			DeckWorkspace deck = new DeckWorkspace { Name = name, Dock = dock };
+			return AddZone(new DeckWorkspace(), name, parent, dock, extent);
+		}
+
+		private T AddZone<T>(T zone, string name, Control parent, DockStyle dock, int extent) where T : Control, IWorkspace
+		{
+			zone.Name = name;
+			zone.Dock = dock;
 			if (dock == DockStyle.Top || dock == DockStyle.Bottom)
-				deck.Height = extent;
+				zone.Height = extent;
 			else if (dock != DockStyle.Fill)
-				deck.Width = extent;
-			parent.Controls.Add(deck);
-			deck.SendToBack();
-			RootWorkItem.Workspaces.Add(deck, name);
-			return deck;
+				zone.Width = extent;
+			parent.Controls.Add(zone);
+			zone.SendToBack();
+			RootWorkItem.Workspaces.Add(zone, name);
+			return zone;
 		}
 
 		/// <summary>A menu item that runs a job; a job that fails is reported in the status line.</summary>

@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using FTM.Shared;
+using FTM.UI.Common;
+using Microsoft.Practices.CompositeUI;
+using Microsoft.Practices.CompositeUI.EventBroker;
+using Microsoft.Practices.CompositeUI.SmartParts;
+using Microsoft.Practices.CompositeUI.WinForms;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Host
+{
+	/// <summary>
+	/// The people workspace: a work item holding the panels around the index pane, built in their
+	/// zones when a tree opens and closed with it. It follows the selected person.
+	/// </summary>
+	public class PeopleWorkspace
+	{
+		private readonly WorkItem _root;
+		private readonly Action<string> _report;
+		private readonly List<KeyValuePair<IWorkspace, Control>> _shown = new List<KeyValuePair<IWorkspace, Control>>();
+
+		public PeopleWorkspace(WorkItem root, Action<string> report)
+		{
+			_root = root;
+			_report = report;
+		}
+
+		public WorkItem WorkItem { get; private set; }
+		public TaskTabView Tasks { get; private set; }
+
+		public void Open()
+		{
+			WorkItem = _root.WorkItems.AddNew<WorkItem>("People");
+			WorkItem.Items.Add(this);
+			Tasks = Show<TaskTabView>("zoneBottom", "Tasks");
+			Tasks.IsDetailed = true;
+			WorkItem.Activate();
+		}
+
+		public void Close()
+		{
+			if (WorkItem == null)
+				return;
+			foreach (var shown in _shown)
+			{
+				shown.Key.Close(shown.Value);
+				shown.Value.Dispose();
+			}
+			_shown.Clear();
+			WorkItem.Terminate();
+			WorkItem = null;
+		}
+
+		private T Show<T>(string zone, string title) where T : Control
+		{
+			T view = WorkItem.SmartParts.AddNew<T>();
+			IWorkspace workspace = _root.Workspaces[zone];
+			workspace.Show(view, new TabSmartPartInfo { Title = title });
+			_shown.Add(new KeyValuePair<IWorkspace, Control>(workspace, view));
+			return view;
+		}
+
+		/// <summary>A person selected anywhere becomes the selected person of every panel.</summary>
+		[EventSubscription("PersonSelected", ThreadOption.UserInterface)]
+		public void OnPersonSelected(object sender, EventArgs<Tuple<IPerson, bool>> e)
+		{
+			if (e?.Data?.Item1 == null)
+				return;
+			_root.State["SelectedPerson"] = e.Data.Item1;
+			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
+		}
+
+		[EventSubscription("Publish_TaskListReport", ThreadOption.UserInterface)]
+		public void OnPublishTaskListReport(object sender, EventArgs<Tuple<IPerson, bool>> e)
+		{
+			_report("Task list report of " + e.Data.Item1.Name + (e.Data.Item2 ? ", with completed tasks" : ""));
+		}
+	}
+}

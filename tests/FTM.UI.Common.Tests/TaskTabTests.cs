@@ -1,0 +1,54 @@
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FTM.Shared;
+using FTM.Shared.Controls;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests
+{
+	public class TaskTabTests
+	{
+		[Fact]
+		public void AddCompleteAndSortTasksOfTheSelectedPerson()
+		{
+			using (PeopleHost people = new PeopleHost())
+			{
+				TaskTabView view = people.Host.People.Tasks;
+				ListView list = people.Find<ListView>(view, "lstTasks");
+				ToolStrip strip = people.Find<ToolStrip>(view, "toolStrip");
+				Assert.Equal(new[] { "Find the ship John Smith arrived on" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+
+				PeopleHost.Answer<AddEditTaskDialog>(() => PeopleHost.Item<ToolStripButton>(strip, "tsbAdd").PerformClick(), dialog =>
+				{
+					people.Find<TextBox>(dialog, "txtText").Text = "Find his naturalization papers";
+					people.Find<ComboBox>(dialog, "cbPriority").SelectedIndex = 0;
+					people.Find<TextBox>(dialog, "txtCategories").Text = "Immigration, Court";
+					dialog.DialogResult = DialogResult.OK;
+				});
+				ITask added = ((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last();
+				Assert.Equal("Find his naturalization papers", added.Text);
+				Assert.Equal(new[] { "Immigration", "Court" }, added.Categories);
+				Assert.Equal(2, list.Items.Count);
+
+				// A tick in the check box column of the new task completes it.
+				ListViewItem row = list.Items.Cast<ListViewItem>().Single(i => i.Tag is ITask t && t.ID == added.ID);
+				typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, row.Bounds.X + 4, row.Bounds.Y + 4, 0) });
+				row.Checked = true;
+				Assert.True(((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last().IsComplete);
+
+				// By text, and a new view of the reopened tree sorts by the same column.
+				typeof(ListView).GetMethod("OnColumnClick", BindingFlags.Instance | BindingFlags.NonPublic)
+					.Invoke(list, new object[] { new ColumnClickEventArgs(1) });
+				string[] byText = { "Find his naturalization papers", "Find the ship John Smith arrived on" };
+				Assert.Equal(byText, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+				string path = people.Host.RootWorkItem.Services.Get<IDataService>().FileName;
+				people.Host.OpenTree(path);
+				list = people.Find<ListView>(people.Host.People.Tasks, "lstTasks");
+				Assert.Equal(byText, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
+			}
+		}
+	}
+}
