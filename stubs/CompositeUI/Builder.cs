@@ -155,7 +155,10 @@ namespace Microsoft.Practices.CompositeUI
 
 			public Delegate For(Type handlerType)
 			{
-				return Delegate.CreateDelegate(handlerType, this, nameof(Raise), false, false);
+				// Bound by its MethodInfo: Mono binds a method by name only to a delegate of its own
+				// signature, and Raise takes the EventArgs of any handler type.
+				MethodInfo raise = typeof(Publisher).GetMethod(nameof(Raise), BindingFlags.Instance | BindingFlags.NonPublic);
+				return Delegate.CreateDelegate(handlerType, this, raise, false);
 			}
 
 			private void Raise(object sender, EventArgs e)
