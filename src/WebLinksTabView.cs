@@ -6,8 +6,6 @@ using System.Windows.Forms;
 using FTM.Shared;
 using FTM.UI.Common.Properties;
 using FTM.Shared.Controls;
-using FTM.Shared.Controls.Folders;
-using FTM.Shared.Controls.ToolStrips;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 using MyFamily.Shared.Interfaces;
@@ -97,7 +95,7 @@ namespace FTM.UI.Common {
 			if (this.viewPresenter.HasWebLinks) {
 				foreach (var weblink in this.viewPresenter.WebLinks) {
 					// Only non-null links owned by the selected person are listed.
-					if (weblink != null && weblink.Owner == this.viewPresenter.SelectedPerson) {
+					if (weblink != null && Equals(weblink.Owner, this.viewPresenter.SelectedPerson)) {
 						var lvi = new ListViewItem(new string[] { weblink.Name, weblink.URL }) {
 							ImageIndex = 0,
 							Tag = weblink,
@@ -280,6 +278,7 @@ namespace FTM.UI.Common {
 				} else {
 					this.columnSorter.Column = e.Column;
 					this.columnSorter.Order = SortOrder.Ascending;
+					Settings.Default.LinksSortColumn = e.Column;
 				}
 
 				// Perform sort

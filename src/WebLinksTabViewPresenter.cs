@@ -10,8 +10,6 @@ using FTM.Data.Commands.WebLinks;
 using MyFamily.Shared.Interfaces;
 using Microsoft.Practices.SmartClient.Library;
 using System.Windows.Forms;
-using FTM.Shared.Managers;
-using FTM.Shared.Tab_Views;
 
 namespace FTM.UI.Common
 {

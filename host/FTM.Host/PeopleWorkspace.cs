@@ -29,6 +29,7 @@ namespace FTM.Host
 
 		public WorkItem WorkItem { get; private set; }
 		public TaskTabView Tasks { get; private set; }
+		public WebLinksTabView WebLinks { get; private set; }
 
 		public void Open()
 		{
@@ -36,6 +37,7 @@ namespace FTM.Host
 			WorkItem.Items.Add(this);
 			Tasks = Show<TaskTabView>("zoneBottom", "Tasks");
 			Tasks.IsDetailed = true;
+			WebLinks = Show<WebLinksTabView>("zoneBottom", "Web links");
 			WorkItem.Activate();
 		}
 
@@ -70,6 +72,7 @@ namespace FTM.Host
 				return;
 			_root.State["SelectedPerson"] = e.Data.Item1;
 			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
+			WebLinks.DisplayLinks(e.Data.Item1 as IWebLinkContainer);
 		}
 
 		[EventSubscription("Publish_TaskListReport", ThreadOption.UserInterface)]
