@@ -264,7 +264,7 @@ namespace FTM.Data
 		}
 	}
 
-	public class MediaCollection : IMediaCollection
+	public class MediaCollection : IMediaCollection, IFtmMediaManager
 	{
 		private readonly DataManager _dm;
 
@@ -272,6 +272,7 @@ namespace FTM.Data
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Media"));
 		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
+		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()
 			=> _dm.Db.Query("SELECT ID FROM Media ORDER BY ID").Select(r => (IMedia)new FtmMedia(_dm, (int)Row.L(r, "ID"))).GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();

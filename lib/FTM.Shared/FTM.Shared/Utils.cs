@@ -8,6 +8,9 @@ namespace FTM.Shared
 	{
 		private const string HelpFileName = "Help.chm";
 
+		/// <summary>Records what the user did.</summary>
+		public static InstrumentationTracer InstrumentationTracer { get; } = new InstrumentationTracer();
+
 		/// <summary>
 		/// The help file beside the program.
 		/// </summary>
