@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
 using FTM.Shared;
-using FTM.Shared.Controls.ImageProcessing;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;
 using MyFamily.Shared;
@@ -262,7 +261,7 @@ namespace FTM.UI.Common
 		private void InitializeComponent()
 		{
 			components = (new Container());
-			var resources = new System.Resources.ComponentResourceManager(typeof(ThumbnailView));
+			var resources = new System.ComponentModel.ComponentResourceManager(typeof(ThumbnailView));
 			removeMenuItem = (new ToolStripMenuItem());
 			pictureBox = (new PictureBox());
 			contextMenu = (new ContextMenuStrip(components));

@@ -6,7 +6,6 @@ using System.Linq;
 using FTM.Data;
 using FTM.Media;
 using FTM.Shared;
-using FTM.Shared.Controls.ImageProcessing;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.SmartClient.Library;

@@ -21,15 +21,25 @@ namespace FTM.Host
 		private readonly Action<string> _report;
 		private readonly List<KeyValuePair<IWorkspace, Control>> _shown = new List<KeyValuePair<IWorkspace, Control>>();
 
+		/// <summary>Commands the panels run for the rest of the program; the host reports each.</summary>
+		private static readonly string[] ProgramCommands =
+		{
+			CommandNames.AddNewPicture, CommandNames.LinkToExistingPicture, CommandNames.AddOrLinkToExistingPicture,
+			CommandNames.DoNotShowPicture, CommandNames.MediaViewDetails, CommandNames.MediaCropViewer
+		};
+
 		public PeopleWorkspace(WorkItem root, Action<string> report)
 		{
 			_root = root;
 			_report = report;
+			foreach (string name in ProgramCommands)
+				root.Commands[name].ExecuteAction += (s, e) => _report("Command " + name + " for " + _root.State[StateNames.SelectedPerson]);
 		}
 
 		public WorkItem WorkItem { get; private set; }
 		public TaskTabView Tasks { get; private set; }
 		public WebLinksTabView WebLinks { get; private set; }
+		public ThumbnailView Photo { get; private set; }
 
 		public void Open()
 		{
@@ -38,6 +48,7 @@ namespace FTM.Host
 			Tasks = Show<TaskTabView>("zoneBottom", "Tasks");
 			Tasks.IsDetailed = true;
 			WebLinks = Show<WebLinksTabView>("zoneBottom", "Web links");
+			Photo = Show<ThumbnailView>("zoneTopRight", "Photo");
 			WorkItem.Activate();
 		}
 
@@ -73,6 +84,7 @@ namespace FTM.Host
 			_root.State["SelectedPerson"] = e.Data.Item1;
 			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
 			WebLinks.DisplayLinks(e.Data.Item1 as IWebLinkContainer);
+			Photo.UpdatePersonMedia(e.Data.Item1.Photo);
 		}
 
 		[EventSubscription("Publish_TaskListReport", ThreadOption.UserInterface)]

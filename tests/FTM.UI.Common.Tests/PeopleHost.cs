@@ -4,6 +4,9 @@ using System.Linq;
 using System.Windows.Forms;
 using FTM.Data;
 using FTM.Host;
+using FTM.Shared;
+using Microsoft.Practices.CompositeUI.EventBroker;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.UI.Common.Tests
 {
@@ -15,15 +18,23 @@ namespace FTM.UI.Common.Tests
 	{
 		private readonly string _path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
 
-		public PeopleHost()
+		public PeopleHost(Action<DataManager> prepare = null)
 		{
-			DataManager.CreateSample(_path).Dispose();
+			using (DataManager tree = DataManager.CreateSample(_path))
+				prepare?.Invoke(tree);
 			Host = new MainForm();
 			Host.Show();
 			Host.OpenTree(_path);
 		}
 
 		public MainForm Host { get; }
+
+		/// <summary>Selects the person as the mini-navigator and the index do.</summary>
+		public void Select(int personId)
+		{
+			IPerson person = Host.RootWorkItem.Services.Get<IDataService>().People.Get(personId);
+			Host.RootWorkItem.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(person, false)), Host.RootWorkItem, PublicationScope.Global);
+		}
 
 		public T Find<T>(Control parent, string name) where T : class
 		{
@@ -61,6 +72,9 @@ namespace FTM.UI.Common.Tests
 		{
 			Host.Dispose();
 			File.Delete(_path);
+			string media = Path.Combine(Path.GetDirectoryName(_path), Path.GetFileNameWithoutExtension(_path) + " Media");
+			if (Directory.Exists(media))
+				Directory.Delete(media, true);
 		}
 	}
 }
