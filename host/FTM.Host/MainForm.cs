@@ -2,6 +2,7 @@ using System;
 using System.Drawing;
 using System.IO;
 using FTM.Data;
+using FTM.UI.Common;
 using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI;
@@ -35,22 +36,23 @@ namespace FTM.Host
 			// FTM.UI.Common.Constants.ZoneNames).
 			DeckWorkspace mainWorkspace = AddDeck("MainWorkspace", this, DockStyle.Fill);
 			RootWorkItem.Workspaces.Add(new WindowWorkspace(this), "ModalWindows");
-			Panel peopleWorkspace = new Panel();
-			AddDeck("zoneButtons", peopleWorkspace, DockStyle.Top, 40);
-			AddDeck("zoneMiniNav", peopleWorkspace, DockStyle.Top, 160);
-			AddZone(new TabWorkspace(), "zoneBottom", peopleWorkspace, DockStyle.Bottom, 220);
-			AddDeck("zoneTopRight", peopleWorkspace, DockStyle.Right, 300);
-			AddDeck("zoneBottomRight", peopleWorkspace, DockStyle.Right, 300);
-			AddDeck("zoneCenter", peopleWorkspace, DockStyle.Fill);
+			// The people zones sit in the collection view's workspaces: the index at the left, the
+			// mini-navigator and the buttons above, the fact list and tabs in the middle.
+			CollectionView peopleWorkspace = RootWorkItem.SmartParts.AddNew<CollectionView>();
+			AddDeck("zoneCenter", peopleWorkspace.deckWorkspaceLeft, DockStyle.Fill);
+			AddDeck("zoneMiniNav", peopleWorkspace.deckWorkspaceTopCenter, DockStyle.Fill);
+			AddDeck("zoneButtons", peopleWorkspace.deckWorkspaceTopRight, DockStyle.Fill);
+			AddZone(new TabWorkspace(), "zoneBottom", peopleWorkspace.deckWorkspaceCenter, DockStyle.Fill, 0);
+			AddDeck("zoneBottomRight", peopleWorkspace.deckWorkspaceCenterBottom, DockStyle.Fill);
+			AddDeck("zoneTopRight", peopleWorkspace.deckWorkspaceRight, DockStyle.Fill);
 			mainWorkspace.Show(peopleWorkspace);
+			People = new PeopleWorkspace(RootWorkItem, ReportStatus);
 
 			StatusStrip statusStrip = new StatusStrip();
 			statusStrip.Items.Add(_status);
 			Controls.Add(statusStrip);
 			Controls.Add(_menu);
 			MainMenuStrip = _menu;
-
-			People = new PeopleWorkspace(RootWorkItem, ReportStatus);
 
 			_module = RootWorkItem.Items.AddNew<FTM.UI.Common.Module>();
 			_module.Load();
