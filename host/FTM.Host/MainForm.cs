@@ -78,6 +78,7 @@ namespace FTM.Host
 				RootWorkItem.Commands["CategoyEditCategories"].Execute();
 				ReportStatus("Categories: " + string.Join(", ", (RootWorkItem.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
 			});
+			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			ReportStatus("Ready");
 		}
 

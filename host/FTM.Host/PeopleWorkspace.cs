@@ -66,6 +66,37 @@ namespace FTM.Host
 			WorkItem = null;
 		}
 
+		/// <summary>
+		/// The hover card of the selected person, as the pedigree shows it under the pointer: birth
+		/// and death, the birth line, and the FamilySearch panel (its data is remote: here it tells
+		/// there is no connection).
+		/// </summary>
+		public ToolStripDropDown ShowHoverCard(System.Drawing.Point location)
+		{
+			IPerson person = (IPerson)_root.State[StateNames.SelectedPerson];
+			PedigreeHoverInfoControl info = new PedigreeHoverInfoControl();
+			info.labelBirthDate.Text = FactText(person.Birth);
+			info.labelDeathDate.Text = FactText(person.Death);
+			FamilySearchHoverPanel familySearch = new FamilySearchHoverPanel { Person = person, Connected = false };
+			familySearch.DisplayHeaderTextError(GlobalStrings.NoInternetConnection, null);
+			familySearch.FamilySearchHoverHandle += () => _report("FamilySearch hints for " + person.Name);
+			FlowLayoutPanel card = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
+			card.Controls.Add(info);
+			card.Controls.Add(new StaticFactDatePlace(person.Birth) { Name = "birthLine" });
+			card.Controls.Add(familySearch);
+			ToolStripDropDown dropDown = new ToolStripDropDown();
+			dropDown.Items.Add(new ToolStripControlHost(card));
+			dropDown.Show(location);
+			return dropDown;
+		}
+
+		private static string FactText(IFact fact)
+		{
+			if (fact == null)
+				return string.Empty;
+			return (fact.Date + " " + fact.Place).Trim();
+		}
+
 		private T Show<T>(string zone, string title) where T : Control
 		{
 			T view = WorkItem.SmartParts.AddNew<T>();

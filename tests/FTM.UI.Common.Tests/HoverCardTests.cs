@@ -1,0 +1,31 @@
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using FTM.Shared;
+using Xunit;
+
+namespace FTM.UI.Common.Tests
+{
+	public class HoverCardTests
+	{
+		[Fact]
+		public void TheHoverCardOfTheSelectedPersonShowsBirthAndDeath()
+		{
+			using (PeopleHost people = new PeopleHost())
+			using (ToolStripDropDown card = people.Host.People.ShowHoverCard(new Point(100, 100)))
+			{
+				Control content = ((ToolStripControlHost)card.Items[0]).Control;
+				PedigreeHoverInfoControl info = content.Controls.OfType<PedigreeHoverInfoControl>().Single();
+				Assert.Equal("Born:", info.labelBirth.Text);
+				Assert.StartsWith("12 Mar 1820 ", info.labelBirthDate.Text);
+				Assert.StartsWith("1890 ", info.labelDeathDate.Text);
+				Assert.Same(PedigreeHoverInfoFontsFactory.BoldFont, info.labelBirth.Font);
+
+				Control birthLine = content.Controls["birthLine"];
+				Assert.Equal("Birth:", people.Find<Label>(birthLine, "lblFactType").Text);
+				Assert.Equal("12 Mar 1820", people.Find<Label>(birthLine, "lblFactDate").Text);
+				Assert.NotEqual("", people.Find<Label>(birthLine, "lblFactPlace").Text);
+			}
+		}
+	}
+}
