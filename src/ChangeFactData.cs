@@ -448,7 +448,7 @@ namespace FTM.UI.Common
                 {
                     // Exclude this type and the following
                     if (ft.ID != _factType.ID &&
-                        ft.ID != FactTypeID.Changed &&
+                        ft.ID != FactTypeID.Change &&
                         ft.ID != FactTypeID.SourceCitation &&
                         ft.ID != FactTypeID.Relationship)
                     {

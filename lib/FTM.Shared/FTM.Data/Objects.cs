@@ -98,6 +98,16 @@ namespace FTM.Data
 		public override bool Equals(object obj) => obj is FtmFact f && f.ID == ID;
 		public override int GetHashCode() => (int)ID;
 		public override string ToString() => (Date?.ToString() + " " + Place?.DisplayName + " " + Text).Trim();
+		public string ToString(string format)
+		{
+			switch (format)
+			{
+				case "d": return Date?.ToString() ?? string.Empty;
+				case "t": return Text ?? string.Empty;
+				case "PT": return (Place?.DisplayName + " " + Text).Trim();
+				default: return ToString();
+			}
+		}
 	}
 
 	/// <summary>Facts of a person or a relationship.</summary>
@@ -272,6 +282,7 @@ namespace FTM.Data
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Media"));
 		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
+		public int CountAll => Count;
 		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()
 			=> _dm.Db.Query("SELECT ID FROM Media ORDER BY ID").Select(r => (IMedia)new FtmMedia(_dm, (int)Row.L(r, "ID"))).GetEnumerator();

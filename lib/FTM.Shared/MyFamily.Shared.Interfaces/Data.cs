@@ -20,7 +20,7 @@ namespace MyFamily.Shared.Interfaces
 		public static readonly FactTypeID SSID = 13;
 		public static readonly FactTypeID EducationAttendance = 14;
 		public static readonly FactTypeID AncestralFileNumber = 15;
-		public static readonly FactTypeID Changed = 16;
+		public static readonly FactTypeID Change = 16;
 		public static readonly FactTypeID Prefef_FSID = 17;
 		public static readonly FactTypeID PersonAutoRIN = 18;
 		public static readonly FactTypeID AutoRINUnion = 18;

@@ -81,6 +81,8 @@ namespace MyFamily.Shared.Interfaces
 		string Text { get; set; }
 		bool IsPrivate { get; }
 		bool IsPreferred { get; }
+		/// <summary>The fact as text: "d" its date, "t" its description, "PT" its place and description.</summary>
+		string ToString(string format);
 	}
 
 	public interface IFactCollection : IEnumerable<IFact>
@@ -174,6 +176,8 @@ namespace MyFamily.Shared.Interfaces
 	public interface IMediaCollection : IEnumerable<IMedia>
 	{
 		int Count { get; }
+		/// <summary>The media items, those of the owner's facts included.</summary>
+		int CountAll { get; }
 		IMedia Get(MediaID id);
 	}
 
