@@ -37,6 +37,7 @@ namespace FTM.Host
 		}
 
 		public WorkItem WorkItem { get; private set; }
+		public EventGrid Facts { get; private set; }
 		public TaskTabView Tasks { get; private set; }
 		public WebLinksTabView WebLinks { get; private set; }
 		public ThumbnailView Photo { get; private set; }
@@ -45,10 +46,14 @@ namespace FTM.Host
 		{
 			WorkItem = _root.WorkItems.AddNew<WorkItem>("People");
 			WorkItem.Items.Add(this);
+			Facts = Show<EventGrid>("zoneBottom", "Facts");
+			Facts.FactSelected += (s, e) => _report("Fact selected: " + e.Data.Type + " " + e.Data);
+			ShowFacts((IPerson)_root.State[StateNames.SelectedPerson]);
 			Tasks = Show<TaskTabView>("zoneBottom", "Tasks");
 			Tasks.IsDetailed = true;
 			WebLinks = Show<WebLinksTabView>("zoneBottom", "Web links");
 			Photo = Show<ThumbnailView>("zoneTopRight", "Photo");
+			_root.Workspaces["zoneBottom"].Activate(Facts);
 			WorkItem.Activate();
 		}
 
@@ -90,6 +95,12 @@ namespace FTM.Host
 			return dropDown;
 		}
 
+		private void ShowFacts(IPerson person)
+		{
+			Facts.FactContainer = person;
+			Facts.InitEventGrid();
+		}
+
 		private static string FactText(IFact fact)
 		{
 			if (fact == null)
@@ -113,6 +124,7 @@ namespace FTM.Host
 			if (e?.Data?.Item1 == null)
 				return;
 			_root.State["SelectedPerson"] = e.Data.Item1;
+			ShowFacts(e.Data.Item1);
 			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
 			WebLinks.DisplayLinks(e.Data.Item1 as IWebLinkContainer);
 			Photo.UpdatePersonMedia(e.Data.Item1.Photo);

@@ -65,8 +65,8 @@ namespace FTM.Shared.Controls
 	}
 
 	/// <summary>
-	/// An owner-drawn details list. Each cell is first drawn plainly (background and text); then
-	/// OnDrawListSubItem and the DrawListSubItem event may paint over it. A row is passed to
+	/// An owner-drawn details list. Each cell is first drawn plainly (background and text), unless a
+	/// DrawListSubItem handler draws it; then OnDrawListSubItem may paint over it. A row is passed to
 	/// OnDrawListItem and the DrawListItem event, which may ask for the default drawing.
 	/// </summary>
 	public class ThemedListView : ListView
@@ -161,9 +161,13 @@ namespace FTM.Shared.Controls
 		protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
 		{
 			var args = new DrawThemedListViewSubItemEventArgs(e);
-			FillRectangle(args.Graphics, args.Bounds, args.BackColor);
-			if (args.SubItem != null)
-				DrawText(args.Graphics, args.Bounds, args.ForeColor, args.Item.Font, args.SubItem.Text);
+			// A DrawListSubItem handler draws the whole cell itself.
+			if (DrawListSubItem == null)
+			{
+				FillRectangle(args.Graphics, args.Bounds, args.BackColor);
+				if (args.SubItem != null)
+					DrawText(args.Graphics, args.Bounds, args.ForeColor, args.Item.Font, args.SubItem.Text);
+			}
 			OnDrawListSubItem(args);
 			base.OnDrawSubItem(e);
 		}
