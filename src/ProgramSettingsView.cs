@@ -9,6 +9,7 @@ using Microsoft.Practices.ObjectBuilder;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
 using NetSpell.SpellChecker;
 using NetSpell.SpellChecker.Forms;
+using FTM.Shared;
 
 namespace FTM.UI.Common
 {

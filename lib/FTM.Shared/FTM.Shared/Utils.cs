@@ -32,6 +32,41 @@ namespace FTM.Shared
 			OpenWithDefaultHandler(url);
 		}
 
+		/// <summary>Whether the Chromium browser runtime (its WPF control) is installed beside the program.</summary>
+		public static bool IsCEFInstalled()
+		{
+			return File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CefSharp.Wpf.dll"));
+		}
+
+		/// <summary>Whether the Chromium browser runtime (its WinForms control) is installed beside the program.</summary>
+		public static bool IsCefWinFormInstalled()
+		{
+			return File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "CefSharp.WinForms.dll"));
+		}
+
+		/// <summary>
+		/// Whether a file can be written in the folder: writes one and deletes it. A path of a
+		/// form the system does not take throws NotSupportedException.
+		/// </summary>
+		public static bool TestFileCreation(string folder)
+		{
+			string path = Path.Combine(folder, Path.GetRandomFileName());
+			try
+			{
+				File.WriteAllText(path, string.Empty);
+				File.Delete(path);
+				return true;
+			}
+			catch (IOException)
+			{
+				return false;
+			}
+			catch (UnauthorizedAccessException)
+			{
+				return false;
+			}
+		}
+
 		public static string FileNameWithoutExtension(string fileName)
 		{
 			return Path.GetFileNameWithoutExtension(fileName);
