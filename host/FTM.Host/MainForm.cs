@@ -3,10 +3,12 @@ using System.Drawing;
 using System.IO;
 using FTM.Connectivity;
 using FTM.Data;
+using FTM.UI.Common;
 using MyFamily.Shared.Interfaces;
 using System.Windows.Forms;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
+using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
@@ -43,14 +45,17 @@ namespace FTM.Host
 			// FTM.UI.Common.Constants.ZoneNames).
 			DeckWorkspace mainWorkspace = AddDeck("MainWorkspace", this, DockStyle.Fill);
 			RootWorkItem.Workspaces.Add(new WindowWorkspace(this), "ModalWindows");
-			Panel peopleWorkspace = new Panel();
-			AddDeck("zoneButtons", peopleWorkspace, DockStyle.Top, 40);
-			AddDeck("zoneMiniNav", peopleWorkspace, DockStyle.Top, 160);
-			AddDeck("zoneBottom", peopleWorkspace, DockStyle.Bottom, 200);
-			AddDeck("zoneTopRight", peopleWorkspace, DockStyle.Right, 300);
-			AddDeck("zoneBottomRight", peopleWorkspace, DockStyle.Right, 300);
-			AddDeck("zoneCenter", peopleWorkspace, DockStyle.Fill);
+			// The people zones sit in the collection view's workspaces: the index at the left, the
+			// mini-navigator and the buttons above, the fact list and tabs in the middle.
+			CollectionView peopleWorkspace = RootWorkItem.SmartParts.AddNew<CollectionView>();
+			AddDeck("zoneCenter", peopleWorkspace.deckWorkspaceLeft, DockStyle.Fill);
+			AddDeck("zoneMiniNav", peopleWorkspace.deckWorkspaceTopCenter, DockStyle.Fill);
+			AddDeck("zoneButtons", peopleWorkspace.deckWorkspaceTopRight, DockStyle.Fill);
+			AddZone(new TabWorkspace(), "zoneBottom", peopleWorkspace.deckWorkspaceCenter, DockStyle.Fill, 0);
+			AddDeck("zoneBottomRight", peopleWorkspace.deckWorkspaceCenterBottom, DockStyle.Fill);
+			AddDeck("zoneTopRight", peopleWorkspace.deckWorkspaceRight, DockStyle.Fill);
 			mainWorkspace.Show(peopleWorkspace);
+			People = new PeopleWorkspace(RootWorkItem, ReportStatus);
 
 			StatusStrip statusStrip = new StatusStrip();
 			statusStrip.Items.Add(_status);
@@ -84,10 +89,14 @@ namespace FTM.Host
 			});
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
+			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			ReportStatus("Ready");
 		}
 
 		public WorkItem RootWorkItem { get; }
+
+		/// <summary>The panels around the people index, open while a tree is.</summary>
+		public PeopleWorkspace People { get; }
 
 		/// <summary>The sample tree of data/, written to the user's folder on first use.</summary>
 		public static string SampleTreePath
@@ -117,6 +126,9 @@ namespace FTM.Host
 				tree.HomePerson = tree.People.Find(p => true).ID;
 			RootWorkItem.State["SelectedPerson"] = tree.People.Get(tree.HomePerson);
 			RootWorkItem.EventTopics["FtmDatabaseOpened"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			// The people workspace shows a person; an empty tree has none to show.
+			if (RootWorkItem.State["SelectedPerson"] != null)
+				People.Open();
 			Text = Path.GetFileNameWithoutExtension(tree.FileName) + " - Family tree";
 			ReportStatus("Opened " + tree.FileName);
 			OnTreeOpened(tree);
@@ -129,6 +141,7 @@ namespace FTM.Host
 			if (tree == null)
 				return;
 			RootWorkItem.EventTopics["FtmDatabaseClosing"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
+			People.Close();
 			RootWorkItem.State["SelectedPerson"] = null;
 			RootWorkItem.Services.Remove<IDataService>();
 			RootWorkItem.Services.Remove<FTM.Data.NextDB.IFtmDatabaseNext>();
@@ -143,15 +156,21 @@ namespace FTM.Host
 
 		private DeckWorkspace AddDeck(string name, Control parent, DockStyle dock, int extent = 0)
 		{
-			DeckWorkspace deck = new DeckWorkspace { Name = name, Dock = dock };
+			return AddZone(new DeckWorkspace(), name, parent, dock, extent);
+		}
+
+		private T AddZone<T>(T zone, string name, Control parent, DockStyle dock, int extent) where T : Control, IWorkspace
+		{
+			zone.Name = name;
+			zone.Dock = dock;
 			if (dock == DockStyle.Top || dock == DockStyle.Bottom)
-				deck.Height = extent;
+				zone.Height = extent;
 			else if (dock != DockStyle.Fill)
-				deck.Width = extent;
-			parent.Controls.Add(deck);
-			deck.SendToBack();
-			RootWorkItem.Workspaces.Add(deck, name);
-			return deck;
+				zone.Width = extent;
+			parent.Controls.Add(zone);
+			zone.SendToBack();
+			RootWorkItem.Workspaces.Add(zone, name);
+			return zone;
 		}
 
 		/// <summary>A menu item that runs a job; a job that fails is reported in the status line.</summary>

@@ -9,6 +9,7 @@ namespace FTM.Shared.Controls
 	{
 		public DrawThemedListViewItemEventArgs(DrawListViewItemEventArgs e)
 		{
+			DefaultArgs = e;
 			Graphics = e.Graphics;
 			Item = e.Item;
 			Bounds = e.Bounds;
@@ -19,6 +20,7 @@ namespace FTM.Shared.Controls
 			ForeColor = selected ? SystemColors.HighlightText : e.Item?.ForeColor ?? SystemColors.WindowText;
 		}
 
+		public DrawListViewItemEventArgs DefaultArgs { get; }
 		public Graphics Graphics { get; }
 		public ListViewItem Item { get; }
 		public Rectangle Bounds { get; }
@@ -34,6 +36,7 @@ namespace FTM.Shared.Controls
 	{
 		public DrawThemedListViewSubItemEventArgs(DrawListViewSubItemEventArgs e)
 		{
+			DefaultArgs = e;
 			Graphics = e.Graphics;
 			Item = e.Item;
 			SubItem = e.SubItem;
@@ -47,6 +50,7 @@ namespace FTM.Shared.Controls
 			ForeColor = selected ? SystemColors.HighlightText : e.Item?.ForeColor ?? SystemColors.WindowText;
 		}
 
+		public DrawListViewSubItemEventArgs DefaultArgs { get; }
 		public Graphics Graphics { get; }
 		public ListViewItem Item { get; }
 		public ListViewItem.ListViewSubItem SubItem { get; }
@@ -54,17 +58,21 @@ namespace FTM.Shared.Controls
 		public int ColumnIndex { get; }
 		public int ItemIndex { get; }
 		public ListViewItemStates State { get; }
+		public ListViewItemStates ItemState { get { return State; } }
 		public ColumnHeader Header { get; }
 		public Color BackColor { get; set; }
 		public Color ForeColor { get; set; }
 	}
 
 	/// <summary>
-	/// An owner-drawn details list. Each cell is first drawn plainly (background and text); then
-	/// OnDrawListSubItem and the DrawListSubItem event may paint over it.
+	/// An owner-drawn details list. Each cell is first drawn plainly (background and text), unless a
+	/// DrawListSubItem handler draws it; then OnDrawListSubItem may paint over it. A row is passed to
+	/// OnDrawListItem and the DrawListItem event, which may ask for the default drawing.
 	/// </summary>
 	public class ThemedListView : ListView
 	{
+		public event EventHandler<DrawThemedListViewItemEventArgs> DrawListItem;
+
 		public event EventHandler<DrawThemedListViewSubItemEventArgs> DrawListSubItem;
 
 		public ThemedListView()
@@ -75,6 +83,14 @@ namespace FTM.Shared.Controls
 		}
 
 		public virtual bool UseThemedColor { get; set; }
+
+		/// <summary>The colours of a selected row.</summary>
+		public Color ThemedBackColor => SystemColors.Highlight;
+
+		public Color ThemedForeColor => SystemColors.HighlightText;
+
+		/// <summary>The back colour of the focused row that is not selected.</summary>
+		public Color FocusedColor => SystemColors.ControlLight;
 
 		public static void SetColumnWidth(ColumnHeader column, int width)
 		{
@@ -129,17 +145,29 @@ namespace FTM.Shared.Controls
 
 		protected override void OnDrawItem(DrawListViewItemEventArgs e)
 		{
-			if (View != View.Details)
-				e.DrawDefault = true;
-			base.OnDrawItem(e);
+			var args = new DrawThemedListViewItemEventArgs(e);
+			args.DrawDefault = View != View.Details;
+			OnDrawListItem(args);
+		}
+
+		/// <summary>Raises DrawListItem; the row is then drawn by default when DrawDefault is set.</summary>
+		public virtual void OnDrawListItem(DrawThemedListViewItemEventArgs args)
+		{
+			DrawListItem?.Invoke(this, args);
+			args.DefaultArgs.DrawDefault = args.DrawDefault;
+			base.OnDrawItem(args.DefaultArgs);
 		}
 
 		protected override void OnDrawSubItem(DrawListViewSubItemEventArgs e)
 		{
 			var args = new DrawThemedListViewSubItemEventArgs(e);
-			FillRectangle(args.Graphics, args.Bounds, args.BackColor);
-			if (args.SubItem != null)
-				DrawText(args.Graphics, args.Bounds, args.ForeColor, args.Item.Font, args.SubItem.Text);
+			// A DrawListSubItem handler draws the whole cell itself.
+			if (DrawListSubItem == null)
+			{
+				FillRectangle(args.Graphics, args.Bounds, args.BackColor);
+				if (args.SubItem != null)
+					DrawText(args.Graphics, args.Bounds, args.ForeColor, args.Item.Font, args.SubItem.Text);
+			}
 			OnDrawListSubItem(args);
 			base.OnDrawSubItem(e);
 		}
@@ -149,24 +177,31 @@ namespace FTM.Shared.Controls
 			DrawListSubItem?.Invoke(this, args);
 		}
 
-		protected void FillRectangle(Graphics graphics, Rectangle bounds, Color backColor)
+		public void FillRectangle(Graphics graphics, Rectangle bounds, Color backColor)
 		{
 			using (var brush = new SolidBrush(backColor))
 				graphics.FillRectangle(brush, bounds);
 		}
 
-		protected void DrawText(Graphics graphics, Rectangle bounds, Color foreColor, string text)
+		public void DrawText(Graphics graphics, Rectangle bounds, Color foreColor, string text)
 		{
 			DrawText(graphics, bounds, foreColor, Font, text);
 		}
 
-		protected void DrawText(Graphics graphics, Rectangle bounds, Color foreColor, Font font, string text)
+		/// <summary>The text in the list's font, centred across the bounds when center is set.</summary>
+		public void DrawText(Graphics graphics, Rectangle bounds, Color foreColor, string text, bool center)
+		{
+			TextRenderer.DrawText(graphics, text ?? string.Empty, Font, bounds, foreColor,
+				(center ? TextFormatFlags.HorizontalCenter : TextFormatFlags.Left) | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
+		}
+
+		public void DrawText(Graphics graphics, Rectangle bounds, Color foreColor, Font font, string text)
 		{
 			TextRenderer.DrawText(graphics, text ?? string.Empty, font ?? Font, bounds, foreColor,
 				TextFormatFlags.Left | TextFormatFlags.VerticalCenter | TextFormatFlags.EndEllipsis | TextFormatFlags.NoPrefix | TextFormatFlags.SingleLine);
 		}
 
-		protected void DrawImage(Graphics graphics, Rectangle bounds, Color backColor, Image image, bool selected)
+		public void DrawImage(Graphics graphics, Rectangle bounds, Color backColor, Image image, bool selected)
 		{
 			FillRectangle(graphics, bounds, backColor);
 			if (image != null)

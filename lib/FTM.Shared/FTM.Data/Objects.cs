@@ -98,6 +98,16 @@ namespace FTM.Data
 		public override bool Equals(object obj) => obj is FtmFact f && f.ID == ID;
 		public override int GetHashCode() => (int)ID;
 		public override string ToString() => (Date?.ToString() + " " + Place?.DisplayName + " " + Text).Trim();
+		public string ToString(string format)
+		{
+			switch (format)
+			{
+				case "d": return Date?.ToString() ?? string.Empty;
+				case "t": return Text ?? string.Empty;
+				case "PT": return (Place?.DisplayName + " " + Text).Trim();
+				default: return ToString();
+			}
+		}
 	}
 
 	/// <summary>Facts of a person or a relationship.</summary>
@@ -271,7 +281,7 @@ namespace FTM.Data
 		}
 	}
 
-	public class MediaCollection : IMediaCollection
+	public class MediaCollection : IMediaCollection, IFtmMediaManager
 	{
 		private readonly DataManager _dm;
 
@@ -279,6 +289,8 @@ namespace FTM.Data
 
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Media"));
 		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
+		public int CountAll => Count;
+		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()
 			=> _dm.Db.Query("SELECT ID FROM Media ORDER BY ID").Select(r => (IMedia)new FtmMedia(_dm, (int)Row.L(r, "ID"))).GetEnumerator();
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
@@ -441,7 +453,7 @@ namespace FTM.Data
 
 		public TaskData Delete(ITask task)
 		{
-			var data = new TaskData { Text = task.Text, Priority = task.Priority, DueDate = task.DueDate, Complete = task.IsComplete };
+			var data = new TaskData { ID = task.ID, Text = task.Text, Priority = task.Priority, DueDate = task.DueDate, Complete = task.IsComplete };
 			_dm.Db.Delete("Task", (int)task.ID);
 			return data;
 		}
@@ -478,7 +490,7 @@ namespace FTM.Data
 
 		public WebLinkData Delete(IWebLink link)
 		{
-			var data = new WebLinkData { Name = link.Name, URL = link.URL };
+			var data = new WebLinkData { ID = link.ID, Name = link.Name, URL = link.URL };
 			_dm.Db.Delete("WebLink", (int)link.ID);
 			return data;
 		}

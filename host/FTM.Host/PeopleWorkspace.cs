@@ -1,0 +1,139 @@
+using System;
+using System.Collections.Generic;
+using System.Windows.Forms;
+using FTM.Shared;
+using FTM.UI.Common;
+using Microsoft.Practices.CompositeUI;
+using Microsoft.Practices.CompositeUI.EventBroker;
+using Microsoft.Practices.CompositeUI.SmartParts;
+using Microsoft.Practices.CompositeUI.WinForms;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Host
+{
+	/// <summary>
+	/// The people workspace: a work item holding the panels around the index pane, built in their
+	/// zones when a tree opens and closed with it. It follows the selected person.
+	/// </summary>
+	public class PeopleWorkspace
+	{
+		private readonly WorkItem _root;
+		private readonly Action<string> _report;
+		private readonly List<KeyValuePair<IWorkspace, Control>> _shown = new List<KeyValuePair<IWorkspace, Control>>();
+
+		/// <summary>Commands the panels run for the rest of the program; the host reports each.</summary>
+		private static readonly string[] ProgramCommands =
+		{
+			CommandNames.AddNewPicture, CommandNames.LinkToExistingPicture, CommandNames.AddOrLinkToExistingPicture,
+			CommandNames.DoNotShowPicture, CommandNames.MediaViewDetails, CommandNames.MediaCropViewer
+		};
+
+		public PeopleWorkspace(WorkItem root, Action<string> report)
+		{
+			_root = root;
+			_report = report;
+			foreach (string name in ProgramCommands)
+				root.Commands[name].ExecuteAction += (s, e) => _report("Command " + name + " for " + _root.State[StateNames.SelectedPerson]);
+		}
+
+		public WorkItem WorkItem { get; private set; }
+		public EventGrid Facts { get; private set; }
+		public TaskTabView Tasks { get; private set; }
+		public WebLinksTabView WebLinks { get; private set; }
+		public ThumbnailView Photo { get; private set; }
+
+		public void Open()
+		{
+			WorkItem = _root.WorkItems.AddNew<WorkItem>("People");
+			WorkItem.Items.Add(this);
+			Facts = Show<EventGrid>("zoneBottom", "Facts");
+			Facts.FactSelected += (s, e) => _report("Fact selected: " + e.Data.Type + " " + e.Data);
+			ShowFacts((IPerson)_root.State[StateNames.SelectedPerson]);
+			Tasks = Show<TaskTabView>("zoneBottom", "Tasks");
+			Tasks.IsDetailed = true;
+			WebLinks = Show<WebLinksTabView>("zoneBottom", "Web links");
+			Photo = Show<ThumbnailView>("zoneTopRight", "Photo");
+			_root.Workspaces["zoneBottom"].Activate(Facts);
+			WorkItem.Activate();
+		}
+
+		public void Close()
+		{
+			if (WorkItem == null)
+				return;
+			foreach (var shown in _shown)
+			{
+				shown.Key.Close(shown.Value);
+				shown.Value.Dispose();
+			}
+			_shown.Clear();
+			WorkItem.Terminate();
+			WorkItem = null;
+		}
+
+		/// <summary>
+		/// The hover card of the selected person, as the pedigree shows it under the pointer: birth
+		/// and death, the birth line, and the FamilySearch panel (its data is remote: here it tells
+		/// there is no connection).
+		/// </summary>
+		public ToolStripDropDown ShowHoverCard(System.Drawing.Point location)
+		{
+			IPerson person = (IPerson)_root.State[StateNames.SelectedPerson];
+			PedigreeHoverInfoControl info = new PedigreeHoverInfoControl();
+			info.labelBirthDate.Text = FactText(person.Birth);
+			info.labelDeathDate.Text = FactText(person.Death);
+			FamilySearchHoverPanel familySearch = new FamilySearchHoverPanel { Person = person, Connected = false };
+			familySearch.DisplayHeaderTextError(GlobalStrings.NoInternetConnection, null);
+			familySearch.FamilySearchHoverHandle += () => _report("FamilySearch hints for " + person.Name);
+			FlowLayoutPanel card = new FlowLayoutPanel { FlowDirection = FlowDirection.TopDown, AutoSize = true, WrapContents = false };
+			card.Controls.Add(info);
+			card.Controls.Add(new StaticFactDatePlace(person.Birth) { Name = "birthLine" });
+			card.Controls.Add(familySearch);
+			ToolStripDropDown dropDown = new ToolStripDropDown();
+			dropDown.Items.Add(new ToolStripControlHost(card));
+			dropDown.Show(location);
+			return dropDown;
+		}
+
+		private void ShowFacts(IPerson person)
+		{
+			Facts.FactContainer = person;
+			Facts.InitEventGrid();
+		}
+
+		private static string FactText(IFact fact)
+		{
+			if (fact == null)
+				return string.Empty;
+			return (fact.Date + " " + fact.Place).Trim();
+		}
+
+		private T Show<T>(string zone, string title) where T : Control
+		{
+			T view = WorkItem.SmartParts.AddNew<T>();
+			IWorkspace workspace = _root.Workspaces[zone];
+			workspace.Show(view, new TabSmartPartInfo { Title = title });
+			_shown.Add(new KeyValuePair<IWorkspace, Control>(workspace, view));
+			return view;
+		}
+
+		/// <summary>A person selected anywhere becomes the selected person of every panel.</summary>
+		[EventSubscription("PersonSelected", ThreadOption.UserInterface)]
+		public void OnPersonSelected(object sender, EventArgs<Tuple<IPerson, bool>> e)
+		{
+			if (e?.Data?.Item1 == null)
+				return;
+			_root.State["SelectedPerson"] = e.Data.Item1;
+			ShowFacts(e.Data.Item1);
+			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
+			WebLinks.DisplayLinks(e.Data.Item1 as IWebLinkContainer);
+			Photo.UpdatePersonMedia(e.Data.Item1.Photo);
+		}
+
+		[EventSubscription("Publish_TaskListReport", ThreadOption.UserInterface)]
+		public void OnPublishTaskListReport(object sender, EventArgs<Tuple<IPerson, bool>> e)
+		{
+			_report("Task list report of " + e.Data.Item1.Name + (e.Data.Item2 ? ", with completed tasks" : ""));
+		}
+	}
+}
