@@ -6,6 +6,7 @@ using FTM.Shared;
 using FTM.Shared.Commands;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Managers;
+using FTM.Data.DF.DataObjectProvider;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data.NextDB
@@ -34,29 +35,6 @@ namespace FTM.Data.NextDB
 		string LastUsedPeopleSubWorkspace { get; set; }
 		int MacroCommandMaxCount { get; }
 		void ChangeMacroCommandMaxCount(int count);
-	}
-
-	public interface IDbDynamicFilter : IPersonGroupInfo
-	{
-		long ID { get; }
-		string Name { get; set; }
-		bool ResultSetIsReady { get; set; }
-		void SetSingleColor(int? color);
-		void Save();
-	}
-
-	public interface IDbDynamicFilterManager
-	{
-		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false);
-		IDbDynamicFilter Get(int id);
-		void SaveObject(IDbDynamicFilter filter);
-		void RemoveObject(IDbDynamicFilter filter);
-		IEnumerable<long> GetDynamicFilterPersons(int id);
-	}
-
-	public interface IDbDynamicFilterItemManager
-	{
-		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 	}
 
 	public class FtmDatabaseNext : IFtmDatabaseNext, IDbManagersProvider
@@ -144,6 +122,8 @@ namespace FTM.Data.NextDB
 			{
 				["Name"] = name, ["Type"] = groupType, ["DynamicType"] = (int)type, ["Color"] = color, ["IsFrozen"] = isFrozen ? 1 : 0, ["ResultSetIsReady"] = resultSetIsReady ? 1 : 0
 			});
+			// Rows of a removed list whose ID is given again.
+			_dm.Db.Execute("DELETE FROM DynamicFilterPerson WHERE FilterID = $p0", id);
 			foreach (long p in personIds)
 				_dm.Db.Execute("INSERT INTO DynamicFilterPerson (FilterID, PersonID) VALUES ($p0, $p1)", id, p);
 			return Get((int)id);
@@ -163,6 +143,13 @@ namespace FTM.Data.NextDB
 		}
 
 		public IEnumerable<long> GetDynamicFilterPersons(int id) => _dm.GetDynamicFilterPersons(id);
+
+		/// <summary>Marks the list's stored result stale, as a row change of the open command.</summary>
+		public void InvalidateDynamicFilter(int id)
+		{
+			if (_dm.Db.Row("DynamicFilter", id) != null)
+				_dm.Db.Update("DynamicFilter", id, new Dictionary<string, object> { ["ResultSetIsReady"] = 0 });
+		}
 	}
 
 	public class DbDynamicFilterItemManager : IDbDynamicFilterItemManager
@@ -183,5 +170,36 @@ namespace FTM.Data.NextDB
 			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
 			return (int)id;
 		}
+	}
+}
+
+namespace FTM.Data.DF.DataObjectProvider
+{
+	public interface IDbDynamicFilter : IPersonGroupInfo
+	{
+		long ID { get; }
+		string Name { get; set; }
+		bool ResultSetIsReady { get; set; }
+		void SetSingleColor(int? color);
+		void Save();
+	}
+}
+
+namespace FTM.Data.NextDB.Managers
+{
+	public interface IDbDynamicFilterManager
+	{
+		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false);
+		IDbDynamicFilter Get(int id);
+		void SaveObject(IDbDynamicFilter filter);
+		void RemoveObject(IDbDynamicFilter filter);
+		IEnumerable<long> GetDynamicFilterPersons(int id);
+		/// <summary>Marks the list's stored result stale (it is worked out again when read).</summary>
+		void InvalidateDynamicFilter(int id);
+	}
+
+	public interface IDbDynamicFilterItemManager
+	{
+		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 	}
 }

@@ -32,6 +32,7 @@ namespace FTM.Data
 			NextDB = new FtmDatabaseNext(this);
 			Kinship = new KinshipManager(this);
 			StickyNoteManager = new FtmStickyNoteManager(_db);
+			DynamicFilter = new FTM.Data.DF.DynamicFilterManager(this);
 			CommandManager = new CommandManager(this);
 			CommandManager.Current = CommandManager;
 		}
@@ -59,6 +60,8 @@ namespace FTM.Data
 		public ICitationManager Citations { get; }
 		public IMediaCollection Media { get; }
 		public IFtmDatabaseNext NextDB { get; }
+		/// <summary>The saved lists and colour coding of the people.</summary>
+		public IDynamicFilterManager DynamicFilter { get; }
 		/// <summary>The settings kept in the tree file.</summary>
 		public IDbSettingsManager Settings => NextDB.DbSettingsManager;
 		/// <summary>The commands of this tree; the host registers it as a service.</summary>
@@ -310,7 +313,8 @@ namespace FTM.Data
 			var filter = _db.Row("DynamicFilter", filterId);
 			if (filter == null)
 				return new List<long>();
-			if (Row.L(filter, "ResultSetIsReady") == 0)
+			// A frozen list (a custom group) is its stored people.
+			if (Row.L(filter, "ResultSetIsReady") == 0 && Row.L(filter, "IsFrozen") == 0)
 				RefreshDynamicFilter(filterId);
 			return _db.Query("SELECT PersonID FROM DynamicFilterPerson WHERE FilterID = $p0", filterId).Select(r => Row.L(r, "PersonID")).ToList();
 		}

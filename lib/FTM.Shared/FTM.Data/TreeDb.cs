@@ -151,6 +151,22 @@ namespace FTM.Data
 				CommandStored?.Invoke(id);
 		}
 
+		/// <summary>
+		/// Ends the macro command and undoes its row changes, newest first, so it leaves no entry in the change log.
+		/// A command inside another only ends: its changes stay in the outer one.
+		/// </summary>
+		public void CancelCommand()
+		{
+			if (--_macroDepth != 0)
+				return;
+			long id = _macroCommandId;
+			_macroCommandId = 0;
+			foreach (var micro in Query("SELECT * FROM MicroCommand WHERE MacroCommandID = $p0 ORDER BY ID DESC", id))
+				UndoMicroCommand(micro);
+			Execute("DELETE FROM MicroCommand WHERE MacroCommandID = $p0", id);
+			Execute("DELETE FROM MacroCommand WHERE ID = $p0", id);
+		}
+
 		private int _transactionDepth;
 		private int _recordingPaused;
 
@@ -232,6 +248,8 @@ namespace FTM.Data
 				}
 				Execute("DELETE FROM MicroCommand WHERE MacroCommandID >= $p0", fromMacroCommandId);
 				Execute("DELETE FROM MacroCommand WHERE ID >= $p0", fromMacroCommandId);
+				// Any undone change may change who is in a saved list: each is worked out again when read.
+				Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0");
 				CommitTransaction();
 			}
 			catch

@@ -94,6 +94,8 @@ namespace FTM.Shared.Commands
 			=> _dataManager.Db.UpdateCommand(command.Description, (int)command.Owner, command.OwnerId);
 
 		internal void End() => _dataManager.Db.EndCommand();
+
+		internal void Cancel() => _dataManager.Db.CancelCommand();
 	}
 
 	/// <summary>A change log entry as it is stored.</summary>
@@ -149,6 +151,15 @@ namespace FTM.Shared.Commands
 				return;
 			_disposed = true;
 			_manager?.End();
+		}
+
+		/// <summary>Ends the entry and undoes the row changes made in it; nothing is left in the change log.</summary>
+		public void CancelCommand()
+		{
+			if (_disposed)
+				return;
+			_disposed = true;
+			_manager?.Cancel();
 		}
 	}
 }

@@ -55,6 +55,7 @@ namespace MyFamily.Shared.Interfaces
 		IMasterSourceManager MasterSources { get; }
 		ICitationManager Citations { get; }
 		MyFamily.Shared.StickyNoteManager StickyNoteManager { get; }
+		FTM.Data.IDynamicFilterManager DynamicFilter { get; }
 		PersonID HomePerson { get; set; }
 		PersonID CurrentPerson { get; }
 		void SetCurrentPerson(PersonID id);
