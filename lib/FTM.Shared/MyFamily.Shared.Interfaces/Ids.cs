@@ -2,8 +2,9 @@ using System;
 
 namespace MyFamily.Shared.Interfaces
 {
-	/// <summary>The key of a row of the tree file; 0 is no row.</summary>
+	/// <summary>The key of a row of the tree file; 0 is no row. Callers use it as an int; JSON holds it as a number.</summary>
 	[Serializable]
+	[Newtonsoft.Json.JsonConverter(typeof(PersonIDJsonConverter))]
 	public partial struct PersonID : IEquatable<PersonID>, IComparable<PersonID>
 	{
 		public static readonly PersonID None = new PersonID(0);
@@ -14,7 +15,7 @@ namespace MyFamily.Shared.Interfaces
 		public bool IsValid => _value > 0;
 
 		public static implicit operator PersonID(int value) => new PersonID(value);
-		public static explicit operator int(PersonID id) => id._value;
+		public static implicit operator int(PersonID id) => id._value;
 		public static explicit operator long(PersonID id) => id._value;
 		public static bool operator ==(PersonID a, PersonID b) => a._value == b._value;
 		public static bool operator !=(PersonID a, PersonID b) => a._value != b._value;
@@ -290,4 +291,20 @@ namespace MyFamily.Shared.Interfaces
 		public override string ToString() => _value.ToString();
 	}
 
+
+	/// <summary>Writes a PersonID as its number; reads a number or a numeric text (filters saved with the ID as text).</summary>
+	public class PersonIDJsonConverter : Newtonsoft.Json.JsonConverter
+	{
+		public override bool CanConvert(Type objectType) => objectType == typeof(PersonID) || objectType == typeof(PersonID?);
+
+		public override void WriteJson(Newtonsoft.Json.JsonWriter writer, object value, Newtonsoft.Json.JsonSerializer serializer)
+			=> writer.WriteValue((int)(PersonID)value);
+
+		public override object ReadJson(Newtonsoft.Json.JsonReader reader, Type objectType, object existingValue, Newtonsoft.Json.JsonSerializer serializer)
+		{
+			if (reader.TokenType == Newtonsoft.Json.JsonToken.Null)
+				return objectType == typeof(PersonID) ? PersonID.None : (object)null;
+			return new PersonID(Convert.ToInt32(reader.Value, System.Globalization.CultureInfo.InvariantCulture));
+		}
+	}
 }
