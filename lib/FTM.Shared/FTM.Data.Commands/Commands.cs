@@ -60,11 +60,27 @@ namespace FTM.Data.Commands.Person
 {
 	public interface IDeletePersonCommand : IDisposable
 	{
+		/// <summary>Names a person deleted in this entry (after the deletion).</summary>
+		void OnPersonDeleted(string name, int id);
+		int DeletedCount { get; }
+		/// <summary>Ends the entry and undoes what was deleted in it.</summary>
+		void CancelCommand();
 	}
 
+	/// <summary>Deleting people: one entry for all of them, named by the person or by the count.</summary>
 	public class CommandDeletePerson : CommandBoundary, IDeletePersonCommand
 	{
 		public CommandDeletePerson() : base("Delete person", CommandOwner.Person, null, CommandOperationType.Delete) { }
+
+		public int DeletedCount { get; private set; }
+
+		public void OnPersonDeleted(string name, int id)
+		{
+			if (++DeletedCount == 1)
+				SetOwner(CommandOwner.Person, id, "Delete person " + name);
+			else
+				SetOwner(CommandOwner.Person, 0, string.Format("Delete {0} people", DeletedCount));
+		}
 	}
 
 	/// <summary>Adding a relative of a person: name is the new person's, relativeName and relativeId the person's.</summary>

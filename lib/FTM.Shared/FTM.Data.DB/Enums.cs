@@ -28,6 +28,8 @@ namespace FTM.Data.DB
 	public enum GroupType
 	{
 		Undefined = 0,
-		Filter = 1
+		Filter = 1,
+		/// <summary>A colour coding group: the people of a rule (a person, ancestors, descendants) shown in its colour.</summary>
+		Color = 2
 	}
 }

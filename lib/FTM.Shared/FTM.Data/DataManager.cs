@@ -177,6 +177,14 @@ namespace FTM.Data
 			}, CommandOwner.Person, (int)id, CommandOperationType.Delete);
 		}
 
+		/// <summary>Deletes the person (as DeletePerson(PersonID)) and gives back their name and sex.</summary>
+		public PersonData DeletePerson(IPerson person)
+		{
+			var data = new PersonData { Name = person.Name, Sex = person.Sex };
+			DeletePerson(person.ID);
+			return data;
+		}
+
 		public IList<string> GetSurnames()
 			=> _db.Query("SELECT DISTINCT FamilyName FROM Person WHERE FamilyName <> '' ORDER BY FamilyName").Select(r => (string)r["FamilyName"]).ToList();
 

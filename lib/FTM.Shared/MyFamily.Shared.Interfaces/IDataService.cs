@@ -60,6 +60,7 @@ namespace MyFamily.Shared.Interfaces
 		PersonID CurrentPerson { get; }
 		void SetCurrentPerson(PersonID id);
 		void DeletePerson(PersonID id);
+		PersonData DeletePerson(IPerson person);
 		IList<string> GetSurnames();
 		int SurnameCount { get; }
 		int MarriageCount { get; }
