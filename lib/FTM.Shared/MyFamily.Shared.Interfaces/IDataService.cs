@@ -55,10 +55,12 @@ namespace MyFamily.Shared.Interfaces
 		IMasterSourceManager MasterSources { get; }
 		ICitationManager Citations { get; }
 		MyFamily.Shared.StickyNoteManager StickyNoteManager { get; }
+		FTM.Data.IDynamicFilterManager DynamicFilter { get; }
 		PersonID HomePerson { get; set; }
 		PersonID CurrentPerson { get; }
 		void SetCurrentPerson(PersonID id);
 		void DeletePerson(PersonID id);
+		PersonData DeletePerson(IPerson person);
 		IList<string> GetSurnames();
 		int SurnameCount { get; }
 		int MarriageCount { get; }
