@@ -1,7 +1,8 @@
 using FTM.Shared;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
-using FTM.Shared.TreeVault.ViewerDocument;
+using static FTM.Shared.TreeVault.ViewerDocument;
+using FTM.UI.Common.CustomMessageBoxes;
 using FTM.UI.Common.Helpers;
 using FTM.UI.Common.Services;
 using MyFamily.Shared.LocationConfiguration;
@@ -12,6 +13,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Threading.Tasks;
 using System.Windows.Forms;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common
 {

@@ -200,6 +200,37 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public void RemoveGuestBoxConfirmsOnRemoveAndNamesAnInvitedGuestsWithdrawnInvitation()
+		{
+			using (MainForm host = new MainForm())
+			{
+				FakeMessageBoxService remove = new FakeMessageBoxService(0);
+				Assert.True(remove.ShowDeleteForPersonSharingTreeDialog("Ann", Shared.TreeVault.ViewerDocument.StatusEnum.InvitedTemporary));
+				ContentWithHeaderViewModel text = (ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)remove.ViewModel).Content).Content;
+				Assert.Equal(string.Format(GlobalStrings.DeleteForSelectedPersonTreeDialogDescWithParamInvited, "Ann"), text.MessageText.Format);
+				Assert.Same(((ButtonsViewModel)remove.ViewModel.Buttons).LeftButtons.Last().Info, ((IMessageBoxButtonsViewModel)remove.ViewModel.Buttons).DefaultButton);
+
+				FakeMessageBoxService cancel = new FakeMessageBoxService(1);
+				Assert.False(cancel.ShowDeleteForPersonSharingTreeDialog("", Shared.TreeVault.ViewerDocument.StatusEnum.Accepted));
+				text = (ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)cancel.ViewModel).Content).Content;
+				Assert.Equal(GlobalStrings.DeleteForSelectedPersonTreeDialogDesc, text.MessageText.Format);
+			}
+		}
+
+		[Fact]
+		public void TryAgainBoxIsTrueOnlyForTryAgainWhichItMayLeaveOut()
+		{
+			using (MainForm host = new MainForm())
+			{
+				// Get assistance, Try again, Cancel.
+				Assert.True(new FakeMessageBoxService(1).ShowWarningWithTryAgainDialog("m", "d"));
+				Assert.False(new FakeMessageBoxService(2).ShowWarningWithTryAgainDialog("m", "d"));
+				// Without Try again the second button is Cancel.
+				Assert.False(new FakeMessageBoxService(1).ShowWarningWithTryAgainDialog("m", "d", false));
+			}
+		}
+
+		[Fact]
 		public void BannerQueueShowsMessagesInOrderAndStopShowingSuppressesThatType()
 		{
 			bool info = Settings.Default.DisplayInformationalStatus;
