@@ -51,6 +51,13 @@ namespace FTM.Host
 				bool? expired = await new ExpirationHandler(RootWorkItem).CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true);
 				ReportStatus("TreeVault expired: " + (expired?.ToString() ?? "unknown (not signed in)"));
 			});
+			AddJob(treeVault, "Upload failed in the cloud database (F11)", () =>
+			{
+				if (MessageBoxService.UploadTryCompactDialog())
+					ReportStatus("Compact and try again");
+				else
+					TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(MessageBoxService, cloud, "host-upload");
+			});
 		}
 
 		private IFTMMessageBoxService MessageBoxService => RootWorkItem.Services.Get<IFTMMessageBoxService>();

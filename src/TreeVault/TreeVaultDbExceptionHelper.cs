@@ -8,6 +8,7 @@ using FTM.Shared;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
 using Sync.SMK;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.TreeVault
 {

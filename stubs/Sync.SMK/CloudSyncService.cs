@@ -2,7 +2,8 @@
 // An account registered through SSORegisterAsync can sign in with its password; a wrong
 // password fails with the SSO IncorrectPassword error (HTTP 400), an unknown e-mail with
 // UserNotFound (HTTP 400). Sign-in state is in memory. The cloud pages are addresses on this
-// machine (PagesBaseUrl, http://127.0.0.1:4780/ by default). No network.
+// machine (PagesBaseUrl, http://127.0.0.1:4780/ by default). An error report is kept as a file in
+// the cloud folder's errorlogs. No network.
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -39,6 +40,9 @@ namespace Sync.SMK
 		Task SSOLogoutAsync();
 
 		IUserProfileService GetUserProfileService();
+
+		/// <summary>Sends the error log of a cloud job, with the optional SQL error, message and stack trace.</summary>
+		Task SendErrorLog(string jobId, long? sqlError = null, string message = null, string stackTrace = null);
 
 		ISSOUserProfile SSOGetUserProfileService();
 
@@ -147,6 +151,16 @@ namespace Sync.SMK
 		public IUserProfileService GetUserProfileService()
 		{
 			return _account == null ? null : new LocalUserProfileService(_cloud, _account.Email, () => _paidPlanForTest);
+		}
+
+		public async Task SendErrorLog(string jobId, long? sqlError = null, string message = null, string stackTrace = null)
+		{
+			await Task.Yield();
+			if (_account == null)
+			{
+				throw new HttpApiException(401, "Not signed in");
+			}
+			_cloud.SaveErrorLog(jobId, "user: " + _account.Email + "\njob: " + jobId + "\nsql error: " + sqlError + "\nmessage: " + message + "\n" + stackTrace);
 		}
 
 		public ISSOUserProfile SSOGetUserProfileService()

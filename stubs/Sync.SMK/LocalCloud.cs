@@ -76,6 +76,17 @@ namespace Sync.SMK
 			}
 		}
 
+		/// <summary>Keeps an error report as a text file in the folder's errorlogs.</summary>
+		public void SaveErrorLog(string jobId, string text)
+		{
+			lock (_lock)
+			{
+				var folder = Path.Combine(Path.GetDirectoryName(_path), "errorlogs");
+				Directory.CreateDirectory(folder);
+				File.WriteAllText(Path.Combine(folder, (jobId ?? "none") + "-" + DateTime.UtcNow.Ticks + ".txt"), text);
+			}
+		}
+
 		public static void SetPassword(LocalAccount account, string password)
 		{
 			account.Salt = Guid.NewGuid().ToString("N");

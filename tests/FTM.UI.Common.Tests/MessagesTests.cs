@@ -218,6 +218,26 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public void UploadErrorReportIsSentOnAgreementThenSuccessOrFailureIsShown()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Sync.SMK.LocalCloudSyncService cloud = new Sync.SMK.LocalCloudSyncService(new Sync.SMK.LocalCloud(folder));
+			cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None).Wait();
+			cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None).Wait();
+
+			FakeMessageBoxService send = new FakeMessageBoxService(0);
+			TreeVault.TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(send, cloud, "job-7");
+			Assert.Contains("job-7", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "errorlogs")).Single()));
+			Assert.Equal(GlobalStrings.ReportSentSuccessfully, ((ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)send.ViewModel).Content).Content).HeaderText);
+
+			cloud.SSOLogoutAsync().Wait();
+			FakeMessageBoxService failed = new FakeMessageBoxService(0);
+			TreeVault.TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(failed, cloud, "job-8");
+			Assert.Equal(GlobalStrings.SendSyncMessageFailedTitle, ((ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)failed.ViewModel).Content).Content).HeaderText);
+			Assert.Single(Directory.GetFiles(Path.Combine(folder, "errorlogs")));
+		}
+
+		[Fact]
 		public void TryAgainBoxIsTrueOnlyForTryAgainWhichItMayLeaveOut()
 		{
 			using (MainForm host = new MainForm())
