@@ -200,6 +200,57 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public void RemoveGuestBoxConfirmsOnRemoveAndNamesAnInvitedGuestsWithdrawnInvitation()
+		{
+			using (MainForm host = new MainForm())
+			{
+				FakeMessageBoxService remove = new FakeMessageBoxService(0);
+				Assert.True(remove.ShowDeleteForPersonSharingTreeDialog("Ann", Shared.TreeVault.ViewerDocument.StatusEnum.InvitedTemporary));
+				ContentWithHeaderViewModel text = (ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)remove.ViewModel).Content).Content;
+				Assert.Equal(string.Format(GlobalStrings.DeleteForSelectedPersonTreeDialogDescWithParamInvited, "Ann"), text.MessageText.Format);
+				Assert.Same(((ButtonsViewModel)remove.ViewModel.Buttons).LeftButtons.Last().Info, ((IMessageBoxButtonsViewModel)remove.ViewModel.Buttons).DefaultButton);
+
+				FakeMessageBoxService cancel = new FakeMessageBoxService(1);
+				Assert.False(cancel.ShowDeleteForPersonSharingTreeDialog("", Shared.TreeVault.ViewerDocument.StatusEnum.Accepted));
+				text = (ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)cancel.ViewModel).Content).Content;
+				Assert.Equal(GlobalStrings.DeleteForSelectedPersonTreeDialogDesc, text.MessageText.Format);
+			}
+		}
+
+		[Fact]
+		public void UploadErrorReportIsSentOnAgreementThenSuccessOrFailureIsShown()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Sync.SMK.LocalCloudSyncService cloud = new Sync.SMK.LocalCloudSyncService(new Sync.SMK.LocalCloud(folder));
+			cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None).Wait();
+			cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None).Wait();
+
+			FakeMessageBoxService send = new FakeMessageBoxService(0);
+			TreeVault.TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(send, cloud, "job-7");
+			Assert.Contains("job-7", File.ReadAllText(Directory.GetFiles(Path.Combine(folder, "errorlogs")).Single()));
+			Assert.Equal(GlobalStrings.ReportSentSuccessfully, ((ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)send.ViewModel).Content).Content).HeaderText);
+
+			cloud.SSOLogoutAsync().Wait();
+			FakeMessageBoxService failed = new FakeMessageBoxService(0);
+			TreeVault.TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(failed, cloud, "job-8");
+			Assert.Equal(GlobalStrings.SendSyncMessageFailedTitle, ((ContentWithHeaderViewModel)((ImageContentViewModel)((MessageBoxViewModel)failed.ViewModel).Content).Content).HeaderText);
+			Assert.Single(Directory.GetFiles(Path.Combine(folder, "errorlogs")));
+		}
+
+		[Fact]
+		public void TryAgainBoxIsTrueOnlyForTryAgainWhichItMayLeaveOut()
+		{
+			using (MainForm host = new MainForm())
+			{
+				// Get assistance, Try again, Cancel.
+				Assert.True(new FakeMessageBoxService(1).ShowWarningWithTryAgainDialog("m", "d"));
+				Assert.False(new FakeMessageBoxService(2).ShowWarningWithTryAgainDialog("m", "d"));
+				// Without Try again the second button is Cancel.
+				Assert.False(new FakeMessageBoxService(1).ShowWarningWithTryAgainDialog("m", "d", false));
+			}
+		}
+
+		[Fact]
 		public void BannerQueueShowsMessagesInOrderAndStopShowingSuppressesThatType()
 		{
 			bool info = Settings.Default.DisplayInformationalStatus;
