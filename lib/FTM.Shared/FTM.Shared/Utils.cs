@@ -37,6 +37,26 @@ namespace FTM.Shared
 			return Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "FTM");
 		}
 
+		/// <summary>The cloud services the program can be set to use.</summary>
+		public enum FtmCloudServiceId
+		{
+			Unknown,
+			Production,
+			PreprodFamTree,
+			LTFamTree,
+			QAFamTree,
+			Pentest
+		}
+
+		/// <summary>
+		/// The cloud service this program uses: the production one (the test services are chosen
+		/// only by builds made for them).
+		/// </summary>
+		public static FtmCloudServiceId GetFtmCloudServiceId()
+		{
+			return FtmCloudServiceId.Production;
+		}
+
 		public static string FileNameWithoutExtension(string fileName)
 		{
 			return Path.GetFileNameWithoutExtension(fileName);
