@@ -84,6 +84,7 @@ namespace FTM.Host
 			});
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
+			AddOtherViewJobs(jobs);
 			ReportStatus("Ready");
 		}
 

@@ -1,6 +1,6 @@
 using FTM.Connectivity;
 using FTM.Shared;
-using InstallerLib.Common;
+using FTM.Shared.ViewModels;
 using Microsoft.Web.WebView2.Wpf;
 using MyFamily.Shared.Interfaces;
 using System;
@@ -243,15 +243,15 @@ namespace FTM.UI.Common.HistoricalWeatherDialog
             // Any service id not listed here gets the production URL.
             switch (Utils.GetFtmCloudServiceId())
             {
-                case Utils.FtmCloudServiceId.FTM_PROD:
+                case Utils.FtmCloudServiceId.Production:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
-                case Utils.FtmCloudServiceId.FTM_BETA:
+                case Utils.FtmCloudServiceId.LTFamTree:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherStageURL;
-                case Utils.FtmCloudServiceId.FTM_QA:
+                case Utils.FtmCloudServiceId.QAFamTree:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherQAURL;
-                case Utils.FtmCloudServiceId.FTM_DEV:
+                case Utils.FtmCloudServiceId.PreprodFamTree:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherDevURL;
-                case Utils.FtmCloudServiceId.FTM_PENTEST:
+                case Utils.FtmCloudServiceId.Pentest:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherPentestURL;
                 default:
                     return MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultHistoricalWeatherURL;
