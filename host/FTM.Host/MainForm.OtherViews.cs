@@ -1,5 +1,6 @@
 using System.Windows.Forms;
 using FTM.Connectivity;
+using FTM.UI.Common;
 using FTM.UI.Common.HistoricalWeatherDialog;
 using MyFamily.Shared.Interfaces;
 
@@ -20,6 +21,19 @@ namespace FTM.Host
 				HistoricalWeatherView view = new HistoricalWeatherView(RootWorkItem.Services.Get<IConnectionManager>());
 				view.Show(this);
 				view.SetFact((RootWorkItem.State["SelectedPerson"] as IPerson)?.Birth);
+			});
+			AddJob(views, "Download a file (H6)...", () =>
+			{
+				// The download goes through urlmon, Windows' URL binder: where it is missing, the
+				// failure is reported in the status line.
+				using (OpenFileDialog source = new OpenFileDialog())
+				{
+					if (source.ShowDialog(this) != DialogResult.OK)
+						return;
+					string target = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(source.FileName));
+					int result = MyDownloadManager.URLDownloadToFile(null, new System.Uri(source.FileName).AbsoluteUri, target, 0, System.IntPtr.Zero);
+					ReportStatus(result == 0 ? "Downloaded to " + target : "Download failed: 0x" + result.ToString("X8"));
+				}
 			});
 		}
 	}
