@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using FTM.Connectivity;
 using FTM.UI.Common;
+using FTM.UI.Common.DoubleProgressDialog;
 using FTM.UI.Common.HistoricalWeatherDialog;
 using MyFamily.Shared.Interfaces;
 
@@ -21,6 +22,16 @@ namespace FTM.Host
 				HistoricalWeatherView view = new HistoricalWeatherView(RootWorkItem.Services.Get<IConnectionManager>());
 				view.Show(this);
 				view.SetFact((RootWorkItem.State["SelectedPerson"] as IPerson)?.Birth);
+			});
+			AddJob(views, "Two-bar progress (B5)", () =>
+			{
+				CustomDoubleProgressDialog dialog = new CustomDoubleProgressDialog("Progress");
+				dialog.HeaderText = "Working";
+				dialog.TotalProgressText = "Total";
+				dialog.ProgressText = "Step";
+				dialog.AddButton("Cancel", dialog.Close);
+				dialog.ShowDialogAndWaitTask(System.Threading.Tasks.Task.Delay(2000), true);
+				ReportStatus("Two-bar progress closed");
 			});
 			AddJob(views, "Download a file (H6)...", () =>
 			{
