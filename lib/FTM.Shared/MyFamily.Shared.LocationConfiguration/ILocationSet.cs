@@ -9,7 +9,7 @@ namespace MyFamily.Shared.LocationConfiguration
 	{
 		Uri CloudCGLookupURL { get; }
 
-		Uri DownlodadIE { get; }
+		Uri DownlodadIE11URL { get; }
 
 		Uri FenberaOffers { get; }
 

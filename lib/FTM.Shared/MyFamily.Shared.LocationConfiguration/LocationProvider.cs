@@ -25,7 +25,7 @@ namespace MyFamily.Shared.LocationConfiguration
 
 		public Uri CloudCGLookupURL => new Uri(BaseUri, "cloud-cglookup");
 
-		public Uri DownlodadIE => new Uri(BaseUri, "downlodad-ie");
+		public Uri DownlodadIE11URL => new Uri(BaseUri, "downlodad-ie11");
 
 		public Uri FenberaOffers => new Uri(BaseUri, "fenbera-offers");
 
