@@ -33,6 +33,13 @@ namespace FTM.Host
 				dialog.ShowDialogAndWaitTask(System.Threading.Tasks.Task.Delay(2000), true);
 				ReportStatus("Two-bar progress closed");
 			});
+			AddJob(views, "Check for Internet Explorer 11 (H6)", () =>
+			{
+				// The program runs this check at start: only on Windows 7 with an older
+				// Internet Explorer does it ask to download version 11.
+				FTM.UI.Common.RequiredSoftwareChecker.RequiredSoftwareChecker.CheckIE11forWin7();
+				ReportStatus("Internet Explorer 11 check done on " + System.Environment.OSVersion);
+			});
 			AddJob(views, "Download a file (H6)...", () =>
 			{
 				// The download goes through urlmon, Windows' URL binder: where it is missing, the

@@ -2,18 +2,8 @@ using System;
 using System.Windows.Forms;
 using FTM.Shared;
 using FTM.UI.Controls;
-using FTM.UI.Controls.PopupControls;
 using Microsoft.Win32;
-using MyFamily.Shared.ExceptionPolicy;
 using MyFamily.Shared.LocationConfiguration;
-using MyFamily.Shared.LocalizationUtility;
-using System.Web;
-using FTM.Shared.FTMServices.Contracts.Enums;
-using FTM.Shared.FTMServices.Contracts.ServiceAccessContracts;
-using FTM.UI.CloudSync.FamilySearch;
-using FTM.Shared.Exceptions;
-using FTM.Shared.Configuration;
-using FTM.Shared.FTMServices.Contracts.DataContracts.MyPageDataContracts;
 
 
 namespace FTM.UI.Common.RequiredSoftwareChecker
