@@ -90,6 +90,7 @@ namespace FTM.Host
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
+			AddOtherViewJobs(jobs);
 			ReportStatus("Ready");
 		}
 
