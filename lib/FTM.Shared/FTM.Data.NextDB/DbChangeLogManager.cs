@@ -35,7 +35,8 @@ namespace FTM.Data.NextDB.Managers
 		/// <summary>Hides or shows the entry; false when there is no such entry.</summary>
 		bool HideMacroCommandById(long id, bool hide);
 		Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId, IRunWithProgressService runService = null, bool ignoreErrors = false);
-		void ReduceChangeLogSize(int maxCount);
+		/// <summary>Forgets the given number of the oldest entries (they can no longer be undone).</summary>
+		void ReduceChangeLogSize(long count, IProgress<double> progress, CancellationToken ct);
 	}
 
 	public class DbChangeLogManager : IDbChangeLogManager, IDbDataManager, IDetailedMicroCommandInfoProvider
@@ -71,11 +72,27 @@ namespace FTM.Data.NextDB.Managers
 		public Commands.CommandUnrollChanges GetUnrollCommand(long fromMacroCommandId, IRunWithProgressService runService = null, bool ignoreErrors = false)
 			=> new Commands.CommandUnrollChanges(_db, fromMacroCommandId, runService, ignoreErrors);
 
-		/// <summary>Forgets the oldest entries beyond the count (they can no longer be undone).</summary>
-		public void ReduceChangeLogSize(int maxCount)
+		/// <summary>Forgets the oldest entries one by one, in one transaction: progress goes from 0 to 1, a cancel forgets none.</summary>
+		public void ReduceChangeLogSize(long count, IProgress<double> progress, CancellationToken ct)
 		{
-			_db.Execute("DELETE FROM MicroCommand WHERE MacroCommandID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
-			_db.Execute("DELETE FROM MacroCommand WHERE ID NOT IN (SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT $p0)", maxCount);
+			var ids = _db.Query("SELECT ID FROM MacroCommand ORDER BY ID LIMIT $p0", count).Select(r => Row.L(r, "ID")).ToList();
+			_db.BeginTransaction();
+			try
+			{
+				for (int i = 0; i < ids.Count; i++)
+				{
+					ct.ThrowIfCancellationRequested();
+					_db.Execute("DELETE FROM MicroCommand WHERE MacroCommandID = $p0", ids[i]);
+					_db.Execute("DELETE FROM MacroCommand WHERE ID = $p0", ids[i]);
+					progress?.Report((i + 1) / (double)ids.Count);
+				}
+				_db.CommitTransaction();
+			}
+			catch
+			{
+				_db.RollbackTransaction();
+				throw;
+			}
 		}
 
 		#region IDetailedMicroCommandInfoProvider

@@ -32,8 +32,8 @@ namespace FTM.Data.NextDB
 		int YourselfPerson { get; set; }
 		int LastVisitedWS { get; set; }
 		string LastUsedPeopleSubWorkspace { get; set; }
-		int MacroCommandMaxCount { get; }
-		void ChangeMacroCommandMaxCount(int count);
+		/// <summary>The most entries the change log keeps.</summary>
+		int ChangeMacroCommandMaxCount { get; set; }
 	}
 
 	public interface IDbDynamicFilter : IPersonGroupInfo
@@ -96,8 +96,7 @@ namespace FTM.Data.NextDB
 		public int YourselfPerson { get => GetInt("YourselfPerson") ?? 0; set => Set("YourselfPerson", value.ToString()); }
 		public int LastVisitedWS { get => GetInt("LastVisitedWS") ?? 0; set => Set("LastVisitedWS", value.ToString()); }
 		public string LastUsedPeopleSubWorkspace { get => Get("LastUsedPeopleSubWorkspace"); set => Set("LastUsedPeopleSubWorkspace", value); }
-		public int MacroCommandMaxCount => GetInt("MacroCommandMaxCount") ?? 1000;
-		public void ChangeMacroCommandMaxCount(int count) => Set("MacroCommandMaxCount", count.ToString());
+		public int ChangeMacroCommandMaxCount { get => GetInt("MacroCommandMaxCount") ?? 1000; set => Set("MacroCommandMaxCount", value.ToString()); }
 	}
 
 	public class DbDynamicFilter : IDbDynamicFilter

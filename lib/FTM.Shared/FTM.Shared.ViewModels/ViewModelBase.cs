@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Concurrent;
 using System.ComponentModel;
+using System.Linq;
 using System.Linq.Expressions;
 using System.Runtime.CompilerServices;
 
@@ -78,7 +80,23 @@ namespace FTM.Shared.ViewModels
 		protected void RaisePropertyChanged([CallerMemberName] string propertyName = null)
 		{
 			PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+			if (!string.IsNullOrEmpty(propertyName) && Dependents(GetType()).TryGetValue(propertyName, out var dependents))
+			{
+				foreach (string dependent in dependents)
+				{
+					RaisePropertyChanged(dependent);
+				}
+			}
 		}
+
+		private static readonly ConcurrentDictionary<Type, Dictionary<string, string[]>> _dependents = new ConcurrentDictionary<Type, Dictionary<string, string[]>>();
+
+		/// <summary>The properties marked [DependsOn(name)], by that name.</summary>
+		private static Dictionary<string, string[]> Dependents(Type type)
+			=> _dependents.GetOrAdd(type, t => t.GetProperties()
+				.SelectMany(p => p.GetCustomAttributes(typeof(DependsOnAttribute), true).Cast<DependsOnAttribute>().Select(a => new { a.Name, Dependent = p.Name }))
+				.GroupBy(x => x.Name, x => x.Dependent)
+				.ToDictionary(g => g.Key, g => g.ToArray()));
 
 		protected void RaisePropertyChanged<T>(Expression<Func<T>> propertyExpression)
 		{
@@ -90,5 +108,17 @@ namespace FTM.Shared.ViewModels
 
 			RaisePropertyChanged(member.Member.Name);
 		}
+	}
+
+	/// <summary>The property's value is worked out from the named one: a change of that one is told for this one too.</summary>
+	[AttributeUsage(AttributeTargets.Property, AllowMultiple = true)]
+	public sealed class DependsOnAttribute : Attribute
+	{
+		public DependsOnAttribute(string name)
+		{
+			Name = name;
+		}
+
+		public string Name { get; }
 	}
 }
