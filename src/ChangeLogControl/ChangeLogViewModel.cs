@@ -1,15 +1,15 @@
-using FTM.Data.CommandDescription;
+using FTM.Data.NextDB;
 using FTM.Data.NextDB.Commands;
 using FTM.Data.NextDB.Managers;
 using FTM.Shared;
 using FTM.Shared.Commands;
 using FTM.Shared.Controls;
 using FTM.Shared.Helpers;
+using FTM.Shared.Services;
 using FTM.Shared.Services.MessageBoxService;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.HistoryTreeListView.ViewModels;
 using FTM.UI.Common.Services;
-using FTM.UI.Shell.Controller;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using MyFamily.Shared;
@@ -23,6 +23,9 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using System.Windows.Input;
+using Sync.SMK;
+using CommandManager = FTM.Shared.Commands.CommandManager;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.ChangeLogControl
 {

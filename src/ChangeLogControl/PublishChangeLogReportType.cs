@@ -1,6 +1,3 @@
-using System.Windows;
-using FTM.Shared.Synchronization.Events.Report;
-
 namespace FTM.UI.Common.ChangeLogControl
 {
     /// <summary>

@@ -11,7 +11,6 @@ using FTM.Shared.ViewModels;
 using FTM.UI.Common.HistoryTreeListView.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
-using EventArgs = FTM.Shared.EventArgs;
 
 namespace FTM.UI.Common.ChangeLogControl
 {

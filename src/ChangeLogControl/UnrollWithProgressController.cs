@@ -9,6 +9,7 @@ using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 using System.Threading;
 using System.Threading.Tasks;
+using Sync.SMK;
 namespace FTM.UI.Common.ChangeLogControl
 {
     /// <summary>
@@ -57,7 +58,7 @@ namespace FTM.UI.Common.ChangeLogControl
         /// <summary>
         /// Gets smkcloud service controller instance 
         /// </summary>
-        private IFileSyncJaltalorCloudServiceController JaltalorCloudController { get; }
+        private IFileSyncSmkCloudServiceController JaltalorCloudController { get; }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="UnrollWithProgressController"/> class.
@@ -66,7 +67,7 @@ namespace FTM.UI.Common.ChangeLogControl
         /// <param name="nextDb">NextDB instance.</param>
         /// <param name="kinshipTransService">Kinship Transaction service.</param>
         /// <param name="jaltalorCloudController">JALTALORCloud Sync Service</param>
-        public UnrollWithProgressController(IDataService dataManager, IFtmDatabaseNext nextDb, IKinshipManagerTransactionService kinshipTransService, IFileSyncJaltalorCloudServiceController jaltalorCloudController, CancellationToken ct)
+        public UnrollWithProgressController(IDataService dataManager, IFtmDatabaseNext nextDb, IKinshipManagerTransactionService kinshipTransService, IFileSyncSmkCloudServiceController jaltalorCloudController, CancellationToken ct)
         {
             // Linked so that either the caller's token or the dialog's Cancel button cancels the
             // operation.

@@ -2,6 +2,7 @@ using System;
 using System.Diagnostics;
 using System.Windows;
 using System.Windows.Input;
+using FTM.Shared;
 using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using MyFamily.Shared;

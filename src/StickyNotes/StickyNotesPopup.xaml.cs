@@ -166,6 +166,14 @@ namespace FTM.UI.Common.StickyNotes
             }
         }
 
+        /// <summary>
+        /// A note shown in the popup has been read.
+        /// </summary>
+        private void Note_Loaded(object sender, RoutedEventArgs e)
+        {
+            ((sender as FrameworkElement)?.DataContext as StickyNoteViewModel)?.Read();
+        }
+
         private void ResizeHandler(object sender, MouseButtonEventArgs e)
         {
             if (e.LeftButton != MouseButtonState.Pressed)

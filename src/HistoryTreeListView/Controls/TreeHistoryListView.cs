@@ -46,45 +46,48 @@ namespace FTM.UI.Common.HistoryTreeListView.Controls
             DependencyProperty.Register("TreeHistory", typeof(ITreeHistoryModel), typeof(TreeHistoryListView),
                 new PropertyMetadata(OnTreeChangedCallBack));
 
+        /// <summary>
+        /// A binding sets the value without the setter, so the tree is rebuilt here.
+        /// </summary>
         private static void OnTreeChangedCallBack(DependencyObject sender, DependencyPropertyChangedEventArgs e)
         {
+            ((TreeHistoryListView)sender).OnTreeHistoryChanged((ITreeHistoryModel)e.OldValue);
         }
 
         private readonly IDictionary<int, HistoryEntryType> _previousHistoryItem;
         
-        /// <summary>
-        /// A binding or a direct SetValue call skips this setter. The save, resubscribe and restore
-        /// steps run only when the property is assigned through it.
-        /// </summary>
         public ITreeHistoryModel TreeHistory
         {
             get => (ITreeHistoryModel)GetValue(TreeHistoryProperty);
-            set
+            set => SetValue(TreeHistoryProperty, value);
+        }
+
+        /// <summary>
+        /// The save, resubscribe and restore steps run for every new model, set or bound.
+        /// </summary>
+        private void OnTreeHistoryChanged(ITreeHistoryModel oldTreeHistory)
+        {
+            // The old model must be saved and unsubscribed while Root still holds its rows.
+            if (oldTreeHistory != null)
             {
-                // The old model must be saved and unsubscribed before SetValue replaces it. After
-                // that, TreeHistory returns the new model.
-                if (TreeHistory != null)
-                {
-                    TreeHistory.PropertyChanged -= TreeHistoryOnPropertyChanged;
-                    SaveHistoryItems(TreeHistory);
-                }
-                SetValue(TreeHistoryProperty, value);
-                // With no model, nothing is remembered, so a later model starts with every group
-                // collapsed.
-                if (TreeHistory == null)
-                {
-                    State = ExpandState.Collapsed;
-                    _previousHistoryItem.Clear();
-                }
-
-                if (TreeHistory != null)
-                    TreeHistory.PropertyChanged += TreeHistoryOnPropertyChanged;
-
-                // Restoring must follow RefreshTree because it reads the rebuilt Root.Children.
-                RefreshTree();
-
-                RestoreExpandableItems();
+                oldTreeHistory.PropertyChanged -= TreeHistoryOnPropertyChanged;
+                SaveHistoryItems(oldTreeHistory);
             }
+            // With no model, nothing is remembered, so a later model starts with every group
+            // collapsed.
+            if (TreeHistory == null)
+            {
+                State = ExpandState.Collapsed;
+                _previousHistoryItem.Clear();
+            }
+
+            if (TreeHistory != null)
+                TreeHistory.PropertyChanged += TreeHistoryOnPropertyChanged;
+
+            // Restoring must follow RefreshTree because it reads the rebuilt Root.Children.
+            RefreshTree();
+
+            RestoreExpandableItems();
         }
 
         public TreeHistoryListView()
