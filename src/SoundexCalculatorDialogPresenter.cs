@@ -6,7 +6,6 @@ using Microsoft.Practices.CompositeUI.WinForms;
 using Microsoft.Practices.SmartClient.Library;
 using Microsoft.Practices.SmartClient.Library.Workspaces;
 using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.ComplexTypes;
 
 namespace FTM.UI.Common {
   public class SoundexCalculatorDialogPresenter : IDisposable {

@@ -16,7 +16,7 @@ namespace FTM.Host
 	/// The host's main window: it creates the root work item, registers the services the library
 	/// asks for, gives it the workspaces it names, loads the module and runs each job from a menu.
 	/// </summary>
-	public class MainForm : Form
+	public partial class MainForm : Form
 	{
 		private readonly ToolStripStatusLabel _status = new ToolStripStatusLabel { Spring = true, TextAlign = ContentAlignment.MiddleLeft };
 		private readonly MenuStrip _menu = new MenuStrip();
@@ -73,6 +73,7 @@ namespace FTM.Host
 				RootWorkItem.Commands["CategoyEditCategories"].Execute();
 				ReportStatus("Categories: " + string.Join(", ", (RootWorkItem.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
 			});
+			AddTreeToolJobs(jobs);
 			ReportStatus("Ready");
 		}
 

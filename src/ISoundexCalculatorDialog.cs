@@ -1,0 +1,5 @@
+namespace FTM.UI.Common {
+  /// <summary>The Soundex calculator view as its presenter holds it.</summary>
+  public interface ISoundexCalculatorDialog {
+  }
+}
