@@ -394,9 +394,10 @@ namespace MyFamily.Shared
 			int days = d2 - d1, months = m2 - m1, years = y2 - y1;
 			if (days < 0)
 			{
-				// borrow the days of the month before the end month
+				// borrow the days of the month before the end month, at least the start day, so that
+				// 31 Jan to 1 Mar is 1 month 1 day as Add counts it (31 Jan + 1 month = 28 Feb)
 				int pm = m2 == 1 ? 12 : m2 - 1, py = m2 == 1 ? y2 - 1 : y2;
-				days += DateTime.DaysInMonth(py, pm);
+				days += Math.Max(DateTime.DaysInMonth(py, pm), d1);
 				months--;
 			}
 			if (months < 0)
