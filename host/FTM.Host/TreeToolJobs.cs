@@ -1,6 +1,7 @@
 using System.Windows.Forms;
 using FTM.UI.Common;
 using Microsoft.Practices.CompositeUI;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
 {
@@ -14,6 +15,15 @@ namespace FTM.Host
 				var soundex = RootWorkItem.WorkItems.AddNew<ControlledWorkItem<SoundexCalculatorDialogController>>();
 				soundex.Controller.InitSoundexController("");
 				soundex.Run();
+			});
+			AddJob(jobs, "Date calculator (C2)", () =>
+			{
+				// Opened on the selected person's birth date, as its callers set BirthDate.
+				using (DateCalculatorDlg calculator = new DateCalculatorDlg())
+				{
+					calculator.BirthDate = (RootWorkItem.State["SelectedPerson"] as IPerson)?.Birth?.Date;
+					calculator.ShowDialog(this);
+				}
 			});
 		}
 	}
