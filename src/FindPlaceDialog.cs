@@ -348,7 +348,10 @@ namespace FTM.UI.Common {
                     btnOK.Enabled = true;
                 }
                 _PlaceSelected = _presenter.GetPlace(_PlaceList[index]);
-                lstPlace.Items[index].Selected = true;
+                // On Mono a virtual row raises SelectedIndexChanged each time it is selected, even
+                // when it already is, which would come back here.
+                if (!lstPlace.SelectedIndices.Contains(index))
+                    lstPlace.Items[index].Selected = true;
                 lstPlace.FocusedItem = lstPlace.Items[index];
                 // Scrolls only when the list lacks focus, so the user's own clicks and scrolling
                 // are left alone. With more than six rows the target gets three rows above it.

@@ -25,6 +25,12 @@ namespace FTM.Host
 					calculator.ShowDialog(this);
 				}
 			});
+			AddJob(jobs, "Find place (C4)", () =>
+			{
+				var findPlace = RootWorkItem.WorkItems.AddNew<ControlledWorkItem<FindPlaceDialogController>>();
+				findPlace.Run();
+				ReportStatus("Place: " + (findPlace.Controller.Place?.ToString() ?? "none"));
+			});
 		}
 	}
 }

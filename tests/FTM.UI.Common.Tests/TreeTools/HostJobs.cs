@@ -16,11 +16,12 @@ namespace FTM.UI.Common.Tests.TreeTools
 	/// </summary>
 	internal static class HostJobs
 	{
-		/// <summary>A host with a copy of the sample tree open.</summary>
-		public static MainForm OpenSample()
+		/// <summary>A host with a copy of the sample tree open, after the test's own changes to it.</summary>
+		public static MainForm OpenSample(Action<DataManager> change = null)
 		{
 			string path = Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");
-			DataManager.CreateSample(path).Dispose();
+			using (DataManager tree = DataManager.CreateSample(path))
+				change?.Invoke(tree);
 			MainForm host = new MainForm();
 			host.OpenTree(path);
 			return host;
