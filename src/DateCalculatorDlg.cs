@@ -116,7 +116,8 @@ namespace FTM.UI.Common
 				if ((birthDate != null) && (topDate.Text != birthDate.ToString()))
 				{
 					clearBtn_Click(null, null);
-					otherEventRadioBtn.Select();
+					// Checked, not Select(): focusing a radio button checks it on Windows but not on Mono.
+					otherEventRadioBtn.Checked = true;
 					otherEventRadioBtn_CheckedChanged(null, null);
 					// The date goes in after the mode switch, because that switch copies the
 					// emptied bottom field into the top field.
@@ -137,14 +138,14 @@ namespace FTM.UI.Common
 				{
 					bottomDate.Text = value.ToString();
 					previousKnownEventDate = value.ToString();
-					ageRadioBtn.Select();
+					ageRadioBtn.Checked = true;
 					ageRadioBtn_CheckedChanged(null, null);
 					calculateBtn_Click(null, null);
 				}
 				else
 				{
 					topDate.Text = value.ToString();
-					birthRadioBtn.Select();
+					birthRadioBtn.Checked = true;
 					birthRadioBtn_CheckedChanged(null, null);
 				}
 			}

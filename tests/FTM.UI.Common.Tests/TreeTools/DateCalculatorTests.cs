@@ -9,17 +9,26 @@ namespace FTM.UI.Common.Tests.TreeTools
 	public class DateCalculatorTests
 	{
 		[Fact]
-		public void AgeFromTheSelectedPersonsBirthWithWeekdaysAndCopy()
+		public void EventAndAgeFromTheSelectedPersonsBirthWithWeekdaysAndCopy()
 		{
 			using (MainForm host = HostJobs.OpenSample())
 			{
 				HostJobs.Run(host, "Date calculator",
 					calculator =>
 					{
+						// Opened on a birth date, it adds an age to it.
 						TextBox top = HostJobs.Find<TextBox>(calculator, "topDate");
+						Assert.True(HostJobs.Find<RadioButton>(calculator, "otherEventRadioBtn").Checked);
+						Assert.Equal(GlobalStrings.DateCalcKnownBirthDate, HostJobs.Find<GroupBox>(calculator, "groupBoxTop").Text);
 						Assert.Equal("12 Mar 1820", top.Text);
+						HostJobs.Find<TextBox>(calculator, "years").Text = "49";
+						HostJobs.Find<TextBox>(calculator, "months").Text = "9";
+						HostJobs.Find<TextBox>(calculator, "days").Text = "20";
+						Calculate(calculator);
+						Assert.Equal("1 Jan 1870", HostJobs.Find<TextBox>(calculator, "bottomDate").Text);
+
+						// Age mode keeps both dates and gives the age back.
 						HostJobs.Find<RadioButton>(calculator, "ageRadioBtn").Checked = true;
-						HostJobs.Find<TextBox>(calculator, "bottomDate").Text = "1 Jan 1870";
 						Calculate(calculator);
 						Assert.Equal(new[] { "49", "9", "20" }, new[] { HostJobs.Find<TextBox>(calculator, "years").Text, HostJobs.Find<TextBox>(calculator, "months").Text, HostJobs.Find<TextBox>(calculator, "days").Text });
 						Assert.Equal("Sunday", HostJobs.Find<Label>(calculator, "topDayOfWeek").Text);

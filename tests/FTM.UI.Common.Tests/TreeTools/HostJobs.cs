@@ -38,9 +38,13 @@ namespace FTM.UI.Common.Tests.TreeTools
 			ToolStripMenuItem jobs = host.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Jobs");
 			ToolStripItem item = jobs.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.StartsWith(job));
 			Driver driver = new Driver(steps);
+			// As under Application.Run in the host: what a window awaits comes back to the UI thread.
+			System.Threading.SynchronizationContext context = System.Threading.SynchronizationContext.Current;
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			driver.Arm();
 			item.PerformClick();
 			driver.Stop();
+			System.Threading.SynchronizationContext.SetSynchronizationContext(context);
 			if (driver.Failure != null)
 				throw new Exception("Step failed", driver.Failure);
 			if (host.StatusText.StartsWith("Failed"))
