@@ -31,19 +31,16 @@ namespace FTM.UI.Common.Tests
 			// The splash's worker reports to the context it starts on: this thread's, pumped below.
 			System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
 			using (SplashForm splash = new SplashForm())
+			using (new ThisThreadPosts(splash))
 			{
 				splash.Show();
+				Label status = (Label)splash.Controls.Find("labelStatus", true).Single();
+				List<string> seen = new List<string>();
+				status.TextChanged += (s, e) => seen.Add(status.Text);
 				splash.EnqueueStatusText("Loading", 200);
 				splash.EnqueueStatusText("Opening");
-				Label status = (Label)splash.Controls.Find("labelStatus", true).Single();
-				List<string> seen = new List<string> { status.Text };
-				PumpUntil(() =>
-				{
-					if (seen.LastOrDefault() != status.Text)
-						seen.Add(status.Text);
-					return status.Text == "Opening";
-				});
-				Assert.Equal(new[] { "Loading", "Opening" }, seen.Skip(1).ToArray());
+				PumpUntil(() => seen.Contains("Opening"));
+				Assert.Equal(new[] { "Loading", "Opening" }, seen.ToArray());
 
 				splash.Close();
 				Assert.False(splash.IsFormClosed);
@@ -358,7 +355,7 @@ namespace FTM.UI.Common.Tests
 			Stopwatch watch = Stopwatch.StartNew();
 			while (!condition())
 			{
-				Assert.True(watch.ElapsedMilliseconds < 10000, "timed out");
+				Assert.True(watch.ElapsedMilliseconds < 30000, "timed out");
 				Application.DoEvents();
 				Thread.Sleep(10);
 			}

@@ -38,17 +38,12 @@ namespace FTM.UI.Common.Tests.TreeTools
 			ToolStripMenuItem jobs = host.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Jobs");
 			ToolStripItem item = jobs.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.StartsWith(job));
 			Driver driver = new Driver(steps);
-			// Mono's WindowsFormsSynchronizationContext posts to one control made on the first thread
-			// that used it, and xunit runs tests on other threads: what a window awaits would never
-			// come back. While the job runs it posts to this thread's host (.NET has no such field).
-			System.Reflection.FieldInfo invokeControl = typeof(WindowsFormsSynchronizationContext).GetField("invoke_control", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
-			object previous = invokeControl?.GetValue(null);
-			IntPtr handle = host.Handle;
-			invokeControl?.SetValue(null, host);
-			driver.Arm();
-			item.PerformClick();
-			driver.Stop();
-			invokeControl?.SetValue(null, previous);
+			using (new ThisThreadPosts(host))
+			{
+				driver.Arm();
+				item.PerformClick();
+				driver.Stop();
+			}
 			if (driver.Failure != null)
 				throw new Exception("Step failed", driver.Failure);
 			if (host.StatusText.StartsWith("Failed"))
