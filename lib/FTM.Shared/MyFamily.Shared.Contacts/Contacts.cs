@@ -1,0 +1,62 @@
+using System;
+using System.Collections.Generic;
+
+namespace MyFamily.Shared.Contacts
+{
+	/// <summary>The address book a contact or guest came from.</summary>
+	public enum ContactProvider
+	{
+		None,
+		FamilyTreeMaker,
+		Google,
+		Outlook,
+		Windows,
+		WindowsPeople,
+		OutlookNew
+	}
+
+	/// <summary>An entry of an address book: a contact or a group of contacts.</summary>
+	public interface IContactItem
+	{
+		ContactProvider Provider { get; }
+
+		/// <summary>The entry's id in its address book.</summary>
+		string ProviderID { get; }
+	}
+
+	public interface IName
+	{
+		string DisplayName { get; }
+	}
+
+	public interface IEmailAddress
+	{
+		string Address { get; }
+	}
+
+	public interface IContact : IContactItem
+	{
+		IName Name { get; }
+
+		IEnumerable<IEmailAddress> EmailAddresses { get; }
+
+		IEnumerable<string> Phones { get; }
+
+		/// <summary>The groups the contact belongs to.</summary>
+		IEnumerable<IContactGroup> Memberships { get; }
+
+		DateTime? Birthday { get; }
+
+		string Note { get; }
+
+		/// <summary>The contact's picture: an image source or a file path; null when none.</summary>
+		object Photo { get; }
+	}
+
+	public interface IContactGroup : IContactItem
+	{
+		string Name { get; }
+
+		IEnumerable<IContactItem> GroupContacts { get; }
+	}
+}
