@@ -43,6 +43,13 @@ namespace Sync.SMK
 		ISSOUserProfile SSOGetUserProfileService();
 
 		ISSOUserProfile SSOGetNewUserProfileService();
+
+		/// <summary>The signed-in account's trees in the cloud.</summary>
+		IDocumentsCloudService Documents { get; }
+
+		ICloudStateReporter CloudStateReporter { get; }
+
+		event EventHandler<bool> InMaintenanceChanged;
 	}
 
 	public interface ICloudSyncManagementService
@@ -83,6 +90,13 @@ namespace Sync.SMK
 		public bool SuppressIsExpiredNotification => false;
 
 		public event EventHandler<LoginStateChangedArgs> LoginStateChanged;
+
+		public event EventHandler<bool> InMaintenanceChanged { add { } remove { } }
+
+		/// <summary>Null while no one is signed in.</summary>
+		public IDocumentsCloudService Documents => _account == null ? null : new LocalDocumentsCloudService(_cloud, _account.Email);
+
+		public ICloudStateReporter CloudStateReporter { get; } = new LocalCloudStateReporter();
 
 		public Task SSOLoginAsync(string email, SecureString password, CancellationToken cancellationToken)
 		{

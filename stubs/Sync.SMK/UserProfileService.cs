@@ -13,7 +13,7 @@ namespace Sync.SMK
 	{
 		bool? IsGuestAccount { get; }
 
-		bool IsExpired { get; }
+		bool? IsExpired { get; }
 
 		bool IsTrialAccount { get; }
 
@@ -21,7 +21,7 @@ namespace Sync.SMK
 
 		bool IsMediaAllowed { get; }
 
-		int LimitToInviteGuests { get; }
+		int? LimitToInviteGuests { get; }
 
 		Task<bool?> GetIsExpired(CancellationToken cancellationToken = default(CancellationToken));
 
@@ -68,7 +68,7 @@ namespace Sync.SMK
 
 		public bool? IsGuestAccount => Account?.IsGuestAccount;
 
-		public bool IsExpired => !_paid();
+		public bool? IsExpired => !_paid();
 
 		public bool IsTrialAccount => false;
 
@@ -76,7 +76,7 @@ namespace Sync.SMK
 
 		public bool IsMediaAllowed => false;
 
-		public int LimitToInviteGuests => 0;
+		public int? LimitToInviteGuests => 0;
 
 		public Task<bool?> GetIsExpired(CancellationToken cancellationToken = default(CancellationToken))
 		{
