@@ -410,3 +410,13 @@ namespace MyFamily.Shared
 		}
 	}
 }
+
+namespace MyFamily.Shared
+{
+	public static class FormattableExExtensions
+	{
+		/// <summary>The date as the given date format writes it.</summary>
+		public static string ToString(this MyFamily.Shared.Interfaces.IFormattableEx value, DateFormatInfo formatInfo)
+			=> value.ToString(null, formatInfo);
+	}
+}

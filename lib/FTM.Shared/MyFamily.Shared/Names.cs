@@ -70,6 +70,10 @@ namespace MyFamily.Shared
 		public static bool IsEmptyOrUnknown(IPersonName name)
 			=> name == null || (string.IsNullOrWhiteSpace(name.GivenName) && string.IsNullOrWhiteSpace(name.FamilyName));
 
+		/// <summary>A name as text: blank, or a name with neither given nor family name.</summary>
+		public static bool IsEmptyOrUnknown(string name)
+			=> string.IsNullOrWhiteSpace(name) || IsEmptyOrUnknown(new PersonName(name));
+
 		/// <summary>"R": the stored form "Given /Family/ Suffix"; "L": "Family, Given"; otherwise "Given Family Suffix".</summary>
 		public string ToString(string format, IFormatProvider formatProvider)
 		{
