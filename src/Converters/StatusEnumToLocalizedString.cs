@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Windows.Data;
 using FTM.Shared;
-using FTM.Shared.TreeVault.ViewerDocument;
+using static FTM.Shared.TreeVault.ViewerDocument;
 
 namespace FTM.UI.Common.Converters
 {

@@ -11,6 +11,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
         Unknown,
         Windows,
         Outlook,
-        Google
+        Google,
+        WindowsPeople,
+        OutlookNew
     }
 }

@@ -12,7 +12,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
     using Shared;
     using Shared.ViewModels;
     using Shared.TreeVault;
-    using Shared.TreeVault.ViewerDocument;
+    using static Shared.TreeVault.ViewerDocument;
 
     /// <summary>
     /// One guest row. Edited fields take precedence, and the linked tree Person fills in whatever
