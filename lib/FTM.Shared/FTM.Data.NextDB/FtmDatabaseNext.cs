@@ -16,6 +16,8 @@ namespace FTM.Data.NextDB
 		IDbChangeLogManager DbChangeLogManager { get; }
 		IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+		IDbContactManager DbContactManager { get; }
+		IDbContactDetailManager DbContactDetailManager { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
@@ -68,6 +70,8 @@ namespace FTM.Data.NextDB
 			DbDynamicFilterManager = new DbDynamicFilterManager(dm);
 			DbDynamicFilterItemManager = new DbDynamicFilterItemManager(dm.Db);
 			DbPlaceManager = new DbPlaceManager(dm.Db);
+			DbContactManager = new DbContactManager(dm.Db);
+			DbContactDetailManager = new DbContactDetailManager(dm.Db);
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -75,6 +79,8 @@ namespace FTM.Data.NextDB
 		public IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		public IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
 		public IDbPlaceManager DbPlaceManager { get; }
+		public IDbContactManager DbContactManager { get; }
+		public IDbContactDetailManager DbContactDetailManager { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;
