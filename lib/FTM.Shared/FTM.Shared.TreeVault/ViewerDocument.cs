@@ -2,15 +2,19 @@ using System;
 
 namespace FTM.Shared.TreeVault
 {
-	/// <summary>A guest of a shared TreeVault tree as the cloud lists it.</summary>
+	/// <summary>
+	/// A person a shared tree is shown to, with the state of the invitation. A struct: the guest
+	/// list's lookup of a viewer that isn't there gives one with no status.
+	/// </summary>
 	public struct ViewerDocument
 	{
 		public enum StatusEnum
 		{
 			New,
-			Invited,
 			Accepted,
 			NonAccepted,
+			InvitedTemporary,
+			Invited,
 			Joined,
 			Declined,
 			NoResponse,
