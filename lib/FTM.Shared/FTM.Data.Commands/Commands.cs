@@ -258,3 +258,54 @@ namespace FTM.Data.Commands.WebLinks
 		public CommandDeleteWebLink(PersonID person, string name) : base("Delete web link of " + name, CommandOwner.Person, (int)person, CommandOperationType.Delete) { }
 	}
 }
+
+namespace FTM.Data.Commands
+{
+	/// <summary>A change log entry hidden from the change log: the row changes made while it is alive.</summary>
+	public class HiddenCommand : IDisposable
+	{
+		private readonly DataManager _dataManager;
+		private bool _disposed;
+
+		public HiddenCommand(string description)
+		{
+			_dataManager = CommandManager.Current?.DataManager;
+			_dataManager?.Db.BeginCommand(description);
+		}
+
+		public void Dispose()
+		{
+			if (_disposed || _dataManager == null)
+				return;
+			_disposed = true;
+			Action<long> hide = id => _dataManager.NextDB.DbChangeLogManager.HideMacroCommandById(id, true);
+			_dataManager.Db.CommandStored += hide;
+			try
+			{
+				_dataManager.Db.EndCommand();
+			}
+			finally
+			{
+				_dataManager.Db.CommandStored -= hide;
+			}
+		}
+	}
+}
+
+namespace FTM.Data.Commands.Guests
+{
+	public class CommandDeleteGuest : CommandBoundary
+	{
+		public CommandDeleteGuest(string guestName) : base("Delete guest " + guestName, CommandOwner.Empty, null, CommandOperationType.Delete) { }
+
+		public CommandDeleteGuest(int count) : base(string.Format("Delete {0} guest(s)", count), CommandOwner.Empty, null, CommandOperationType.Delete) { }
+	}
+}
+
+namespace FTM.Data.Commands.CommandCreators
+{
+	public static class GuestsCommandCreator
+	{
+		public static T Create<T>(params object[] args) where T : CommandBoundary => CommandCreator.Create<T>(args);
+	}
+}

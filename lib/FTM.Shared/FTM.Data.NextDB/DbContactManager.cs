@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using FTM.Data.NextDB.Objects;
+using FTM.Data.NextDB.Managers.Data;
 using MyFamily.Shared.Contacts;
 
 // The tree's guests: a ContactDetail row is a guest (name, birth date, sex, the tree person and
@@ -11,7 +11,7 @@ using MyFamily.Shared.Contacts;
 // e-mail taken from the tree or typed, or a phone) with its invitation state. Writes go to the
 // tree at once and are recorded in its change log.
 
-namespace FTM.Data.NextDB.Objects
+namespace FTM.Data.NextDB.Managers.Data
 {
 	public enum InvitationStatus
 	{

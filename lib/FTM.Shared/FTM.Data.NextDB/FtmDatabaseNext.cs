@@ -18,6 +18,9 @@ namespace FTM.Data.NextDB
 		IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
 		IDbContactManager DbContactManager { get; }
 		IDbContactDetailManager DbContactDetailManager { get; }
+		IDbPersonManager DbPersonManager { get; }
+		IDbFactManager DbFactManager { get; }
+		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
@@ -72,6 +75,9 @@ namespace FTM.Data.NextDB
 			DbPlaceManager = new DbPlaceManager(dm.Db);
 			DbContactManager = new DbContactManager(dm.Db);
 			DbContactDetailManager = new DbContactDetailManager(dm.Db);
+			DbPersonManager = new DbPersonManager(dm);
+			DbFactManager = new DbFactManager(dm);
+			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -81,6 +87,9 @@ namespace FTM.Data.NextDB
 		public IDbPlaceManager DbPlaceManager { get; }
 		public IDbContactManager DbContactManager { get; }
 		public IDbContactDetailManager DbContactDetailManager { get; }
+		public IDbPersonManager DbPersonManager { get; }
+		public IDbFactManager DbFactManager { get; }
+		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;

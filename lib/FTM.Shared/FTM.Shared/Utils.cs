@@ -13,6 +13,15 @@ namespace FTM.Shared
 		/// <summary>
 		/// The help file beside the program.
 		/// </summary>
+		private static readonly System.Text.RegularExpressions.Regex MailPattern =
+			new System.Text.RegularExpressions.Regex(@"^[^@\s;,<>]+@[^@\s;,<>]+\.[^@\s;,<>.]+$");
+
+		/// <summary>An e-mail address of the form name@domain.tld, without blanks or separators.</summary>
+		public static bool IsValidMail(string email) => !string.IsNullOrEmpty(email) && MailPattern.IsMatch(email);
+
+		/// <summary>The time's ticks trimmed to whole seconds (the fraction of a second dropped).</summary>
+		public static long GetTrimSecondsTicks(DateTime time) => time.Ticks - time.Ticks % TimeSpan.TicksPerSecond;
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);

@@ -83,6 +83,8 @@ namespace MyFamily.Shared.Interfaces
 	/// <summary>The values of a new person.</summary>
 	public class PersonData
 	{
+		/// <summary>The person's ID, once stored (the person a PersonDeleted event names).</summary>
+		public PersonID ID { get; set; }
 		public IPersonName Name { get; set; }
 		public Sex Sex { get; set; }
 	}

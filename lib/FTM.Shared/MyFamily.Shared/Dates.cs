@@ -420,3 +420,27 @@ namespace MyFamily.Shared
 			=> value.ToString(null, formatInfo);
 	}
 }
+
+namespace MyFamily.Shared
+{
+	/// <summary>A date kept as text in the tree (its written form, read back by DateAuthority).</summary>
+	public static class DateEncodingExtensions
+	{
+		public static string EncodeDate(this IDate date) => date?.ToString();
+
+		/// <summary>The date of the stored text; null for blank text or text that is no date.</summary>
+		public static IDate DecodeDate(this string text)
+		{
+			if (string.IsNullOrWhiteSpace(text))
+				return null;
+			try
+			{
+				return new DateAuthority().ParseDate(text);
+			}
+			catch (DateParseException e)
+			{
+				return Date.CreateInstance(e.FirstDate, e.SecondDate);
+			}
+		}
+	}
+}

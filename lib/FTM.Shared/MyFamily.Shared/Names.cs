@@ -123,6 +123,10 @@ namespace MyFamily.Shared
 	public static class SexExtensions
 	{
 		public static Sex Reverse(Sex sex) => sex == Sex.Male ? Sex.Female : sex == Sex.Female ? Sex.Male : Sex.Unknown;
+
+		/// <summary>The Sex value of its stored number ("1" Male, "2" Female); Unknown for anything else.</summary>
+		public static Sex TranslateSex(this string sex)
+			=> int.TryParse(sex, out int value) && Enum.IsDefined(typeof(Sex), value) ? (Sex)value : Sex.Unknown;
 	}
 
 	/// <summary>Splits a typed name into given names, family name and suffix.</summary>
