@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FTM.Data.NextDB.Managers.Data;
 using FTM.Data.NextDB.Managers.Extended;
+using FTM.Data.NextDB.Objects;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 
@@ -102,7 +103,10 @@ namespace FTM.Data.NextDB.Managers.Data
 			return _dm.Db.Query("SELECT * FROM Fact WHERE PersonID = $p0 AND FactTypeID = $p1 ORDER BY ID", ID, (int)type.Value).Select(r => (IDbFact)new DbFact(r)).ToList();
 		}
 	}
+}
 
+namespace FTM.Data.NextDB.Objects
+{
 	/// <summary>Age and living state of a person.</summary>
 	public static class NextDbPerson
 	{
