@@ -93,6 +93,9 @@ namespace Microsoft.Practices.CompositeUI.EventBroker
 		{
 			lock (_subscriptions)
 			{
+				// An object registered under two names (a service and its base) is subscribed once.
+				if (_subscriptions.Exists(s => ReferenceEquals(s.Subscriber, subscriber) && s.Method == method))
+					return;
 				_subscriptions.Add(new Subscription
 				{
 					Subscriber = subscriber,
