@@ -38,6 +38,7 @@ namespace FTM.Host
 			RootWorkItem.Services.Add<ICloudSyncService>(cloud);
 			RootWorkItem.Services.Add<ICloudSyncManagementService>(cloud);
 			RootWorkItem.Services.Add<IConnectionManager>(new ConnectionManager());
+			AddSharing();
 
 			// The workspaces the library shows its views in, by the names it uses (the zones are
 			// FTM.UI.Common.Constants.ZoneNames).
@@ -84,6 +85,7 @@ namespace FTM.Host
 			});
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
+			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}
 

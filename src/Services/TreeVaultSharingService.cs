@@ -10,8 +10,6 @@ using System.Windows;
 using System.Windows.Interop;
 
 using GoogleContacts;
-using Library;
-using Library.PersonForms.EventArgs;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.Utility;
@@ -24,7 +22,6 @@ using MyFamily.Shared.Interfaces;
 using OutlookContacts;
 using OutlookNewContacts;
 using Sync.SMK;
-using Sync.SMK.Exceptions;
 using Sync.SMK.FTMCloud.Model;
 using Sync.SMK.Services.GeneralClient;
 
@@ -39,7 +36,6 @@ using FTM.Data.Commands;
 using FTM.Data.Commands.CommandCreators;
 using FTM.Data.Commands.Guests;
 using FTM.Data.DB;
-using FTM.Data.DB.Properties;
 using FTM.Data.NextDB.Managers;
 using FTM.Data.NextDB.Managers.Data;
 using FTM.Data.NextDB.Managers.Extended;
@@ -47,6 +43,7 @@ using FTM.Data.NextDB.Objects;
 using FTM.Services.CommonUI;
 using FTM.Shared;
 using FTM.Shared.Controls.ImageProcessing;
+using FTM.Shared.Services;
 using FTM.Shared.Tasks;
 using FTM.Shared.TreeVault;
 using FTM.UI.Collections;
@@ -896,6 +893,8 @@ namespace FTM.UI.Common.Services
       SaveGuests(new[] { CreateInvitedPersonInfo(contact) }, false);
     }
 
+    void ITreeVaultSharingService.SaveGuests(IEnumerable<PersonViewModel> persons) => SaveGuests(persons);
+
     /// <summary>
     /// The owner row is never saved as a guest.
     /// </summary>
@@ -1428,6 +1427,12 @@ namespace FTM.UI.Common.Services
 
       UpdateGuestList();
     }
+
+    /// <summary>
+    /// The rows' contact records are hidden, as RemoveGuests of their ids does.
+    /// </summary>
+    public void RemoveGuests(IEnumerable<PersonViewModel> guests) => RemoveGuests(guests?.Select(g => g.ContactRecordId));
+
     public bool ContainsGuest(string email)
     {
       return this.Guests.Any(g => g.Equals(email));
@@ -1959,7 +1964,7 @@ namespace FTM.UI.Common.Services
     private readonly IExistenceOriginalFileWatcher _existenceOriginalFileWatcher;
     private IDocumentCloudService _documentCloudService;
     private SharedDocumentInfo? _sharedDocumentInfo;
-    private WebUIUserProfileResponse _userProfile;
+    private UserProfile _userProfile;
     private OneByOneTaskContinuation _refreshQueue;
     private System.Timers.Timer _stateReporterDownWatchTimer;
     const int _sharedStateCheckingPeriodMs = 60 * 1000; // 1 min

@@ -2,7 +2,6 @@ using System.Net.Http;
 using System.Net.Http.Headers;
 using System.Windows.Input;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
-using FTM.UI.Common.TreeVaultInviteGuest.Views;
 using FTM.Shared.ViewModels;
 using Newtonsoft.Json;
 using Sync.SMK;

@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using FTM.Data;
+using FTM.Data.NextDB.Managers;
+using FTM.Shared.TreeVault;
+using FTM.UI.Common.Services;
+using MyFamily.Shared.Interfaces;
+using Sync.SMK;
+
+namespace FTM.Host
+{
+	/// <summary>
+	/// Tree sharing and guests (G): the host registers the watcher of the open tree's TreeVault
+	/// original and the sharing service, and runs the sharing jobs from the Jobs menu.
+	/// </summary>
+	public partial class MainForm
+	{
+		private void AddSharing()
+		{
+			TreeVaultFileWatcher watcher = new TreeVaultFileWatcher(this);
+			RootWorkItem.Services.Add<IExistenceOriginalFileWatcher>(watcher);
+			TreeVaultSharingService sharing = new TreeVaultSharingService(RootWorkItem);
+			RootWorkItem.Services.Add<ITreeVaultSharingService>(sharing);
+			RootWorkItem.Services.Add<ITreeVaultSharingBaseService>(sharing);
+		}
+
+		private void AddSharingJobs(ToolStripMenuItem jobs)
+		{
+			ToolStripMenuItem sharing = new ToolStripMenuItem("&Sharing");
+			jobs.DropDownItems.Add(sharing);
+			AddJob(sharing, "Tree sharing guests (G1)", async () =>
+			{
+				TreeVaultSharingService service = (TreeVaultSharingService)RootWorkItem.Services.Get<ITreeVaultSharingService>();
+				try
+				{
+					await service.Refresh(true);
+					ReportStatus(service.TreeInfo == null
+						? "Guests kept in the tree: " + service.Guests.Count + "; the tree is not uploaded to TreeVault (or no one is signed in)"
+						: "Tree " + service.TreeInfo.Name + " shared by " + service.TreeInfo.Owner + ": " + string.Join(", ", service.Guests.Where(g => !g.IsOwner).Select(g => g.PersonEmail + " (" + g.Status + ")")));
+				}
+				catch (Exception ex)
+				{
+					ReportFailure(ex);
+				}
+			});
+		}
+
+		/// <summary>
+		/// Watches whether the open tree's original is in TreeVault: it is when the tree's TreeVault
+		/// journal names a document of the signed-in account in the cloud. The state is read when
+		/// asked; a change of sign-in or of the open tree is announced.
+		/// </summary>
+		internal class TreeVaultFileWatcher : IExistenceOriginalFileWatcher
+		{
+			private readonly MainForm _host;
+
+			public TreeVaultFileWatcher(MainForm host)
+			{
+				_host = host;
+				Cloud.LoginStateChanged += (s, e) => OriginalFileStatusChanged?.Invoke(this, OriginalFileStatus);
+			}
+
+			private ICloudSyncService Cloud => _host.RootWorkItem.Services.Get<ICloudSyncService>();
+
+			private DataManager Tree => _host.RootWorkItem.Services.Get<IDataService>() as DataManager;
+
+			private string SyncId => Tree?.NextDB.TreeVaultJournalJournalProvider.SyncId?.ToString();
+
+			private bool InCloud => SyncId != null && Cloud.Documents?.GetDocument(SyncId) != null;
+
+			public OriginalFileStatus OriginalFileStatus => Tree == null ? OriginalFileStatus.NotSet : InCloud ? OriginalFileStatus.Exists : OriginalFileStatus.NotExists;
+
+			public string OriginalFilePath => InCloud ? Tree.FileName : null;
+
+			public string OriginalFileSyncId => InCloud ? SyncId : null;
+
+			public DocumentInfo? DocumentInfo
+			{
+				get
+				{
+					if (!InCloud)
+						return null;
+					DataManager tree = Tree;
+					IPerson home = tree.People.Get(tree.HomePerson);
+					return new DocumentInfo
+					{
+						SyncId = SyncId,
+						DocName = Path.GetFileNameWithoutExtension(tree.FileName),
+						HomePerson = home?.Name?.ToString("R", null) ?? string.Empty,
+						HomePersonSex = home?.Sex ?? Sex.Unknown,
+						PersonsCount = tree.People.Count,
+						CreateDate = File.GetCreationTime(tree.FileName),
+						ModifyDate = File.GetLastWriteTime(tree.FileName)
+					};
+				}
+			}
+
+			public bool IsCheckInProgress => false;
+
+			public Task CheckExistenceImmediately() => Task.CompletedTask;
+
+			public event EventHandler<OriginalFileStatus> OriginalFileStatusChanged;
+
+			public event EventHandler<(string ExistingId, string CurrentId)> TreeOnServerIsChanged { add { } remove { } }
+		}
+	}
+}

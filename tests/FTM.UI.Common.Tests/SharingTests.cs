@@ -1,0 +1,61 @@
+using System;
+using System.IO;
+using System.Linq;
+using FTM.Host;
+using FTM.UI.Common.Services;
+using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests
+{
+	public class SharingTests
+	{
+		// TreeInfoViewModel holds a WPF bitmap, which doesn't load under Mono: the guests of a tree
+		// in the cloud are followed through the code; the guests kept in the tree are run here.
+		private static PersonViewModel Guest(string name, string email, string phone = null)
+			=> new PersonViewModel(null) { PersonName = name, PersonEmail = email, PersonPhone = phone, IsEditable = true };
+
+		[Fact]
+		public void GuestsAreKeptInTheTreeDedupedByTheirKeyAndRemoved()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			using (MainForm host = new MainForm())
+			{
+				host.OpenTree(path);
+				ITreeVaultSharingService sharing = host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+				Assert.Same(sharing, host.RootWorkItem.Services.Get<ITreeVaultSharingBaseService>());
+
+				// The same name twice is one guest (one detail) with two e-mails.
+				sharing.SaveGuests(new[] { Guest("Ann Lee", "ann@example.org"), Guest("Ann Lee", "ann.lee@example.org") });
+				Assert.Equal(new[] { "ann.lee@example.org", "ann@example.org" }, sharing.Guests.Select(g => g.PersonEmail).OrderBy(e => e));
+				Assert.Single(sharing.Guests.Select(g => g.ContactDetailRecordId).Distinct());
+				Assert.True(sharing.ContainsGuest("ANN@example.org"));
+				Assert.True(((ITreeVaultSharingBaseService)sharing).HasLocalGuests);
+
+				// Removing guests never invited drops them from the tree.
+				sharing.RemoveGuests(sharing.Guests.ToList());
+				Assert.Empty(sharing.Guests);
+				Assert.False(((ITreeVaultSharingBaseService)sharing).HasLocalGuests);
+				host.CloseTree();
+			}
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void AGuestsPhonesAreSplitAtCommasTrimmedAndKeptOnce()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			using (MainForm host = new MainForm())
+			{
+				host.OpenTree(path);
+				TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+				sharing.SaveGuests(new[] { Guest("Bob Ray", "bob@example.org", "555-1, 555-2,,555-1") });
+				PersonViewModel bob = sharing.Guests.Single();
+				Assert.Equal(new[] { "555-1", "555-2" }, sharing.GetGuestPhones(bob).OrderBy(p => p));
+				host.CloseTree();
+			}
+			File.Delete(path);
+		}
+	}
+}
