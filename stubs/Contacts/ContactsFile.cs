@@ -9,19 +9,24 @@ using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Threading.Tasks;
+using MyFamily.Shared.Contacts;
 
 namespace AddressBooks
 {
 	/// <summary>A contact as an address book holds it.</summary>
-	public abstract class AddressBookContact
+	public abstract class AddressBookContact : IContact
 	{
-		internal AddressBookContact(ContactRow row)
+		private readonly List<IContactGroup> _memberships = new List<IContactGroup>();
+
+		internal AddressBookContact(ContactRow row, ContactProvider provider)
 		{
 			Id = row.Id;
 			DisplayName = row.Name;
 			Emails = row.Emails;
 			Groups = row.Groups;
 			Phones = row.Phones;
+			Provider = provider;
 		}
 
 		/// <summary>The contact's id in its book: the Id column, else "book:row number".</summary>
@@ -36,7 +41,68 @@ namespace AddressBooks
 
 		public IReadOnlyList<string> Phones { get; }
 
+		public ContactProvider Provider { get; }
+
+		public string ProviderID => Id;
+
+		public IName Name => new ContactName(DisplayName);
+
+		public IEnumerable<IEmailAddress> EmailAddresses => Emails.Select(e => (IEmailAddress)new ContactEmailAddress(e)).ToList();
+
+		IEnumerable<string> IContact.Phones => Phones;
+
+		public IEnumerable<IContactGroup> Memberships => _memberships;
+
+		/// <summary>The book's files hold no birthdays, notes or pictures.</summary>
+		public DateTime? Birthday => null;
+
+		public string Note => null;
+
+		public object Photo => null;
+
+		internal void AddMembership(IContactGroup group) => _memberships.Add(group);
+
 		public override string ToString() => DisplayName;
+	}
+
+	/// <summary>A group of an address book: the contacts whose Group cell names it.</summary>
+	public class AddressBookGroup : IContactGroup
+	{
+		internal AddressBookGroup(string book, string name, ContactProvider provider, IReadOnlyList<AddressBookContact> contacts)
+		{
+			Name = name;
+			Id = book + " group:" + name;
+			Provider = provider;
+			Contacts = contacts;
+		}
+
+		public string Id { get; }
+
+		public string Name { get; }
+
+		public ContactProvider Provider { get; }
+
+		public string ProviderID => Id;
+
+		public IReadOnlyList<AddressBookContact> Contacts { get; }
+
+		public IEnumerable<IContactItem> GroupContacts => Contacts;
+
+		public override string ToString() => Name;
+	}
+
+	internal class ContactName : IName
+	{
+		public ContactName(string displayName) { DisplayName = displayName; }
+
+		public string DisplayName { get; }
+	}
+
+	internal class ContactEmailAddress : IEmailAddress
+	{
+		public ContactEmailAddress(string address) { Address = address; }
+
+		public string Address { get; }
 	}
 
 	internal class ContactRow
@@ -63,6 +129,26 @@ namespace AddressBooks
 		}
 
 		public static string PathOf(string book) => Path.Combine(Folder, book + ".csv");
+
+		/// <summary>The book's contacts, then one group for each group name they name (its members
+		/// know it among their memberships).</summary>
+		public static Task<IEnumerable<IContactItem>> ReadItemsAsync<TContact>(string book, Func<ContactRow, TContact> create, Func<string, IReadOnlyList<AddressBookContact>, AddressBookGroup> createGroup)
+			where TContact : AddressBookContact
+		{
+			return Task.Run(() =>
+			{
+				var contacts = Read(book).Select(create).ToList();
+				var groups = contacts
+					.SelectMany(c => c.Groups.Select(g => (group: g, contact: c)))
+					.GroupBy(m => m.group, StringComparer.OrdinalIgnoreCase)
+					.Select(g => createGroup(g.Key, g.Select(m => (AddressBookContact)m.contact).ToList()))
+					.ToList();
+				foreach (var group in groups)
+					foreach (var contact in group.Contacts)
+						contact.AddMembership(group);
+				return (IEnumerable<IContactItem>)contacts.Cast<IContactItem>().Concat(groups).ToList();
+			});
+		}
 
 		/// <summary>The rows of the book's file; none where the file doesn't exist.</summary>
 		public static List<ContactRow> Read(string book)

@@ -3,16 +3,13 @@
 // opening it hands the code straight to the caller's redirect listener (no Google server, only
 // the loopback address). The book's contacts and groups are read from ~/.ftm/contacts/google.csv
 // (see ContactsFile). Only the members FTM.UI.Common calls (Contacter.cs, TreeVaultSharingService.cs).
-//
-// Left for later, as they name the product's types MyFamily.Shared.Contacts.IContactItem,
-// IContact and IContactGroup, not written yet: IGoogleContactsService.GetContactsAsync() (a
-// Task<IEnumerable<IContactItem>>), and GoogleContact : IContact, GoogleGroup : IContactGroup.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using AddressBooks;
+using MyFamily.Shared.Contacts;
 using GoogleContacts.People;
 using GoogleContacts.People.Model;
 
@@ -75,20 +72,14 @@ namespace GoogleContacts.People
 {
 	public interface IGoogleContactsService
 	{
+		/// <summary>The book's contacts, then its groups.</summary>
+		Task<IEnumerable<IContactItem>> GetContactsAsync();
 	}
 
 	public class GoogleContactsService : IGoogleContactsService
 	{
-		/// <summary>The book's contacts, then one group for each group name they name, with its members.</summary>
-		internal IList<object> ReadContacts()
-		{
-			var contacts = ContactsFile.Read(GoogleServices.Book).Select(row => new GoogleContact(row)).ToList();
-			var groups = contacts
-				.SelectMany(c => c.Groups.Select(g => (group: g, contact: c)))
-				.GroupBy(m => m.group, StringComparer.OrdinalIgnoreCase)
-				.Select(g => new GoogleGroup(g.Key, g.Select(m => m.contact).ToList()));
-			return contacts.Cast<object>().Concat(groups).ToList();
-		}
+		public Task<IEnumerable<IContactItem>> GetContactsAsync()
+			=> ContactsFile.ReadItemsAsync(GoogleServices.Book, row => new GoogleContact(row), (name, contacts) => new GoogleGroup(name, contacts));
 	}
 }
 
@@ -97,27 +88,17 @@ namespace GoogleContacts.People.Model
 	public class GoogleContact : AddressBookContact
 	{
 		internal GoogleContact(ContactRow row)
-			: base(row)
+			: base(row, ContactProvider.Google)
 		{
 		}
 	}
 
 	/// <summary>A contact group of the Google book.</summary>
-	public class GoogleGroup
+	public class GoogleGroup : AddressBookGroup
 	{
-		internal GoogleGroup(string name, IReadOnlyList<GoogleContact> contacts)
+		internal GoogleGroup(string name, IReadOnlyList<AddressBookContact> contacts)
+			: base(GoogleServices.Book, name, ContactProvider.Google, contacts)
 		{
-			Name = name;
-			Id = GoogleServices.Book + " group:" + name;
-			Contacts = contacts;
 		}
-
-		public string Id { get; }
-
-		public string Name { get; }
-
-		public IReadOnlyList<GoogleContact> Contacts { get; }
-
-		public override string ToString() => Name;
 	}
 }

@@ -1,12 +1,10 @@
 // Stand-in for OutlookContacts: the Outlook address book, read from ~/.ftm/contacts/outlook.csv
 // (see ContactsFile). Only the members FTM.UI.Common calls (Contacter.cs, TreeVaultSharingService.cs).
-//
-// Left for later, as they name the product's types MyFamily.Shared.Contacts.IContactItem and
-// IContact, not written yet: IOutlookContactsService.GetContactsAsync() (a
-// Task<IEnumerable<IContactItem>>) and OutlookContact : IContact.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using AddressBooks;
+using MyFamily.Shared.Contacts;
 
 namespace OutlookContacts
 {
@@ -14,6 +12,9 @@ namespace OutlookContacts
 	{
 		/// <summary>Opens the contact in the program that shows the address book.</summary>
 		void OpenContactsDefaultApp(string contactId);
+
+		/// <summary>The book's contacts, then its groups.</summary>
+		Task<IEnumerable<IContactItem>> GetContactsAsync();
 	}
 
 	public class OutlookContactsService : IOutlookContactsService
@@ -25,16 +26,14 @@ namespace OutlookContacts
 			ContactsFile.Open(Book);
 		}
 
-		internal IList<OutlookContact> ReadContacts()
-		{
-			return ContactsFile.Read(Book).Select(row => new OutlookContact(row)).ToList();
-		}
+		public Task<IEnumerable<IContactItem>> GetContactsAsync()
+			=> ContactsFile.ReadItemsAsync(Book, row => new OutlookContact(row), (name, contacts) => new AddressBookGroup(Book, name, ContactProvider.Outlook, contacts));
 	}
 
 	public class OutlookContact : AddressBookContact
 	{
 		internal OutlookContact(ContactRow row)
-			: base(row)
+			: base(row, ContactProvider.Outlook)
 		{
 		}
 	}

@@ -2,16 +2,13 @@
 // ~/.ftm/contacts/outlook-new.csv (see ContactsFile); the new Outlook counts as used where that
 // file exists. There is no account to sign in to here, so Logout has nothing to end.
 // Only the members FTM.UI.Common calls (Contacter.cs, TreeVaultSharingService.cs).
-//
-// Left for later, as they name the product's types MyFamily.Shared.Contacts.IContactItem and
-// IContact, not written yet: IOutlookNewContactsService.GetContactsAsync() (a
-// Task<IEnumerable<IContactItem>>) and OutlookNewContact : IContact.
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using AddressBooks;
+using MyFamily.Shared.Contacts;
 
 namespace OutlookNewContacts
 {
@@ -24,6 +21,9 @@ namespace OutlookNewContacts
 
 		/// <summary>Opens the contact in the program that shows the address book.</summary>
 		void OpenContactsDefaultApp(string contactId);
+
+		/// <summary>The book's contacts, then its groups.</summary>
+		Task<IEnumerable<IContactItem>> GetContactsAsync();
 	}
 
 	public class OutlookNewContactsService : IOutlookNewContactsService
@@ -45,16 +45,14 @@ namespace OutlookNewContacts
 			ContactsFile.Open(Book);
 		}
 
-		internal IList<OutlookNewContact> ReadContacts()
-		{
-			return ContactsFile.Read(Book).Select(row => new OutlookNewContact(row)).ToList();
-		}
+		public Task<IEnumerable<IContactItem>> GetContactsAsync()
+			=> ContactsFile.ReadItemsAsync(Book, row => new OutlookNewContact(row), (name, contacts) => new AddressBookGroup(Book, name, ContactProvider.OutlookNew, contacts));
 	}
 
 	public class OutlookNewContact : AddressBookContact
 	{
 		internal OutlookNewContact(ContactRow row)
-			: base(row)
+			: base(row, ContactProvider.OutlookNew)
 		{
 		}
 	}

@@ -1,13 +1,11 @@
 // Stand-in for WinPeopleContacts: the Windows People address book, read from
 // ~/.ftm/contacts/people.csv (see ContactsFile). Only the members FTM.UI.Common calls
 // (Contacter.cs, ImportedContactCollection.cs, TreeVaultSharingService.cs).
-//
-// Left for later, as they name the product's types MyFamily.Shared.Contacts.IContactItem and
-// IContact, not written yet: WinPeopleContactManager.GetContactsAsync() (a
-// Task<IEnumerable<IContactItem>>, null where access is refused) and PeopleContact : IContact.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using AddressBooks;
+using MyFamily.Shared.Contacts;
 using WinPeopleContacts.Model;
 
 namespace WinPeopleContacts
@@ -26,10 +24,10 @@ namespace WinPeopleContacts
 			ContactsFile.Open(Book);
 		}
 
-		internal IList<PeopleContact> ReadContacts()
-		{
-			return ContactsFile.Read(Book).Select(row => new PeopleContact(row)).ToList();
-		}
+		/// <summary>The book's contacts, then its groups; null where access is refused (never
+		/// here: the file-backed book grants it).</summary>
+		public Task<IEnumerable<IContactItem>> GetContactsAsync()
+			=> ContactsFile.ReadItemsAsync(Book, row => new PeopleContact(row), (name, contacts) => new AddressBookGroup(Book, name, ContactProvider.WindowsPeople, contacts));
 	}
 }
 
@@ -38,7 +36,7 @@ namespace WinPeopleContacts.Model
 	public class PeopleContact : AddressBookContact
 	{
 		internal PeopleContact(ContactRow row)
-			: base(row)
+			: base(row, ContactProvider.WindowsPeople)
 		{
 		}
 	}

@@ -1,13 +1,11 @@
 // Stand-in for WindowsContacts: the Windows address book, read from
 // ~/.ftm/contacts/windows.csv (see ContactsFile). Only the members FTM.UI.Common calls
 // (Contacter.cs, TreeVaultSharingService.cs).
-//
-// Left for later, as they name the product's types MyFamily.Shared.Contacts.IContactItem and
-// IContact, not written yet: ContactManager.GetContactsAsync() (a Task<IEnumerable<IContactItem>>)
-// and WindowsContact : IContact.
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading.Tasks;
 using AddressBooks;
+using MyFamily.Shared.Contacts;
 
 namespace WindowsContacts
 {
@@ -21,16 +19,15 @@ namespace WindowsContacts
 			ContactsFile.Open(Book);
 		}
 
-		internal IList<WindowsContact> ReadContacts()
-		{
-			return ContactsFile.Read(Book).Select(row => new WindowsContact(row)).ToList();
-		}
+		/// <summary>The book's contacts, then its groups.</summary>
+		public Task<IEnumerable<IContactItem>> GetContactsAsync()
+			=> ContactsFile.ReadItemsAsync(Book, row => new WindowsContact(row), (name, contacts) => new AddressBookGroup(Book, name, ContactProvider.Windows, contacts));
 	}
 
 	public class WindowsContact : AddressBookContact
 	{
 		internal WindowsContact(ContactRow row)
-			: base(row)
+			: base(row, ContactProvider.Windows)
 		{
 		}
 	}
