@@ -1,10 +1,7 @@
 using System.Windows.Controls;
-using FTM.UI.Common.ModalDialogs;
-using FTM.UI.Common.TreeVaultInviteGuest.ViewModels.ContactsList;
 using FTM.UI.WindowCustomizer;
 using System;
 using System.Windows;
-using FTM.UI.Extensions;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest
 {

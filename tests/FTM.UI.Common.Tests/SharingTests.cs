@@ -1,9 +1,11 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using FTM.Host;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using MyFamily.Shared.Contacts;
 using MyFamily.Shared.Interfaces;
 using Xunit;
 
@@ -11,8 +13,9 @@ namespace FTM.UI.Common.Tests
 {
 	public class SharingTests
 	{
-		// TreeInfoViewModel holds a WPF bitmap, which doesn't load under Mono: the guests of a tree
-		// in the cloud are followed through the code; the guests kept in the tree are run here.
+		// TreeInfoViewModel holds a WPF bitmap, and the import of contacts as guests reads their
+		// WPF pictures, which don't load under Mono: the guests of a tree in the cloud and the
+		// import are followed through the code; the guests kept in the tree are run here.
 		private static PersonViewModel Guest(string name, string email, string phone = null)
 			=> new PersonViewModel(null) { PersonName = name, PersonEmail = email, PersonPhone = phone, IsEditable = true };
 
@@ -56,6 +59,45 @@ namespace FTM.UI.Common.Tests
 				host.CloseTree();
 			}
 			File.Delete(path);
+		}
+
+		[Fact]
+		public void TheContacterLoadsAnAddressBooksContactsWithTheirGroups()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "windows.csv"), "Name,Email,Group,Phone,Id\nCarl Berg,carl@example.org,Family,555-7,c1\nDora Holm,dora@example.org;dora@work.example.org,Family,,d1\n");
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			string before = Environment.GetEnvironmentVariable("FTM_CONTACTS");
+			Environment.SetEnvironmentVariable("FTM_CONTACTS", folder);
+			try
+			{
+				using (MainForm host = new MainForm())
+				{
+					host.OpenTree(path);
+					TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+
+					// The picker's default source: the Windows book, loaded by the contacter.
+					Contacter contacter = new Contacter(host.RootWorkItem);
+					// Started with no context, it reports on a pool thread, waited for here.
+					SynchronizationContext context = SynchronizationContext.Current;
+					SynchronizationContext.SetSynchronizationContext(null);
+					contacter.GetWindowsContacts();
+					SynchronizationContext.SetSynchronizationContext(context);
+					SpinWait.SpinUntil(() => contacter.HasWindowsContacts, 10000);
+					var contacts = contacter.WindowsContacts.OfType<IContact>().ToList();
+					Assert.Equal(new[] { "Carl Berg", "Dora Holm" }, contacts.Select(c => c.Name.DisplayName));
+					Assert.Equal("Family", contacts[1].Memberships.Single().Name);
+
+					host.CloseTree();
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FTM_CONTACTS", before);
+				File.Delete(path);
+				Directory.Delete(folder, true);
+			}
 		}
 	}
 }

@@ -14,7 +14,6 @@ using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.OAuthDialog;
 using FTM.UI.Common.Services;
-using FTM.UI.Common.TreeVaultInviteGuest.Views;
 using GoogleContacts.People;
 using MyFamily.Shared.Contacts;
 using Microsoft.Practices.CompositeUI;
@@ -25,6 +24,7 @@ using WinPeopleContacts;
 using Windows.System;
 using ContactManager = WindowsContacts.ContactManager;
 using MyFamily.Shared.LocationConfiguration;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 #endregion
 

@@ -103,25 +103,41 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
         }
 
         /// <summary>
-        /// Forwards the contacter's change notices. This works only because the contacter raises
-        /// the same property names used here.
+        /// Adds or releases a source's contacts as the contacter loads or releases them, and
+        /// forwards its change notices. This works only because the contacter raises the same
+        /// property names used here.
         /// </summary>
         private void _googleContacter_PropertyChanged(object sender, PropertyChangedEventArgs e)
         {
             if (e.PropertyName == nameof(HasGoogleContacts))
+            {
+                if (_contacter.HasGoogleContacts) AddGoogleContacts(); else ReleaseGoogleContacts();
                 RaisePropertyChanged(nameof(HasGoogleContacts));
+            }
 
             if (e.PropertyName == nameof(HasOutlookContacts))
+            {
+                if (_contacter.HasOutlookContacts) AddOutlookContacts(); else ReleaseOutlookContacts();
                 RaisePropertyChanged(nameof(HasOutlookContacts));
+            }
 
             if (e.PropertyName == nameof(HasWindowsContacts))
+            {
+                if (_contacter.HasWindowsContacts) AddWindowsContacts(); else ReleaseWindowsContacts();
                 RaisePropertyChanged(nameof(HasWindowsContacts));
+            }
 
             if (e.PropertyName == nameof(HasWindowsPeople))
+            {
+                if (_contacter.HasWindowsPeople) AddWindowsPeopleContacts(); else ReleaseWindowsPeopleContacts();
                 RaisePropertyChanged(nameof(HasWindowsPeople));
+            }
 
             if (e.PropertyName == nameof(HasOutlookNewContacts))
+            {
+                if (_contacter.HasOutlookNewContacts) AddOutlookNewContacts(); else ReleaseOutlookNewContacts();
                 RaisePropertyChanged(nameof(HasOutlookNewContacts));
+            }
         }
 
         public bool HasGoogleContacts

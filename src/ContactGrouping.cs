@@ -1,4 +1,4 @@
-namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
+namespace FTM.UI.Common
 {
     /// <summary>
     /// How the contact picker groups contacts: by the first letter of the name (Default) or by the
