@@ -7,6 +7,8 @@ using FTM.Data;
 using FTM.Data.NextDB.Managers;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
+using FTM.UI.Common.TreeVaultInviteGuest;
+using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using MyFamily.Shared.Interfaces;
 using Sync.SMK;
 
@@ -46,6 +48,17 @@ namespace FTM.Host
 					ReportFailure(ex);
 				}
 			});
+			AddJob(sharing, "Pick contacts (G3)", PickContacts);
+		}
+
+		/// <summary>The contact picker as the invitation dialog opens it, its Windows book loaded.</summary>
+		private void PickContacts()
+		{
+			ImportedContactCollection contacts = new ImportedContactCollection(RootWorkItem, new Contacter(RootWorkItem), FTM.UI.Common.ContactGrouping.Default);
+			contacts.LoadDefaultContacts();
+			ContactListDialog dialog = new ContactListDialog { DataContext = new ContactListDialogViewModel(contacts, false) { OwnerHandle = Handle } };
+			if (dialog.ShowDialog() == true)
+				ReportStatus("Contacts: " + string.Join(", ", contacts.Items.Where(i => i.IsSelected).Select(i => i.Address)));
 		}
 
 		/// <summary>
