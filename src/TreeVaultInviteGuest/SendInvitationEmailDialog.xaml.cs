@@ -1,8 +1,4 @@
 using FTM.Shared;
-using FTM.Shared.DocumentSharing.Models;
-using FTM.Services.Contracts.Requests.IDSharingManifest;
-using FTM.Shared.DocumentSharing;
-using FTM.UI.Common.ModalDialogs;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using FTM.UI.WindowCustomizer;
 using System;

@@ -99,5 +99,19 @@ namespace FTM.UI.Common.Tests
 				Directory.Delete(folder, true);
 			}
 		}
+
+		// The invitation dialog and its chip input are WPF (followed through the code): the rule
+		// its addresses are checked by is run here.
+		[Theory]
+		[InlineData("a@b.com", true)]
+		[InlineData("ann.lee@mail.example.org", true)]
+		[InlineData("a@b", false)]
+		[InlineData("a b@c.com", false)]
+		[InlineData("a@b.com;c@d.com", false)]
+		[InlineData("", false)]
+		public void AnInvitationAddressIsNameAtDomainWithoutSeparators(string email, bool valid)
+		{
+			Assert.Equal(valid, FTM.UI.Common.ValidationRules.EmailValidationRule.IsEmailAddressValid(email));
+		}
 	}
 }

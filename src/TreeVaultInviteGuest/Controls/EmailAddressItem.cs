@@ -1,4 +1,4 @@
-using FTM.Shared.Controls.WPFUtils;
+using FTM.UI.Common.Tools;
 using FTM.UI.Extensions;
 using System.Windows;
 using System.Windows.Controls;

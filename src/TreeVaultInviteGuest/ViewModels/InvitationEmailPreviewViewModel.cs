@@ -3,10 +3,7 @@
 using FTM.Shared;
 using FTM.Shared.Controls;
 using FTM.Shared.ViewModels;
-using FTM.UI.Common.Email;
-using FTM.UI.Common.Resources;
 using FTM.UI.Common.Services;
-using FTM.UI.Common.TreeVaultInviteGuest.Helpers;
 using Microsoft.Practices.CompositeUI;
 using MyFamily.Shared.Interfaces;
 using Sync.SMK;
@@ -22,6 +19,7 @@ using System.Threading.Tasks;
 using System.Windows.Documents;
 using System.Windows.Forms;
 using System.Windows.Input;
+using UserProfile = Sync.SMK.SSO.Model.SsoUserProfile;
 
 #endregion
 

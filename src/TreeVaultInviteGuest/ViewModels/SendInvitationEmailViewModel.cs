@@ -658,7 +658,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 		{
 			// The set is keyed by ProviderID, so a contact already in the list is not added again.
 			// Null entries contribute an empty key.
-			var existEmailsSet = new HashSet<string>(Emails.Count > 0 ? Emails.Select(vm => vm?.Contact?.ProviderID ?? string.Empty) : Enumerable.Empty<string>());
+			var existEmailsSet = new HashSet<string>(Emails.Count > 0 ? Emails.Select(vm => (vm as EmailAddressViewModel)?.Contact?.ProviderID ?? string.Empty) : Enumerable.Empty<string>());
 			foreach (var contact in contactDictToAdd.Values)
 			{
 				if (!string.IsNullOrEmpty(contact.ProviderID) && !existEmailsSet.Contains(contact.ProviderID))
