@@ -48,7 +48,16 @@ namespace FTM.Host
 					ReportFailure(ex);
 				}
 			});
+			AddJob(sharing, "Send invitation (G2)", SendInvitation);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
+		}
+
+		/// <summary>The invitation dialog as the share window opens it; the addresses sent in the status line.</summary>
+		private void SendInvitation()
+		{
+			SendInvitationEmailViewModel viewModel = new SendInvitationEmailViewModel(RootWorkItem) { OwnerHandle = Handle };
+			if (new SendInvitationEmailDialog { DataContext = viewModel }.ShowDialog() == true)
+				ReportStatus("Invitation: " + viewModel.Subject + " to " + string.Join(", ", viewModel.Emails.Where(e => e != null).Select(e => e.Email)));
 		}
 
 		/// <summary>The contact picker as the invitation dialog opens it, its Windows book loaded.</summary>
