@@ -53,6 +53,9 @@ namespace Sync.SMK
 
 		ICloudStateReporter CloudStateReporter { get; }
 
+		/// <summary>Whether the account's subscription has expired.</summary>
+		bool? IsSubscriptionExpired { get; }
+
 		event EventHandler<bool> InMaintenanceChanged;
 	}
 
@@ -101,6 +104,9 @@ namespace Sync.SMK
 		public IDocumentsCloudService Documents => _account == null ? null : new LocalDocumentsCloudService(_cloud, _account.Email);
 
 		public ICloudStateReporter CloudStateReporter { get; } = new LocalCloudStateReporter();
+
+		/// <summary>Expired, signed in or not, unless a test's own call set a paid plan.</summary>
+		public bool? IsSubscriptionExpired => !_paidPlanForTest;
 
 		public Task SSOLoginAsync(string email, SecureString password, CancellationToken cancellationToken)
 		{

@@ -23,11 +23,11 @@ namespace Sync.SMK
 	{
 		string Id { get; }
 
-		Task<bool> ShareDocument(List<PersonalizedInvitation> invitations, string docName, CancellationToken cancellationToken);
+		Task<bool> ShareDocument(List<PersonalizedInvitation> invitations, string docName, CancellationToken cancellationToken = default(CancellationToken));
 
-		Task<bool> StopSharing(string email, string docName, CancellationToken cancellationToken);
+		Task<bool> StopSharing(string email, string docName, CancellationToken cancellationToken = default(CancellationToken));
 
-		Task<bool> StopSharingWithEveryone(string docName, CancellationToken cancellationToken);
+		Task<bool> StopSharingWithEveryone(string docName, CancellationToken cancellationToken = default(CancellationToken));
 
 		/// <summary>Fails with HttpApiException 404 when the document is not in the cloud.</summary>
 		Task<SharedDocumentInfoResponse> GetDocumentSharingInfoAsync(CancellationToken cancellationToken);
@@ -111,6 +111,8 @@ namespace Sync.SMK
 		public DateTime CreationDate { get; set; } = DateTime.UtcNow;
 		public DateTime ModifyDate { get; set; } = DateTime.UtcNow;
 		public List<ViewerDocumentSharing> Viewers { get; } = new List<ViewerDocumentSharing>();
+
+		internal LocalDocumentCloudService Service { get; set; }
 	}
 
 	public static class LocalCloudDocuments
@@ -143,14 +145,17 @@ namespace Sync.SMK
 			_owner = owner;
 		}
 
+		/// <summary>One service a document, so all its users hear its sharing operations.</summary>
 		public IDocumentCloudService GetDocument(string syncId)
 		{
+			if (string.IsNullOrEmpty(syncId))
+				return null;
 			var store = LocalCloudDocuments.Of(_cloud);
 			lock (store)
 			{
-				return store.TryGetValue(syncId, out var doc) && string.Equals(doc.Owner, _owner, StringComparison.OrdinalIgnoreCase)
-					? new LocalDocumentCloudService(store, syncId)
-					: null;
+				if (!store.TryGetValue(syncId, out var doc) || !string.Equals(doc.Owner, _owner, StringComparison.OrdinalIgnoreCase))
+					return null;
+				return doc.Service ?? (doc.Service = new LocalDocumentCloudService(store, syncId));
 			}
 		}
 	}
@@ -169,7 +174,7 @@ namespace Sync.SMK
 
 		public event EventHandler<TreeSharingOperationCompletedEventArgs> SharingOperationCompleted;
 
-		public async Task<bool> ShareDocument(List<PersonalizedInvitation> invitations, string docName, CancellationToken cancellationToken)
+		public async Task<bool> ShareDocument(List<PersonalizedInvitation> invitations, string docName, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();
@@ -193,7 +198,7 @@ namespace Sync.SMK
 			return success;
 		}
 
-		public async Task<bool> StopSharing(string email, string docName, CancellationToken cancellationToken)
+		public async Task<bool> StopSharing(string email, string docName, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();
@@ -202,7 +207,7 @@ namespace Sync.SMK
 			return success;
 		}
 
-		public async Task<bool> StopSharingWithEveryone(string docName, CancellationToken cancellationToken)
+		public async Task<bool> StopSharingWithEveryone(string docName, CancellationToken cancellationToken = default(CancellationToken))
 		{
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();
