@@ -49,6 +49,7 @@ namespace FTM.Host
 				}
 			});
 			AddJob(sharing, "Send invitation (G2)", SendInvitation);
+			AddJob(sharing, "Share the tree and manage guests (G6)", ShareTree);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
 		}
 
@@ -58,6 +59,13 @@ namespace FTM.Host
 			SendInvitationEmailViewModel viewModel = new SendInvitationEmailViewModel(RootWorkItem) { OwnerHandle = Handle };
 			if (new SendInvitationEmailDialog { DataContext = viewModel }.ShowDialog() == true)
 				ReportStatus("Invitation: " + viewModel.Subject + " to " + string.Join(", ", viewModel.Emails.Where(e => e != null).Select(e => e.Email)));
+		}
+
+		/// <summary>The share window of the open tree; its result (stopped, done, cancelled) in the status line.</summary>
+		private void ShareTree()
+		{
+			bool? result = new TreeShareWindow { DataContext = new TreeShareWindowViewModel(RootWorkItem) { Handle = Handle } }.ShowDialog();
+			ReportStatus("Tree sharing: " + (result == true ? "stopped" : result == false ? "done" : "cancelled"));
 		}
 
 		/// <summary>The contact picker as the invitation dialog opens it, its Windows book loaded.</summary>

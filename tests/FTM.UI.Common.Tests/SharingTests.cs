@@ -113,5 +113,17 @@ namespace FTM.UI.Common.Tests
 		{
 			Assert.Equal(valid, FTM.UI.Common.ValidationRules.EmailValidationRule.IsEmailAddressValid(email));
 		}
+
+		[Fact]
+		public void AddingGuestsIsDisabledWhileTheSubscriptionIsExpired()
+		{
+			using (MainForm host = new MainForm())
+			{
+				var cloud = (Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<Sync.SMK.ICloudSyncService>();
+				Assert.False(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
+				cloud.SetPaidPlanForTest(true);
+				Assert.True(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
+			}
+		}
 	}
 }

@@ -5,6 +5,9 @@ using FTM.Shared.ViewModels;
 using Microsoft.Practices.CompositeUI;
 using Sync.SMK;
 using FTM.UI.Common.Services;
+using FTM.Shared.Services;
+using FTM.Shared.TreeVault;
+using System.Linq;
 
 namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 {
@@ -25,6 +28,17 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
         private IDocumentCloudService _documentCloudService;
         private ITreeVaultSharingService _treeVaultSharingService;
         private WorkItem _workItem;
+
+        /// <summary>
+        /// The tree and its guests come from the work item's sharing service; the cloud document
+        /// is the one of the open tree's uploaded original.
+        /// </summary>
+        public TreeShareWindowViewModel(WorkItem workItem)
+        {
+            _workItem = workItem;
+            _treeVaultSharingService = workItem.Services.Get<ITreeVaultSharingService>();
+            _documentCloudService = workItem.Services.Get<ICloudSyncService>()?.Documents?.GetDocument(workItem.Services.Get<IExistenceOriginalFileWatcher>()?.OriginalFileSyncId);
+        }
 
         public TreeInfoViewModel TreeInfo => _treeVaultSharingService.TreeInfo;
         public System.Collections.ObjectModel.ReadOnlyObservableCollection<PersonViewModel> Guests => _treeVaultSharingService.Guests;
@@ -56,13 +70,13 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                 if (Guests.Count > 1)
                 {
                     IsBusy = true;
-                    await _documentCloudService.StopSharing(viewModel.PersonEMail, TreeInfo.Name);
+                    await _documentCloudService.StopSharing(viewModel.PersonEmail, TreeInfo.Name);
                 }
                 else
                 {
                     // If no message box service is available, the last guest is not removed at
                     // all.
-                    if (messageBoxService != null && messageBoxService.ShowStopSharingForLastPersonSharingTreeDialog(viewModel.PersonEMail, Handle))
+                    if (messageBoxService != null && messageBoxService.ShowStopSharingForLastPersonSharingTreeDialog(viewModel.PersonEmail, Handle))
                     {
                         IsBusy = true;
                         await _documentCloudService.StopSharingWithEveryone(TreeInfo.Name);
@@ -145,9 +159,9 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 
         private async void AddGuestsCommandExecute()
         {
-            // The invitation dialog's view model shares this workItem and cloud service and is
-            // parented to this window's handle.
-            var vm = new SendInvitationEmailViewModel(_workItem, _documentCloudService) { OwnerHandle = Handle };
+            // The invitation dialog's view model shares this workItem and is parented to this
+            // window's handle; the addresses it returns are invited through the sharing service.
+            var vm = new SendInvitationEmailViewModel(_workItem) { OwnerHandle = Handle };
 
             var dialog = new SendInvitationEmailDialog()
             {
@@ -161,7 +175,10 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                 {
                     // Failures while sending invitations are swallowed; only the busy flag is
                     // reset.
-                    await vm.AcceptInviteAsync();
+                    foreach (var email in vm.Emails.Where(e => !string.IsNullOrEmpty(e?.Email)))
+                    {
+                        await _treeVaultSharingService.SendInvitation(new PersonalizedInvitation { Email = email.Email, Alias = email.Name, Title = vm.Subject, Message = vm.PersonalMessage });
+                    }
                 }
                 catch
                 {
