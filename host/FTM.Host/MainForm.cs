@@ -40,6 +40,7 @@ namespace FTM.Host
 			RootWorkItem.Services.Add<ICloudSyncService>(cloud);
 			RootWorkItem.Services.Add<ICloudSyncManagementService>(cloud);
 			RootWorkItem.Services.Add<IConnectionManager>(new ConnectionManager());
+			AddSharing();
 
 			// The workspaces the library shows its views in, by the names it uses (the zones are
 			// FTM.UI.Common.Constants.ZoneNames).
@@ -92,6 +93,7 @@ namespace FTM.Host
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			AddOtherViewJobs(jobs);
 			AddTreeToolJobs(jobs);
+			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}
 

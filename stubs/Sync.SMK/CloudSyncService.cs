@@ -47,6 +47,16 @@ namespace Sync.SMK
 		ISSOUserProfile SSOGetUserProfileService();
 
 		ISSOUserProfile SSOGetNewUserProfileService();
+
+		/// <summary>The signed-in account's trees in the cloud.</summary>
+		IDocumentsCloudService Documents { get; }
+
+		ICloudStateReporter CloudStateReporter { get; }
+
+		/// <summary>Whether the account's subscription has expired.</summary>
+		bool? IsSubscriptionExpired { get; }
+
+		event EventHandler<bool> InMaintenanceChanged;
 	}
 
 	public interface ICloudSyncManagementService
@@ -87,6 +97,16 @@ namespace Sync.SMK
 		public bool SuppressIsExpiredNotification => false;
 
 		public event EventHandler<LoginStateChangedArgs> LoginStateChanged;
+
+		public event EventHandler<bool> InMaintenanceChanged { add { } remove { } }
+
+		/// <summary>Null while no one is signed in.</summary>
+		public IDocumentsCloudService Documents => _account == null ? null : new LocalDocumentsCloudService(_cloud, _account.Email);
+
+		public ICloudStateReporter CloudStateReporter { get; } = new LocalCloudStateReporter();
+
+		/// <summary>Expired, signed in or not, unless a test's own call set a paid plan.</summary>
+		public bool? IsSubscriptionExpired => !_paidPlanForTest;
 
 		public Task SSOLoginAsync(string email, SecureString password, CancellationToken cancellationToken)
 		{

@@ -17,6 +17,11 @@ namespace FTM.Data.NextDB
 		IDbChangeLogManager DbChangeLogManager { get; }
 		IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
+		IDbContactManager DbContactManager { get; }
+		IDbContactDetailManager DbContactDetailManager { get; }
+		IDbPersonManager DbPersonManager { get; }
+		IDbFactManager DbFactManager { get; }
+		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
@@ -46,6 +51,11 @@ namespace FTM.Data.NextDB
 			DbDynamicFilterManager = new DbDynamicFilterManager(dm);
 			DbDynamicFilterItemManager = new DbDynamicFilterItemManager(dm.Db);
 			DbPlaceManager = new DbPlaceManager(dm.Db);
+			DbContactManager = new DbContactManager(dm.Db);
+			DbContactDetailManager = new DbContactDetailManager(dm.Db);
+			DbPersonManager = new DbPersonManager(dm);
+			DbFactManager = new DbFactManager(dm);
+			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -53,6 +63,11 @@ namespace FTM.Data.NextDB
 		public IDbDynamicFilterManager DbDynamicFilterManager { get; }
 		public IDbDynamicFilterItemManager DbDynamicFilterItemManager { get; }
 		public IDbPlaceManager DbPlaceManager { get; }
+		public IDbContactManager DbContactManager { get; }
+		public IDbContactDetailManager DbContactDetailManager { get; }
+		public IDbPersonManager DbPersonManager { get; }
+		public IDbFactManager DbFactManager { get; }
+		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;

@@ -1,0 +1,129 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using FTM.Host;
+using FTM.UI.Common.Services;
+using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using MyFamily.Shared.Contacts;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests
+{
+	public class SharingTests
+	{
+		// TreeInfoViewModel holds a WPF bitmap, and the import of contacts as guests reads their
+		// WPF pictures, which don't load under Mono: the guests of a tree in the cloud and the
+		// import are followed through the code; the guests kept in the tree are run here.
+		private static PersonViewModel Guest(string name, string email, string phone = null)
+			=> new PersonViewModel(null) { PersonName = name, PersonEmail = email, PersonPhone = phone, IsEditable = true };
+
+		[Fact]
+		public void GuestsAreKeptInTheTreeDedupedByTheirKeyAndRemoved()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			using (MainForm host = new MainForm())
+			{
+				host.OpenTree(path);
+				ITreeVaultSharingService sharing = host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+				Assert.Same(sharing, host.RootWorkItem.Services.Get<ITreeVaultSharingBaseService>());
+
+				// The same name twice is one guest (one detail) with two e-mails.
+				sharing.SaveGuests(new[] { Guest("Ann Lee", "ann@example.org"), Guest("Ann Lee", "ann.lee@example.org") });
+				Assert.Equal(new[] { "ann.lee@example.org", "ann@example.org" }, sharing.Guests.Select(g => g.PersonEmail).OrderBy(e => e));
+				Assert.Single(sharing.Guests.Select(g => g.ContactDetailRecordId).Distinct());
+				Assert.True(sharing.ContainsGuest("ANN@example.org"));
+				Assert.True(((ITreeVaultSharingBaseService)sharing).HasLocalGuests);
+
+				// Removing guests never invited drops them from the tree.
+				sharing.RemoveGuests(sharing.Guests.ToList());
+				Assert.Empty(sharing.Guests);
+				Assert.False(((ITreeVaultSharingBaseService)sharing).HasLocalGuests);
+				host.CloseTree();
+			}
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void AGuestsPhonesAreSplitAtCommasTrimmedAndKeptOnce()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			using (MainForm host = new MainForm())
+			{
+				host.OpenTree(path);
+				TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+				sharing.SaveGuests(new[] { Guest("Bob Ray", "bob@example.org", "555-1, 555-2,,555-1") });
+				PersonViewModel bob = sharing.Guests.Single();
+				Assert.Equal(new[] { "555-1", "555-2" }, sharing.GetGuestPhones(bob).OrderBy(p => p));
+				host.CloseTree();
+			}
+			File.Delete(path);
+		}
+
+		[Fact]
+		public void TheContacterLoadsAnAddressBooksContactsWithTheirGroups()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "windows.csv"), "Name,Email,Group,Phone,Id\nCarl Berg,carl@example.org,Family,555-7,c1\nDora Holm,dora@example.org;dora@work.example.org,Family,,d1\n");
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			string before = Environment.GetEnvironmentVariable("FTM_CONTACTS");
+			Environment.SetEnvironmentVariable("FTM_CONTACTS", folder);
+			try
+			{
+				using (MainForm host = new MainForm())
+				{
+					host.OpenTree(path);
+					TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+
+					// The picker's default source: the Windows book, loaded by the contacter.
+					Contacter contacter = new Contacter(host.RootWorkItem);
+					// Started with no context, it reports on a pool thread, waited for here.
+					SynchronizationContext context = SynchronizationContext.Current;
+					SynchronizationContext.SetSynchronizationContext(null);
+					contacter.GetWindowsContacts();
+					SynchronizationContext.SetSynchronizationContext(context);
+					SpinWait.SpinUntil(() => contacter.HasWindowsContacts, 10000);
+					var contacts = contacter.WindowsContacts.OfType<IContact>().ToList();
+					Assert.Equal(new[] { "Carl Berg", "Dora Holm" }, contacts.Select(c => c.Name.DisplayName));
+					Assert.Equal("Family", contacts[1].Memberships.Single().Name);
+
+					host.CloseTree();
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FTM_CONTACTS", before);
+				File.Delete(path);
+				Directory.Delete(folder, true);
+			}
+		}
+
+		// The invitation dialog and its chip input are WPF (followed through the code): the rule
+		// its addresses are checked by is run here.
+		[Theory]
+		[InlineData("a@b.com", true)]
+		[InlineData("ann.lee@mail.example.org", true)]
+		[InlineData("a@b", false)]
+		[InlineData("a b@c.com", false)]
+		[InlineData("a@b.com;c@d.com", false)]
+		[InlineData("", false)]
+		public void AnInvitationAddressIsNameAtDomainWithoutSeparators(string email, bool valid)
+		{
+			Assert.Equal(valid, FTM.UI.Common.ValidationRules.EmailValidationRule.IsEmailAddressValid(email));
+		}
+
+		[Fact]
+		public void AddingGuestsIsDisabledWhileTheSubscriptionIsExpired()
+		{
+			using (MainForm host = new MainForm())
+			{
+				var cloud = (Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<Sync.SMK.ICloudSyncService>();
+				Assert.False(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
+				cloud.SetPaidPlanForTest(true);
+				Assert.True(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
+			}
+		}
+	}
+}
