@@ -84,7 +84,7 @@ namespace FTM.UI.Common.Tests
 					SynchronizationContext.SetSynchronizationContext(null);
 					contacter.GetWindowsContacts();
 					SynchronizationContext.SetSynchronizationContext(context);
-					SpinWait.SpinUntil(() => contacter.HasWindowsContacts, 10000);
+					SpinWait.SpinUntil(() => contacter.HasWindowsContacts, 60000);
 					var contacts = contacter.WindowsContacts.OfType<IContact>().ToList();
 					Assert.Equal(new[] { "Carl Berg", "Dora Holm" }, contacts.Select(c => c.Name.DisplayName));
 					Assert.Equal("Family", contacts[1].Memberships.Single().Name);

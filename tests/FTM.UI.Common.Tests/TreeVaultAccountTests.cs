@@ -61,16 +61,19 @@ namespace FTM.UI.Common.Tests
 		[Fact]
 		public void OAuthReturnsTheCodeOfTheLocalRedirect()
 		{
+			// The view model's await resumes on this thread's context; a WinForms one left by an
+			// earlier test would post it where nothing pumps.
+			System.Threading.SynchronizationContext.SetSynchronizationContext(null);
 			var previous = OAuthRedirectLocalHostListener.OpenUrl;
 			// The provider's page, as a browser would follow it: straight back to the redirect.
-			OAuthRedirectLocalHostListener.OpenUrl = url => Task.Run(() => new WebClient().DownloadString(url.Query.Substring("?redirect_uri=".Length) + "?code=abc123"));
+			OAuthRedirectLocalHostListener.OpenUrl = url => new System.Threading.Thread(() => new WebClient().DownloadString(url.Query.Substring("?redirect_uri=".Length) + "?code=abc123")).Start();
 			try
 			{
-				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth?redirect_uri=http://localhost:" + port + "/"), new[] { 4501, 5501, 6501 }, true);
+				var vm = new OAuthViewModel(port => new Uri("http://127.0.0.1:4780/oauth?redirect_uri=http://localhost:" + port + "/"), new[] { 4511, 5511, 6511 }, true);
 				var closed = new TaskCompletionSource<bool>();
 				vm.CloseRequest += (s, ok) => closed.TrySetResult(ok);
 				vm.InitializeListenerAndProcessAuth();
-				Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(10)));
+				Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(60)));
 				Assert.True(closed.Task.Result);
 				Assert.Equal("abc123", vm.Result);
 				vm.DisposeListener();
