@@ -5,6 +5,7 @@ using System.Threading;
 using FTM.Shared;
 using FTM.Shared.Commands;
 using FTM.Data.DB;
+using FTM.Data.DF.DataObjectProvider;
 using FTM.Data.NextDB.Managers;
 using MyFamily.Shared.Interfaces;
 
@@ -34,29 +35,6 @@ namespace FTM.Data.NextDB
 		string LastUsedPeopleSubWorkspace { get; set; }
 		int MacroCommandMaxCount { get; }
 		void ChangeMacroCommandMaxCount(int count);
-	}
-
-	public interface IDbDynamicFilter : IPersonGroupInfo
-	{
-		long ID { get; }
-		string Name { get; set; }
-		bool ResultSetIsReady { get; set; }
-		void SetSingleColor(int? color);
-		void Save();
-	}
-
-	public interface IDbDynamicFilterManager
-	{
-		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false);
-		IDbDynamicFilter Get(int id);
-		void SaveObject(IDbDynamicFilter filter);
-		void RemoveObject(IDbDynamicFilter filter);
-		IEnumerable<long> GetDynamicFilterPersons(int id);
-	}
-
-	public interface IDbDynamicFilterItemManager
-	{
-		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 	}
 
 	public class FtmDatabaseNext : IFtmDatabaseNext, IDbManagersProvider
@@ -107,14 +85,14 @@ namespace FTM.Data.NextDB
 		public DbDynamicFilter(DataManager dm, Dictionary<string, object> r)
 		{
 			_dm = dm;
-			ID = Row.L(r, "ID");
+			ID = (int)Row.L(r, "ID");
 			Name = Row.S(r, "Name");
 			Type = (GroupType)Row.L(r, "Type");
 			GroupColor = r["Color"] == null ? (int?)null : (int)Row.L(r, "Color");
 			ResultSetIsReady = Row.L(r, "ResultSetIsReady") != 0;
 		}
 
-		public long ID { get; }
+		public int ID { get; }
 		public long GroupID => ID;
 		public string Name { get; set; }
 		public string PersonName => Name;
@@ -124,7 +102,7 @@ namespace FTM.Data.NextDB
 		public PersonID RootPersonID => PersonID.None;
 		public int PersonsCount => _dm.GetDynamicFilterPersons((int)ID).Count();
 
-		public void SetSingleColor(int? color) => GroupColor = color;
+		public void SetSingleColor(System.Drawing.Color? color) => GroupColor = color?.ToArgb();
 
 		public void Save() => _dm.NextDB.DbDynamicFilterManager.SaveObject(this);
 
@@ -137,12 +115,14 @@ namespace FTM.Data.NextDB
 
 		public DbDynamicFilterManager(DataManager dm) { _dm = dm; }
 
-		/// <summary>A new saved list; the given people are stored as its result.</summary>
-		public IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false)
+		/// <summary>A new saved list; the given people are stored as its result. With no group type given, a list of the user's (Individual) is a Filter group.</summary>
+		public IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, System.Drawing.Color? color = null, bool isFrozen = false, bool resultSetIsReady = false)
 		{
+			if (groupType == 0 && type == DynamicFilterType.Individual)
+				groupType = (int)GroupType.Filter;
 			long id = _dm.Db.Insert("DynamicFilter", new Dictionary<string, object>
 			{
-				["Name"] = name, ["Type"] = groupType, ["DynamicType"] = (int)type, ["Color"] = color, ["IsFrozen"] = isFrozen ? 1 : 0, ["ResultSetIsReady"] = resultSetIsReady ? 1 : 0
+				["Name"] = name, ["Type"] = groupType, ["DynamicType"] = (int)type, ["Color"] = color?.ToArgb(), ["IsFrozen"] = isFrozen ? 1 : 0, ["ResultSetIsReady"] = resultSetIsReady ? 1 : 0
 			});
 			foreach (long p in personIds)
 				_dm.Db.Execute("INSERT INTO DynamicFilterPerson (FilterID, PersonID) VALUES ($p0, $p1)", id, p);
@@ -154,12 +134,16 @@ namespace FTM.Data.NextDB
 		public void SaveObject(IDbDynamicFilter filter)
 			=> _dm.Db.Update("DynamicFilter", filter.ID, new Dictionary<string, object> { ["Name"] = filter.Name, ["Color"] = filter.GroupColor, ["ResultSetIsReady"] = filter.ResultSetIsReady ? 1 : 0 });
 
-		public void RemoveObject(IDbDynamicFilter filter)
+		/// <summary>Removes the list with its items and people; false when it is gone already.</summary>
+		public bool RemoveObject(IDbDynamicFilter filter)
 		{
-			foreach (int item in _dm.GetAllDynamicFilterItemIds((int)filter.ID))
+			if (_dm.Db.Row("DynamicFilter", filter.ID) == null)
+				return false;
+			foreach (int item in _dm.GetAllDynamicFilterItemIds(filter.ID))
 				_dm.Db.Delete("DynamicFilterItem", item);
 			_dm.Db.Execute("DELETE FROM DynamicFilterPerson WHERE FilterID = $p0", filter.ID);
 			_dm.Db.Delete("DynamicFilter", filter.ID);
+			return true;
 		}
 
 		public IEnumerable<long> GetDynamicFilterPersons(int id) => _dm.GetDynamicFilterPersons(id);
@@ -183,5 +167,35 @@ namespace FTM.Data.NextDB
 			_db.Execute("UPDATE DynamicFilter SET ResultSetIsReady = 0 WHERE ID = $p0", filterId);
 			return (int)id;
 		}
+	}
+}
+
+namespace FTM.Data.NextDB.Managers
+{
+	public interface IDbDynamicFilterManager
+	{
+		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, System.Drawing.Color? color = null, bool isFrozen = false, bool resultSetIsReady = false);
+		IDbDynamicFilter Get(int id);
+		void SaveObject(IDbDynamicFilter filter);
+		bool RemoveObject(IDbDynamicFilter filter);
+		IEnumerable<long> GetDynamicFilterPersons(int id);
+	}
+
+	public interface IDbDynamicFilterItemManager
+	{
+		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
+	}
+}
+
+namespace FTM.Data.DF.DataObjectProvider
+{
+	/// <summary>A saved list (dynamic filter) as the tree keeps it.</summary>
+	public interface IDbDynamicFilter : IPersonGroupInfo
+	{
+		int ID { get; }
+		string Name { get; set; }
+		bool ResultSetIsReady { get; set; }
+		void SetSingleColor(System.Drawing.Color? color);
+		void Save();
 	}
 }

@@ -242,6 +242,18 @@ namespace FTM.Data
 
 		#region Dynamic filters (saved lists)
 
+		public IDynamicFilterManager DynamicFilter => new DynamicFilterManager(this);
+
+		private class DynamicFilterManager : IDynamicFilterManager
+		{
+			private readonly DataManager _dm;
+
+			public DynamicFilterManager(DataManager dm) { _dm = dm; }
+
+			public long SaveCustomGroup(List<long> persons, System.Drawing.Color? color, string title)
+				=> _dm.NextDB.DbDynamicFilterManager.AddDynamicFilter(persons, title, DynamicFilterType.Individual, 0, color, true, true).ID;
+		}
+
 		public IList<IPersonGroupInfo> GetDynamicFilters()
 			=> _db.Query("SELECT ID FROM DynamicFilter ORDER BY ID").Select(r => (IPersonGroupInfo)NextDB.DbDynamicFilterManager.Get((int)Row.L(r, "ID"))).ToList();
 
@@ -302,7 +314,11 @@ namespace FTM.Data
 		}
 
 		public int GetPersonsCountInFilterItemList(int itemId)
-			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql")).Count;
+			=> GetPersonsFromFilterItemList(itemId).Count;
+
+		/// <summary>The people one stored filter item selects.</summary>
+		public List<int> GetPersonsFromFilterItemList(int itemId)
+			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql"));
 
 		/// <summary>The stored result of the saved list; worked out again when it is stale.</summary>
 		public IEnumerable<long> GetDynamicFilterPersons(int filterId)

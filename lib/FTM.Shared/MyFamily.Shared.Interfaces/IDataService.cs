@@ -78,11 +78,22 @@ namespace MyFamily.Shared.Interfaces
 		IEnumerable<long> GetDynamicFilterPersons(int filterId);
 		List<int> GetPersonsFromFilterData(IList<Tuple<string, int>> items);
 		int GetPersonsCountInFilterItemList(int itemId);
+		List<int> GetPersonsFromFilterItemList(int itemId);
 		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 		int AddOldVersionDynamicFilterItem(long filterId, int oldItemId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent);
 		void UpdateDynamicFilterItem(int itemId, long filterId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent, long invalidatingTables);
 		void RemoveDynamicFilterItem(int itemId);
 		void RefreshDynamicFilter(int filterId);
 		void QueueRefreshDynamicFilter(int filterId);
+
+		/// <summary>The saved lists as colour groups.</summary>
+		IDynamicFilterManager DynamicFilter { get; }
+	}
+
+	/// <summary>The saved lists as colour groups of people.</summary>
+	public interface IDynamicFilterManager
+	{
+		/// <summary>Stores the people as a new list of the given colour and title; returns its ID.</summary>
+		long SaveCustomGroup(List<long> persons, System.Drawing.Color? color, string title);
 	}
 }
