@@ -1,8 +1,6 @@
 using FTM.Data.DB;
 using FTM.Data.DB.SQLite;
 using FTM.People.Collection;
-using FTM.Shared.Extensions;
-using FTM.Shared.Logging;
 using FTM.UI.Common.PeopleFilterDialogWPF.DynamicFilterExpressionNodes;
 using FTM.UI.Common.Properties;
 using MyFamily.Shared;

@@ -12,6 +12,7 @@ using FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView;
 using System.Diagnostics;
 using FTM.Shared.Helpers;
 using FTM.UI.Common.CustomMessageBoxes;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.PeopleCollection
 {

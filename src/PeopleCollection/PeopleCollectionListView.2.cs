@@ -28,6 +28,9 @@ namespace FTM.UI.Common.PeopleCollection
         WorkItem WorkItem { get; }
 
         FilterItem Filter { get; set; }
+
+        /// <summary>The saved list the index is refined by, if any.</summary>
+        FilterItem Refine { get; set; }
     }
 
     /// <summary>

@@ -52,6 +52,13 @@ namespace FTM.UI.Common.PeopleCollection
 		/// <summary>The filter applied to the index, saved or not.</summary>
 		public FilterItem Filter { get; set; }
 
+		/// <summary>The saved list the index is refined by: the filter applied.</summary>
+		public FilterItem Refine
+		{
+			get => Filter;
+			set => Filter = value;
+		}
+
 		public int CountItems => _rows.Count;
 
 		public IEnumerable<IPerson> PersonMru => _mru;

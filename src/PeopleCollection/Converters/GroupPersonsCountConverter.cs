@@ -1,5 +1,4 @@
 using System;
-using System.Eventing.Reader;
 using System.Globalization;
 using System.Runtime.Remoting.Messaging;
 using System.Windows;

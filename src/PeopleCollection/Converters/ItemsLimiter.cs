@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Eventing.Reader;
 using System.Globalization;
 using System.Linq;
 using System.Runtime.Remoting.Messaging;

@@ -1,4 +1,3 @@
-using FTM.UI.Helpers;
 using MyFamily.Shared.Data;
 using System;
 using System.Windows;

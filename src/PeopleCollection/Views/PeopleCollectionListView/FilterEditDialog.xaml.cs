@@ -1,7 +1,5 @@
-using Library;
 using System.Windows;
 using System.Windows.Input;
-using static Library.FilterModel;
 
 namespace FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView
 {

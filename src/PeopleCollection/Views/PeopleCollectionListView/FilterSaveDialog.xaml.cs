@@ -1,5 +1,3 @@
-using FTM.UI.Helpers;
-using Library;
 using System.Windows;
 using System.Windows.Controls;
 

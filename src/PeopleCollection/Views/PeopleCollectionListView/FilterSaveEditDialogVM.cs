@@ -12,7 +12,6 @@ using FTM.UI.Common.Properties;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using MyFamily.Shared.Interfaces;
-using IHelpService = FTM.Services.Contracts.IHelpService;
 
 namespace FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView
 {

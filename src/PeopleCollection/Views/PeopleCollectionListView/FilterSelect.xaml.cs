@@ -1,7 +1,7 @@
 using System;
 using System.Windows;
 
-using WebServiceProxies;
+using FTM.Shared.Controls;
 
 namespace FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView
 {
