@@ -31,6 +31,23 @@ namespace FTM.Host
 				findPlace.Run();
 				ReportStatus("Place: " + (findPlace.Controller.Place?.ToString() ?? "none"));
 			});
+			AddJob(jobs, "Custom fact sentence check (C16)", () =>
+			{
+				// The sentence editor that calls the check is not in the library: a plain form takes the sentence.
+				using (Form form = new Form { Text = "Custom fact sentence", Width = 420, Height = 110 })
+				{
+					TextBox sentence = new TextBox { Name = "sentence", Dock = DockStyle.Top };
+					Button check = new Button { Name = "check", Text = "Check", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+					form.Controls.Add(sentence);
+					form.Controls.Add(check);
+					form.AcceptButton = check;
+					if (form.ShowDialog(this) != DialogResult.OK)
+						return;
+					string missing = CustomFactSentenceInputErrorChecker.FindMissingBrackets(sentence.Text);
+					string unknown = string.Join(" ", CustomFactSentenceInputErrorChecker.FindUnknownTags(sentence.Text));
+					ReportStatus("Sentence: missing bracket " + (missing.Length == 0 ? "none" : missing) + "; unknown tags " + (unknown.Length == 0 ? "none" : unknown));
+				}
+			});
 		}
 	}
 }
