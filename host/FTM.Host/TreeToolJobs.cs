@@ -31,6 +31,19 @@ namespace FTM.Host
 				findPlace.Run();
 				ReportStatus("Place: " + (findPlace.Controller.Place?.ToString() ?? "none"));
 			});
+			AddJob(jobs, "Select family (C5)", () =>
+			{
+				// Opened as a detach of the selected person starts it: one card for each of the person's families.
+				using (SelectFamilyDialog selectFamily = new SelectFamilyDialog(RootWorkItem.Services.Get<IDataService>()))
+				{
+					selectFamily.Attaching = false;
+					selectFamily.SelectedPerson = RootWorkItem.State["SelectedPerson"] as IPerson;
+					if (selectFamily.ShowDialog(this) != DialogResult.OK)
+						return;
+					IRelationship family = selectFamily.SelectedRelationship;
+					ReportStatus(selectFamily.NewRelationship ? "Family: new" : "Family: " + family.Primary?.Name + " & " + family.Secondary?.Name);
+				}
+			});
 			AddJob(jobs, "Custom fact sentence check (C16)", () =>
 			{
 				// The sentence editor that calls the check is not in the library: a plain form takes the sentence.

@@ -1,0 +1,37 @@
+using System;
+using System.Linq;
+using System.Reflection;
+using System.Windows.Forms;
+using FTM.Host;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.TreeTools
+{
+	[Collection("Tree file")]
+	public class SelectFamilyTests
+	{
+		[Fact]
+		public void EachFamilyOfThePersonIsACardAndOkReturnsThePickedOne()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				IPerson person = (IPerson)host.RootWorkItem.State["SelectedPerson"];
+				IRelationship[] families = person.GetParents().Concat(person.GetRelationships(false)).ToArray();
+				HostJobs.Run(host, "Select family",
+					selectFamily =>
+					{
+						FlowLayoutPanel cards = HostJobs.Find<FlowLayoutPanel>(selectFamily, "flowLayoutPanelRelationships");
+						Assert.Equal(families.Length, cards.Controls.Count);
+						Button ok = HostJobs.Find<Button>(selectFamily, "buttonOK");
+						SelectFamilyPanel last = (SelectFamilyPanel)cards.Controls[cards.Controls.Count - 1];
+						typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(last.labelMother, new object[] { EventArgs.Empty });
+						ok.PerformClick();
+						return true;
+					});
+				IRelationship picked = families.Last();
+				Assert.Equal("Family: " + picked.Primary?.Name + " & " + picked.Secondary?.Name, host.StatusText);
+			}
+		}
+	}
+}
