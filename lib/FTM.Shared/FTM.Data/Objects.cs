@@ -162,6 +162,16 @@ namespace FTM.Data
 		public IFact Birth => Facts.GetPreferred(FactTypeID.Birth);
 		public IFact Death => Facts.GetPreferred(FactTypeID.Death);
 		public IFact Marriage => GetPreferredRelationship()?.Facts.GetPreferred(FactTypeID.Marriage);
+		public IPerson Spouse
+		{
+			get
+			{
+				var rel = GetPreferredRelationship();
+				if (rel == null)
+					return null;
+				return rel.Primary?.ID == ID ? rel.Secondary : rel.Primary;
+			}
+		}
 		public bool IsDead => Row.L(R, "IsDead") != 0 || Death != null;
 		public IMedia Photo { get { long m = Row.L(R, "PhotoID"); return m == 0 ? null : _dm.Media.Get((int)m); } }
 		public object PreferredMediaFileCrop => null;
@@ -182,6 +192,21 @@ namespace FTM.Data
 				.Select(r => _dm.Relationships.Get((RelationshipID)(int)Row.L(r, "ID"))).ToList();
 
 		public IRelationship GetPreferredRelationship() => GetRelationships(false).FirstOrDefault();
+
+		/// <summary>The relationships, the preferred first, the rest by their marriage date (undated last).</summary>
+		public IList<IRelationship> GetSortedRelationships()
+		{
+			var all = GetRelationships(false);
+			if (all.Count < 2)
+				return all;
+			return new[] { all[0] }.Concat(all.Skip(1)
+				.OrderBy(r => r.Facts.GetPreferred(FactTypeID.Marriage)?.Date?.SortValue is int d && d != 0 ? d : int.MaxValue))
+				.ToList();
+		}
+
+		public IList<IChild> GetChildren() => GetRelationships(false).SelectMany(r => r.GetChildren(true)).ToList();
+
+		public IList<IChild> GetChildren(IRelationship relationship) => relationship?.GetChildren(true) ?? new List<IChild>();
 
 		public string GetAutoReferenceNumber() => ((int)ID).ToString();
 

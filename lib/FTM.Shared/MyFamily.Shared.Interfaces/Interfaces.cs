@@ -195,6 +195,8 @@ namespace MyFamily.Shared.Interfaces
 		IFact Birth { get; }
 		IFact Death { get; }
 		IFact Marriage { get; }
+		/// <summary>The other person of the preferred relationship; null when there is none.</summary>
+		IPerson Spouse { get; }
 		bool IsDead { get; }
 		IMedia Photo { get; }
 		object PreferredMediaFileCrop { get; }
@@ -202,6 +204,10 @@ namespace MyFamily.Shared.Interfaces
 		IRelationship GetPreferredParents();
 		IRelationship GetPreferredRelationship();
 		IList<IRelationship> GetRelationships(bool includePrivate);
+		/// <summary>The children of all the person's relationships.</summary>
+		IList<IChild> GetChildren();
+		/// <summary>The children of one of the person's relationships.</summary>
+		IList<IChild> GetChildren(IRelationship relationship);
 		string GetAutoReferenceNumber();
 		string ToString(string format);
 	}
