@@ -138,6 +138,8 @@ namespace FTM.Data.NextDB.Managers
 	public interface IDbPersonManager
 	{
 		IDbPerson Get(int id);
+		/// <summary>The IDs of all the people of the tree, in ID order.</summary>
+		IList<int> GetAllIDs();
 		event EventHandler<DataEventArgs> Saved;
 	}
 
@@ -168,6 +170,8 @@ namespace FTM.Data.NextDB.Managers
 		public event EventHandler<DataEventArgs> Saved;
 
 		public IDbPerson Get(int id) => _dm.People.Get((PersonID)id) is IPerson p ? new DbPerson(_dm, p) : null;
+
+		public IList<int> GetAllIDs() => _dm.Db.Query("SELECT ID FROM Person ORDER BY ID").Select(r => (int)Row.L(r, "ID")).ToList();
 
 		public IList<int> GetAdultLivingOrHasEmailIDs()
 		{

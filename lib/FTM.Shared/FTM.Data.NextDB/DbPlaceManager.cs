@@ -11,6 +11,7 @@ namespace FTM.Data.NextDB
 	public interface IDbManagersProvider
 	{
 		IDbPlaceManager DbPlaceManager { get; }
+		FTM.Data.NextDB.Managers.IDbPersonManager DbPersonManager { get; }
 	}
 
 	public interface IDbPlaceManager
