@@ -12,7 +12,7 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Data
 {
 	/// <summary>The open tree file: the data service the host registers.</summary>
-	public class DataManager : IDataService, ICategoryContainer, IKinshipManager, IKinshipManagerTransactionService, IDisposable
+	public class DataManager : IDataService, IManagersProvider, ICategoryContainer, IKinshipManager, IKinshipManagerTransactionService, IDisposable
 	{
 		private readonly TreeDb _db;
 		private PersonID _currentPerson;
@@ -28,6 +28,8 @@ namespace FTM.Data
 			Relationships = new RelationshipManager(this);
 			MasterSources = new MasterSourceManager(this);
 			Citations = new CitationManager(this);
+			Repositories = new RepositoryManager(this);
+			FtmChildRelationshipManager = new FtmChildRelationshipManager(this);
 			Media = new MediaCollection(this);
 			NextDB = new FtmDatabaseNext(this);
 			Kinship = new KinshipManager(this);
@@ -58,6 +60,8 @@ namespace FTM.Data
 		public IRelationshipManager Relationships { get; }
 		public IMasterSourceManager MasterSources { get; }
 		public ICitationManager Citations { get; }
+		public IRepositoryManager Repositories { get; }
+		public FtmChildRelationshipManager FtmChildRelationshipManager { get; }
 		public IMediaCollection Media { get; }
 		public IFtmDatabaseNext NextDB { get; }
 		/// <summary>The saved lists and colour coding of the people.</summary>

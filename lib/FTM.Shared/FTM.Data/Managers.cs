@@ -162,4 +162,34 @@ namespace FTM.Data
 		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Citation"));
 		public ICitation Get(CitationID id) { var r = _dm.Db.Row("Citation", (int)id); return r == null ? null : new FtmCitation(_dm, id); }
 	}
+
+	public class RepositoryManager : IRepositoryManager
+	{
+		private readonly DataManager _dm;
+
+		public RepositoryManager(DataManager dm) { _dm = dm; }
+
+		public IRepository Get(RepositoryID id) { var r = _dm.Db.Row("Repository", (int)id); return r == null ? null : new FtmRepository(_dm, id); }
+	}
+
+	/// <summary>The rows of the child relationship table (a child of a couple).</summary>
+	public class FtmChildRelationshipManager
+	{
+		private readonly DataManager _dm;
+
+		public FtmChildRelationshipManager(DataManager dm) { _dm = dm; }
+
+		/// <summary>The child of the row with this ID; null when there is no such row.</summary>
+		public IChild Get(long id)
+		{
+			var r = _dm.Db.Row("ChildRelationship", id);
+			return r == null ? null : new FtmChild(_dm.People.Get((int)Row.L(r, "PersonID")), (RelationshipNature)Row.L(r, "Nature"));
+		}
+	}
+
+	/// <summary>The managers of the tree's tables that callers reach past IDataService.</summary>
+	public interface IManagersProvider
+	{
+		FtmChildRelationshipManager FtmChildRelationshipManager { get; }
+	}
 }

@@ -359,6 +359,21 @@ namespace FTM.Data
 		public override string ToString() => Title;
 	}
 
+	public class FtmRepository : FtmRow, IRepository
+	{
+		public FtmRepository(DataManager dm, RepositoryID id) : base(dm, "Repository", (int)id)
+		{
+			ID = id;
+		}
+
+		public RepositoryID ID { get; }
+		public string Name => S("Name");
+		public string Address => S("Address");
+		public string Phone => S("Phone");
+		public string Email => S("Email");
+		public override string ToString() => Name;
+	}
+
 	public class FtmCitation : FtmRow, ICitation
 	{
 		public FtmCitation(DataManager dm, CitationID id) : base(dm, "Citation", (int)id)

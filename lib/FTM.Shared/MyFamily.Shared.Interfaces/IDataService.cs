@@ -36,6 +36,11 @@ namespace MyFamily.Shared.Interfaces
 		IMasterSource Get(SourceID id);
 	}
 
+	public interface IRepositoryManager
+	{
+		IRepository Get(RepositoryID id);
+	}
+
 	public interface ICitationManager
 	{
 		int Count { get; }
@@ -54,6 +59,7 @@ namespace MyFamily.Shared.Interfaces
 		IRelationshipManager Relationships { get; }
 		IMasterSourceManager MasterSources { get; }
 		ICitationManager Citations { get; }
+		IRepositoryManager Repositories { get; }
 		MyFamily.Shared.StickyNoteManager StickyNoteManager { get; }
 		FTM.Data.IDynamicFilterManager DynamicFilter { get; }
 		PersonID HomePerson { get; set; }
