@@ -308,6 +308,22 @@ namespace FTM.Data.Commands
 	}
 }
 
+namespace FTM.Data.Commands
+{
+	/// <summary>The edit of one found text (Find and Replace's Replace).</summary>
+	public class CommandReplaceText : CommandBoundary
+	{
+		public CommandReplaceText(string replaceWith) : base("Replace with \"" + replaceWith + "\"", CommandOwner.Empty, null, CommandOperationType.Modify) { }
+	}
+
+	/// <summary>The edits of a Replace All run, one change log entry, alive from the start of the run to its end.</summary>
+	public class CommandReplaceAllText : CommandBoundary
+	{
+		public CommandReplaceAllText(string find, string replaceWith)
+			: base("Replace all \"" + find + "\" with \"" + replaceWith + "\"", CommandOwner.Empty, null, CommandOperationType.Modify) { }
+	}
+}
+
 namespace FTM.Data.Commands.Guests
 {
 	public class CommandDeleteGuest : CommandBoundary
