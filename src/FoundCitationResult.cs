@@ -41,7 +41,7 @@ namespace FTM.UI.Common
                 // When JustFacts is set, the footnote is left without checking it for further
                 // matches and the item moves straight to Done.
                 case FieldSwitch.Footnote:
-                    if ((_result.Info & CitationCheckboxEntry.JustFacts) == CitationCheckboxEntry.JustFacts)
+                    if ((_result.Info & MyFamily.Shared.Source.CitationInfoBits.JustFacts) == MyFamily.Shared.Source.CitationInfoBits.JustFacts)
                     {
                         _fieldSwitch = FieldSwitch.Done;
                         SwitchField();
@@ -98,7 +98,7 @@ namespace FTM.UI.Common
                 case FieldSwitch.Footnote:
                     // When JustFacts is set, the footnote is not written. True is still returned,
                     // the same as for the other fields.
-                    if ((_result.Info & CitationCheckboxEntry.JustFacts) != CitationCheckboxEntry.JustFacts)
+                    if ((_result.Info & MyFamily.Shared.Source.CitationInfoBits.JustFacts) != MyFamily.Shared.Source.CitationInfoBits.JustFacts)
                     {
                         _result.Footnote = CurrentText;
                     }

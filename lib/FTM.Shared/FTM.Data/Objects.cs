@@ -387,8 +387,8 @@ namespace FTM.Data
 		public string Location { get => S("Location"); set => Set("Location", value); }
 		public string Footnote { get => S("Footnote"); set => Set("Footnote", value); }
 		public string Abbreviation { get => S("Abbreviation"); set => Set("Abbreviation", value); }
-		public string Info => MasterSource?.Title + ", " + Location;
-		public override string ToString() => Info;
+		public MyFamily.Shared.Source.CitationInfoBits Info => (MyFamily.Shared.Source.CitationInfoBits)Row.L(R, "Info");
+		public override string ToString() => MasterSource?.Title + ", " + Location;
 	}
 
 	public class FtmNote : FtmRow, INote

@@ -254,7 +254,7 @@ namespace MyFamily.Shared.Interfaces
 		string Location { get; set; }
 		string Footnote { get; set; }
 		string Abbreviation { get; set; }
-		string Info { get; }
+		MyFamily.Shared.Source.CitationInfoBits Info { get; }
 	}
 
 	public interface INote : IIdentifiable<NoteID>
