@@ -6,7 +6,7 @@ CREATE TABLE Relationship (ID INTEGER PRIMARY KEY, Person1ID INTEGER, Person2ID 
 CREATE TABLE ChildRelationship (ID INTEGER PRIMARY KEY, RelationshipID INTEGER NOT NULL, PersonID INTEGER NOT NULL, Nature INTEGER NOT NULL DEFAULT 10, Preferred INTEGER NOT NULL DEFAULT 1);
 -- A fact belongs to a person (PersonID) or a relationship (RelationshipID). Date is the text, SortDate its day number.
 CREATE TABLE Fact (ID INTEGER PRIMARY KEY, PersonID INTEGER, RelationshipID INTEGER, FactTypeID INTEGER NOT NULL, Date TEXT, SortDate INTEGER NOT NULL DEFAULT 0, PlaceID INTEGER, Text TEXT, Preferred INTEGER NOT NULL DEFAULT 1, Private INTEGER NOT NULL DEFAULT 0);
-CREATE TABLE MasterSource (ID INTEGER PRIMARY KEY, Title TEXT NOT NULL, Author TEXT, PublisherName TEXT, PublisherLocation TEXT, CallNumber TEXT, Comment TEXT);
+CREATE TABLE MasterSource (ID INTEGER PRIMARY KEY, Title TEXT NOT NULL, Author TEXT, PublisherName TEXT, PublisherLocation TEXT, CallNumber TEXT, Comment TEXT, SourceType INTEGER NOT NULL DEFAULT 0);
 CREATE TABLE Citation (ID INTEGER PRIMARY KEY, MasterSourceID INTEGER NOT NULL, CitationText TEXT, Location TEXT, Footnote TEXT, Abbreviation TEXT, Info INTEGER NOT NULL DEFAULT 0);
 -- Links of citations and media to their owners. OwnerType: 0 person, 1 fact, 2 relationship, 3 place.
 CREATE TABLE CitationLink (ID INTEGER PRIMARY KEY, CitationID INTEGER NOT NULL, OwnerType INTEGER NOT NULL, OwnerID INTEGER NOT NULL);

@@ -20,6 +20,7 @@ namespace FTM.Data.NextDB
 		IDbContactManager DbContactManager { get; }
 		IDbContactDetailManager DbContactDetailManager { get; }
 		IDbPersonManager DbPersonManager { get; }
+		IDbMasterSourceManager DbMasterSourceManager { get; }
 		IDbFactManager DbFactManager { get; }
 		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
@@ -54,6 +55,7 @@ namespace FTM.Data.NextDB
 			DbContactManager = new DbContactManager(dm.Db);
 			DbContactDetailManager = new DbContactDetailManager(dm.Db);
 			DbPersonManager = new DbPersonManager(dm);
+			DbMasterSourceManager = new DbMasterSourceManager(dm.Db);
 			DbFactManager = new DbFactManager(dm);
 			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
 		}
@@ -66,6 +68,7 @@ namespace FTM.Data.NextDB
 		public IDbContactManager DbContactManager { get; }
 		public IDbContactDetailManager DbContactDetailManager { get; }
 		public IDbPersonManager DbPersonManager { get; }
+		public IDbMasterSourceManager DbMasterSourceManager { get; }
 		public IDbFactManager DbFactManager { get; }
 		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 
