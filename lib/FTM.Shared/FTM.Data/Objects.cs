@@ -162,6 +162,16 @@ namespace FTM.Data
 		public IFact Birth => Facts.GetPreferred(FactTypeID.Birth);
 		public IFact Death => Facts.GetPreferred(FactTypeID.Death);
 		public IFact Marriage => GetPreferredRelationship()?.Facts.GetPreferred(FactTypeID.Marriage);
+		public IPerson Spouse
+		{
+			get
+			{
+				var rel = GetPreferredRelationship();
+				if (rel == null)
+					return null;
+				return rel.Primary?.ID == ID ? rel.Secondary : rel.Primary;
+			}
+		}
 		public bool IsDead => Row.L(R, "IsDead") != 0 || Death != null;
 		public IMedia Photo { get { long m = Row.L(R, "PhotoID"); return m == 0 ? null : _dm.Media.Get((int)m); } }
 		public object PreferredMediaFileCrop => null;
@@ -182,6 +192,21 @@ namespace FTM.Data
 				.Select(r => _dm.Relationships.Get((RelationshipID)(int)Row.L(r, "ID"))).ToList();
 
 		public IRelationship GetPreferredRelationship() => GetRelationships(false).FirstOrDefault();
+
+		/// <summary>The relationships, the preferred first, the rest by their marriage date (undated last).</summary>
+		public IList<IRelationship> GetSortedRelationships()
+		{
+			var all = GetRelationships(false);
+			if (all.Count < 2)
+				return all;
+			return new[] { all[0] }.Concat(all.Skip(1)
+				.OrderBy(r => r.Facts.GetPreferred(FactTypeID.Marriage)?.Date?.SortValue is int d && d != 0 ? d : int.MaxValue))
+				.ToList();
+		}
+
+		public IList<IChild> GetChildren() => GetRelationships(false).SelectMany(r => r.GetChildren(true)).ToList();
+
+		public IList<IChild> GetChildren(IRelationship relationship) => relationship?.GetChildren(true) ?? new List<IChild>();
 
 		public string GetAutoReferenceNumber() => ((int)ID).ToString();
 
@@ -334,6 +359,21 @@ namespace FTM.Data
 		public override string ToString() => Title;
 	}
 
+	public class FtmRepository : FtmRow, IRepository
+	{
+		public FtmRepository(DataManager dm, RepositoryID id) : base(dm, "Repository", (int)id)
+		{
+			ID = id;
+		}
+
+		public RepositoryID ID { get; }
+		public string Name => S("Name");
+		public string Address => S("Address");
+		public string Phone => S("Phone");
+		public string Email => S("Email");
+		public override string ToString() => Name;
+	}
+
 	public class FtmCitation : FtmRow, ICitation
 	{
 		public FtmCitation(DataManager dm, CitationID id) : base(dm, "Citation", (int)id)
@@ -347,8 +387,8 @@ namespace FTM.Data
 		public string Location { get => S("Location"); set => Set("Location", value); }
 		public string Footnote { get => S("Footnote"); set => Set("Footnote", value); }
 		public string Abbreviation { get => S("Abbreviation"); set => Set("Abbreviation", value); }
-		public string Info => MasterSource?.Title + ", " + Location;
-		public override string ToString() => Info;
+		public MyFamily.Shared.Source.CitationInfoBits Info => (MyFamily.Shared.Source.CitationInfoBits)Row.L(R, "Info");
+		public override string ToString() => MasterSource?.Title + ", " + Location;
 	}
 
 	public class FtmNote : FtmRow, INote
