@@ -3,7 +3,6 @@
 using FTM.Shared;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.TreeVaultInviteGuest.Controls;
-using FTM.UI.Common.TreeVaultInviteGuest.Helpers;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.SmartClient.Library;
 using MyFamily.Shared.Interfaces;
