@@ -51,6 +51,7 @@ namespace FTM.Host
 			AddJob(sharing, "Send invitation (G2)", SendInvitation);
 			AddJob(sharing, "Share the tree and manage guests (G6)", ShareTree);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
+			AddJob(sharing, "Invitation preview (G5)", PreviewInvitation);
 		}
 
 		/// <summary>The invitation dialog as the share window opens it; the addresses sent in the status line.</summary>
@@ -76,6 +77,15 @@ namespace FTM.Host
 			ContactListDialog dialog = new ContactListDialog { DataContext = new ContactListDialogViewModel(contacts, false) { OwnerHandle = Handle } };
 			if (dialog.ShowDialog() == true)
 				ReportStatus("Contacts: " + string.Join(", ", contacts.Items.Where(i => i.IsSelected).Select(i => i.Address)));
+		}
+
+		/// <summary>The invitation's preview of the cloud's mail template, from the invitation dialog's view model; its result in the status line.</summary>
+		private void PreviewInvitation()
+		{
+			InvitationEmailPreviewViewModel preview = new SendInvitationEmailViewModel(RootWorkItem) { OwnerHandle = Handle }.EmailPreview;
+			preview.LoadEmailTemplate();
+			bool? result = new InvitationEmailPreviewWindow { DataContext = preview }.ShowDialog();
+			ReportStatus("Invitation preview of " + preview.TreeName + " by " + preview.CreatorName + ": " + (result == true ? "applied" : "cancelled"));
 		}
 
 		/// <summary>

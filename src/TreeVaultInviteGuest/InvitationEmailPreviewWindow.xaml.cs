@@ -1,9 +1,4 @@
 using FTM.Shared;
-using FTM.Shared.DocumentSharing.Models;
-using FTM.Services.Contracts.Requests.IDSharingManifest;
-using FTM.Shared.Controls.WPFControls;
-using FTM.Shared.DocumentSharing;
-using FTM.UI.Common.ModalDialogs;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using FTM.UI.WindowCustomizer;
 using System;
@@ -11,7 +6,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Documents;
-using FTM.Shared.TreeVaultFolders;
 using Microsoft.Web.WebView2.Core;
 using System.Linq;
 using System.Windows.Controls;
