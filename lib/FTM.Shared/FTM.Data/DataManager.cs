@@ -12,7 +12,7 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Data
 {
 	/// <summary>The open tree file: the data service the host registers.</summary>
-	public class DataManager : IDataService, IManagersProvider, ICategoryContainer, IKinshipManager, IKinshipManagerTransactionService, IDisposable
+	public class DataManager : IDataService, IManagersProvider, ICategoryContainer, IGeneralCitationContainer, IKinshipManager, IKinshipManagerTransactionService, IDisposable
 	{
 		private readonly TreeDb _db;
 		private PersonID _currentPerson;
@@ -158,6 +158,10 @@ namespace FTM.Data
 
 		internal object Owner(OwnerType type, long id)
 			=> type == OwnerType.Person ? (object)People.Get((int)id) : type == OwnerType.Relationship ? Relationships.Get((RelationshipID)(int)id) : null;
+
+		/// <summary>Every citation of the tree.</summary>
+		IList<ICitation> ICitationContainer.Citations
+			=> _db.Query("SELECT ID FROM Citation ORDER BY ID").Select(r => (ICitation)new FtmCitation(this, (int)Row.L(r, "ID"))).ToList();
 
 		internal IList<ICitation> GetCitations(OwnerType type, long id)
 			=> _db.Query("SELECT c.* FROM Citation c JOIN CitationLink l ON l.CitationID = c.ID WHERE l.OwnerType = $p0 AND l.OwnerID = $p1 ORDER BY c.ID", (int)type, id)
@@ -382,6 +386,10 @@ namespace FTM.Data
 
 		/// <summary>The tree's categories of a kind, one a line in the setting "Categories.&lt;kind&gt;".</summary>
 		public ICollection<string> GetCategories(string categoryType) => new TreeCategories(NextDB.DbSettingsManager, "Categories." + categoryType);
+
+		/// <summary>A kind of categories is known by the row ID of its setting; null when no such kind is stored.</summary>
+		public string GetCategoryTypeById(int id)
+			=> (_db.Scalar("SELECT Name FROM Setting WHERE rowid = $p0 AND Name LIKE 'Categories.%'", id) as string)?.Substring("Categories.".Length);
 
 		private class TreeCategories : System.Collections.ObjectModel.Collection<string>
 		{

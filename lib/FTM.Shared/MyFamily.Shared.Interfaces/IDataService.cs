@@ -72,6 +72,8 @@ namespace MyFamily.Shared.Interfaces
 		int MarriageCount { get; }
 		int GetGenerationCount(PersonID id);
 		void SuspendAutoSaveAllChanges();
+		/// <summary>The kind of categories (the category editor's CategoryType) with this ID; null when there is none.</summary>
+		string GetCategoryTypeById(int id);
 
 		/// <summary>The records visited, oldest first (the history list).</summary>
 		IList<FTM.Shared.HistoryEntry> GetAllHistory();

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Drawing;
 
 namespace MyFamily.Shared.Interfaces
@@ -106,6 +107,13 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IGeneralCitationContainer : ICitationContainer
 	{
+	}
+
+	public static class CitationListExtensions
+	{
+		/// <summary>The citation of the list with this ID (a change log entry names its record by number); null when there is none.</summary>
+		public static ICitation Get(this IList<ICitation> citations, SourceID id)
+			=> citations?.FirstOrDefault(c => (int)c.ID == (int)id);
 	}
 
 	public interface INoteContainer
