@@ -114,6 +114,23 @@ namespace FTM.Data.Commands.Relationship
 		public CommandAttachPerson(int? personId, string personName, string role)
 			: base(string.Format("Attach {0} to {1}", role, personName), CommandOwner.Relationship, personId, CommandOperationType.Add) { }
 	}
+
+	/// <summary>
+	/// Changing the kind or state of many couples (or parent-child ties) at once, over the tree's kinship
+	/// transaction. Only named here: the relationship manager writes its rows itself.
+	/// </summary>
+	public class CommandRelations : FTMCommand
+	{
+		public CommandRelations(bool couples, FTM.Shared.IKinshipManagerTransactionService transactionService, bool changeNature)
+			: base(couples ? "Change relationships" : "Change parent-child relationships", couples ? CommandOwner.Relationship : CommandOwner.Child, 0, CommandOperationType.Modify)
+		{
+			TransactionService = transactionService;
+			ChangeNature = changeNature;
+		}
+
+		public FTM.Shared.IKinshipManagerTransactionService TransactionService { get; }
+		public bool ChangeNature { get; }
+	}
 }
 
 namespace FTM.Data.Commands.Fact

@@ -22,6 +22,8 @@ namespace FTM.Data.NextDB
 		IDbPersonManager DbPersonManager { get; }
 		IDbMasterSourceManager DbMasterSourceManager { get; }
 		IDbFactManager DbFactManager { get; }
+		IDbRelationshipManager DbRelationshipManager { get; }
+		IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
@@ -57,6 +59,9 @@ namespace FTM.Data.NextDB
 			DbPersonManager = new DbPersonManager(dm);
 			DbMasterSourceManager = new DbMasterSourceManager(dm.Db);
 			DbFactManager = new DbFactManager(dm);
+			var relationships = new DbRelationshipManager(dm.Db);
+			DbRelationshipManager = relationships;
+			DbChildRelationshipManager = new DbChildRelationshipManager(dm.Db, relationships);
 			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
 		}
 
@@ -70,6 +75,8 @@ namespace FTM.Data.NextDB
 		public IDbPersonManager DbPersonManager { get; }
 		public IDbMasterSourceManager DbMasterSourceManager { get; }
 		public IDbFactManager DbFactManager { get; }
+		public IDbRelationshipManager DbRelationshipManager { get; }
+		public IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
 
 		private int _updatesSuspended;

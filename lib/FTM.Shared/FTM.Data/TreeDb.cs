@@ -34,14 +34,25 @@ namespace FTM.Data
 				AddMissingTables();
 		}
 
-		/// <summary>A tree made with an older schema gets the tables added to it since (each CREATE TABLE of schema.sql is one line).</summary>
+		/// <summary>
+		/// A tree made with an older schema gets the tables and the columns added to it since (each CREATE TABLE of
+		/// schema.sql is one line, its columns separated by ", ").
+		/// </summary>
 		private void AddMissingTables()
 		{
 			foreach (string line in ReadText("schema.sql").Split('\n').Where(l => l.StartsWith("CREATE TABLE ")))
 			{
 				string table = line.Substring(13).Split(' ', '(')[0];
 				if (Scalar("SELECT name FROM sqlite_master WHERE type = 'table' AND name = $p0", table) == null)
+				{
 					Execute(line);
+					continue;
+				}
+				var columns = new HashSet<string>(Query("PRAGMA table_info(" + table + ")").Select(r => (string)r["name"]), StringComparer.OrdinalIgnoreCase);
+				string body = line.Substring(line.IndexOf('(') + 1);
+				foreach (string column in body.Substring(0, body.LastIndexOf(')')).Split(new[] { ", " }, StringSplitOptions.None))
+					if (!columns.Contains(column.Split(' ')[0]))
+						Execute("ALTER TABLE " + table + " ADD COLUMN " + column);
 			}
 		}
 

@@ -40,7 +40,20 @@ namespace MyFamily.Shared.Interfaces
 		Foster = 13,
 		Related = 14,
 		Guardian = 15,
-		Sealed = 16
+		Sealed = 16,
+		NotMarried = 7,
+		Engaged = 8,
+		CivilUnion = 9,
+		RelationshipStatusUnknown = 17,
+		AdoptionNotInLaw = 18,
+		SocialNotInLaw = 19,
+		// Not stored: the relationship manager's filters and targets.
+		All = -1,
+		NoChange = -2,
+		Couple = -3,
+		ParentChild = -4,
+		/// <summary>RelationshipStatusUnknown with a marriage fact.</summary>
+		RelationshipStatusUnknownWithAMarriageFact = -5
 	}
 
 	public enum RelationshipStatus
@@ -55,7 +68,15 @@ namespace MyFamily.Shared.Interfaces
 		NeverBegan = 7,
 		Current = 8,
 		Former = 9,
-		NotApplicable = 10
+		NotApplicable = 10,
+		ApproximatedBegin = 11,
+		// Not stored: the relationship manager's filters and targets.
+		All = -1,
+		NoChange = -2,
+		/// <summary>Ongoing, with a death fact of either partner.</summary>
+		RelationshipStatusOngoingWithDeathFact = -3,
+		/// <summary>Ongoing, with a divorce fact.</summary>
+		RelationshipStatusOngoingWithDivorceFact = -4
 	}
 
 	public enum NoteType
