@@ -1,6 +1,7 @@
 // Stand-in for DevExpress mail by MAPI: the message, with its files attached, is written as an
 // .eml file to the folder ~/.ftm/outbox (no network); on Windows it is then handed to the
-// platform's mail handler. Only the members FTM.UI.Common calls (RestoreFtmDatabaseController.cs).
+// platform's mail handler. Only the members FTM.UI.Common calls (RestoreFtmDatabaseController.cs;
+// the ForEach of its Native namespace, RelationshipEditNatureViewModel.cs).
 using System;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
@@ -89,6 +90,19 @@ namespace DevExpress.XtraPrinting.Native
 			for (int i = 0; i < base64.Length; i += 76)
 				sb.Append(base64, i, Math.Min(76, base64.Length - i)).Append("\r\n");
 			return sb.ToString();
+		}
+	}
+}
+
+namespace DevExpress.XtraPrinting.Native
+{
+	public static class EnumerableExtensions
+	{
+		/// <summary>Runs the action on each item in order.</summary>
+		public static void ForEach<T>(this System.Collections.Generic.IEnumerable<T> items, System.Action<T> action)
+		{
+			foreach (T item in items)
+				action(item);
 		}
 	}
 }
