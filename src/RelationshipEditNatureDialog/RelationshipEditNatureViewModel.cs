@@ -57,8 +57,8 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
             var coupleRelationTypes = new List<RelationTypeDescription>
             {
                 n2n,
-                new(RelationshipFormatInfo.Format(RelationshipNature.Married), RelationshipNature.Married, null, provider),
-                new(RelationshipFormatInfo.Format(RelationshipNature.Partners), RelationshipNature.Partners, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Spouse), RelationshipNature.Spouse, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Partner), RelationshipNature.Partner, null, provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.Engaged), RelationshipNature.Engaged, null , provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.CivilUnion), RelationshipNature.CivilUnion, null , provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.Unknown), RelationshipNature.Unknown, null, provider),
@@ -75,13 +75,13 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
             provider = new RelationTypeDescriptionProvider();
             var parentChildRelationTypes = new List<RelationTypeDescription>
             {
-                new(RelationshipFormatInfo.Format(RelationshipNature.None), RelationshipNature.None, null, provider),
-                new(RelationshipFormatInfo.Format(RelationshipNature.AdoptionInLaw), RelationshipNature.AdoptionInLaw, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Natural), RelationshipNature.Natural, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Adopted), RelationshipNature.Adopted, null, provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.AdoptionNotInLaw), RelationshipNature.AdoptionNotInLaw, null, provider),
-                new(RelationshipFormatInfo.Format(RelationshipNature.FosterNotInLaw), RelationshipNature.FosterNotInLaw, null, provider),
-                new(RelationshipFormatInfo.Format(RelationshipNature.GuardianNotInLaw), RelationshipNature.GuardianNotInLaw, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Foster), RelationshipNature.Foster, null, provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Guardian), RelationshipNature.Guardian, null, provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.SocialNotInLaw), RelationshipNature.SocialNotInLaw, null, provider),
-                new(RelationshipFormatInfo.Format(RelationshipNature.StepInLaw), RelationshipNature.StepInLaw, null , provider),
+                new(RelationshipFormatInfo.Format(RelationshipNature.Step), RelationshipNature.Step, null , provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.Unknown), RelationshipNature.Unknown, null , provider),
                 new(RelationshipFormatInfo.Format(RelationshipNature.RelationshipStatusUnknown), RelationshipNature.RelationshipStatusUnknown, null, provider),
             };
@@ -251,13 +251,14 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
             // Selecting the already active entry does nothing, so it does not reload the list.
             if (!value.IsChecked)
             {
+                CancellationTokenSource cts = null;
                 try
                 {
                     IsDataProcessing = true;
                     // Only one load runs at a time. Starting a new one cancels the one in flight,
                     // whose awaits then throw OperationCanceledException.
                     _cancelTokenSrc?.Cancel();
-                    _cancelTokenSrc = new CancellationTokenSource();
+                    cts = _cancelTokenSrc = new CancellationTokenSource();
 
                     // The list is reloaded before any checkbox or title changes. If the load is
                     // cancelled or fails, the catch returns first, so the previous type stays
@@ -305,8 +306,10 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
                 {
                     IsDataProcessing = false;
                     IsCloseEnabled = true;
-                    _cancelTokenSrc.Dispose();
-                    _cancelTokenSrc = null;
+                    // Only the source of this load is ended: a newer load has its own.
+                    cts?.Dispose();
+                    if (_cancelTokenSrc == cts)
+                        _cancelTokenSrc = null;
                 }
             }
         }
@@ -315,11 +318,12 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
         {
             if (!value.IsChecked)
             {
+                CancellationTokenSource cts = null;
                 try
                 {
                     IsDataProcessing = true;
                     _cancelTokenSrc?.Cancel();
-                    _cancelTokenSrc = new CancellationTokenSource();
+                    cts = _cancelTokenSrc = new CancellationTokenSource();
 
                     await UpdateRelationships(_currentRelation, value, null, _cancelTokenSrc.Token);
 
@@ -341,8 +345,10 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
                 {
                     IsDataProcessing = false;
                     IsCloseEnabled = true;
-                    _cancelTokenSrc.Dispose();
-                    _cancelTokenSrc = null;
+                    // Only the source of this load is ended: a newer load has its own.
+                    cts?.Dispose();
+                    if (_cancelTokenSrc == cts)
+                        _cancelTokenSrc = null;
                 }
             }
         }
@@ -638,11 +644,12 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
             IsSortAscending = isAscending;
             if (updateData)
             {
+                CancellationTokenSource cts = null;
                 try
                 {
                     IsDataProcessing = true;
                     _cancelTokenSrc?.Cancel();
-                    _cancelTokenSrc = new CancellationTokenSource();
+                    cts = _cancelTokenSrc = new CancellationTokenSource();
                     var ct = _cancelTokenSrc.Token;
 
                     // Checked Ids are gathered before the reload so the selection survives the new
@@ -679,8 +686,10 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
                 finally
                 {
                     IsDataProcessing = false;
-                    _cancelTokenSrc.Dispose();
-                    _cancelTokenSrc = null;
+                    // Only the source of this load is ended: a newer load has its own.
+                    cts?.Dispose();
+                    if (_cancelTokenSrc == cts)
+                        _cancelTokenSrc = null;
                 }
             }
         }
@@ -900,8 +909,9 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
                     statusDescription.Status == RelationshipStatus.RelationshipStatusOngoingWithDivorceFact ?
                     (int)RelationshipStatus.Ongoing : statusDescription.Status == RelationshipStatus.All ? (int?)null : (int)statusDescription.Status;
 
-                var sameNatureSelected = typeDescription.RNature == _currentRelation.RNature;
-                var sameStatusSelected = statusDescription?.Status == _currentStatus?.Status;
+                // "No change" leaves the field as it is: it is never written as a value.
+                var sameNatureSelected = typeDescription.RNature == _currentRelation.RNature || typeDescription.RNature == NoChangeNature;
+                var sameStatusSelected = statusDescription?.Status == _currentStatus?.Status || statusDescription?.Status == NoChangeStatus;
 
                 var selectedStatus = (int?)_currentStatus?.Status;
 
