@@ -25,7 +25,7 @@ namespace FTM.UI.Common.HistoryTreeListView.ViewModels
         {
             _historyList = new List<IHistoryItem>();
 
-            // Any means no filter; any other value keeps only entries with that command type.
+            // All means no filter; any other value keeps only entries with that command type.
             IEnumerable<HistoryEntryEx> source = 
                 (groupByChanges == CommandOperationType.All) ?
                     historyEntries : 
