@@ -92,6 +92,7 @@ namespace FTM.Host
 			AddTreeVaultJobs(jobs);
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			AddOtherViewJobs(jobs);
+			AddDataJobs(jobs);
 			AddTreeToolJobs(jobs);
 			AddSharingJobs(jobs);
 			ReportStatus("Ready");
