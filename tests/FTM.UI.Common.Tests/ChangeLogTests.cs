@@ -38,6 +38,10 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(new[] { "Delete person Peter Smith", "Add person Paul Smith", "Add person Peter Smith" }, all.HistoryList.Select(h => h.Name));
 				var deleted = new HistoryViewModel(entries, GroupHistoryEnum.None, CommandOperationType.Delete, false);
 				Assert.Equal(new[] { "Delete person Peter Smith" }, deleted.HistoryList.Select(h => h.Name));
+				// Grouped by the record: Peter's two changes are one group (an added record names its ID).
+				var byObject = new HistoryViewModel(entries, GroupHistoryEnum.ByObject, CommandOperationType.All, false);
+				Assert.Equal(2, byObject.HistoryList.Count(h => h.OwnerId == (int)peter.ID));
+				Assert.Equal(2, byObject.GetChildren(null).Cast<object>().Count());
 			}
 		}
 	}

@@ -96,13 +96,15 @@ namespace FTM.Data
 
 		public void SetCurrentPerson(PersonID id) => _currentPerson = id;
 
-		/// <summary>Runs the edit as one entry of the change log.</summary>
-		public void RunCommand(string description, Action edit, CommandOwner ownerType = CommandOwner.Person, long ownerId = 0, CommandOperationType operationType = CommandOperationType.All)
+		/// <summary>Runs the edit as one entry of the change log; a record made by the edit names its ID after it (newOwnerId).</summary>
+		public void RunCommand(string description, Action edit, CommandOwner ownerType = CommandOwner.Person, long ownerId = 0, CommandOperationType operationType = CommandOperationType.All, Func<long> newOwnerId = null)
 		{
-			_db.BeginCommand(description, (int)ownerType, ownerId, (int)operationType);
+			bool started = _db.BeginCommand(description, (int)ownerType, ownerId, (int)operationType);
 			try
 			{
 				edit();
+				if (started && newOwnerId != null)
+					_db.UpdateCommand(description, (int)ownerType, newOwnerId());
 			}
 			finally
 			{

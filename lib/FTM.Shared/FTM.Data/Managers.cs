@@ -37,7 +37,7 @@ namespace FTM.Data
 					["FamilyName"] = data.Name?.FamilyName ?? "",
 					["NameSuffix"] = data.Name?.NameSuffix ?? ""
 				});
-			}, CommandOwner.Person, 0, CommandOperationType.Add);
+			}, CommandOwner.Person, 0, CommandOperationType.Add, () => id);
 			return Get((int)id);
 		}
 
@@ -127,7 +127,7 @@ namespace FTM.Data
 					["Nature"] = (int)nature,
 					["Status"] = (int)RelationshipStatus.Ongoing
 				});
-			}, CommandOwner.Relationship, 0, CommandOperationType.Add);
+			}, CommandOwner.Relationship, 0, CommandOperationType.Add, () => id);
 			return Get((RelationshipID)(int)id);
 		}
 
