@@ -23,6 +23,8 @@ namespace FTM.Data.NextDB
 		IDbMasterSourceManager DbMasterSourceManager { get; }
 		IDbFactManager DbFactManager { get; }
 		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
+		/// <summary>Where the tree is stored: the path of its file.</summary>
+		string Storage { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
@@ -58,6 +60,7 @@ namespace FTM.Data.NextDB
 			DbMasterSourceManager = new DbMasterSourceManager(dm.Db);
 			DbFactManager = new DbFactManager(dm);
 			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
+			Storage = dm.FileName;
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -71,6 +74,7 @@ namespace FTM.Data.NextDB
 		public IDbMasterSourceManager DbMasterSourceManager { get; }
 		public IDbFactManager DbFactManager { get; }
 		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
+		public string Storage { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;
