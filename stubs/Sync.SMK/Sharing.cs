@@ -4,6 +4,7 @@
 // The cloud's state reporter stays online and raises no events by itself.
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Runtime.CompilerServices;
 using System.Threading;
@@ -17,6 +18,9 @@ namespace Sync.SMK
 	{
 		/// <summary>The document of the sync id; null when the account has none.</summary>
 		IDocumentCloudService GetDocument(string syncId);
+
+		/// <summary>What an upload of the tree would store: the tree file's size, its media files' size (bytes) and their count.</summary>
+		(long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(string storage, string mediaDirectory);
 	}
 
 	public interface IDocumentCloudService
@@ -157,6 +161,13 @@ namespace Sync.SMK
 					return null;
 				return doc.Service ?? (doc.Service = new LocalDocumentCloudService(store, syncId));
 			}
+		}
+
+		public (long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(string storage, string mediaDirectory)
+		{
+			long treeSize = File.Exists(storage) ? new FileInfo(storage).Length : 0;
+			var media = Directory.Exists(mediaDirectory) ? new DirectoryInfo(mediaDirectory).GetFiles("*", SearchOption.AllDirectories) : new FileInfo[0];
+			return (treeSize, media.Sum(f => f.Length), media.Length);
 		}
 	}
 

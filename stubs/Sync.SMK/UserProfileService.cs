@@ -1,7 +1,8 @@
 // Stand-in for Sync.SMK's user profile service: the profile and used size of the signed-in
 // account, read from the local account store. Every subscription question answers
-// unpaid/expired: IsExpired is true (unless a test's own call set a paid plan on the service),
-// IsTrialAccount, IsAboutToExpire and IsMediaAllowed false, and no guests may be invited.
+// unpaid/expired: IsExpired is true and IsMediaAllowed false (unless a test's own call set a paid
+// plan on the service), IsTrialAccount and IsAboutToExpire false, and no guests may be invited.
+// The plan's storage is 5 GB, with a warning from 4.5 GB on.
 using System;
 using System.Threading;
 using System.Threading.Tasks;
@@ -28,6 +29,9 @@ namespace Sync.SMK
 		Task UpdateIsExpired(CancellationToken cancellationToken = default(CancellationToken));
 
 		Task<UserSize> GetUserSizeAsync(TimeSpan? timeout = null);
+
+		/// <summary>The storage used, the size past which to warn and the size that can't be passed, in KB.</summary>
+		Task<(long UsedSize, long SoftLimit, long HardLimit)> GetUserSizeInKbAsync(TimeSpan timeout, CancellationToken cancellationToken = default(CancellationToken));
 
 		Task<UserProfile> GetProfileAsync(CancellationToken cancellationToken);
 
@@ -74,7 +78,7 @@ namespace Sync.SMK
 
 		public bool IsAboutToExpire => false;
 
-		public bool IsMediaAllowed => false;
+		public bool IsMediaAllowed => _paid();
 
 		public int? LimitToInviteGuests => 0;
 
@@ -98,6 +102,18 @@ namespace Sync.SMK
 				DocumentsDBSize = account.DocumentsDBSize,
 				DocumentsMediaSize = account.DocumentsMediaSize
 			});
+		}
+
+		public const long HardLimitInKb = 5L * 1024 * 1024;
+
+		public const long SoftLimitInKb = HardLimitInKb * 9 / 10;
+
+		public Task<(long UsedSize, long SoftLimit, long HardLimit)> GetUserSizeInKbAsync(TimeSpan timeout, CancellationToken cancellationToken = default(CancellationToken))
+		{
+			cancellationToken.ThrowIfCancellationRequested();
+			var account = Account;
+			long used = account == null ? 0 : (account.DocumentsDBSize + account.DocumentsMediaSize) / 1024;
+			return Task.FromResult((used, SoftLimitInKb, HardLimitInKb));
 		}
 
 		public Task<UserProfile> GetProfileAsync(CancellationToken cancellationToken)
