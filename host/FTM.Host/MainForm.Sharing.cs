@@ -9,6 +9,7 @@ using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using FTM.UI.Common.TreeVaultTreeSetup;
 using MyFamily.Shared.Interfaces;
 using Sync.SMK;
 
@@ -52,6 +53,18 @@ namespace FTM.Host
 			AddJob(sharing, "Share the tree and manage guests (G6)", ShareTree);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
 			AddJob(sharing, "Invitation preview (G5)", PreviewInvitation);
+			ToolStripMenuItem wizard = new ToolStripMenuItem("Tree setup wizard (G7)");
+			sharing.DropDownItems.Add(wizard);
+			AddJob(wizard, "Create the TreeVault tree", () => ReportWizard(TreeSetupWizard.CreateAntennaTree(RootWorkItem)));
+			AddJob(wizard, "Upgrade the TreeVault tree", () => ReportWizard(TreeSetupWizard.UpgradeAntennaTree(RootWorkItem)));
+			AddJob(wizard, "Add media", () => ReportWizard(TreeSetupWizard.AddMedia(RootWorkItem)));
+			AddJob(wizard, "Invite guests", () => ReportWizard(TreeSetupWizard.InviteGuests(RootWorkItem)));
+		}
+
+		/// <summary>The choices the tree setup wizard returns, in the status line.</summary>
+		private void ReportWizard(TreeSetupWizardState state)
+		{
+			ReportStatus("Tree setup: create " + (state.CreateAntennaTree?.ToString() ?? "-") + ", media " + (state.IncludeMedia?.ToString() ?? "-") + ", guests " + (state.GuestListAction?.ToString() ?? "-"));
 		}
 
 		/// <summary>The invitation dialog as the share window opens it; the addresses sent in the status line.</summary>

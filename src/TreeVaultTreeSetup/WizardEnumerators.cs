@@ -1,4 +1,3 @@
-using MyFamily.Shared.Objects;
 
 namespace FTM.UI.Common.TreeVaultTreeSetup
 {
