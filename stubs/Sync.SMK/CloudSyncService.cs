@@ -3,7 +3,8 @@
 // password fails with the SSO IncorrectPassword error (HTTP 400), an unknown e-mail with
 // UserNotFound (HTTP 400). Sign-in state is in memory. The cloud pages are addresses on this
 // machine (PagesBaseUrl, http://127.0.0.1:4780/ by default). An error report is kept as a file in
-// the cloud folder's errorlogs. No network.
+// the cloud folder's errorlogs. A sign-in gives a new session token (kept in memory), renewed by
+// UpdateSessionToken and dropped at sign-out. No network.
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
@@ -62,6 +63,12 @@ namespace Sync.SMK
 	public interface ICloudSyncManagementService
 	{
 		string GetRestorePasswordUrl(string email);
+
+		/// <summary>The session token of the signed-in account; null when no one is signed in.</summary>
+		string GetToken();
+
+		/// <summary>Renews the session token; fails when no one is signed in.</summary>
+		Task UpdateSessionToken(CancellationToken cancellationToken);
 	}
 
 	/// <summary>Signs in in the caller's place (the sign-in view model calls it instead of SSOLoginAsync).</summary>
@@ -74,6 +81,7 @@ namespace Sync.SMK
 	{
 		private readonly LocalCloud _cloud;
 		private LocalAccount _account;
+		private string _sessionToken;
 		private bool _paidPlanForTest;
 
 		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
@@ -127,6 +135,7 @@ namespace Sync.SMK
 				throw new HttpApiException(400, "Incorrect password", new Error(Error.CodeEnum.IncorrectPassword, "Incorrect password"));
 			}
 			_account = account;
+			_sessionToken = Guid.NewGuid().ToString("N");
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(true, account.Email));
 		}
 
@@ -165,7 +174,21 @@ namespace Sync.SMK
 				return;
 			}
 			_account = null;
+			_sessionToken = null;
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(false, null));
+		}
+
+		public string GetToken() => _sessionToken;
+
+		public async Task UpdateSessionToken(CancellationToken cancellationToken)
+		{
+			await Task.Yield();
+			cancellationToken.ThrowIfCancellationRequested();
+			if (_account == null)
+			{
+				throw new HttpApiException(401, "Not signed in");
+			}
+			_sessionToken = Guid.NewGuid().ToString("N");
 		}
 
 		public IUserProfileService GetUserProfileService()
