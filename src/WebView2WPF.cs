@@ -52,6 +52,8 @@ namespace FTM.UI.Common
 
         public bool IsOpenPopupInExternalBrowser { get; set; }
 
+        public bool AllowWebBrowserDrop { get; set; }
+
         /// <summary>The address the callers set once their first page has loaded; kept for them.</summary>
         public string PreconditionURL { get; set; }
 
@@ -93,6 +95,12 @@ namespace FTM.UI.Common
                 url = "about:blank";
             }
             Source = new UriBuilder(url).Uri;
+        }
+
+        /// <summary>Shows the given HTML as the page (an empty base address: no relative links).</summary>
+        public void LoadHTMLToBrowser(string html, string baseUrl)
+        {
+            NavigateToString(html);
         }
 
         public void Refresh()

@@ -7,7 +7,9 @@ using FTM.Data;
 using FTM.Data.NextDB.Managers;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
+using FTM.UI.Common.TreeVaulTreeSharingDialog;
 using FTM.UI.Common.TreeVaultInviteGuest;
+using FTM.UI.Common.TreeVaultInviteGuest.Controls;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using FTM.UI.Common.TreeVaultTreeSetup;
 using MyFamily.Shared.Interfaces;
@@ -53,12 +55,29 @@ namespace FTM.Host
 			AddJob(sharing, "Share the tree and manage guests (G6)", ShareTree);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
 			AddJob(sharing, "Invitation preview (G5)", PreviewInvitation);
+			AddJob(sharing, "Customise the invitation (G5)", CustomizeInvitation);
+			AddJob(sharing, "Tree sharing web page (G8)", () => new TreeVaultTreeSharingDialog(RootWorkItem).ShowDialog());
 			ToolStripMenuItem wizard = new ToolStripMenuItem("Tree setup wizard (G7)");
 			sharing.DropDownItems.Add(wizard);
 			AddJob(wizard, "Create the TreeVault tree", () => ReportWizard(TreeSetupWizard.CreateAntennaTree(RootWorkItem)));
 			AddJob(wizard, "Upgrade the TreeVault tree", () => ReportWizard(TreeSetupWizard.UpgradeAntennaTree(RootWorkItem)));
 			AddJob(wizard, "Add media", () => ReportWizard(TreeSetupWizard.AddMedia(RootWorkItem)));
 			AddJob(wizard, "Invite guests", () => ReportWizard(TreeSetupWizard.InviteGuests(RootWorkItem)));
+		}
+
+		/// <summary>
+		/// The invitation of the first guest kept in the tree, sent by the home person, in the
+		/// customise window (its preview shows the HTML); the invitation in the status line.
+		/// </summary>
+		private void CustomizeInvitation()
+		{
+			IDataService tree = RootWorkItem.Services.Get<IDataService>();
+			IPerson sender = tree.People.Get(((DataManager)tree).HomePerson);
+			string guest = RootWorkItem.Services.Get<ITreeVaultSharingService>().Guests.FirstOrDefault(g => !g.IsOwner)?.PersonEmail;
+			InvitationEmail email = new InvitationEmail(Path.GetFileNameWithoutExtension(tree.FileName), guest, sender);
+			InvitationEmailCustomizeViewModel viewModel = new InvitationEmailCustomizeViewModel(sender, guest == null ? null : new EmailAddressViewModel(guest), email, RootWorkItem) { OwnerHandle = Handle };
+			if (new InvitationEmailCustomizeWindow { DataContext = viewModel }.ShowDialog() == true)
+				ReportStatus("Invitation: " + email.Subject + " to " + viewModel.EmailAddress + " from " + email.SenderName);
 		}
 
 		/// <summary>The choices the tree setup wizard returns, in the status line.</summary>

@@ -1,14 +1,9 @@
 using FTM.Shared;
-using FTM.Shared.Controls.WPFControls;
-using FTM.UI.Common.MyNotes;
-using FTM.UI.Common.ModalDialogs;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using FTM.UI.WindowCustomizer;
 using System;
 using System.Windows;
 using System.Windows.Data;
-using FTM.Shared.TreeVaultFolders;
-using FTM.UI.Common.EditRecord;
 using Microsoft.Web.WebView2.Core;
 using System.Windows.Controls;
 using static FTM.Shared.Utils;

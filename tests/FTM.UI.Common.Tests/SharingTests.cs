@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using FTM.Host;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
@@ -124,6 +125,42 @@ namespace FTM.UI.Common.Tests
 				cloud.SetPaidPlanForTest(true);
 				Assert.True(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
 			}
+		}
+
+		// The sharing page (G8) is a WebView2 window (followed through the code): its scripting
+		// object, the view model the page calls, is run here; its token renewal answers through
+		// a WPF dispatcher (Mono's lacks Invoke) and is followed through the code.
+		[Fact]
+		public async Task TheSharingPageGetsTheSignedInSessionsToken()
+		{
+			var cloud = new Sync.SMK.LocalCloudSyncService(new Sync.SMK.LocalCloud(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
+			var workItem = new Microsoft.Practices.CompositeUI.WorkItem();
+			workItem.Services.Add<Sync.SMK.ICloudSyncManagementService>(cloud);
+			var page = new FTM.UI.Common.TreeVaulTreeSharingDialog.TreeVaultTreeSharingViewModel(workItem);
+			Assert.Equal(MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultTreeSharingURL, page.Url);
+			Assert.Null(page.GetToken());
+
+			await cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None);
+			await cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None);
+			string token = page.GetToken();
+			Assert.NotNull(token);
+			await cloud.UpdateSessionToken(CancellationToken.None);
+			Assert.NotEqual(token, page.GetToken());
+		}
+
+		// The customise window, its view model (its contact list is a WPF collection view) and the
+		// HTML preview are WPF (followed through the code): the invitation they edit and show is
+		// run here.
+		[Fact]
+		public async Task TheInvitationFillsTheTemplatesTagsWithTheGuestTreeAndUsersTexts()
+		{
+			var email = new FTM.UI.Common.TreeVaultInviteGuest.InvitationEmail("Lee <Family>", "ann@example.org", null);
+			email.PersonalMessage = "See you & yours";
+			email.Signature = "Bob";
+			string html = await email.GetHTMLAsync(CancellationToken.None);
+			Assert.Contains("<p>Dear ann@example.org,</p>", html);
+			Assert.Contains("the family tree Lee &lt;Family&gt;.", html);
+			Assert.Contains("<p>See you &amp; yours</p><p>Bob</p>", html);
 		}
 	}
 }

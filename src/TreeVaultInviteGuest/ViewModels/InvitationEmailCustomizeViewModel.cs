@@ -65,7 +65,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                     new InviteGuestMenuItemViewModel(GlobalStrings.Edit, OnEditMenuItemClick),
                     new InviteGuestMenuItemViewModel(GlobalStrings.Remove, OnRemoveMenuItemClick)
                 };
-            ImportedContacts = new ImportedContactCollection(WorkItem);
+            ImportedContacts = new ImportedContactCollection(WorkItem, new Contacter(WorkItem));
         }
 
         #endregion Constructors
