@@ -1,6 +1,4 @@
-using FTM.Services.Contracts.Models;
 using FTM.Shared;
-using FTM.Shared.Controls.Win;
 using FTM.Shared.ViewModels;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using System.Windows;
