@@ -10,6 +10,9 @@ namespace FTM.Shared
 		/// </summary>
 		public static string FtmTreeDataFilePath { get; set; }
 
+		/// <summary>Where caches that outlive a session are kept (thumbnails...): the user's settings folder's Cache.</summary>
+		public static string LongTermCacheDirectory => Path.Combine(Utils.GetAppUserSettingsRootPath(), "Cache");
+
 		public static string TempDirectory => Path.GetTempPath();
 
 		public static string GetFileNameWithoutExtension(string path)
