@@ -52,6 +52,9 @@ namespace Sync.SMK
 		/// <summary>The signed-in account's trees in the cloud.</summary>
 		IDocumentsCloudService Documents { get; }
 
+		/// <summary>The AlbumWALK gallery of the signed-in account; null when no one is signed in.</summary>
+		AlbumWalk.IAlbumWalkGalleryCloudService AlbumWalkGallery { get; }
+
 		ICloudStateReporter CloudStateReporter { get; }
 
 		/// <summary>Whether the account's subscription has expired.</summary>
@@ -68,7 +71,7 @@ namespace Sync.SMK
 		string GetToken();
 
 		/// <summary>Renews the session token; fails when no one is signed in.</summary>
-		Task UpdateSessionToken(CancellationToken cancellationToken);
+		Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken));
 	}
 
 	/// <summary>Signs in in the caller's place (the sign-in view model calls it instead of SSOLoginAsync).</summary>
@@ -109,6 +112,8 @@ namespace Sync.SMK
 		public event EventHandler<bool> InMaintenanceChanged { add { } remove { } }
 
 		/// <summary>Null while no one is signed in.</summary>
+		public AlbumWalk.IAlbumWalkGalleryCloudService AlbumWalkGallery => _account == null ? null : new AlbumWalk.LocalAlbumWalkGalleryCloudService(_cloud, _account.Email);
+
 		public IDocumentsCloudService Documents => _account == null ? null : new LocalDocumentsCloudService(_cloud, _account.Email);
 
 		public ICloudStateReporter CloudStateReporter { get; } = new LocalCloudStateReporter();
@@ -180,7 +185,7 @@ namespace Sync.SMK
 
 		public string GetToken() => _sessionToken;
 
-		public async Task UpdateSessionToken(CancellationToken cancellationToken)
+		public async Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken))
 		{
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();

@@ -44,6 +44,9 @@ namespace Sync.SMK
 			_path = Path.Combine(folder, "accounts.json");
 		}
 
+		/// <summary>The folder the cloud keeps its files in.</summary>
+		public string Folder => Path.GetDirectoryName(_path);
+
 		public static string DefaultFolder
 		{
 			get
