@@ -5,6 +5,8 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using FTM.Data;
 using FTM.Data.NextDB.Managers;
+using FTM.Shared.AlbumWalk;
+using FTM.Shared.AlbumWalk.Interfaces;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaulTreeSharingDialog;
@@ -30,6 +32,7 @@ namespace FTM.Host
 			TreeVaultSharingService sharing = new TreeVaultSharingService(RootWorkItem);
 			RootWorkItem.Services.Add<ITreeVaultSharingService>(sharing);
 			RootWorkItem.Services.Add<ITreeVaultSharingBaseService>(sharing);
+			RootWorkItem.Services.Add<IAlbumWalkTapFilePool>(new AlbumWalkTapFilePool());
 		}
 
 		private void AddSharingJobs(ToolStripMenuItem jobs)
@@ -177,6 +180,39 @@ namespace FTM.Host
 			public event EventHandler<OriginalFileStatus> OriginalFileStatusChanged;
 
 			public event EventHandler<(string ExistingId, string CurrentId)> TreeOnServerIsChanged { add { } remove { } }
+		}
+
+		/// <summary>
+		/// The AlbumWALK gallery's tap files, as the player (not in this program) would hold them:
+		/// a tap file for each built tap's media id, with its story's data from its album.
+		/// </summary>
+		internal class AlbumWalkTapFilePool : IAlbumWalkTapFilePool
+		{
+			private readonly System.Collections.Generic.Dictionary<string, IAlbumWalkTapFile> _taps = new System.Collections.Generic.Dictionary<string, IAlbumWalkTapFile>();
+
+			public IAlbumWalkTapFile CreateTemporary(string mediaId, IAWTapAlbum album, System.Collections.Generic.IReadOnlyList<Task<IAlbumWalkTapFile>> albumTaps, int index)
+			{
+				IAlbumWalkTapFile tap = new AlbumWalkTapFile(mediaId, album?.Taps.FirstOrDefault(t => t.TapFile.ServerId == mediaId));
+				_taps[mediaId] = tap;
+				return tap;
+			}
+
+			public void Clear(string mediaId) => _taps.Remove(mediaId);
+
+			private class AlbumWalkTapFile : IAlbumWalkTapFile
+			{
+				public AlbumWalkTapFile(string mediaId, AWTapData tapData)
+				{
+					MediaId = mediaId;
+					TapData = tapData;
+				}
+
+				public string MediaId { get; }
+
+				public AWTapData TapData { get; }
+
+				public bool AutoPlay { get; set; }
+			}
 		}
 	}
 }

@@ -23,7 +23,7 @@ using System.Windows.Data;
 using System.Windows.Media;
 using System.Windows.Media.Imaging;
 using FTM.UI.Common.TreeVault;
-using FTM.UI.CustomMessageBoxes;
+using FTM.UI.Common.CustomMessageBoxes;
 
 #endregion // Usings
 
@@ -139,7 +139,7 @@ namespace FTM.UI.Common.AlbumWalkGallery
                 {
                     SelectedStoryItem = value as AWGalleryStoryItemVM;
                 }
-                ((RelayCommand<object>)ImportCommand).RaiseCanExecuteChanged();
+                ImportCommand.RaiseCanExecuteChanged();
             }
         }
 
@@ -290,7 +290,7 @@ namespace FTM.UI.Common.AlbumWalkGallery
                         await exceptionHandler.ProcessTreeVaultException(e, _syncId, false, true, false);
                     if (exceptionResult.Item3)
                     {
-                        CustomMessageBoxHelper.CreateSimpleDialog(WorkItem.Services.Get<Services.IFTMMessageBoxService>(),
+                        CustomMessageBoxHelper.CreateSimpleDialog(WorkItem.Services.Get<FTM.Shared.Services.IFTMMessageBoxService>(),
                             GlobalStrings.CannotOpenAlbumWALKGalleryTitle,
                             GlobalStrings.CannotOpenAlbumWALKGalleryBody).ShowDialog();
                     }
@@ -381,7 +381,7 @@ namespace FTM.UI.Common.AlbumWalkGallery
                 try
                 {
                     storyItem.State = AWGalleryStoryItemState.TapLoading;
-                    ((RelayCommand<object>)ImportCommand).RaiseCanExecuteChanged();
+                    ImportCommand.RaiseCanExecuteChanged();
 
                     var storyIndex = StoryItemsList.ToList().IndexOf(storyItem);
                     var task = _lazyTaps[storyIndex];
@@ -399,7 +399,7 @@ namespace FTM.UI.Common.AlbumWalkGallery
                         : AWGalleryStoryItemState.TapNotLoaded;
 
                     RaisePropertyChanged(nameof(ShowAwPlayer));
-                    ((RelayCommand<object>)ImportCommand).RaiseCanExecuteChanged();
+                    ImportCommand.RaiseCanExecuteChanged();
                 }
             }
         }
