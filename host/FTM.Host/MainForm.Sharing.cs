@@ -5,10 +5,15 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using FTM.Data;
 using FTM.Data.NextDB.Managers;
+using FTM.Shared.AlbumWalk;
+using FTM.Shared.AlbumWalk.Interfaces;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
+using FTM.UI.Common.TreeVaulTreeSharingDialog;
 using FTM.UI.Common.TreeVaultInviteGuest;
+using FTM.UI.Common.TreeVaultInviteGuest.Controls;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using FTM.UI.Common.TreeVaultTreeSetup;
 using MyFamily.Shared.Interfaces;
 using Sync.SMK;
 
@@ -27,6 +32,7 @@ namespace FTM.Host
 			TreeVaultSharingService sharing = new TreeVaultSharingService(RootWorkItem);
 			RootWorkItem.Services.Add<ITreeVaultSharingService>(sharing);
 			RootWorkItem.Services.Add<ITreeVaultSharingBaseService>(sharing);
+			RootWorkItem.Services.Add<IAlbumWalkTapFilePool>(new AlbumWalkTapFilePool());
 		}
 
 		private void AddSharingJobs(ToolStripMenuItem jobs)
@@ -52,6 +58,35 @@ namespace FTM.Host
 			AddJob(sharing, "Share the tree and manage guests (G6)", ShareTree);
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
 			AddJob(sharing, "Invitation preview (G5)", PreviewInvitation);
+			AddJob(sharing, "Customise the invitation (G5)", CustomizeInvitation);
+			AddJob(sharing, "Tree sharing web page (G8)", () => new TreeVaultTreeSharingDialog(RootWorkItem).ShowDialog());
+			ToolStripMenuItem wizard = new ToolStripMenuItem("Tree setup wizard (G7)");
+			sharing.DropDownItems.Add(wizard);
+			AddJob(wizard, "Create the TreeVault tree", () => ReportWizard(TreeSetupWizard.CreateAntennaTree(RootWorkItem)));
+			AddJob(wizard, "Upgrade the TreeVault tree", () => ReportWizard(TreeSetupWizard.UpgradeAntennaTree(RootWorkItem)));
+			AddJob(wizard, "Add media", () => ReportWizard(TreeSetupWizard.AddMedia(RootWorkItem)));
+			AddJob(wizard, "Invite guests", () => ReportWizard(TreeSetupWizard.InviteGuests(RootWorkItem)));
+		}
+
+		/// <summary>
+		/// The invitation of the first guest kept in the tree, sent by the home person, in the
+		/// customise window (its preview shows the HTML); the invitation in the status line.
+		/// </summary>
+		private void CustomizeInvitation()
+		{
+			IDataService tree = RootWorkItem.Services.Get<IDataService>();
+			IPerson sender = tree.People.Get(((DataManager)tree).HomePerson);
+			string guest = RootWorkItem.Services.Get<ITreeVaultSharingService>().Guests.FirstOrDefault(g => !g.IsOwner)?.PersonEmail;
+			InvitationEmail email = new InvitationEmail(Path.GetFileNameWithoutExtension(tree.FileName), guest, sender);
+			InvitationEmailCustomizeViewModel viewModel = new InvitationEmailCustomizeViewModel(sender, guest == null ? null : new EmailAddressViewModel(guest), email, RootWorkItem) { OwnerHandle = Handle };
+			if (new InvitationEmailCustomizeWindow { DataContext = viewModel }.ShowDialog() == true)
+				ReportStatus("Invitation: " + email.Subject + " to " + viewModel.EmailAddress + " from " + email.SenderName);
+		}
+
+		/// <summary>The choices the tree setup wizard returns, in the status line.</summary>
+		private void ReportWizard(TreeSetupWizardState state)
+		{
+			ReportStatus("Tree setup: create " + (state.CreateAntennaTree?.ToString() ?? "-") + ", media " + (state.IncludeMedia?.ToString() ?? "-") + ", guests " + (state.GuestListAction?.ToString() ?? "-"));
 		}
 
 		/// <summary>The invitation dialog as the share window opens it; the addresses sent in the status line.</summary>
@@ -145,6 +180,39 @@ namespace FTM.Host
 			public event EventHandler<OriginalFileStatus> OriginalFileStatusChanged;
 
 			public event EventHandler<(string ExistingId, string CurrentId)> TreeOnServerIsChanged { add { } remove { } }
+		}
+
+		/// <summary>
+		/// The AlbumWALK gallery's tap files, as the player (not in this program) would hold them:
+		/// a tap file for each built tap's media id, with its story's data from its album.
+		/// </summary>
+		internal class AlbumWalkTapFilePool : IAlbumWalkTapFilePool
+		{
+			private readonly System.Collections.Generic.Dictionary<string, IAlbumWalkTapFile> _taps = new System.Collections.Generic.Dictionary<string, IAlbumWalkTapFile>();
+
+			public IAlbumWalkTapFile CreateTemporary(string mediaId, IAWTapAlbum album, System.Collections.Generic.IReadOnlyList<Task<IAlbumWalkTapFile>> albumTaps, int index)
+			{
+				IAlbumWalkTapFile tap = new AlbumWalkTapFile(mediaId, album?.Taps.FirstOrDefault(t => t.TapFile.ServerId == mediaId));
+				_taps[mediaId] = tap;
+				return tap;
+			}
+
+			public void Clear(string mediaId) => _taps.Remove(mediaId);
+
+			private class AlbumWalkTapFile : IAlbumWalkTapFile
+			{
+				public AlbumWalkTapFile(string mediaId, AWTapData tapData)
+				{
+					MediaId = mediaId;
+					TapData = tapData;
+				}
+
+				public string MediaId { get; }
+
+				public AWTapData TapData { get; }
+
+				public bool AutoPlay { get; set; }
+			}
 		}
 	}
 }

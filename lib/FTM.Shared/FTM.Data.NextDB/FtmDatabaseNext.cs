@@ -25,6 +25,8 @@ namespace FTM.Data.NextDB
 		IDbRelationshipManager DbRelationshipManager { get; }
 		IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
+		/// <summary>Where the tree is stored: the path of its file.</summary>
+		string Storage { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
@@ -63,6 +65,7 @@ namespace FTM.Data.NextDB
 			DbRelationshipManager = relationships;
 			DbChildRelationshipManager = new DbChildRelationshipManager(dm.Db, relationships);
 			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
+			Storage = dm.FileName;
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -78,6 +81,7 @@ namespace FTM.Data.NextDB
 		public IDbRelationshipManager DbRelationshipManager { get; }
 		public IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
+		public string Storage { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;
