@@ -62,6 +62,30 @@ namespace Sync.SMK
 	public interface ICloudSyncManagementService
 	{
 		string GetRestorePasswordUrl(string email);
+
+		string GetPlanManagementUrl();
+
+		string GetPlanSubscriptionUrl();
+
+		string GetPlanNextOfKinUrl();
+
+		string GetNextOfKinAboutUrl();
+
+		string GetFTMConnectUrl();
+
+		string GetFTMAlbumWALKUrl();
+
+		string GetGuestInviteUrl();
+
+		/// <summary>The session token of the signed-in account; null while no one is signed in.</summary>
+		string GetToken();
+
+		Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken));
+
+		Task Logout();
+
+		/// <summary>Deletes the signed-in account's trees from the cloud.</summary>
+		Task DeleteAntenaTree();
 	}
 
 	/// <summary>Signs in in the caller's place (the sign-in view model calls it instead of SSOLoginAsync).</summary>
@@ -75,6 +99,7 @@ namespace Sync.SMK
 		private readonly LocalCloud _cloud;
 		private LocalAccount _account;
 		private bool _paidPlanForTest;
+		private string _token;
 
 		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
 		{
@@ -127,6 +152,7 @@ namespace Sync.SMK
 				throw new HttpApiException(400, "Incorrect password", new Error(Error.CodeEnum.IncorrectPassword, "Incorrect password"));
 			}
 			_account = account;
+			_token = Guid.NewGuid().ToString("N");
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(true, account.Email));
 		}
 
@@ -165,6 +191,7 @@ namespace Sync.SMK
 				return;
 			}
 			_account = null;
+			_token = null;
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(false, null));
 		}
 
@@ -206,6 +233,45 @@ namespace Sync.SMK
 		{
 			var url = PagesBaseUrl + "restore-password";
 			return string.IsNullOrWhiteSpace(email) ? url : url + "?email=" + Uri.EscapeDataString(email);
+		}
+
+		public string GetPlanManagementUrl() => PagesBaseUrl + "plan-management";
+
+		public string GetPlanSubscriptionUrl() => PagesBaseUrl + "plan-subscription";
+
+		public string GetPlanNextOfKinUrl() => PagesBaseUrl + "plan-next-of-kin";
+
+		public string GetNextOfKinAboutUrl() => PagesBaseUrl + "next-of-kin-about";
+
+		public string GetFTMConnectUrl() => PagesBaseUrl + "connect";
+
+		public string GetFTMAlbumWALKUrl() => PagesBaseUrl + "albumwalk";
+
+		public string GetGuestInviteUrl() => PagesBaseUrl + "guest-invite";
+
+		public string GetToken() => _token;
+
+		public async Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken))
+		{
+			await Task.Yield();
+			cancellationToken.ThrowIfCancellationRequested();
+			if (_account == null)
+			{
+				throw new HttpApiException(401, "Not signed in");
+			}
+			_token = Guid.NewGuid().ToString("N");
+		}
+
+		public Task Logout() => SSOLogoutAsync();
+
+		public async Task DeleteAntenaTree()
+		{
+			await Task.Yield();
+			if (_account == null)
+			{
+				throw new HttpApiException(401, "Not signed in");
+			}
+			_cloud.RemoveDocuments(_account.Email);
 		}
 
 		private static string ToPlain(SecureString value)

@@ -1,5 +1,5 @@
-// Stand-in for Sync.SMK's models and errors: the profile, the used size, the SSO error codes and
-// the HTTP error the client throws. Only the members FTM.UI.Common calls.
+// Stand-in for Sync.SMK's models and errors: the profile, the used size, the error codes of each
+// call family (SSO, cloud storage, gallery, weather) and the HTTP error the client throws. Only the members FTM.UI.Common calls.
 using System;
 using System.Collections.Generic;
 
@@ -34,6 +34,14 @@ namespace Sync.SMK.FTMCloud.Model
 	{
 		public double? DocumentsDBSize { get; set; }
 		public double? DocumentsMediaSize { get; set; }
+		/// <summary>The storage the account's plan gives.</summary>
+		public double? PlanSize { get; set; }
+
+		/// <summary>The plan's storage not yet used; null when the plan's size is unknown.</summary>
+		public double? GetFreeSize()
+		{
+			return PlanSize - (DocumentsDBSize ?? 0) - (DocumentsMediaSize ?? 0);
+		}
 	}
 }
 
@@ -74,7 +82,8 @@ namespace Sync.SMK.SSO.Model
 			UserAlreadyExists,
 			InvalidPassword,
 			PasswordsDoNotMatch,
-			IncorrectVerificationCode
+			IncorrectVerificationCode,
+			ExpiredSubscription
 		}
 
 		public Error(CodeEnum code, string message)
@@ -84,6 +93,85 @@ namespace Sync.SMK.SSO.Model
 		}
 
 		public CodeEnum Code { get; }
+
+		public override Enum CodeValue => Code;
+	}
+}
+
+namespace Sync.SMK.FTMCloud.Model
+{
+	using Sync.SMK.Services.GeneralClient;
+
+	/// <summary>The error of a cloud storage call.</summary>
+	public class Error : ApiErrorContent
+	{
+		public enum CodeEnum
+		{
+			Unknown,
+			JobInProgress,
+			PlanSizeLimitExceeded,
+			ExpiredSubscription
+		}
+
+		public Error(CodeEnum code, string message)
+		{
+			Code = code;
+			Message = message;
+		}
+
+		public CodeEnum Code { get; }
+
+		public override Enum CodeValue => Code;
+	}
+}
+
+namespace Sync.SMK.AlbumWalkGallery.Model
+{
+	using Sync.SMK.Services.GeneralClient;
+
+	/// <summary>The error of an AlbumWALK gallery call.</summary>
+	public class Error : ApiErrorContent
+	{
+		public enum CodeEnum
+		{
+			Unknown,
+			TempAccessLimitExceeded
+		}
+
+		public Error(CodeEnum code, string message)
+		{
+			Code = code;
+			Message = message;
+		}
+
+		public CodeEnum Code { get; }
+
+		public override Enum CodeValue => Code;
+	}
+}
+
+namespace Sync.SMK.FTMWeather.Model
+{
+	using Sync.SMK.Services.GeneralClient;
+
+	/// <summary>The error of a historical weather call.</summary>
+	public class Error : ApiErrorContent
+	{
+		public enum CodeEnum
+		{
+			Unknown,
+			ExpiredSubscription
+		}
+
+		public Error(CodeEnum code, string message)
+		{
+			Code = code;
+			Message = message;
+		}
+
+		public CodeEnum Code { get; }
+
+		public override Enum CodeValue => Code;
 	}
 }
 
@@ -95,6 +183,12 @@ namespace Sync.SMK.Services.GeneralClient
 		public string Message { get; set; }
 
 		public string ExplanationURL { get; set; }
+
+		/// <summary>The id of the cloud job that failed, where the call ran one (an upload ...).</summary>
+		public string JobId { get; set; }
+
+		/// <summary>The error code of the call's family (SSO, cloud storage ...); null when the body has none.</summary>
+		public virtual Enum CodeValue => null;
 	}
 
 	public class HttpApiException : Exception

@@ -132,6 +132,17 @@ namespace Sync.SMK
 				return doc;
 			}
 		}
+
+		/// <summary>Deletes the owner's trees from the local cloud.</summary>
+		public static void RemoveDocuments(this LocalCloud cloud, string owner)
+		{
+			var store = Of(cloud);
+			lock (store)
+			{
+				foreach (var doc in store.Values.Where(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase)).ToList())
+					store.Remove(doc.SyncId);
+			}
+		}
 	}
 
 	public class LocalDocumentsCloudService : IDocumentsCloudService

@@ -62,6 +62,9 @@ namespace Sync.SMK
 			_paid = paid;
 		}
 
+		/// <summary>The storage of the free plan every account has here: 5 GB, in KB.</summary>
+		public const double PlanSizeKb = 5 * 1024 * 1024;
+
 		public ISubscriptionService SubscriptionService { get; } = new LocalSubscriptionService();
 
 		private LocalAccount Account => _cloud.Find(_email);
@@ -96,7 +99,8 @@ namespace Sync.SMK
 			return Task.FromResult(account == null ? null : new UserSize
 			{
 				DocumentsDBSize = account.DocumentsDBSize,
-				DocumentsMediaSize = account.DocumentsMediaSize
+				DocumentsMediaSize = account.DocumentsMediaSize,
+				PlanSize = PlanSizeKb
 			});
 		}
 

@@ -34,6 +34,47 @@ namespace Sync.SMK.Utils
 			Trace.WriteLine("TreeVault: " + exception);
 		}
 
+		/// <summary>Whether the exception, or one it wraps, is a cloud error with this code (and this message, where given).</summary>
+		public static bool HasErrorCode(this Exception exception, Enum code, string message = null)
+		{
+			for (var e = exception; e != null; e = e.InnerException)
+			{
+				if (e is HttpApiException api && Equals(api.ErrorContent?.CodeValue, code) && (message == null || api.ErrorContent.Message == message))
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>Whether the cloud's database refused the call (its errors are named Sequelize...).</summary>
+		public static bool HasSequelizeError(this Exception exception)
+		{
+			for (var e = exception; e != null; e = e.InnerException)
+			{
+				if (e is HttpApiException api && api.ErrorContent?.Message?.StartsWith("Sequelize", StringComparison.Ordinal) == true)
+				{
+					return true;
+				}
+			}
+			return false;
+		}
+
+		/// <summary>The id of the cloud job the failed call ran, where it has one.</summary>
+		public static bool TryGetJobId(this Exception exception, out string jobId)
+		{
+			for (var e = exception; e != null; e = e.InnerException)
+			{
+				jobId = (e as HttpApiException)?.ErrorContent?.JobId;
+				if (!string.IsNullOrEmpty(jobId))
+				{
+					return true;
+				}
+			}
+			jobId = null;
+			return false;
+		}
+
 		public static bool HasCertificateTrustFailure(this Exception exception)
 		{
 			for (var e = exception; e != null; e = e.InnerException)
