@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using FTM.Data.DF.DataObjectProvider.Journal;
 using FTM.Data.NextDB.Managers.Data;
 using FTM.Data.NextDB.Managers.Extended;
 using FTM.Data.NextDB.Objects;
@@ -148,13 +149,6 @@ namespace FTM.Data.NextDB.Managers
 		/// <summary>The facts of the NextDB fact types of each of the people who have any.</summary>
 		IDictionary<int, IEnumerable<IDbFact>> GetFactsForPeople(IList<int> personIds, IList<int> factTypeIds, bool preferredOnly);
 		event EventHandler<DataEventArgs> Saved;
-	}
-
-	/// <summary>The cloud journal of a tree uploaded to TreeVault.</summary>
-	public interface ITreeVaultJournalProvider
-	{
-		/// <summary>The id of the tree's cloud document; null when the tree is not uploaded.</summary>
-		Guid? SyncId { get; }
 	}
 
 	public class DbPersonManager : IDbPersonManager, IExtendedDbPersonManager

@@ -7,6 +7,7 @@ using FTM.Shared.Commands;
 using FTM.Data.DB;
 using FTM.Data.NextDB.Managers;
 using FTM.Data.DF.DataObjectProvider;
+using FTM.Data.DF.DataObjectProvider.Journal;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data.NextDB

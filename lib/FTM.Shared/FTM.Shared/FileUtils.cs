@@ -26,5 +26,16 @@ namespace FTM.Shared
 		{
 			File.Delete(path);
 		}
+
+		/// <summary>A new file name in the temporary folder, "prefix" + a unique part + extension; the file is made empty when create is true.</summary>
+		public static string CreateTempFile(string prefix, string extension, bool create)
+		{
+			string path = Path.Combine(TempDirectory, prefix + System.Guid.NewGuid().ToString("N") + extension);
+			if (create)
+			{
+				File.WriteAllBytes(path, new byte[0]);
+			}
+			return path;
+		}
 	}
 }
