@@ -156,6 +156,11 @@ namespace FTM.UI.Common
 
             // FindForm returns null when the control is not yet on a form; Zero is stored then.
             CreateAccountWindowHandle = this.FindForm()?.Handle ?? IntPtr.Zero;
+            if (_treeVaultBackupTab != null)
+            {
+                _treeVaultBackupTab.CloseParentView = () => this.FindForm()?.Close();
+                _treeVaultBackupTab.TrySetOwnerHandle(CreateAccountWindowHandle);
+            }
             base.OnLoad(e);
         }
 

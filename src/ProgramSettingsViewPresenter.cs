@@ -62,8 +62,13 @@ namespace FTM.UI.Common
                 }
             }
 
-            // The order of the Show calls sets the tab order: general, date, warnings, then
-            // references.
+            if (_treeVaultBackupTab == null)
+            {
+                _treeVaultBackupTab = this.WorkItem.Items.AddNew<ProgramSettingsTreeVaultBackupTab>();
+            }
+
+            // The order of the Show calls sets the tab order: general, date, warnings,
+            // references, then the TreeVault backup tab last (ActivateTreeVault opens the last tab).
             WorkItem.Workspaces["TabWorkSpaceProgramSettings"].Show(_generalTab);
             WorkItem.Workspaces["TabWorkSpaceProgramSettings"].Show(_dateTab);
             WorkItem.Workspaces["TabWorkSpaceProgramSettings"].Show(_warningsTab);
@@ -72,6 +77,8 @@ namespace FTM.UI.Common
             {
                 WorkItem.Workspaces["TabWorkSpaceProgramSettings"].Show(_referenceTab);
             }
+
+            WorkItem.Workspaces["TabWorkSpaceProgramSettings"].Show(_treeVaultBackupTab);
 
         }
 

@@ -545,6 +545,11 @@ namespace FTM.UI.Common
             return this.CoreWebView2?.DocumentTitle ?? string.Empty;
         }
 
+        public void InvokeScript(string scriptName)
+        {
+            InvokeScript(scriptName, null);
+        }
+
         public virtual void InvokeScript(string scriptName, object[] args)
         {
             if (!string.IsNullOrWhiteSpace(scriptName))

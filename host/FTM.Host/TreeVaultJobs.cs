@@ -6,7 +6,11 @@ using FTM.UI.Common;
 using FTM.UI.Common.AccountOptions.View;
 using FTM.UI.Common.AccountOptions.ViewModel;
 using FTM.UI.Common.OAuthDialog;
+using FTM.UI.Common.StickyNotes;
 using FTM.UI.Common.TreeVault;
+using FTM.UI.Common.TreeVaultAccountManagerDialog;
+using FTM.UI.Common.TVLoginDialog;
+using Microsoft.Practices.CompositeUI;
 using FTM.UI.Common.TreeVaultAccountCreate.ChangePasswordDialog;
 using FTM.UI.PlanModule.Views.SyncUI.TreeVaultAccountCreate;
 using Sync.SMK;
@@ -21,12 +25,31 @@ namespace FTM.Host
 	{
 		private void AddTreeVaultJobs(ToolStripMenuItem jobs)
 		{
-			// The command the library runs to manage the subscription belongs to the full program.
-			RootWorkItem.Commands["ManageTreeVaultSubscription"].ExecuteAction += (s, e) => ReportStatus("Command: ManageTreeVaultSubscription");
+			// The commands the library runs for the account (subscription, registration, the cloud
+			// dashboard, unlinking a deleted tree) belong to the full program.
+			foreach (string command in new[] { "ManageTreeVaultSubscription", "RegisterTreeVault", "ManageTreeVault", "CloudSync", "OpenTreeDashBoard", "UnlinkTree" })
+			{
+				string name = command;
+				RootWorkItem.Commands[name].ExecuteAction += (s, e) => ReportStatus("Command: " + name);
+			}
+			try
+			{
+				AddStickyNoteWindows();
+			}
+			catch (TypeLoadException ex)
+			{
+				// The notes windows are WPF, which doesn't load here.
+				Console.Error.WriteLine("Sticky notes windows: " + ex.Message);
+			}
 
+			AddJob(jobs, "Options (D13)", () => ShowOptions(false));
 			ToolStripMenuItem treeVault = new ToolStripMenuItem("&TreeVault");
 			jobs.DropDownItems.Add(treeVault);
 			ICloudSyncService cloud = RootWorkItem.Services.Get<ICloudSyncService>();
+			AddJob(treeVault, "Sign in (F1)", () => new TVLoginDialog(RootWorkItem).ShowDialog());
+			AddJob(treeVault, "Account web manager (F2)", () => new TreeVaultAccountManager(RootWorkItem, TreeVaultManagerView.Account, cloud.UserEmail).ShowDialog());
+			AddJob(treeVault, "Subscription page (F2)", () => new TreeVaultAccountManager(RootWorkItem, TreeVaultManagerView.Subscription, cloud.UserEmail).ShowDialog());
+			AddJob(treeVault, "Account settings in Options (F3, D13)", () => ShowOptions(true));
 			AddJob(treeVault, "Change password (F4)", () =>
 				new ChangePasswordDlg { DataContext = new ChangePasswordVM(cloud, MessageBoxService, cloud.UserEmail) }.ShowDialog());
 			AddJob(treeVault, "Create an account (F5)", () =>
@@ -58,6 +81,29 @@ namespace FTM.Host
 				else
 					TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(MessageBoxService, cloud, "host-upload");
 			});
+		}
+
+		/// <summary>The windows of a person's sticky notes, which the notes badge opens (E4).</summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void AddStickyNoteWindows()
+		{
+			RootWorkItem.Services.Add<IStickyNoteWindowsService>(new StickyNoteWindowsService(RootWorkItem));
+		}
+
+		/// <summary>The Options dialog (D13) in a work item of its own, on its TreeVault tab where asked.</summary>
+		private void ShowOptions(bool treeVaultTab)
+		{
+			WorkItem options = RootWorkItem.WorkItems.AddNew<WorkItem>();
+			try
+			{
+				ProgramSettingsView view = options.SmartParts.AddNew<ProgramSettingsView>();
+				view.ActivateTreeVault = treeVaultTab;
+				options.Workspaces["ModalWindows"].Show(view);
+			}
+			finally
+			{
+				options.Terminate();
+			}
 		}
 
 		private IFTMMessageBoxService MessageBoxService => RootWorkItem.Services.Get<IFTMMessageBoxService>();

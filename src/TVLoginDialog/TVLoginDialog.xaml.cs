@@ -2,10 +2,11 @@ using System.Runtime.InteropServices;
 using System.Windows;
 using System.Windows.Controls;
 using FTM.Connectivity;
+using FTM.Shared.Services;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.ViewModel;
 using Microsoft.Practices.CompositeUI;
-using Sync.JALTALOR;
+using Sync.SMK;
  
 namespace FTM.UI.Common.TVLoginDialog
 {

@@ -7,10 +7,11 @@ using FTM.Connectivity;
 using FTM.Shared;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
+using FTM.Shared.TreeVault;
 using FTM.Shared.Exceptions;
 using FTM.UI.Common.Helpers;
 using FTM.UI.Common.Services;
-using FTM.UI.CustomMessageBoxes;
+using FTM.UI.Common.CustomMessageBoxes;
 using Sync.SMK;
 using Sync.SMK.Utils;
 using Sync.SMK.Services.GeneralClient;
@@ -19,6 +20,7 @@ using Error = Sync.SMK.FTMCloud.Model.Error;
 using GalleryError = Sync.SMK.AlbumWalkGallery.Model.Error;
 using SsoError = Sync.SMK.SSO.Model.Error;
 using WeatherError = Sync.SMK.FTMWeather.Model.Error;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.TreeVault
 {

@@ -12,7 +12,7 @@ using FTM.Shared.Services;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.ClosableBase;
 using FTM.UI.Common.Services;
-using FTM.UI.CustomMessageBoxes;
+using FTM.UI.Common.CustomMessageBoxes;
 using Microsoft.Practices.CompositeUI;
 using MyFamily.Shared.Interfaces;
 using PdfiumLiteWPFExtensions.Controls;
@@ -20,6 +20,7 @@ using Sync.SMK;
 using Sync.SMK.FTMCloud.Model;
 using Sync.SMK.Services.GeneralClient;
 using Sync.SMK.Utils;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common.TreeVaultAccountManagerDialog
 {
@@ -370,9 +371,9 @@ namespace FTM.UI.Common.TreeVaultAccountManagerDialog
                     MessageBoxPredefinedButtonInfoFactory.CreateCancel(messageBoxButtonService: null);
 
                 IMessageBox dialog = CustomMessageBoxHelper.CreateStandardDialog(_messageBoxService,
-                    titleText: GlobalStrings.TreeVaultCloudServices,
-                    primaryText: GlobalStrings.DeleteAntennaTreeMessage,
-                    secondaryText: GlobalStrings.ThisCannotBeUndoneDescription,
+                    title: GlobalStrings.TreeVaultCloudServices,
+                    messageText: GlobalStrings.DeleteAntennaTreeMessage,
+                    detailedText: GlobalStrings.ThisCannotBeUndoneDescription,
                     image: Shared.Services.MessageBoxService.Image.TreeVaultCloud,
                     new List<MessageBoxService.ButtonInfo>()
                     {
@@ -440,9 +441,9 @@ namespace FTM.UI.Common.TreeVaultAccountManagerDialog
         private void NotifyUserDocumentHasJobInProgress()
         {
             CustomMessageBoxHelper.CreateStandardDialog(_messageBoxService,
-                titleText: GlobalStrings.TreeVaultCloudServices,
-                primaryText: GlobalStrings.TreeVault_TreeIsBeingDownloadedFromTreeVaultTitle,
-                secondaryText: GlobalStrings.TreeVault_LogoutWhileDownload,
+                title: GlobalStrings.TreeVaultCloudServices,
+                messageText: GlobalStrings.TreeVault_TreeIsBeingDownloadedFromTreeVaultTitle,
+                detailedText: GlobalStrings.TreeVault_LogoutWhileDownload,
                 image: Shared.Services.MessageBoxService.Image.TreeVaultCloud).ShowDialog();
         }
 

@@ -82,7 +82,7 @@ namespace FTM.UI.Common.ViewModel
         private void Navigated()
         {
             BaseTreeVaultVM view = null;
-            view = _items[ViewType.Login];
+            view = _treeVaultService.CloudSyncService?.IsLoggedIn == true ? _items[ViewType.Setting] : _items[ViewType.Login];
             _treeVaultService.Content = view;
             view.Activated();
         }
@@ -94,7 +94,8 @@ namespace FTM.UI.Common.ViewModel
             {
                 val.LoginChanged(e.Login);
             }
-            _closeHandler();
+            Navigated();
+            _closeHandler?.Invoke();
         }
 
         public void Dispose()

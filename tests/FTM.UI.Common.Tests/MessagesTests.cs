@@ -411,7 +411,7 @@ namespace FTM.UI.Common.Tests
 			}
 		}
 
-		private class FakeMessageBoxService : IFTMMessageBoxService
+		internal class FakeMessageBoxService : IFTMMessageBoxService
 		{
 			private readonly int _click;
 

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
@@ -10,6 +11,7 @@ using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
 using FTM.UI.Common.TreeVault;
 using Microsoft.Practices.CompositeUI;
 using Sync.SMK;
+using Sync.SMK.Services.GeneralClient;
 using WebServiceProxies.OAuth2;
 using Xunit;
 
@@ -141,6 +143,50 @@ namespace FTM.UI.Common.Tests
 			code.Code6 = "6";
 			Assert.True(code.CanContinue);
 			Assert.Equal("123456", code.VerificationCode);
+		}
+
+		[Fact]
+		public async Task UploadErrorsChooseTheirDialogCommandsAndRetry()
+		{
+			var (workItem, cloud) = await SignedIn();
+			var commands = new System.Collections.Generic.List<string>();
+			foreach (var name in new[] { "Plan_View", "Plan_View_Current", "ManageTreeVaultSubscription" })
+				workItem.Commands[name].ExecuteAction += (s, e) => commands.Add(name);
+			var box = new MessagesTests.FakeMessageBoxService(0);
+			workItem.Services.Add<FTM.Shared.Services.IFTMMessageBoxService>(box);
+			var handler = new TreeVaultExceptionHandler(workItem, null, new ExpirationHandler(workItem));
+
+			// Size limit: the plan pages, then the subscription; no retry, the free space did not grow.
+			var full = new HttpApiException(400, "full", new Sync.SMK.FTMCloud.Model.Error(Sync.SMK.FTMCloud.Model.Error.CodeEnum.PlanSizeLimitExceeded, "full"));
+			Assert.Equal((false, false, false), await handler.ProcessTreeVaultException(full, "doc"));
+			Assert.Equal(new[] { "Plan_View", "Plan_View_Current", "ManageTreeVaultSubscription" }, commands);
+			Assert.Null(box.ViewModel);
+
+			// Expired (as the SSO reports it): the plan pages and the expiry check; still expired, no retry.
+			commands.Clear();
+			var expired = new HttpApiException(403, "expired", new Sync.SMK.SSO.Model.Error(Sync.SMK.SSO.Model.Error.CodeEnum.ExpiredSubscription, "expired"));
+			Assert.False((await handler.ProcessTreeVaultException(expired, "doc")).bRepeat);
+			Assert.Equal(new[] { "Plan_View", "Plan_View_Current" }, commands.Take(2));
+			// Paid meanwhile: the upload is tried again.
+			cloud.SetPaidPlanForTest(true);
+			Assert.True((await handler.ProcessTreeVaultException(expired, "doc")).bRepeat);
+
+			// The cloud database failed: compact and try again is offered (and taken) ...
+			var database = new HttpApiException(500, "db", new Sync.SMK.Services.GeneralClient.ApiErrorContent { Message = "SequelizeDatabaseError", JobId = "job7" });
+			Assert.Equal((true, true, false), await handler.ProcessTreeVaultException(database, "doc"));
+			// ... and failing again after the compact, the error report of the job is sent.
+			Assert.False((await handler.ProcessTreeVaultException(database, "doc", bRepeat: true)).bRepeat);
+			Assert.Equal(FTM.Shared.GlobalStrings.ReportSentSuccessfully, Header(box));
+
+			// A name the cloud refuses: a warning, no retry; anything else: the general error.
+			Assert.False((await handler.ProcessTreeVaultException(new FTM.Shared.Exceptions.InvalidFileNameException(""), "doc")).bRepeat);
+			Assert.Equal(FTM.Shared.GlobalStrings.UploadToTreeVaultEmptyFileNameMessage, Header(box));
+			Assert.Equal((false, false, true), await handler.ProcessTreeVaultException(new InvalidOperationException(), "doc"));
+		}
+
+		private static string Header(MessagesTests.FakeMessageBoxService box)
+		{
+			return ((CustomMessageBoxes.ContentWithHeaderViewModel)((CustomMessageBoxes.ImageContentViewModel)((CustomMessageBoxes.MessageBoxViewModel)box.ViewModel).Content).Content).HeaderText;
 		}
 
 		[Fact]
