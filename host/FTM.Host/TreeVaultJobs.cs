@@ -5,6 +5,9 @@ using FTM.Shared.TreeVault;
 using FTM.UI.Common;
 using FTM.UI.Common.AccountOptions.View;
 using FTM.UI.Common.AccountOptions.ViewModel;
+using FTM.UI.Common.CompanionGuide;
+using FTM.UI.Common.FenberaOffersDialog;
+using FTM.UI.Common.InviteGuestIntro;
 using FTM.UI.Common.OAuthDialog;
 using FTM.UI.Common.StickyNotes;
 using FTM.UI.Common.TreeVault;
@@ -69,6 +72,15 @@ namespace FTM.Host
 					ReportStatus("Token: " + ((FTM.UI.Common.ViewModel.EnterMfaTokenVM)dialog.DataContext).Token);
 			});
 			AddJob(treeVault, "Enable encryption (F8)", () => ReportStatus("Enable encryption: " + new EnableEncryptionWindow().ShowDialog()));
+			AddJob(treeVault, "Offers page (F10)", () => new FenberaOffersView().ShowDialog());
+			AddJob(treeVault, "Invite guests intro page (F10)", () =>
+				new InviteGuestIntroView(RootWorkItem.Services.Get<FTM.Connectivity.IConnectionManager>(), "Invite guests").ShowDialog());
+			AddJob(treeVault, "Companion Guide offer (F10)", () =>
+			{
+				CompanionGuideViewModel offer = new CompanionGuideViewModel { DoNotShowAgain = FTM.Shared.Settings.Default.DoNotShowCompanionGuideOffer };
+				new CompanionGuideView { DataContext = offer }.ShowDialog();
+				ReportStatus("Companion Guide: " + offer.Result);
+			});
 			AddJob(treeVault, "Check subscription expiry (F11)", async () =>
 			{
 				bool? expired = await new ExpirationHandler(RootWorkItem).CheckTreeVaultIsExpired(LastCheckExpirationPolicy.IgnoreCheck, userLoginAction: true);

@@ -1,6 +1,6 @@
 using FTM.Connectivity;
 using FTM.UI.Common.TreeVaultAccountManagerDialog;
-using InstallerLib.Common;
+using FTM.Shared.ViewModels;
 using System;
 
 namespace FTM.UI.Common.InviteGuestIntro

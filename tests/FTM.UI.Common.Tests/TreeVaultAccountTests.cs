@@ -190,6 +190,58 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public void CompanionGuideOfferClosesForARegisteredEmailTheCloudKnowsAndShowsOtherwise()
+		{
+			SynchronizationContext.SetSynchronizationContext(null);
+			var previous = MyFamily.Shared.LocationConfiguration.LocationProvider.Current;
+			var listener = new HttpListener();
+			int port = new Random().Next(20000, 30000);
+			listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+			listener.Start();
+			string posted = null;
+			var answer = HttpStatusCode.OK;
+			Task.Run(async () =>
+			{
+				while (listener.IsListening)
+				{
+					var context = await listener.GetContextAsync();
+					using (var reader = new StreamReader(context.Request.InputStream))
+						posted = context.Request.Url.AbsolutePath + " " + reader.ReadToEnd();
+					context.Response.StatusCode = (int)answer;
+					context.Response.Close();
+				}
+			});
+			using (var key = Microsoft.Win32.Registry.CurrentUser.CreateSubKey(InstallerLib.Registration.RegistrationTools.RegistrationKey))
+				key.SetValue("t_email", " Ann@Example.org ");
+			try
+			{
+				MyFamily.Shared.LocationConfiguration.LocationProvider.Current = new MyFamily.Shared.LocationConfiguration.LocationProvider(new Uri("http://127.0.0.1:" + port + "/"));
+				var known = new FTM.UI.Common.CompanionGuide.CompanionGuideViewModel();
+				var closed = new TaskCompletionSource<bool?>();
+				known.CloseRequest += (s, result) => closed.TrySetResult(result);
+				known.OnDialogShown();
+				Assert.True(closed.Task.Wait(TimeSpan.FromSeconds(60)));
+				Assert.True(closed.Task.Result);
+				Assert.Equal(FTM.UI.Common.CompanionGuide.CompanionGuideActions.OpenOnScreen, known.Result);
+				Assert.Equal("/cloud-cglookup " + SharedFTMSecure.HashUtil.GetSHA256Hash("ann@example.org"), posted);
+
+				answer = HttpStatusCode.NotFound;
+				var unknown = new FTM.UI.Common.CompanionGuide.CompanionGuideViewModel();
+				var shown = new TaskCompletionSource<bool>();
+				unknown.PropertyChanged += (s, e) => { if (unknown.IsShowContent) shown.TrySetResult(true); };
+				unknown.OnDialogShown();
+				Assert.True(shown.Task.Wait(TimeSpan.FromSeconds(60)));
+				Assert.False(unknown.DoNotShowAgain);
+			}
+			finally
+			{
+				MyFamily.Shared.LocationConfiguration.LocationProvider.Current = previous;
+				Microsoft.Win32.Registry.CurrentUser.DeleteSubKeyTree(InstallerLib.Registration.RegistrationTools.RegistrationKey, false);
+				listener.Stop();
+			}
+		}
+
+		[Fact]
 		public void PhoneContactIsShownInGroups()
 		{
 			Assert.Equal("1 555 010 00 01", new AccountContact("1", "5550100001", false).Name);
