@@ -123,12 +123,12 @@ namespace MyFamily.Shared
 
 		public int GetParentId(int code) => Entries.FirstOrDefault(x => x.Code == code)?.Parent ?? 0;
 
-		public bool GetCoordinates(int code, out double latitude, out double longitude)
+		public bool GetCoordinates(int code, out float? latitude, out float? longitude)
 		{
 			Entry e = Entries.FirstOrDefault(x => x.Code == code);
-			latitude = e?.Lat ?? 0;
-			longitude = e?.Lon ?? 0;
-			return e?.Lat != null && e.Lon != null;
+			latitude = (float?)e?.Lat;
+			longitude = (float?)e?.Lon;
+			return latitude != null && longitude != null;
 		}
 
 		public bool TryParsePlace(string text, out PlaceName place)
