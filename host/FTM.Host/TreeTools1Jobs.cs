@@ -1,0 +1,29 @@
+using System.Globalization;
+using System.Windows.Forms;
+using FTM.UI.Common;
+
+namespace FTM.Host
+{
+	/// <summary>The entry tools (C3, C6-C8) and the mini-navigator's jobs on the Jobs menu.</summary>
+	public partial class MainForm
+	{
+		private void AddTreeTools1Jobs(ToolStripMenuItem jobs)
+		{
+			AddJob(jobs, "GPS entry (C8)", () =>
+			{
+				// A fact editor's location box: the typed text is read when the box is left.
+				using (Form form = new Form { Text = "GPS entry", Width = 420, Height = 110 })
+				{
+					GPSTextInputControl gps = new GPSTextInputControl { Name = "gps", Dock = DockStyle.Top };
+					Button ok = new Button { Name = "ok", Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+					form.Controls.Add(gps);
+					form.Controls.Add(ok);
+					form.AcceptButton = ok;
+					if (form.ShowDialog(this) != DialogResult.OK)
+						return;
+					ReportStatus(gps.Latitude == null ? "GPS: none" : string.Format(CultureInfo.InvariantCulture, "GPS: {0:0.####}, {1:0.####} ({2})", gps.Latitude, gps.Longitude, gps.Text));
+				}
+			});
+		}
+	}
+}
