@@ -94,6 +94,7 @@ namespace FTM.Host
 			AddOtherViewJobs(jobs);
 			AddDataJobs(jobs);
 			AddTreeToolJobs(jobs);
+			AddTreeTools1Jobs(jobs);
 			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}
