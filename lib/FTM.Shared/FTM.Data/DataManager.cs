@@ -24,6 +24,7 @@ namespace FTM.Data
 			_db = new TreeDb(fileName);
 			People = new FtmPersonManager(this);
 			FactTypes = new FactTypeManager(this);
+			Facts = new FactManager(this);
 			Places = new PlaceManager(this);
 			Relationships = new RelationshipManager(this);
 			MasterSources = new MasterSourceManager(this);
@@ -56,6 +57,7 @@ namespace FTM.Data
 		public bool IsDisposed { get; private set; }
 		public PersonManager People { get; }
 		public IFactTypeManager FactTypes { get; }
+		public IFactManager Facts { get; }
 		public IPlaceManager Places { get; }
 		public IRelationshipManager Relationships { get; }
 		public IMasterSourceManager MasterSources { get; }
@@ -209,8 +211,9 @@ namespace FTM.Data
 			return best + 1;
 		}
 
-		public int? EarliestBirthDate => BirthYears().Cast<int?>().Min();
-		public int? MostRecentBirthDate => BirthYears().Cast<int?>().Max();
+		/// <summary>The person born first (the last), by the sort date of their birth; null when no birth is dated.</summary>
+		public IPerson EarliestBirthDate => BirthPerson("ASC");
+		public IPerson MostRecentBirthDate => BirthPerson("DESC");
 		public double AverageLifespan
 		{
 			get
@@ -221,9 +224,11 @@ namespace FTM.Data
 			}
 		}
 
-		private IEnumerable<int> BirthYears()
-			=> _db.Query("SELECT SortDate FROM Fact WHERE FactTypeID = $p0 AND SortDate > 0", (int)FactTypeID.Birth)
-				.Select(r => { SerialDayNumber.ToGregorian((int)Row.L(r, "SortDate"), out int y, out _, out _); return y; });
+		private IPerson BirthPerson(string order)
+		{
+			object id = _db.Scalar("SELECT PersonID FROM Fact WHERE FactTypeID = $p0 AND SortDate > 0 AND PersonID IS NOT NULL ORDER BY SortDate " + order + ", ID LIMIT 1", (int)FactTypeID.Birth);
+			return id == null ? null : People.Get((int)(long)id);
+		}
 
 		/// <summary>Kinship is worked out from the tree's rows, so its transaction is the tree's.</summary>
 		public void BeginTransaction() => _db.BeginTransaction();

@@ -153,6 +153,17 @@ namespace FTM.Data
 		public IMasterSource Get(SourceID id) { var r = _dm.Db.Row("MasterSource", (int)id); return r == null ? null : new FtmMasterSource(_dm, id); }
 	}
 
+	public class FactManager : IFactManager
+	{
+		private readonly DataManager _dm;
+
+		public FactManager(DataManager dm) { _dm = dm; }
+
+		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Fact"));
+		public IList<IFact> FindAll(FactTypeID type)
+			=> _dm.Db.Query("SELECT ID FROM Fact WHERE FactTypeID = $p0 ORDER BY SortDate, ID", (int)type).Select(r => (IFact)new FtmFact(_dm, (int)Row.L(r, "ID"))).ToList();
+	}
+
 	public class CitationManager : ICitationManager
 	{
 		private readonly DataManager _dm;

@@ -75,6 +75,8 @@ namespace FTM.Data
 		}
 
 		public FactID ID { get; }
+		/// <summary>The tree the fact is in.</summary>
+		internal DataManager Manager => _dm;
 		private Dictionary<string, object> R => _dm.Db.Row("Fact", (int)ID);
 		public IFactType Type => _dm.FactTypes.Get((int)Row.L(R, "FactTypeID"));
 		public IDate Date => _dm.ReadDate(Row.S(R, "Date"));

@@ -60,14 +60,17 @@ namespace FTM.Data
 
 		public SqliteConnection Connection => _connection;
 
+		// One connection serves every thread (loaders run side by side), one statement at a time.
 		public int Execute(string sql, params object[] args)
 		{
-			using (var cmd = Command(sql, args))
-				return cmd.ExecuteNonQuery();
+			lock (_connection)
+				using (var cmd = Command(sql, args))
+					return cmd.ExecuteNonQuery();
 		}
 
 		public object Scalar(string sql, params object[] args)
 		{
+			lock (_connection)
 			using (var cmd = Command(sql, args))
 			{
 				object o = cmd.ExecuteScalar();
@@ -78,6 +81,7 @@ namespace FTM.Data
 		public List<Dictionary<string, object>> Query(string sql, params object[] args)
 		{
 			var rows = new List<Dictionary<string, object>>();
+			lock (_connection)
 			using (var cmd = Command(sql, args))
 			using (var reader = cmd.ExecuteReader())
 			{

@@ -36,6 +36,10 @@ namespace MyFamily.Shared.Interfaces
 			ID = id;
 		}
 
+		public FactTypeData(IFactType type) : this(type.ID)
+		{
+		}
+
 		public FactTypeID ID { get; }
 	}
 

@@ -17,6 +17,13 @@ namespace MyFamily.Shared.Interfaces
 		IList<IFactType> FindAll(FactTypeInfo info);
 	}
 
+	public interface IFactManager
+	{
+		int Count { get; }
+		/// <summary>The tree's facts of one type, people's and relationships'.</summary>
+		IList<IFact> FindAll(FactTypeID type);
+	}
+
 	public interface IPlaceManager
 	{
 		int Count { get; }
@@ -55,6 +62,7 @@ namespace MyFamily.Shared.Interfaces
 		bool IsDisposed { get; }
 		PersonManager People { get; }
 		IFactTypeManager FactTypes { get; }
+		IFactManager Facts { get; }
 		IPlaceManager Places { get; }
 		IRelationshipManager Relationships { get; }
 		IMasterSourceManager MasterSources { get; }

@@ -21,6 +21,38 @@ namespace MyFamily.Shared
 		}
 	}
 
+	/// <summary>
+	/// Orders facts as a life runs: by date, and facts of one date (or both undated) birth and
+	/// baptism first, death and burial last, then in the order they were entered.
+	/// </summary>
+	public class ChronologicalFactComparer : IComparer<IFact>
+	{
+		public int Compare(IFact x, IFact y)
+		{
+			int result = FactDateComparer.CompareDates(x?.Date, y?.Date);
+			if (result == 0 && x != null && y != null)
+			{
+				result = LifeOrder(x.Type.ID).CompareTo(LifeOrder(y.Type.ID));
+				if (result == 0)
+					result = x.ID.CompareTo(y.ID);
+			}
+			return result;
+		}
+
+		private static int LifeOrder(FactTypeID type)
+		{
+			if (type == FactTypeID.Birth)
+				return 0;
+			if (type == FactTypeID.Baptism)
+				return 1;
+			if (type == FactTypeID.Death)
+				return 3;
+			if (type == FactTypeID.Burial)
+				return 4;
+			return 2;
+		}
+	}
+
 	/// <summary>Orders relationships by the date of their preferred fact of one type; those without one come last.</summary>
 	public class RelationshipDateComparer : IComparer<IRelationship>
 	{
