@@ -1,0 +1,39 @@
+using System.Windows.Forms;
+using FTM.Host;
+using FTM.Shared;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.TreeTools
+{
+	[Collection("Tree file")]
+	public class FileStatisticsTests
+	{
+		[Fact]
+		public void TheSampleTreesFiguresAreShownAndABirthButtonGoesToThatPerson()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				HostJobs.Run(host, "File statistics",
+					statistics =>
+					{
+						// Loaded once finalized: the buttons are set then.
+						if (!HostJobs.Find<Button>(statistics, "NavToMostRecent").Enabled)
+							return false;
+						Assert.Equal("7", HostJobs.Find<Label>(statistics, "valuePeopleCount").Text);
+						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueMarriageCount").Text);
+						Assert.Equal("3", HostJobs.Find<Label>(statistics, "valueSurnames").Text);
+						Assert.Equal("3", HostJobs.Find<Label>(statistics, "valuePlacesCount").Text);
+						Assert.Equal("13", HostJobs.Find<Label>(statistics, "valueFactCount").Text);
+						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueCitationsCount").Text);
+						Assert.Equal("John Smith", HostJobs.Find<Label>(statistics, "valueEarliestBirthdate").Text);
+						Assert.Equal("Margaret Smith", HostJobs.Find<Label>(statistics, "valueMostRecentBirthdate").Text);
+						Assert.NotEqual(GlobalStrings.Loading, HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text);
+						HostJobs.Find<Button>(statistics, "NavToMostRecent").PerformClick();
+						return true;
+					});
+				Assert.Equal("Margaret Smith", ((IPerson)host.RootWorkItem.State["SelectedPerson"]).Name.ToString());
+			}
+		}
+	}
+}
