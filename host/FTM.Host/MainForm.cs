@@ -95,6 +95,7 @@ namespace FTM.Host
 			AddDataJobs(jobs);
 			AddTreeToolJobs(jobs);
 			AddTreeTools1Jobs(jobs);
+			AddTreeTools2Jobs(jobs);
 			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}
