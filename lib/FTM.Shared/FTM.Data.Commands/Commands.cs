@@ -154,6 +154,8 @@ namespace FTM.Data.Commands.Fact
 		{
 			if (member == FactMember.Text)
 				_fact.Text = data.Text?.ToString();
+			else if (member == FactMember.Place && _fact is FtmFact fact)
+				fact.SetPlace(data.Place);
 		}
 	}
 }

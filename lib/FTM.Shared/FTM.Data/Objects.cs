@@ -55,8 +55,16 @@ namespace FTM.Data
 
 		public override PlaceID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Place", (int)ID);
-		public override IPlaceName Name { get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; } }
-		public override string DisplayName => Row.S(R, "Name");
+		public override IPlaceName Name
+		{
+			get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; }
+			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["Name"] = value.ToString(), ["Code"] = value.Code });
+		}
+		public override string DisplayName
+		{
+			get => Row.S(R, "Name");
+			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["Name"] = value });
+		}
 		public override double? Latitude => Row.D(R, "Latitude");
 		public override double? Longitude => Row.D(R, "Longitude");
 		public override bool Equals(object obj) => obj is FtmPlace p && p.ID == ID;
@@ -86,6 +94,10 @@ namespace FTM.Data
 		}
 		public bool IsPrivate => Row.L(R, "Private") != 0;
 		public bool IsPreferred => Row.L(R, "Preferred") != 0;
+
+		/// <summary>Puts the fact at the place of this name (a new place when the tree has none of it).</summary>
+		internal void SetPlace(string name)
+			=> _dm.Db.Update("Fact", (int)ID, new Dictionary<string, object> { ["PlaceID"] = _dm.PlaceId(name) is long p && p != 0 ? (object)p : null });
 		public object Owner
 		{
 			get
@@ -350,11 +362,11 @@ namespace FTM.Data
 		}
 
 		public SourceID ID { get; }
-		public string Title => S("Title");
-		public string Author => S("Author");
-		public string PublisherName => S("PublisherName");
-		public string PublisherLocation => S("PublisherLocation");
-		public string CallNumber => S("CallNumber");
+		public string Title { get => S("Title"); set => Set("Title", value); }
+		public string Author { get => S("Author"); set => Set("Author", value); }
+		public string PublisherName { get => S("PublisherName"); set => Set("PublisherName", value); }
+		public string PublisherLocation { get => S("PublisherLocation"); set => Set("PublisherLocation", value); }
+		public string CallNumber { get => S("CallNumber"); set => Set("CallNumber", value); }
 		public string Comment { get => S("Comment"); set => Set("Comment", value); }
 		public override string ToString() => Title;
 	}
@@ -367,10 +379,10 @@ namespace FTM.Data
 		}
 
 		public RepositoryID ID { get; }
-		public string Name => S("Name");
-		public string Address => S("Address");
-		public string Phone => S("Phone");
-		public string Email => S("Email");
+		public string Name { get => S("Name"); set => Set("Name", value); }
+		public string Address { get => S("Address"); set => Set("Address", value); }
+		public string Phone { get => S("Phone"); set => Set("Phone", value); }
+		public string Email { get => S("Email"); set => Set("Email", value); }
 		public override string ToString() => Name;
 	}
 
@@ -391,7 +403,7 @@ namespace FTM.Data
 		public override string ToString() => MasterSource?.Title + ", " + Location;
 	}
 
-	public class FtmNote : FtmRow, INote
+	public class FtmNote : FtmRow, INote, IOwned
 	{
 		public FtmNote(DataManager dm, NoteID id) : base(dm, "Note", (int)id)
 		{
@@ -400,6 +412,18 @@ namespace FTM.Data
 
 		public NoteID ID { get; }
 		public NoteType Type => (NoteType)Row.L(R, "Type");
+
+		/// <summary>The person, fact, relationship or place the note is on.</summary>
+		public object Owner
+		{
+			get
+			{
+				var r = R;
+				var type = (OwnerType)Row.L(r, "OwnerType");
+				long id = Row.L(r, "OwnerID");
+				return type == OwnerType.Fact ? new FtmFact(_dm, (int)id) : type == OwnerType.Place ? new FtmPlace(_dm, (int)id) : _dm.Owner(type, id);
+			}
+		}
 		public string Text { get => S("Text"); set => Set("Text", value); }
 	}
 

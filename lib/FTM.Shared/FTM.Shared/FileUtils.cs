@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 
 namespace FTM.Shared
 {
@@ -15,6 +16,13 @@ namespace FTM.Shared
 		public static string GetFileNameWithoutExtension(string path)
 		{
 			return Path.GetFileNameWithoutExtension(path);
+		}
+
+		/// <summary>A path read from an archive entry, with this system's separators and '_' for each character a file name can't hold.</summary>
+		public static string GetValidatedFilePath(string path)
+		{
+			char[] invalid = Path.GetInvalidFileNameChars();
+			return string.Join(Path.DirectorySeparatorChar.ToString(), path.Split('/', '\\').Select(p => new string(p.Select(c => invalid.Contains(c) ? '_' : c).ToArray())));
 		}
 
 		public static bool Exists(string path)

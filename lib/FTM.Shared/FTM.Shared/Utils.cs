@@ -23,6 +23,16 @@ namespace FTM.Shared
 		/// <summary>The time's ticks trimmed to whole seconds (the fraction of a second dropped).</summary>
 		public static long GetTrimSecondsTicks(DateTime time) => time.Ticks - time.Ticks % TimeSpan.TicksPerSecond;
 
+		/// <summary>Handles the window messages and posts of this thread (those other threads invoke here among them) while the condition holds.</summary>
+		public static void PushDispatcherFramesWhile(Func<bool> condition)
+		{
+			while (condition())
+			{
+				System.Windows.Forms.Application.DoEvents();
+				System.Threading.Thread.Sleep(10);
+			}
+		}
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);

@@ -60,8 +60,8 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IPlace : IIdentifiable<PlaceID>
 	{
-		IPlaceName Name { get; }
-		string DisplayName { get; }
+		IPlaceName Name { get; set; }
+		string DisplayName { get; set; }
 		double? Latitude { get; }
 		double? Longitude { get; }
 	}
@@ -239,11 +239,11 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IMasterSource : IIdentifiable<SourceID>
 	{
-		string Title { get; }
-		string Author { get; }
-		string PublisherName { get; }
-		string PublisherLocation { get; }
-		string CallNumber { get; }
+		string Title { get; set; }
+		string Author { get; set; }
+		string PublisherName { get; set; }
+		string PublisherLocation { get; set; }
+		string CallNumber { get; set; }
 		string Comment { get; set; }
 	}
 
@@ -281,10 +281,10 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IRepository : IIdentifiable<RepositoryID>
 	{
-		string Name { get; }
-		string Address { get; }
-		string Phone { get; }
-		string Email { get; }
+		string Name { get; set; }
+		string Address { get; set; }
+		string Phone { get; set; }
+		string Email { get; set; }
 	}
 
 	public interface IKinship

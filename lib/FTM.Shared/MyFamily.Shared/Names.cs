@@ -77,6 +77,8 @@ namespace MyFamily.Shared
 		/// <summary>"R": the stored form "Given /Family/ Suffix"; "L": "Family, Given"; otherwise "Given Family Suffix".</summary>
 		public string ToString(string format, IFormatProvider formatProvider)
 		{
+			if (formatProvider?.GetFormat(typeof(PersonNameFormatInfo)) is PersonNameFormatInfo info)
+				return info.Format(format, this, formatProvider);
 			switch (format)
 			{
 				case "R":
@@ -99,13 +101,32 @@ namespace MyFamily.Shared
 		private static string Join(params string[] parts) => string.Join(" ", parts.Where(p => !string.IsNullOrEmpty(p)));
 	}
 
+	/// <summary>Formats names for PersonName.ToString(format, provider); a name already formatted is taken from the cache by its key.</summary>
 	public class PersonNameFormatInfo : IFormatProvider
 	{
 		public static readonly PersonNameFormatInfo Default = new PersonNameFormatInfo();
 
-		public PersonNameFormatInfo InnerFormat { get; set; }
+		private readonly System.Collections.Generic.Dictionary<string, string> _cache = new System.Collections.Generic.Dictionary<string, string>();
 
 		public virtual object GetFormat(Type formatType) => formatType == typeof(PersonNameFormatInfo) ? this : null;
+
+		public string Format(string format, object arg, IFormatProvider formatProvider)
+		{
+			string key = GetCacheKey(arg);
+			if (key == null)
+				return InnerFormat(format, arg, formatProvider);
+			key = format + "|" + key;
+			if (!_cache.TryGetValue(key, out string text))
+				_cache[key] = text = InnerFormat(format, arg, formatProvider);
+			return text;
+		}
+
+		/// <summary>The key under which a name's formatted text is kept; null formats it each time.</summary>
+		protected virtual string GetCacheKey(object obj) => (obj as IPersonName)?.ToString("R");
+
+		protected virtual string InnerFormat(string format, object arg, IFormatProvider formatProvider) => ((IFormattableEx)arg).ToString(format);
+
+		protected static string CollapseWhitespace(string text) => string.Join(" ", (text ?? "").Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries));
 	}
 
 	public class PersonFormatInfo : IFormatProvider

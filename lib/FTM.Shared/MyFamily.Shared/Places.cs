@@ -38,6 +38,12 @@ namespace MyFamily.Shared
 		public override string ToString() => ToString(null, null);
 	}
 
+	public static class PlaceNameExtensions
+	{
+		/// <summary>The place name a text gives ("Boston, Suffolk, Massachusetts, USA").</summary>
+		public static IPlaceName DecodePlaceName(this string text) => new PlaceName(text);
+	}
+
 	public class PlaceNameFormatInfo
 	{
 		/// <summary>The country left out when places are shown.</summary>
@@ -145,8 +151,8 @@ namespace MyFamily.Shared
 	public abstract class Place : IPlace
 	{
 		public abstract PlaceID ID { get; }
-		public abstract IPlaceName Name { get; }
-		public abstract string DisplayName { get; }
+		public abstract IPlaceName Name { get; set; }
+		public abstract string DisplayName { get; set; }
 		public abstract double? Latitude { get; }
 		public abstract double? Longitude { get; }
 	}
