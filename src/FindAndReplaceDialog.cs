@@ -11,7 +11,7 @@ using FTM.Shared;
 using FTM.Shared.Commands;
 using FTM.UI.Common;
 using FTM.UI.Common.Properties;
-using FTM.UI.Common.Services;
+using FTM.Shared.Services;
 using InstallerLib;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Microsoft.Practices.ObjectBuilder;

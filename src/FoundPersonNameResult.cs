@@ -2,7 +2,6 @@ using System.Text.RegularExpressions;
 using FTM.Shared;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
-using FTM.Shared.Extenstions;
 
 namespace FTM.UI.Common
 {

@@ -2,9 +2,9 @@ using DevExpress.XtraPrinting;
 using FTM.Shared;
 using FTM.Shared.Controls;
 using FTM.Shared.IO;
-using FTM.Shared.Utils;
+using static FTM.Shared.Utils;
 using FTM.UI.Common.Services;
-using FTM.UI.CustomMessageBoxes;
+using FTM.UI.Common.CustomMessageBoxes;
 using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using NetSpell.SpellChecker;
@@ -21,6 +21,7 @@ using System.Windows.Forms;
 using FTM.UI.Common.RestoreFtmDatabase;
 using FTM.Shared.Helpers;
 using FTM.Shared.Services;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 
 namespace FTM.UI.Common
 {
@@ -83,7 +84,7 @@ namespace FTM.UI.Common
 				dlg.AddExtension = true;
 
 				var result = DialogResult.Cancel;
-				var owner = FTMApplicationContext.Instance.SplashWindow.Target as SplashForm;
+				var owner = FTMApplicationContext.Instance.SplashWindow?.Target as SplashForm;
 
 				// If SplashWindow is visible, we need to open dialog in the same thread regardless.
 				if (owner != null && owner.Visible)
@@ -440,7 +441,7 @@ namespace FTM.UI.Common
 
 								MessageBoxService.ButtonInfo skipMediaButton = MessageBoxButtonFactory.CreateClosingButton(GlobalStrings.RestoreDlgSkipMediaBtn);
 
-								FTM.UI.CustomMessageBoxes.CustomMessageBoxHelper.CreateStandardDialog(
+								FTM.UI.Common.CustomMessageBoxes.CustomMessageBoxHelper.CreateStandardDialog(
 								WorkItem.Services.Get<IFTMMessageBoxService>(),
 								GlobalStrings.ProductName,
 								GlobalStrings.RestoreDlgCorruptedMediaFound,
@@ -607,7 +608,7 @@ namespace FTM.UI.Common
 					{
 						_progressDlg.Invoke(new Action(() =>
 						{
-							FTM.UI.CustomMessageBoxes.CustomMessageBoxHelper.CreateScrollableDialog(
+							FTM.UI.Common.CustomMessageBoxes.CustomMessageBoxHelper.CreateScrollableDialog(
 						WorkItem.Services.Get<IFTMMessageBoxService>(),
 						GlobalStrings.ProductName,
 						msg,

@@ -93,6 +93,7 @@ namespace FTM.Host
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			AddOtherViewJobs(jobs);
 			AddTreeToolJobs(jobs);
+			AddFindRestoreExportJobs(jobs);
 			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}

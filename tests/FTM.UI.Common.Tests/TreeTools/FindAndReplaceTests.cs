@@ -1,0 +1,79 @@
+using System.Reflection;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using FTM.Host;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.TreeTools
+{
+	[Collection("Tree file")]
+	public class FindAndReplaceTests
+	{
+		/// <summary>Finds a wildcard pattern in the facts and replaces the match: the tree changes.</summary>
+		[Fact]
+		public void FindStopsAtTheMatchAndReplaceChangesTheTree()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				int state = 0;
+				HostJobs.Run(host, "Find and replace",
+					dialog =>
+					{
+						Button find = HostJobs.Find<Button>(dialog, "buttonFind");
+						Button replace = HostJobs.Find<Button>(dialog, "buttonReplace");
+						switch (state)
+						{
+							case 0:
+								HostJobs.Find<CheckBox>(dialog, "checkBoxFacts").Checked = true;
+								HostJobs.Find<CheckBox>(dialog, "checkBoxWildcards").Checked = true;
+								HostJobs.Find<ComboBox>(dialog, "comboBoxFind").Text = "W?ls*";
+								find.PerformClick();
+								state = 1;
+								return false;
+							case 1:
+								// The match shown: Mary Walsh's name, which can be replaced.
+								if (!replace.Enabled)
+									return false;
+								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Brown";
+								replace.PerformClick();
+								state = 2;
+								return false;
+							default:
+								// Replace goes on to the next match: there is none, and the find ends.
+								if (!(bool)typeof(FindAndReplaceDialog).GetField("_findComplete", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog))
+									return false;
+								dialog.Close();
+								return true;
+						}
+					});
+				IPerson mary = host.RootWorkItem.Services.Get<IDataService>().People.Get(2);
+				Assert.Equal("Mary Brown", mary.Name.ToString());
+			}
+		}
+
+		/// <summary>The pattern the options make: * and ? only with wildcards, whole words keep their separators, case only when asked.</summary>
+		[Theory]
+		[InlineData("Sm?th*", true, false, false, "Smithson Smyth", "Smithson Smyth")]
+		[InlineData("Sm?th*", false, false, false, "Smith Sm?th*", "Sm?th*")]
+		[InlineData("Ann", false, true, false, "Anna Ann-Marie", "Ann")]
+		[InlineData("smith", false, false, true, "Smith smith", "smith")]
+		public void TheOptionsMakeThePattern(string find, bool wildcards, bool wholeWords, bool matchCase, string text, string matched)
+		{
+			using (FindAndReplaceDialog dialog = new FindAndReplaceDialog(new FindAndReplaceViewModel()))
+			{
+				Control(dialog, "comboBoxFind").Text = find;
+				((CheckBox)Control(dialog, "checkBoxWildcards")).Checked = wildcards;
+				((CheckBox)Control(dialog, "checkBoxWholeWords")).Checked = wholeWords;
+				((CheckBox)Control(dialog, "checkBoxMatchCase")).Checked = matchCase;
+				Regex pattern = (Regex)typeof(FindAndReplaceDialog).GetMethod("createSearchCriteria", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(dialog, null);
+				Assert.Equal(matched, pattern.Match(text).Value);
+			}
+		}
+
+		private static Control Control(Form dialog, string name)
+		{
+			return (Control)typeof(FindAndReplaceDialog).GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+		}
+	}
+}
