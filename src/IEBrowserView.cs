@@ -10,7 +10,6 @@ using System.Threading;
 using System.Web;
 using System.Windows;
 using System.Windows.Forms;
-using FTM.Components;
 using FTM.Shared.Controls;
 using FTM.Connectivity;
 using System.Runtime.InteropServices;

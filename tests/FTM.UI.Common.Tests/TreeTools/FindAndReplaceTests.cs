@@ -10,7 +10,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 	[Collection("Tree file")]
 	public class FindAndReplaceTests
 	{
-		/// <summary>Finds a wildcard pattern in the facts and replaces the match: the tree changes.</summary>
+		/// <summary>Finds a wildcard pattern in the facts and replaces the match: the tree changes; Go To shows its person.</summary>
 		[Fact]
 		public void FindStopsAtTheMatchAndReplaceChangesTheTree()
 		{
@@ -40,15 +40,18 @@ namespace FTM.UI.Common.Tests.TreeTools
 								state = 2;
 								return false;
 							default:
-								// Replace goes on to the next match: there is none, and the find ends.
+								// Replace goes on to the next match: there is none, and the find ends. Go To
+								// then shows the person of the name found, and the dialog closes.
 								if (!(bool)typeof(FindAndReplaceDialog).GetField("_findComplete", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog))
 									return false;
-								dialog.Close();
+								HostJobs.Find<Button>(dialog, "buttonGoTo").PerformClick();
 								return true;
 						}
 					});
 				IPerson mary = host.RootWorkItem.Services.Get<IDataService>().People.Get(2);
 				Assert.Equal("Mary Brown", mary.Name.ToString());
+				Assert.Equal(mary, host.RootWorkItem.State["SelectedPerson"]);
+				Assert.Equal("View: People_ViewPerson", host.StatusText);
 			}
 		}
 

@@ -36,13 +36,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "Restore a backup",
 					password => EnterPassword(password, "wrong", false),
 					password => EnterPassword(password, "secret", true),
-					save =>
-					{
-						Control[] controls = RtfExportTests.Descendants(save);
-						controls.OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = target;
-						controls.OfType<Button>().First(b => b.Text.Replace("&", "") == "Save").PerformClick();
-						return true;
-					});
+					save => RtfExportTests.Save(save, target));
 				Assert.Equal("Open tree: " + target, host.StatusText);
 				IPerson john = host.RootWorkItem.Services.Get<IDataService>().People.Get(1);
 				Assert.Equal(3, john.Facts.Count);
