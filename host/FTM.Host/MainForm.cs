@@ -96,6 +96,7 @@ namespace FTM.Host
 			AddTreeToolJobs(jobs);
 			AddTreeTools1Jobs(jobs);
 			AddTreeTools2Jobs(jobs);
+			AddFindRestoreExportJobs(jobs);
 			AddSharingJobs(jobs);
 			ReportStatus("Ready");
 		}
