@@ -14,5 +14,15 @@ namespace FTM.Shared.Controls
 				return control.Font;
 			return ReferenceEquals(control.Font, control.Parent.Font) ? null : control.Font;
 		}
+
+		/// <summary>Makes the row at index the only selected and the focused row, and scrolls it into view.</summary>
+		public static void SelectItemByIndex(this ListView list, int index)
+		{
+			list.SelectedIndices.Clear();
+			ListViewItem item = list.Items[index];
+			item.Selected = true;
+			item.Focused = true;
+			item.EnsureVisible();
+		}
 	}
 }

@@ -17,7 +17,7 @@ namespace FTM.Shared.Controls
 		/// <summary>
 		/// Takes the icon off the window's title bar.
 		/// </summary>
-		public static void RemoveIcon(Window window)
+		public static void RemoveIcon(this Window window)
 		{
 			window.Icon = null;
 		}

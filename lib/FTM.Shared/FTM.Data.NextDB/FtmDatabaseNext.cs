@@ -151,12 +151,15 @@ namespace FTM.Data.NextDB
 		public void SaveObject(IDbDynamicFilter filter)
 			=> _dm.Db.Update("DynamicFilter", filter.ID, new Dictionary<string, object> { ["Name"] = filter.Name, ["Color"] = filter.GroupColor, ["ResultSetIsReady"] = filter.ResultSetIsReady ? 1 : 0 });
 
-		public void RemoveObject(IDbDynamicFilter filter)
+		/// <summary>Deletes the list with its items and people; true when it was stored.</summary>
+		public bool RemoveObject(IDbDynamicFilter filter)
 		{
 			foreach (int item in _dm.GetAllDynamicFilterItemIds((int)filter.ID))
 				_dm.Db.Delete("DynamicFilterItem", item);
 			_dm.Db.Execute("DELETE FROM DynamicFilterPerson WHERE FilterID = $p0", filter.ID);
+			bool stored = _dm.Db.Row("DynamicFilter", filter.ID) != null;
 			_dm.Db.Delete("DynamicFilter", filter.ID);
+			return stored;
 		}
 
 		public IEnumerable<long> GetDynamicFilterPersons(int id) => _dm.GetDynamicFilterPersons(id);
@@ -209,7 +212,7 @@ namespace FTM.Data.NextDB.Managers
 		IDbDynamicFilter AddDynamicFilter(IEnumerable<long> personIds, string name, DynamicFilterType type, int groupType = 0, int? color = null, bool isFrozen = false, bool resultSetIsReady = false);
 		IDbDynamicFilter Get(int id);
 		void SaveObject(IDbDynamicFilter filter);
-		void RemoveObject(IDbDynamicFilter filter);
+		bool RemoveObject(IDbDynamicFilter filter);
 		IEnumerable<long> GetDynamicFilterPersons(int id);
 		/// <summary>Marks the list's stored result stale (it is worked out again when read).</summary>
 		void InvalidateDynamicFilter(int id);

@@ -317,7 +317,11 @@ namespace FTM.Data
 		}
 
 		public int GetPersonsCountInFilterItemList(int itemId)
-			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql")).Count;
+			=> GetPersonsFromFilterItemList(itemId).Count;
+
+		/// <summary>The people one stored filter item selects.</summary>
+		public List<int> GetPersonsFromFilterItemList(int itemId)
+			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql"));
 
 		/// <summary>The stored result of the saved list; worked out again when it is stale.</summary>
 		public IEnumerable<long> GetDynamicFilterPersons(int filterId)

@@ -34,13 +34,16 @@ namespace MyFamily.Shared.Interfaces
 		Single = 4,
 		Private = 5,
 		Other = 6,
+		CommonLaw = 7,
+		CivilUnion = 8,
 		Natural = 10,
 		Adopted = 11,
 		Step = 12,
 		Foster = 13,
 		Related = 14,
 		Guardian = 15,
-		Sealed = 16
+		Sealed = 16,
+		InFoster = 17
 	}
 
 	public enum RelationshipStatus
@@ -55,7 +58,9 @@ namespace MyFamily.Shared.Interfaces
 		NeverBegan = 7,
 		Current = 8,
 		Former = 9,
-		NotApplicable = 10
+		NotApplicable = 10,
+		DivorcedLegal = 11,
+		Divorcing = 12
 	}
 
 	public enum NoteType

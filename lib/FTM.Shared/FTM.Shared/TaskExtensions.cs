@@ -1,0 +1,14 @@
+using System.Threading.Tasks;
+
+namespace FTM.Shared
+{
+	public static class TaskExtensions
+	{
+		/// <summary>Observes the task's fault or cancellation, so that it is not raised as unobserved; returns the task.</summary>
+		public static Task IgnoreExceptions(this Task task)
+		{
+			task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
+			return task;
+		}
+	}
+}
