@@ -689,7 +689,7 @@ namespace FTM.UI.Common
             }
             else
             {
-                if (PeopleFilterDialogPresenter.FilterInOut(Presenter, isFilterIn,
+                if (Presenter.FilterInOut(isFilterIn,
                                      isFilterIn? _personList: _filteredPersonList, json,  out IList<PersonID> excludeList))
                 {
                     sql = _generator.GenerateSQL(json);
@@ -704,7 +704,7 @@ namespace FTM.UI.Common
         {
             CheckViewModelNotNull();
             dynamic json = PrepareJson();
-            if (PeopleFilterDialogPresenter.FilterInOut(Presenter, true, _personList, json, out IList<PersonID> excludeList))
+            if (Presenter.FilterInOut(true, _personList, json, out IList<PersonID> excludeList))
             {
                 ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json),
                     _generator.GenerateSQL(json), 0, 0, true, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json))
@@ -831,7 +831,7 @@ namespace FTM.UI.Common
         {
             CheckViewModelNotNull();
             dynamic json = PrepareJson();
-            if (PeopleFilterDialogPresenter.FilterInOut(Presenter, false, _filteredPersonList, json, out IList<PersonID> excludeList))
+            if (Presenter.FilterInOut(false, _filteredPersonList, json, out IList<PersonID> excludeList))
             {
                 ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json),
                     _generator.GenerateSQL(json), 0, 0, false, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json)));

@@ -94,6 +94,7 @@ namespace FTM.Host
 			AddOtherViewJobs(jobs);
 			AddTreeToolJobs(jobs);
 			AddSharingJobs(jobs);
+			AddPeopleJobs(jobs);
 			ReportStatus("Ready");
 		}
 

@@ -494,7 +494,7 @@ namespace FTM.UI.Common.PeopleCollection
             }
 
             foreach (var item in Items.OrderBy(x => x.OrderNum))
-                item.Save(filter.ID);
+                item.Save((int)filter.ID);
 
             // Items never stored (ItemId 0) need no database delete.
             foreach (var item in _deletedItems.Where(item => item.ItemId != 0))

@@ -68,7 +68,7 @@ namespace FTM.UI.Common.PeopleCollection
 		private int _firstItem;
 		private StickyNoteManager _stickyNoteManager;
 		private Dictionary<Control, (int Top, int Height, Padding? Margin, Font Font, object additionalData)> _ctrlOriginalData;
-		private Media.FontFamily _filtersControlFontFamily;
+		private System.Windows.Media.FontFamily _filtersControlFontFamily;
 		private double _filtersControlFontSize;
 		private Font _originalTableLayoutPanel1Font;
 		private bool _originalTableLayoutPanel1FontCloned;

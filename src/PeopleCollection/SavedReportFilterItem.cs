@@ -50,7 +50,7 @@ namespace FTM.UI.Common.PeopleCollection
             FilterType = filterType;
         }
 
-        public static SavedReportFilterItem ParseXml(XmlNode xmlElement)
+        public static SavedReportFilterItem ParseXml(XmlNode xmlElement, DataManager dataService = null)
         {
             if (xmlElement.Name != DynamicFilterElement) throw new ArgumentException("Wrong XML element xmlElement");
             // A missing isFrozen attribute counts as frozen; only "0" means not frozen.
@@ -70,6 +70,9 @@ namespace FTM.UI.Common.PeopleCollection
                     ret.Colors[i] = Color.FromArgb(Convert.ToInt32(color));
             }
 
+            foreach (XmlNode item in xmlElement.SelectNodes("FilterItem"))
+                ret.AddItem(SavedReportDynamicFilterItemVM.ParseXml(item, dataService, 0));
+
             return ret;
         }
 
@@ -88,6 +91,7 @@ namespace FTM.UI.Common.PeopleCollection
 
             var eFilter = xmldoc.CreateElement(DynamicFilterElement);
             eFilter.SetAttribute("filterID", FilterGroupId.ToString());
+            eFilter.SetAttribute("name", FilterTitle);
             eFilter.SetAttribute("type", ((int)FilterType).ToString());
             eFilter.SetAttribute("isFrozen", (IsFrozen ? 1 : 0).ToString());
 

@@ -13,11 +13,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
         {
             switch (factType.ID)
             {
-                case FactTypeID.BirthDupH:
+                case var id when id.Equals(FactTypeID.BirthDupH):
                     InitFactTypeUIDecorator(factType.Label, (int)factType.ID, factType.Info, filterType, 1, false, true, true, false);
                     break;
 
-                case FactTypeID.EducationAttendance:
+                case var id when id.Equals(FactTypeID.EducationAttendance):
                     InitFactTypeUIDecorator(factType.Label, (int)factType.ID, factType.Info, filterType, 3, false, false, false, false);
                     break;
 

@@ -178,7 +178,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
             new List<RelationshipStatus>
             {
                 RelationshipStatus.Current, RelationshipStatus.Divorced, RelationshipStatus.Divorcing, RelationshipStatus.Former,
-                RelationshipStatus.RelationStatus, RelationshipStatus.Separated
+                RelationshipStatus.Unknown, RelationshipStatus.Separated
             };
 
         /// <summary>
@@ -189,23 +189,23 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
         {
             {
                 0,
-                new FactTypePartModel(FilterFactTypeInfo.Date, 0,isDate:true,
-                    needTwinTextbox:false, "Date",0)
+                new FactTypePartModel(FilterFactTypeInfo.Date, 0,true,
+                    false, "Date",0)
             },
             {
                 1,
-                new FactTypePartModel(FilterFactTypeInfo.Place, 1, isDate:true,
-                    needTwinTextbox:true, "Place",1)
+                new FactTypePartModel(FilterFactTypeInfo.Place, 1, true,
+                    true, "Place",1)
             },
             {
                 2,
-                new FactTypePartModel(FilterFactTypeInfo.Description, 2, isDate:true,
-                    needTwinTextbox:true, "Description",1)
+                new FactTypePartModel(FilterFactTypeInfo.Description, 2, true,
+                    true, "Description",1)
             },
             {
                 3,
-                new FactTypePartModel(FilterFactTypeInfo.AnyData, 3, isDate:false,
-                    needTwinTextbox:false, "Any Data",2)
+                new FactTypePartModel(FilterFactTypeInfo.AnyData, 3, false,
+                    false, "Any Data",2)
             }
         };
 

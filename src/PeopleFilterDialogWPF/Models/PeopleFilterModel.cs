@@ -1,4 +1,3 @@
-using FTM.Services.Contracts.Models.Common;
 using FTM.UI.Common.PeopleFilterDialogWPF.Enums;
 using FTM.UI.Common.PeopleFilterDialogWPF.FiltersEventArgs;
 using FTM.UI.Common.PeopleFilterDialogWPF.Helpers;
@@ -276,7 +275,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
       if (!(sender is FilterModel filterModel)) return;
       switch (e.Command)
       {
-        case Services.Interface.ContentAction.Remove:
+        case FilterContentCommand.Remove:
           this._filterService.Remove(filterModel);
           IList<long> personList = await this._filterService.ExecuteFilter(FiltersInDBService.RootFilter);
           this.UpdatePersonsList(personList.Select(x => (int)x).ToList());

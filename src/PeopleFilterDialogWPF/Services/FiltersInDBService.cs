@@ -1,3 +1,4 @@
+using FTM.Data;
 using FTM.Data.DB;
 using FTM.Data.DB.SQLite;
 using FTM.Data.DF.DataObjectProvider;
@@ -141,7 +142,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
             // added filter as an item. This needs InitializeRootFilter to have completed.
             if (filterId < 0)
             {
-                filterId = _rootFilter.ID;
+                filterId = (int)_rootFilter.ID;
             }
 
             // Progress messages are raised on the calling thread, before and after the query runs
@@ -161,7 +162,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
         {
             // The new name is saved to the database first. The cached root entry, if present, is
             // then updated so it stays in step.
-            var obj = _dataManager.Get(_rootFilter.ID);
+            var obj = _dataManager.Get((int)_rootFilter.ID);
             obj.Name = name;
             _dataManager.SaveObject(obj);
             var rootDto = filterList.FirstOrDefault(x => x.ID.Equals(_rootFilter.ID));

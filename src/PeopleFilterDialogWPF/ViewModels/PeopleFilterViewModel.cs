@@ -338,7 +338,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
         {
             // Any list-loading notice other than None locks the filtered-list commands until
             // OnResetFilteredPersonList clears the flag.
-            if (e.LoadingList != Lists.None)
+            if (e.LoadingList != Enums.LoadingLists.None)
             {
                 IsFilteredPersonLoading = true;
             }

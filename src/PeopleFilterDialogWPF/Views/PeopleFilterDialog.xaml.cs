@@ -18,6 +18,8 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Views
                 viewModel.CloseWindow = Close;
             // Setting DialogResult ends the modal ShowDialog call with that result.
             viewModel.OnResult = x => DialogResult = x;
+            // Closing without Apply cancels the filter steps stored so far.
+            Closing += (s, e) => viewModel.ClosingWindow.Execute(null);
         }
 
         protected override void OnSourceInitialized(EventArgs e)

@@ -35,7 +35,11 @@ namespace FTM.People.Collection {
 
         private dynamic _json;       // For saving criteria
 
-        private static readonly FilterType[] _filterTypes;
+        private static readonly FilterType[] _filterTypes = {
+            FilterType.FactType, FilterType.AllDates, FilterType.AllReasons, FilterType.AllPlaces, FilterType.AllDescriptions,
+            FilterType.AllNotes, FilterType.AllMedia, FilterType.MediaInfo, FilterType.MediaNote, FilterType.SourceInfo,
+            FilterType.SourceNote, FilterType.ManyPersons_SpouseCount, FilterType.ChildRelNature, FilterType.Family_Status,
+            FilterType.UnionRelNature, FilterType.StickyNotes };
 
         private PeopleFilterInOutDialogPresenter _presenter;
 
@@ -135,34 +139,34 @@ namespace FTM.People.Collection {
             cbxSex.Items.Add(SexFormatInfo.Format(Sex.Unknown));
 
             // Order matters here
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_BioChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_AdoptedChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_StepChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_FosterChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_InFosterChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_SealingChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_GuardianChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_UnknownChild);
-            cbxRelChildNature.Items.Add(RelationshipNature.Relationship_NotNamedChild);
+            cbxRelChildNature.Items.Add(RelationshipNature.Natural);
+            cbxRelChildNature.Items.Add(RelationshipNature.Adopted);
+            cbxRelChildNature.Items.Add(RelationshipNature.Step);
+            cbxRelChildNature.Items.Add(RelationshipNature.Foster);
+            cbxRelChildNature.Items.Add(RelationshipNature.InFoster);
+            cbxRelChildNature.Items.Add(RelationshipNature.Sealed);
+            cbxRelChildNature.Items.Add(RelationshipNature.Guardian);
+            cbxRelChildNature.Items.Add(RelationshipNature.Unknown);
+            cbxRelChildNature.Items.Add(RelationshipNature.Private);
 
             // Sorted, so positions in the union and status combos follow display text rather than
             // the order added. Values are saved and restored by item, not index.
             cbxRelUnionNature.Sorted = true;
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_Spouse);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_CommonLaw);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_Partners);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_CivilUnion);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_Companions);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_UnknownChild);
-            cbxRelUnionNature.Items.Add(RelationshipNature.Relationship_NotNamedChild);
+            cbxRelUnionNature.Items.Add(RelationshipNature.Spouse);
+            cbxRelUnionNature.Items.Add(RelationshipNature.CommonLaw);
+            cbxRelUnionNature.Items.Add(RelationshipNature.Partner);
+            cbxRelUnionNature.Items.Add(RelationshipNature.CivilUnion);
+            cbxRelUnionNature.Items.Add(RelationshipNature.Friend);
+            cbxRelUnionNature.Items.Add(RelationshipNature.Unknown);
+            cbxRelUnionNature.Items.Add(RelationshipNature.Private);
 
             cbxRelStatus.Sorted = true;
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_Divorced);
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_DivorcedEnglishLegal);
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_Annulled);
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_LegallySeparated);
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_NotMarried);
-            cbxRelStatus.Items.Add(RelationshipStatus.Relationship_Unknown);
+            cbxRelStatus.Items.Add(RelationshipStatus.Divorced);
+            cbxRelStatus.Items.Add(RelationshipStatus.DivorcedLegal);
+            cbxRelStatus.Items.Add(RelationshipStatus.Annulled);
+            cbxRelStatus.Items.Add(RelationshipStatus.Separated);
+            cbxRelStatus.Items.Add(RelationshipStatus.NeverBegan);
+            cbxRelStatus.Items.Add(RelationshipStatus.Unknown);
 
             _factTypeInfoList = new List<FactTypeInfo>();
             _filterCriteriaList = new List<FilterCriteria>();
@@ -252,7 +256,7 @@ namespace FTM.People.Collection {
                     case FilterFactTypeInfo.AnyData: _info |= (FactTypeInfo)int.MaxValue;  break;
                     case FilterFactTypeInfo.Date: _info |= FactTypeInfo.Date; break;
                     case FilterFactTypeInfo.Place: _info |= FactTypeInfo.Place; break;
-                    case FilterFactTypeInfo.Description: _info |= FactTypeInfo.Desc; break;
+                    case FilterFactTypeInfo.Description: _info |= FactTypeInfo.Description; break;
                 }
                 __FactInfo = _factTypeInfoList.IndexOf(_info);
             } catch { }
@@ -363,9 +367,9 @@ namespace FTM.People.Collection {
                         cbxFactTypeInfo.Items.Add(GlobalStrings.PeopleFilter_Info_Place);
                         _factTypeInfoList.Add(FactTypeInfo.Place);
                     }
-                    if ((factType.Info & FactTypeInfo.Desc) != 0) {
+                    if ((factType.Info & FactTypeInfo.Description) != 0) {
                         cbxFactTypeInfo.Items.Add(GlobalStrings.PeopleFilter_Info_Desc);
-                        _factTypeInfoList.Add(FactTypeInfo.Desc);
+                        _factTypeInfoList.Add(FactTypeInfo.Description);
                     }
                 }
 
@@ -675,7 +679,7 @@ namespace FTM.People.Collection {
                     if (((int)_info & int.MaxValue) == int.MaxValue) { _json.FactTypeInfo = (int)FilterFactTypeInfo.AnyData; }
                     else if (((int)_info & (int)FactTypeInfo.Date) == (int)FactTypeInfo.Date) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Date; }
                     else if (((int)_info & (int)FactTypeInfo.Place) == (int)FactTypeInfo.Place) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Place; }
-                    else if (((int)_info & (int)FactTypeInfo.Desc) == (int)FactTypeInfo.Desc) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Description; }
+                    else if (((int)_info & (int)FactTypeInfo.Description) == (int)FactTypeInfo.Description) { _json.FactTypeInfo = (int)FilterFactTypeInfo.Description; }
                 }
 
                 _criteria = _filterCriteriaList[cbxFilterCriteria.SelectedIndex];

@@ -2,7 +2,6 @@ using FTM.UI.Common.PeopleFilterDialogWPF.Models;
 using FTM.UI.Common.PeopleFilterDialogWPF.Models.Interface;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
-using MyFamily.Shared.Objects;
 
 namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels.Interfaces
 {

@@ -1,0 +1,97 @@
+using System.Collections.Generic;
+using System.Dynamic;
+using System.Linq;
+using System.Windows.Forms;
+using FTM.Data;
+using FTM.Data.DB.SQLite;
+using FTM.Data.Sort;
+using FTM.Host;
+using FTM.People.Collection;
+using FTM.Shared;
+using FTM.UI.Common.Tests.TreeTools;
+using MyFamily.Shared;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.People
+{
+	[Collection("Tree file")]
+	public class PeopleFilterTests
+	{
+		/// <summary>
+		/// D3: filter in by a fact, as the people filter opens its picker: a malformed date is
+		/// rejected with a message and keeps the picker open; a good one gives the people born before.
+		/// </summary>
+		[Fact]
+		public void FilterInByBirthDateRejectsAMalformedDateThenGivesThePeopleBornBefore()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				IFtmPersonSortedList everyone = tree.People.GetSortedBySortOrder(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending, PersonFormatInfo.Default).Result;
+				bool rejected = false;
+				IList<PersonID> found = null;
+				bool ok = false;
+				PeopleHost.Answer<PeopleFilterInOutDialog>(
+					() => ok = presenter.FilterInOut(true, everyone, new ExpandoObject(), out found),
+					picker =>
+					{
+						ComboBox facts = HostJobs.Find<ComboBox>(picker, "cbxFactTypes");
+						facts.SelectedIndex = facts.Items.IndexOf("Birth");
+						ComboBox part = HostJobs.Find<ComboBox>(picker, "cbxFactTypeInfo");
+						part.SelectedIndex = part.Items.IndexOf(GlobalStrings.PeopleFilter_Info_Date);
+						ComboBox condition = HostJobs.Find<ComboBox>(picker, "cbxFilterCriteria");
+						condition.SelectedIndex = condition.Items.IndexOf(GlobalStrings.PeopleFilter_Criteria_Before);
+						HostJobs.Find<TextBox>(picker, "txtValue").Text = "12 Smarch";
+						using (Timer message = new Timer { Interval = 50 })
+						{
+							message.Tick += (s, e) =>
+							{
+								Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f != picker && f.Modal && f.Visible);
+								if (box == null)
+									return;
+								message.Stop();
+								rejected = true;
+								box.Close();
+							};
+							message.Start();
+							HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+						}
+						Assert.True(rejected);
+						Assert.Equal(DialogResult.None, picker.DialogResult);
+						HostJobs.Find<TextBox>(picker, "txtValue").Text = "1850";
+						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+					});
+				Assert.True(ok);
+				Assert.Equal(new[] { 1, 2, 3 }, found.Select(id => (int)id).OrderBy(id => id));
+			}
+		}
+
+		/// <summary>Editing a saved "Other" rule reopens the picker on its entry, and OK runs it again (any place containing "salem").</summary>
+		[Fact]
+		public void EditingAnOtherRuleReopensItsEntry()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				IFtmPersonSortedList everyone = tree.People.GetSortedBySortOrder(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending, PersonFormatInfo.Default).Result;
+				dynamic rule = new ExpandoObject();
+				rule.Type = (int)FilterType.AllPlaces;
+				rule.Conditions = (int)FilterCriteria.Filter_Contains;
+				rule.Value = "salem";
+				rule.MatchAll = false;
+				IList<PersonID> found = null;
+				PeopleHost.Answer<PeopleFilterInOutDialog>(
+					() => presenter.FilterInOut(true, everyone, rule, out found),
+					picker =>
+					{
+						Assert.Equal(3, HostJobs.Find<ComboBox>(picker, "cbxFactTypes").SelectedIndex);
+						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+					});
+				Assert.Equal(new[] { 3, 5, 6, 7 }, found.Select(id => (int)id).OrderBy(id => id));
+			}
+		}
+	}
+}
