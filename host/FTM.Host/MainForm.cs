@@ -98,6 +98,7 @@ namespace FTM.Host
 			AddTreeTools2Jobs(jobs);
 			AddFindRestoreExportJobs(jobs);
 			AddSharingJobs(jobs);
+			AddPeopleJobs(jobs);
 			ReportStatus("Ready");
 		}
 

@@ -47,6 +47,8 @@ namespace MyFamily.Shared.Interfaces
 		RelationshipStatusUnknown = 17,
 		AdoptionNotInLaw = 18,
 		SocialNotInLaw = 19,
+		CommonLaw = 20,
+		InFoster = 21,
 		// Not stored: the relationship manager's filters and targets.
 		All = -1,
 		NoChange = -2,
@@ -70,6 +72,8 @@ namespace MyFamily.Shared.Interfaces
 		Former = 9,
 		NotApplicable = 10,
 		ApproximatedBegin = 11,
+		DivorcedLegal = 12,
+		Divorcing = 13,
 		// Not stored: the relationship manager's filters and targets.
 		All = -1,
 		NoChange = -2,
