@@ -57,7 +57,7 @@ namespace FTM.UI.Common
             // is raised.
             if (_initializing || (groupSingleColor == SingleColors.Undefiend && !_personAncestorsColorSelector.IsCheckedCustomColor)) return;
 
-            _personAncestorsColorSelector_GroupColorSelected(groupSingleColor == SingleColors.Undefiend ? _personAncestorsColorSelector.CustomColor : ColorCodingUtil.GetSingleColorNullableValue(groupSingleColor));
+            _personAncestorsColorSelector_GroupColorSelected(groupSingleColor == SingleColors.Undefiend ? _personAncestorsColorSelector.CustomColor : groupSingleColor.GetSingleColorNullableValue());
         }
 
         private void PersonAncestorsQuadCheckBoxOnCheckedOrUnchecked(object sender, RoutedEventArgs routedEventArgs)

@@ -52,6 +52,7 @@ namespace FTM.UI.Common
       // Must follow InitializeComponent, because it uses the named buttons.
       InitializeColorGroups();
       CustomColorSelectorContext = new ColorSelectorVm(CustomColorSelectorType.Group);
+      CustomColorSelector.DataContext = CustomColorSelectorContext;
       CustomColorSelector.Visibility = Visibility.Collapsed;
     }
 

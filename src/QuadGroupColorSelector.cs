@@ -70,6 +70,7 @@ namespace FTM.UI.Common {
                 btn.Value.Tag = quadColor;
             }
             CustomColorSelectorContext = new ColorSelectorVm(FTM.Shared.CustomColorSelectorType.QuadGroupColorSelector);
+            CustomColorSelector.DataContext = CustomColorSelectorContext;
             CustomColorSelector.Visibility = System.Windows.Visibility.Collapsed;
         }
 

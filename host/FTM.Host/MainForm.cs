@@ -91,6 +91,7 @@ namespace FTM.Host
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
+			AddPanelJobs(jobs);
 			AddOtherViewJobs(jobs);
 			AddTreeToolJobs(jobs);
 			AddSharingJobs(jobs);

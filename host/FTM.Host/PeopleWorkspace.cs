@@ -15,7 +15,7 @@ namespace FTM.Host
 	/// The people workspace: a work item holding the panels around the index pane, built in their
 	/// zones when a tree opens and closed with it. It follows the selected person.
 	/// </summary>
-	public class PeopleWorkspace
+	public partial class PeopleWorkspace
 	{
 		private readonly WorkItem _root;
 		private readonly Action<string> _report;
@@ -34,6 +34,7 @@ namespace FTM.Host
 			_report = report;
 			foreach (string name in ProgramCommands)
 				root.Commands[name].ExecuteAction += (s, e) => _report("Command " + name + " for " + _root.State[StateNames.SelectedPerson]);
+			AddToolbarCommands();
 		}
 
 		public WorkItem WorkItem { get; private set; }
@@ -53,6 +54,7 @@ namespace FTM.Host
 			Tasks.IsDetailed = true;
 			WebLinks = Show<WebLinksTabView>("zoneBottom", "Web links");
 			Photo = Show<ThumbnailView>("zoneTopRight", "Photo");
+			OpenToolbar();
 			_root.Workspaces["zoneBottom"].Activate(Facts);
 			WorkItem.Activate();
 		}

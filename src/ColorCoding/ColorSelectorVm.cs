@@ -20,6 +20,8 @@ namespace FTM.UI.Common.ColorCoding
 		/// </summary>
 		private bool _isEnabled = true;
 
+		private bool _isChecked;
+
 		private ColorPickerDialog _colorPickerDialog;
 
 		#endregion
@@ -41,13 +43,17 @@ namespace FTM.UI.Common.ColorCoding
 
 		public RelayCommand CommandColorSelectorClick { get; }
 
-		/// <summary>
-		/// Always reads false, and assignments are ignored.
-		/// </summary>
 		public bool IsChecked
 		{
-			get => false;
-			set { }
+			get => _isChecked;
+			set
+			{
+				if (_isChecked != value)
+				{
+					_isChecked = value;
+					RaisePropertyChanged(nameof(IsChecked));
+				}
+			}
 		}
 
 		public bool IsEnabled
