@@ -112,7 +112,9 @@ namespace FTM.Data.NextDB
 		public long ID { get; }
 		public long GroupID => ID;
 		public string Name { get; set; }
-		public string PersonName => Name;
+		private string _personName;
+		/// <summary>The name shown for the list; its own name until a view gives another (a colour group's root person).</summary>
+		public string PersonName { get => _personName ?? Name; set => _personName = value; }
 		public GroupType Type { get; }
 		public int? GroupColor { get; private set; }
 		public bool ResultSetIsReady { get; set; }

@@ -1,4 +1,8 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
+using FTM.Services.Research;
+using MyFamily.Shared.Interfaces;
 
 namespace FTM.Shared.Services
 {
@@ -27,5 +31,13 @@ namespace FTM.Shared.Services
 		event EventHandler<HintProvider> IsEnabledChanged;
 
 		bool IsEnabled(HintProvider provider);
+
+		/// <summary>The providers switched on.</summary>
+		IEnumerable<HintProvider> EnabledHintProviders { get; }
+
+		/// <summary>The provider's hints of the person; null when there are none to tell.</summary>
+		Task<Hint> GetHintAsync(HintProvider provider, IPerson person, HintPriority priority, HintRequestSource source, bool useCache);
+
+		IHintProvider GetHintProvider(HintProvider provider);
 	}
 }

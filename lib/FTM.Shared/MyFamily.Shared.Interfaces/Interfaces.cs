@@ -302,7 +302,7 @@ namespace MyFamily.Shared.Interfaces
 	public interface IPersonGroupInfo
 	{
 		long GroupID { get; }
-		string PersonName { get; }
+		string PersonName { get; set; }
 		int PersonsCount { get; }
 		int? GroupColor { get; }
 		PersonID RootPersonID { get; }
@@ -311,8 +311,8 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IColorGroupInfo
 	{
-		PersonID PersonID { get; }
-		int Color { get; }
-		IList<IPersonGroupInfo> PersonGroups { get; }
+		long PersonID { get; }
+		System.Drawing.Color Color { get; }
+		List<IPersonGroupInfo> PersonGroups { get; }
 	}
 }
