@@ -8,7 +8,6 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.UI.Common.FamilyNode
 {
     using System.Drawing;
-    using MyFamily.Shared.EventArgObjects;
 
     public class FamilyNodeToolTipViewModel : ViewModelBase, IColorGroupInfo
     {

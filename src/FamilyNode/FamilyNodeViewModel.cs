@@ -13,7 +13,6 @@ using FTM.Shared.Controls.ImageProcessing;
 using FTM.Shared.Navigation;
 using FTM.Shared.Services;
 using FTM.Shared.ViewModels;
-using FTM.UI.Common.FamilyEditing;
 using FTM.UI.Common.StickyNotes;
 using MyFamily;
 using MyFamily.Shared;
@@ -180,7 +179,7 @@ namespace FTM.UI.Common.FamilyNode
                 ImageBackground = new SolidColorBrush { Color = Colors.White };
                 UpdatePersonImageAsync();
                 UpdatePersonInfoAsync(_person);
-                IsMatched = _person.Facts.GetPreferred(FactTypeID.FamilySearchPerson) != null;
+                IsMatched = _person.Facts.GetPreferred(FactTypeID.Prefef_FSID) != null;
                 if (_hintService == null)
                 {
                     return;
