@@ -11,7 +11,7 @@ namespace FTM.UI.Common.Tests
 {
 	public class PeopleToolbarTests
 	{
-		/// <summary>The toolbar's colour coding of the selected person's ancestors, as a pick in its popup runs it.</summary>
+		/// <summary>The toolbar's colour coding of the selected person's ancestors (one colour, four lines), as a pick in its popup runs it.</summary>
 		[Fact]
 		public void ColoursTheSelectedPersonsAncestors()
 		{
@@ -31,6 +31,13 @@ namespace FTM.UI.Common.Tests
 				IEnumerable<long> coloured = tree.GetDynamicFilters().Where(g => g.Type == GroupType.Color && g.GroupColor == red.ToArgb())
 					.SelectMany(g => tree.GetDynamicFilterPersons((int)g.GroupID));
 				Assert.Equal(new long[] { 1, 2, 3, 5, 6 }, coloured.OrderBy(p => p));
+
+				// Four colours colour the four grandparent lines; a set with a colour missing takes them off.
+				List<Color?> quad = QuadColors.Quad2.GetQuadColorValue().Value.ToEnumerable().Cast<Color?>().ToList();
+				presenter.SetAllAncestors4Color(quad, false);
+				Assert.Equal(QuadColors.Quad2, FTM.Shared.Controls.ColorCodingUtil.GetQuadColorValue(tree.DynamicFilter.GetFourColorsForPerson(6, false)));
+				presenter.SetAllAncestors4Color(new List<Color?> { red, null, red, red }, false);
+				Assert.Null(tree.DynamicFilter.GetFourColorsForPerson(6, false));
 
 				presenter.ClearColors();
 				Assert.False(presenter.IsAnyColorGroup());
