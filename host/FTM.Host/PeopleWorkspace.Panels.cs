@@ -3,6 +3,7 @@ using System.Runtime.CompilerServices;
 using System.Windows.Forms;
 using FTM.Shared.Services;
 using FTM.UI.Common;
+using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using Sync.SMK;
 using CommandNames = FTM.UI.Common.Constants.CommandNames;
@@ -24,6 +25,17 @@ namespace FTM.Host
 			CommandNames.AddUnreleatedPerson, "DeletePerson"
 		};
 
+		/// <summary>The reports the toolbar's print, share and export menus ask the rest of the program for; the host reports each.</summary>
+		private static readonly string[] ToolbarReports =
+		{
+			"Publish_PedigreeChart", "Publish_DescendantChart", "Publish_FamilyGroupSheet", "Publish_FamilyViewReport",
+			"Publish_IndividualReportReport", "Publish_OutlineDescendantReport", "Publish_OutlineAncestorReport",
+			"Publish_PhotoAlbumReport", "Publish_RelationshipReport", "Publish_TimelineReport", "Publish_Share_PedigreeChart",
+			"Publish_Share_FamilyGroupSheet", "Publish_Share_FamilyViewReport", "Publish_Share_IndividualReport",
+			"Publish_Share_OutlineDescendantReport", "Publish_Share_OutlineAncestorReport", "Publish_Share_PhotoAlbumReport",
+			"Publish_Share_RelationshipReport", "Publish_ShareTimelineReport"
+		};
+
 		public PeopleButtonPanel Toolbar { get; private set; }
 
 		private void AddToolbarCommands()
@@ -32,6 +44,26 @@ namespace FTM.Host
 			_root.Services.Add<ISyncService>(new UploadSyncService());
 			foreach (string name in ToolbarCommands)
 				_root.Commands[name].ExecuteAction += (s, e) => _report("Command " + name + " for " + _root.State["SelectedPerson"]);
+			foreach (string topic in ToolbarReports)
+				_root.EventTopics[topic].AddSubscription(new ReportRequest(topic, this), nameof(ReportRequest.OnRequested), _root, ThreadOption.UserInterface);
+		}
+
+		/// <summary>A report topic the host answers by telling it in the status line.</summary>
+		private sealed class ReportRequest
+		{
+			private readonly string _topic;
+			private readonly PeopleWorkspace _people;
+
+			public ReportRequest(string topic, PeopleWorkspace people)
+			{
+				_topic = topic;
+				_people = people;
+			}
+
+			public void OnRequested(object sender, EventArgs e)
+			{
+				_people._report("Report " + _topic + " for " + _people._root.State["SelectedPerson"]);
+			}
 		}
 
 		public void OpenToolbar()
