@@ -43,6 +43,8 @@ namespace FTM.Data.NextDB
 		string LastUsedPeopleSubWorkspace { get; set; }
 		/// <summary>The most entries the change log keeps.</summary>
 		int ChangeMacroCommandMaxCount { get; set; }
+		/// <summary>The people hidden from the living relatives to invite.</summary>
+		IEnumerable<PersonID> TreeIndexDialogHiddenPersonsIds { get; set; }
 	}
 
 	public class FtmDatabaseNext : IFtmDatabaseNext, IDbManagersProvider
@@ -97,6 +99,11 @@ namespace FTM.Data.NextDB
 		public int LastVisitedWS { get => GetInt("LastVisitedWS") ?? 0; set => Set("LastVisitedWS", value.ToString()); }
 		public string LastUsedPeopleSubWorkspace { get => Get("LastUsedPeopleSubWorkspace"); set => Set("LastUsedPeopleSubWorkspace", value); }
 		public int ChangeMacroCommandMaxCount { get => GetInt("MacroCommandMaxCount") ?? 1000; set => Set("MacroCommandMaxCount", value.ToString()); }
+		public IEnumerable<PersonID> TreeIndexDialogHiddenPersonsIds
+		{
+			get => (Get("TreeIndexDialogHiddenPersonsIds") ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries).Select(s => (PersonID)int.Parse(s)).ToList();
+			set => Set("TreeIndexDialogHiddenPersonsIds", string.Join(",", value.Select(id => ((int)id).ToString())));
+		}
 	}
 
 	public class DbDynamicFilter : IDbDynamicFilter

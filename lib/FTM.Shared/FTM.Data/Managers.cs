@@ -9,7 +9,20 @@ using MyFamily.Shared.Interfaces;
 
 namespace FTM.Data
 {
-	public class FtmPersonManager : PersonManager
+	/// <summary>The people a tree's owner may invite: the living adults and those with an e-mail.</summary>
+	public interface IFtmPersonManagerForMerge
+	{
+		/// <summary>The living adults (or of unknown age) and the people with an e-mail, that the filter keeps.</summary>
+		IEnumerable<IPerson> GetAdultLivingOrHasEmail(Func<IPerson, bool> filter);
+
+		/// <summary>
+		/// Those of the people that were not in the list the last time it was asked for (all of
+		/// them the first time); the people given become the list seen, kept in the tree.
+		/// </summary>
+		IEnumerable<PersonID> FilterChangedAdultLivingOrHasEmail(IEnumerable<IPerson> persons);
+	}
+
+	public class FtmPersonManager : PersonManager, IFtmPersonManagerForMerge
 	{
 		private readonly DataManager _dm;
 		private Tuple<FtmPersonSortOrder, FtmSortDirection> _currentOrder = Tuple.Create(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending);
@@ -23,6 +36,21 @@ namespace FTM.Data
 		public override IPerson Find(Predicate<IPerson> match) => GetAll().FirstOrDefault(p => match(p));
 
 		public IList<IPerson> GetAll() => _dm.Db.Query("SELECT ID FROM Person ORDER BY ID").Select(r => (IPerson)new FtmPerson(_dm, (int)Row.L(r, "ID"))).ToList();
+
+		public IEnumerable<IPerson> GetAdultLivingOrHasEmail(Func<IPerson, bool> filter)
+		{
+			var ids = ((FTM.Data.NextDB.Managers.Extended.IExtendedDbPersonManager)_dm.NextDB.DbPersonManager).GetAdultLivingOrHasEmailIDs();
+			return ids.Select(id => Get(id)).Where(p => p != null && filter(p)).ToList();
+		}
+
+		public IEnumerable<PersonID> FilterChangedAdultLivingOrHasEmail(IEnumerable<IPerson> persons)
+		{
+			const string seenSetting = "InviteLivingRelativesSeenPersonsIds";
+			var seen = new HashSet<string>((_dm.Settings.Get(seenSetting) ?? string.Empty).Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries));
+			var ids = persons.Select(p => p.ID).ToList();
+			_dm.Settings.Set(seenSetting, string.Join(",", ids.Select(id => ((int)id).ToString())));
+			return ids.Where(id => !seen.Contains(((int)id).ToString())).ToList();
+		}
 
 		/// <summary>Stores a new person (one change log entry) and returns it.</summary>
 		public override IPerson Create(PersonData data)

@@ -60,3 +60,31 @@ namespace MyFamily.Shared.Contacts
 		IEnumerable<IContactItem> GroupContacts { get; }
 	}
 }
+
+namespace MyFamily.Shared.Contacts
+{
+	/// <summary>The address-book contacts found to match a person of the tree.</summary>
+	public class PersonContactMatchesEventArgs : EventArgs
+	{
+		public PersonContactMatchesEventArgs(MyFamily.Shared.Interfaces.PersonID personId, IList<PersonContactMatch> matches)
+		{
+			PersonId = personId;
+			Matches = matches;
+		}
+
+		public MyFamily.Shared.Interfaces.PersonID PersonId { get; }
+
+		public IList<PersonContactMatch> Matches { get; }
+	}
+
+	/// <summary>A contact found to match a person.</summary>
+	public class PersonContactMatch
+	{
+		public PersonContactMatch(IContact contact)
+		{
+			Contact = contact;
+		}
+
+		public IContact Contact { get; }
+	}
+}
