@@ -1,7 +1,5 @@
 using FTM.Shared;
-using FTM.UI.Common.ModalDialogs;
 using FTM.UI.WindowCustomizer;
-using static FTM.UI.Extensions.LoggingUtil;
 
 using System;
 using System.Linq;

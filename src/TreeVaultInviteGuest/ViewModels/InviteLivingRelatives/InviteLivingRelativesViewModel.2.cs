@@ -19,11 +19,11 @@ using FTM.Data.NextDB;
 using FTM.Data.NextDB.Managers;
 using FTM.Shared;
 using FTM.Shared.Helpers;
-using FTM.Shared.PersonAhnenBuilder;
 using FTM.Shared.ViewModels;
 using HelpNavigator = System.Windows.Forms.HelpNavigator;
 using DialogResult = System.Windows.Forms.DialogResult;
 using FTM.Shared.Services;
+using MessageBoxService = FTM.Shared.Services.MessageBoxService;
 using FTM.UI.Common.Helpers;
 using FTM.UI.Common.Services;
 
