@@ -162,5 +162,25 @@ namespace FTM.UI.Common.Tests
 			Assert.Contains("the family tree Lee &lt;Family&gt;.", html);
 			Assert.Contains("<p>See you &amp; yours</p><p>Bob</p>", html);
 		}
+			// The invite living relatives dialog and its view model are WPF (followed through the
+		// code): the people its list is made of are run here.
+		[Fact]
+		public void TheRelativesToInviteAreLivingAdultsOrHaveAnEmailAndNewOnesAreMarkedOnce()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			using (var tree = FTM.Data.DataManager.CreateSample(path))
+			{
+				// The sample's people are dead or born too long ago; Ann has no birth, Tom is a child, Eve a child with an e-mail.
+				tree.Db.Execute("INSERT INTO Person (ID, Sex, GivenName, FamilyName) VALUES (8, 2, 'Ann', 'Lee'), (9, 1, 'Tom', 'Lee'), (10, 2, 'Eve', 'Lee')");
+				tree.Db.Execute("INSERT INTO Fact (PersonID, FactTypeID, Date) VALUES (9, 3, '2020'), (10, 3, '2021')");
+				tree.Db.Execute("INSERT INTO Fact (PersonID, FactTypeID, Text) VALUES (10, $p0, 'eve@example.org')", (int)FactTypeID.Email);
+				var people = (FTM.Data.IFtmPersonManagerForMerge)tree.People;
+				var listed = people.GetAdultLivingOrHasEmail(p => true).ToArray();
+				Assert.Equal(new[] { 8, 10 }, listed.Select(p => (int)p.ID));
+				Assert.Equal(new[] { 8, 10 }, people.FilterChangedAdultLivingOrHasEmail(listed).Select(id => (int)id));
+				Assert.Empty(people.FilterChangedAdultLivingOrHasEmail(listed));
+			}
+			File.Delete(path);
+		}
 	}
 }
