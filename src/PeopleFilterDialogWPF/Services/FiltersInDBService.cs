@@ -67,6 +67,8 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
                 await Task.Run(() =>
                 {
                     _rootFilter = _dataManager.AddDynamicFilter(new List<long>(), name, DynamicFilterType.System);
+                    // The root is the list's first entry, the one Clear and the filter list skip.
+                    filterList.Add(new DTOFilter((int)_rootFilter.ID, name));
                 });
             }
         }
