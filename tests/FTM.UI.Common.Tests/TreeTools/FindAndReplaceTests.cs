@@ -55,6 +55,48 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
+		/// <summary>Replace All changes every match in the tree, places first, as one change log entry.</summary>
+		[Fact]
+		public void ReplaceAllChangesEveryMatchAsOneEntry()
+		{
+			bool warn = FTM.Shared.Settings.Default.ShowBackupWarningDialog;
+			FTM.Shared.Settings.Default.ShowBackupWarningDialog = false;
+			try
+			{
+				using (MainForm host = HostJobs.OpenSample())
+				{
+					bool started = false;
+					HostJobs.Run(host, "Find and replace",
+						dialog =>
+						{
+							Button find = HostJobs.Find<Button>(dialog, "buttonFind");
+							if (!started)
+							{
+								HostJobs.Find<CheckBox>(dialog, "checkBoxFacts").Checked = true;
+								HostJobs.Find<CheckBox>(dialog, "checkBoxSources").Checked = true;
+								HostJobs.Find<ComboBox>(dialog, "comboBoxFind").Text = "Boston";
+								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Beantown";
+								HostJobs.Find<Button>(dialog, "buttonReplaceAll").PerformClick();
+								started = true;
+							}
+							if (!find.Enabled)
+								return false;
+							dialog.Close();
+							return true;
+						});
+					FTM.Data.DataManager tree = (FTM.Data.DataManager)host.RootWorkItem.Services.Get<IDataService>();
+					Assert.Equal("Beantown, Suffolk, Massachusetts, USA", tree.Places.Get(1).DisplayName);
+					Assert.Equal("Beantown Parish Registers", tree.MasterSources.Get(1).Title);
+					Assert.Equal("Beantown Parish Registers, vol. 3, p. 41.", tree.Citations.Get(1).Footnote);
+					Assert.Equal(1L, tree.Db.Scalar("SELECT COUNT(*) FROM MacroCommand WHERE Description LIKE 'Replace all%'"));
+				}
+			}
+			finally
+			{
+				FTM.Shared.Settings.Default.ShowBackupWarningDialog = warn;
+			}
+		}
+
 		/// <summary>The pattern the options make: * and ? only with wildcards, whole words keep their separators, case only when asked.</summary>
 		[Theory]
 		[InlineData("Sm?th*", true, false, false, "Smithson Smyth", "Smithson Smyth")]
