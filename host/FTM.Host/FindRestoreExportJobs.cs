@@ -31,15 +31,16 @@ namespace FTM.Host
 				// The find and replace lists are kept while the program runs.
 				if (RootWorkItem.Services.Get<FindAndReplaceViewModel>() == null)
 					RootWorkItem.Services.AddNew<FindAndReplaceViewModel>();
-				FindAndReplaceDialog dialog = RootWorkItem.SmartParts.AddNew<FindAndReplaceDialog>();
-				try
+				using (FindAndReplaceDialog dialog = RootWorkItem.SmartParts.AddNew<FindAndReplaceDialog>())
 				{
-					dialog.ShowDialog(this);
-				}
-				finally
-				{
-					RootWorkItem.SmartParts.Remove(dialog);
-					dialog.Dispose();
+					try
+					{
+						dialog.ShowDialog(this);
+					}
+					finally
+					{
+						RootWorkItem.SmartParts.Remove(dialog);
+					}
 				}
 			});
 			AddJob(jobs, "Restore a backup (C15)", () =>
