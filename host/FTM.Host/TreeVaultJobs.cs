@@ -46,6 +46,7 @@ namespace FTM.Host
 			}
 
 			AddJob(jobs, "Options (D13)", () => ShowOptions(false));
+			AddJob(jobs, "Sticky notes badge of the selected person (E4)", ShowStickyNotesBadge);
 			ToolStripMenuItem treeVault = new ToolStripMenuItem("&TreeVault");
 			jobs.DropDownItems.Add(treeVault);
 			ICloudSyncService cloud = RootWorkItem.Services.Get<ICloudSyncService>();
@@ -102,9 +103,31 @@ namespace FTM.Host
 			RootWorkItem.Services.Add<IStickyNoteWindowsService>(new StickyNoteWindowsService(RootWorkItem));
 		}
 
+		/// <summary>
+		/// The sticky notes badge of the selected person, as the person's views host it (an
+		/// ElementHost); a click on it opens the notes window through the registered service.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void ShowStickyNotesBadge()
+		{
+			System.Windows.Forms.Integration.ElementHost host = new System.Windows.Forms.Integration.ElementHost { Dock = DockStyle.Fill };
+			using (FTM.UI.Common.StickyNotes.SimpleStickyNotesPopup.StickyNotesWidgetViewModel badge = new FTM.UI.Common.StickyNotes.SimpleStickyNotesPopup.StickyNotesWidgetViewModel(host))
+			using (Form form = new Form { Text = "Sticky notes", ClientSize = new System.Drawing.Size(160, 60) })
+			{
+				badge.StickyNoteWindowsService = RootWorkItem.Services.Get<IStickyNoteWindowsService>();
+				badge.SetSelectedPerson(RootWorkItem.State["SelectedPerson"] as MyFamily.Shared.IStickyNoteContainer);
+				host.Child = new FTM.UI.Common.StickyNotes.SimpleStickyNotesPopup.SimpleStickyNotesPopup { DataContext = badge };
+				form.Controls.Add(host);
+				form.ShowDialog(this);
+			}
+		}
+
 		/// <summary>The Options dialog (D13) in a work item of its own, on its TreeVault tab where asked.</summary>
 		private void ShowOptions(bool treeVaultTab)
 		{
+			// Its TreeVault tab holds a WPF control in an ElementHost: where WPF doesn't load, the
+			// dialog can't be built, and that is reported before it opens.
+			System.Runtime.CompilerServices.RuntimeHelpers.RunClassConstructor(typeof(ProgramSettingsTreeVaultBackupTab).TypeHandle);
 			WorkItem options = RootWorkItem.WorkItems.AddNew<WorkItem>();
 			try
 			{

@@ -195,6 +195,10 @@ namespace FTM.UI.Common.ViewModel
                     {
                         throw new WebException(GlobalStrings.CertificateValidationFailed, WebExceptionStatus.TrustFailure);
                     }
+                    catch (OperationCanceledException)
+                    {
+                        throw;
+                    }
                     catch (Exception e) when (!(e is HttpApiException exApi)
                         || (exApi.ErrorCode != 400 && !ExceptionToUserMessageAdapter.IsServerUnavailableFromException(exApi)))
                     {
