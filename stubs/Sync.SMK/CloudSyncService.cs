@@ -63,6 +63,12 @@ namespace Sync.SMK
 	{
 		string GetRestorePasswordUrl(string email);
 
+		/// <summary>The session token of the signed-in account; null when no one is signed in.</summary>
+		string GetToken();
+
+		/// <summary>Renews the session token; fails when no one is signed in.</summary>
+		Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken));
+
 		string GetPlanManagementUrl();
 
 		string GetPlanSubscriptionUrl();
@@ -76,11 +82,6 @@ namespace Sync.SMK
 		string GetFTMAlbumWALKUrl();
 
 		string GetGuestInviteUrl();
-
-		/// <summary>The session token of the signed-in account; null while no one is signed in.</summary>
-		string GetToken();
-
-		Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken));
 
 		Task Logout();
 
@@ -98,8 +99,8 @@ namespace Sync.SMK
 	{
 		private readonly LocalCloud _cloud;
 		private LocalAccount _account;
+		private string _sessionToken;
 		private bool _paidPlanForTest;
-		private string _token;
 
 		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
 		{
@@ -152,7 +153,7 @@ namespace Sync.SMK
 				throw new HttpApiException(400, "Incorrect password", new Error(Error.CodeEnum.IncorrectPassword, "Incorrect password"));
 			}
 			_account = account;
-			_token = Guid.NewGuid().ToString("N");
+			_sessionToken = Guid.NewGuid().ToString("N");
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(true, account.Email));
 		}
 
@@ -191,8 +192,21 @@ namespace Sync.SMK
 				return;
 			}
 			_account = null;
-			_token = null;
+			_sessionToken = null;
 			LoginStateChanged?.Invoke(this, new LoginStateChangedArgs(false, null));
+		}
+
+		public string GetToken() => _sessionToken;
+
+		public async Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken))
+		{
+			await Task.Yield();
+			cancellationToken.ThrowIfCancellationRequested();
+			if (_account == null)
+			{
+				throw new HttpApiException(401, "Not signed in");
+			}
+			_sessionToken = Guid.NewGuid().ToString("N");
 		}
 
 		public IUserProfileService GetUserProfileService()
@@ -248,19 +262,6 @@ namespace Sync.SMK
 		public string GetFTMAlbumWALKUrl() => PagesBaseUrl + "albumwalk";
 
 		public string GetGuestInviteUrl() => PagesBaseUrl + "guest-invite";
-
-		public string GetToken() => _token;
-
-		public async Task UpdateSessionToken(CancellationToken cancellationToken = default(CancellationToken))
-		{
-			await Task.Yield();
-			cancellationToken.ThrowIfCancellationRequested();
-			if (_account == null)
-			{
-				throw new HttpApiException(401, "Not signed in");
-			}
-			_token = Guid.NewGuid().ToString("N");
-		}
 
 		public Task Logout() => SSOLogoutAsync();
 
