@@ -36,4 +36,33 @@ namespace MyFamily.Shared
 			return FactDateComparer.CompareDates(x?.Facts?.GetPreferred(_factType)?.Date, y?.Facts?.GetPreferred(_factType)?.Date);
 		}
 	}
+
+	/// <summary>
+	/// Orders facts as they happen in a life: by date (undated last); on the same date a birth or
+	/// baptism comes first and a death, then a burial, last; then in the order they were entered.
+	/// </summary>
+	public class ChronologicalFactComparer : IComparer<IFact>
+	{
+		public int Compare(IFact x, IFact y)
+		{
+			int result = FactDateComparer.CompareDates(x?.Date, y?.Date);
+			if (result == 0)
+				result = Stage(x).CompareTo(Stage(y));
+			if (result == 0)
+				result = (x == null ? 0 : (int)x.ID).CompareTo(y == null ? 0 : (int)y.ID);
+			return result;
+		}
+
+		private static int Stage(IFact fact)
+		{
+			FactTypeID type = fact?.Type?.ID ?? FactTypeID.Name;
+			if (type == FactTypeID.Birth || type == FactTypeID.Baptism)
+				return 0;
+			if (type == FactTypeID.Death)
+				return 2;
+			if (type == FactTypeID.Burial)
+				return 3;
+			return 1;
+		}
+	}
 }
