@@ -322,8 +322,10 @@ namespace FTM.Data
 			return _db.QueryStored(sql).Select(r => Convert.ToInt32(r.ContainsKey("ID") ? r["ID"] : r.Values.First())).Distinct().ToList();
 		}
 
-		public int GetPersonsCountInFilterItemList(int itemId)
-			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql")).Count;
+		public int GetPersonsCountInFilterItemList(int itemId) => GetPersonsFromFilterItemList(itemId).Count;
+
+		public List<int> GetPersonsFromFilterItemList(int itemId)
+			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql"));
 
 		/// <summary>The stored result of the saved list; worked out again when it is stale.</summary>
 		public IEnumerable<long> GetDynamicFilterPersons(int filterId)

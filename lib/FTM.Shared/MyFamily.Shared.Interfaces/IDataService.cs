@@ -88,6 +88,8 @@ namespace MyFamily.Shared.Interfaces
 		IEnumerable<long> GetDynamicFilterPersons(int filterId);
 		List<int> GetPersonsFromFilterData(IList<Tuple<string, int>> items);
 		int GetPersonsCountInFilterItemList(int itemId);
+		/// <summary>The people the saved list item selects (its SQL run against the tree).</summary>
+		List<int> GetPersonsFromFilterItemList(int itemId);
 		int AddDynamicFilterItem(long filterId, string json, string sql, int operationId, int includeId, int isInclude, long invalidatingTables, int parent);
 		int AddOldVersionDynamicFilterItem(long filterId, int oldItemId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent);
 		void UpdateDynamicFilterItem(int itemId, long filterId, string json, string sql, int operationId, int includeId, int isInclude, int orderNum, int parent, long invalidatingTables);
