@@ -44,5 +44,19 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(2, byObject.GetChildren(null).Cast<object>().Count());
 			}
 		}
+
+		[Fact]
+		public void TheLogKeepsTheNewestEntriesUpToItsLimit()
+		{
+			using (var dm = DataManager.CreateSample(NewPath()))
+			{
+				dm.Settings.ChangeMacroCommandMaxCount = 2;
+				foreach (string name in new[] { "Peter", "Paul", "Mary" })
+					dm.People.Create(new PersonData { Name = new PersonName(name, "Smith", "") });
+
+				Assert.Equal(new[] { "Add person Mary Smith", "Add person Paul Smith" }, dm.NextDB.DbChangeLogManager.ReadMacroCommandsWithoutCommands().Select(m => m.Title));
+				Assert.Equal(0L, dm.Db.Scalar("SELECT COUNT(*) FROM MicroCommand WHERE MacroCommandID NOT IN (SELECT ID FROM MacroCommand)"));
+			}
+		}
 	}
 }

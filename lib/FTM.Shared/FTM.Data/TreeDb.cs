@@ -159,7 +159,21 @@ namespace FTM.Data
 			if (Convert.ToInt64(Scalar("SELECT COUNT(*) FROM MicroCommand WHERE MacroCommandID = $p0", id)) == 0)
 				Execute("DELETE FROM MacroCommand WHERE ID = $p0", id);
 			else
+			{
+				TrimLog();
 				CommandStored?.Invoke(id);
+			}
+		}
+
+		/// <summary>The change log keeps at most the tree's MacroCommandMaxCount entries (1000 when not set): the oldest go.</summary>
+		private void TrimLog()
+		{
+			long max = Convert.ToInt64(Scalar("SELECT Value FROM Setting WHERE Name = 'MacroCommandMaxCount'") ?? 1000);
+			foreach (var r in Query("SELECT ID FROM MacroCommand ORDER BY ID DESC LIMIT -1 OFFSET $p0", max))
+			{
+				Execute("DELETE FROM MicroCommand WHERE MacroCommandID = $p0", r["ID"]);
+				Execute("DELETE FROM MacroCommand WHERE ID = $p0", r["ID"]);
+			}
 		}
 
 		/// <summary>
