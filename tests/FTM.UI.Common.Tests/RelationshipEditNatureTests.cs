@@ -42,5 +42,15 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(new long[] { 1, 1 }, dm.Db.Query("SELECT Status FROM Relationship ORDER BY ID").Select(r => (long)r["Status"]));
 			}
 		}
+
+		[Fact]
+		public void ATreeOfAnOlderSchemaGetsTheSecondParentsTieOnOpen()
+		{
+			string path = NewPath();
+			using (var dm = DataManager.CreateSample(path))
+				dm.Db.Execute("ALTER TABLE ChildRelationship DROP COLUMN Nature2");
+			using (var dm = new DataManager(path))
+				Assert.Equal((int)RelationshipNature.Natural, dm.NextDB.DbChildRelationshipManager.Get(1).Nature2);
+		}
 	}
 }
