@@ -327,10 +327,8 @@ namespace FTM.Data
 			return _db.QueryStored(sql).Select(r => Convert.ToInt32(r.ContainsKey("ID") ? r["ID"] : r.Values.First())).Distinct().ToList();
 		}
 
-		public int GetPersonsCountInFilterItemList(int itemId)
-			=> GetPersonsFromFilterItemList(itemId).Count;
+		public int GetPersonsCountInFilterItemList(int itemId) => GetPersonsFromFilterItemList(itemId).Count;
 
-		/// <summary>The people one stored filter item selects.</summary>
 		public List<int> GetPersonsFromFilterItemList(int itemId)
 			=> RunFilterSql(Row.S(_db.Row("DynamicFilterItem", itemId), "Sql"));
 
