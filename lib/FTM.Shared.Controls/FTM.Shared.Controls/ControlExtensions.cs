@@ -14,5 +14,16 @@ namespace FTM.Shared.Controls
 				return control.Font;
 			return ReferenceEquals(control.Font, control.Parent.Font) ? null : control.Font;
 		}
+
+		/// <summary>Makes the row the list's one selected and focused row, scrolled into view.</summary>
+		public static void SelectItemByIndex(this ListView list, int index)
+		{
+			if (index < 0 || index >= (list.VirtualMode ? list.VirtualListSize : list.Items.Count))
+				return;
+			list.SelectedIndices.Clear();
+			list.SelectedIndices.Add(index);
+			list.Items[index].Focused = true;
+			list.EnsureVisible(index);
+		}
 	}
 }

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Linq;
+using FTM.Shared.Commands;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 
@@ -43,7 +44,7 @@ namespace FTM.Data
 		public override string ToString() => Label;
 	}
 
-	public class FtmPlace : MyFamily.Shared.Place
+	public class FtmPlace : MyFamily.Shared.Place, IMediaContainer
 	{
 		private readonly DataManager _dm;
 
@@ -62,9 +63,10 @@ namespace FTM.Data
 		public override bool Equals(object obj) => obj is FtmPlace p && p.ID == ID;
 		public override int GetHashCode() => (int)ID;
 		public override string ToString() => DisplayName;
+		public IMediaCollection Media => new MediaCollection(_dm, OwnerType.Place, (int)ID);
 	}
 
-	public class FtmFact : IFact
+	public class FtmFact : IFact, IMediaContainer
 	{
 		private readonly DataManager _dm;
 
@@ -88,6 +90,7 @@ namespace FTM.Data
 		}
 		public bool IsPrivate => Row.L(R, "Private") != 0;
 		public bool IsPreferred => Row.L(R, "Preferred") != 0;
+		public IMediaCollection Media => new MediaCollection(_dm, OwnerType.Fact, (int)ID);
 		public object Owner
 		{
 			get
@@ -146,7 +149,7 @@ namespace FTM.Data
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 
-	public class FtmPerson : IPerson, IStickyNoteContainer
+	public class FtmPerson : IPerson, IStickyNoteContainer, IMediaContainer
 	{
 		private readonly DataManager _dm;
 
@@ -175,6 +178,7 @@ namespace FTM.Data
 			}
 		}
 		public bool IsDead => Row.L(R, "IsDead") != 0 || Death != null;
+		public IMediaCollection Media => new MediaCollection(_dm, OwnerType.Person, (int)ID);
 		public IMedia Photo { get { long m = Row.L(R, "PhotoID"); return m == 0 ? null : _dm.Media.Get((int)m); } }
 		public object PreferredMediaFileCrop => null;
 		public IList<ICitation> Citations => _dm.GetCitations(OwnerType.Person, (int)ID);
@@ -312,14 +316,40 @@ namespace FTM.Data
 	{
 		private readonly DataManager _dm;
 
+		private readonly OwnerType? _ownerType;
+		private readonly long _ownerId;
+
 		public MediaCollection(DataManager dm) { _dm = dm; }
 
-		public int Count => Convert.ToInt32(_dm.Db.Scalar("SELECT COUNT(*) FROM Media"));
+		/// <summary>The media linked to one owner.</summary>
+		public MediaCollection(DataManager dm, OwnerType ownerType, long ownerId) : this(dm)
+		{
+			_ownerType = ownerType;
+			_ownerId = ownerId;
+		}
+
+		private string Select => _ownerType == null ? "SELECT ID FROM Media" : "SELECT DISTINCT MediaID AS ID FROM MediaLink WHERE OwnerType = $p0 AND OwnerID = $p1";
+		private object[] Args => _ownerType == null ? new object[0] : new object[] { (int)_ownerType, _ownerId };
+
+		public int Count => _dm.Db.Query(Select, Args).Count;
 		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
 		public int CountAll => Count;
 		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()
-			=> _dm.Db.Query("SELECT ID FROM Media ORDER BY ID").Select(r => (IMedia)new FtmMedia(_dm, (int)Row.L(r, "ID"))).GetEnumerator();
+			=> _dm.Db.Query(Select + " ORDER BY ID", Args).Select(r => (IMedia)new FtmMedia(_dm, (int)Row.L(r, "ID"))).GetEnumerator();
+
+		/// <summary>Links the media item to this collection's owner (once), as one change log entry.</summary>
+		public void Link(IMedia media)
+		{
+			if (_ownerType == null || this.Any(m => m.ID == media.ID))
+				return;
+			_dm.RunCommand("Link media " + media.Filename, () => _dm.Db.Insert("MediaLink", new Dictionary<string, object>
+			{
+				["MediaID"] = (int)media.ID,
+				["OwnerType"] = (int)_ownerType,
+				["OwnerID"] = _ownerId
+			}), _ownerType == OwnerType.Person ? CommandOwner.Person : CommandOwner.Media, _ownerId, CommandOperationType.Add);
+		}
 		IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
 	}
 

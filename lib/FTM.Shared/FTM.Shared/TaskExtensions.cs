@@ -1,0 +1,13 @@
+using System.Threading.Tasks;
+
+namespace FTM.Shared
+{
+	public static class TaskExtensions
+	{
+		/// <summary>Lets a task run on without waiting for it; a fault it ends with is observed, not raised.</summary>
+		public static void Forget(this Task task)
+		{
+			task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+		}
+	}
+}
