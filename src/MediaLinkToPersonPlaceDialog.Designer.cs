@@ -219,6 +219,8 @@ namespace FTM.UI.Common
             this.lstPlaces.UseCompatibleStateImageBehavior = false;
             this.lstPlaces.View = System.Windows.Forms.View.Details;
             this.lstPlaces.VirtualMode = true;
+            this.lstPlaces.RetrieveVirtualItem += new System.Windows.Forms.RetrieveVirtualItemEventHandler(this.lstPlaces_RetrieveVirtualItem);
+            this.lstPlaces.SelectedIndexChanged += new System.EventHandler(this.lstPlaces_SelectedIndexChanged);
             // 
             // colPlace
             // 

@@ -30,6 +30,7 @@ namespace FTM.UI.Common
         #region Fields
 
         private IFtmPersonSortedList _sortedPeopleList;
+        private List<IPlace> _places = new List<IPlace>();
         private bool _initializing;
         /// <summary>
         /// The last index shown by SelectListViewItem; find previous and find next start from it.
@@ -186,6 +187,8 @@ namespace FTM.UI.Common
                 // here. On failure the list stays null and the virtual list shows no rows.
                 _sortedPeopleList = await _presenter.LoadPeople();
                 lstPeople.VirtualListSize = _sortedPeopleList?.Count ?? 0;
+                _places = await _presenter.LoadPlaces();
+                lstPlaces.VirtualListSize = _places.Count;
             }
             catch (Exception)
             {
@@ -237,6 +240,17 @@ namespace FTM.UI.Common
 
             rbtnLinkOnly.Text = GlobalStrings.MediaLinkToPlace;
             rbtnLinkFact.Text = GlobalStrings.MediaLinkToPlaceFact;
+            CheckForBtnOkEnabled();
+        }
+
+        private void lstPlaces_SelectedIndexChanged(object sender, EventArgs e)
+        {
+            CheckForBtnOkEnabled();
+        }
+
+        private void lstPlaces_RetrieveVirtualItem(object sender, RetrieveVirtualItemEventArgs e)
+        {
+            e.Item = new ListViewItem(_places[e.ItemIndex].DisplayName);
         }
 
         /// <summary>
@@ -363,7 +377,7 @@ namespace FTM.UI.Common
                     foreach (var fact in _personSelected.Facts.GetAll())
                     {
                         // If not the sex fact, add it
-                        if (fact.Type.ID != FactTypeID.FactTypeGender)
+                        if (fact.Type.ID != FactTypeID.Sex)
                         {
                             AddFactToList(fact);
                         }
@@ -486,7 +500,11 @@ namespace FTM.UI.Common
         private void CheckForBtnOkEnabled()
         {
             // Update the OK button state
-            if (rbtnLinkOnly.Checked)
+            if (rbtnLinkPlace.Checked)
+            {
+                btnOK.Enabled = lstPlaces.SelectedIndices.Count > 0;
+            }
+            else if (rbtnLinkOnly.Checked)
             {
                 // Link-only mode needs a row highlighted in lstPeople and at least one person
                 // added to lstPersons.
@@ -547,6 +565,10 @@ namespace FTM.UI.Common
                     // Return the fact selected
                     MediaContainer = lstFacts.SelectedItems[0].Tag as IMediaContainer;
                 }
+            }
+            else if (rbtnLinkPlace.Checked && lstPlaces.SelectedIndices.Count > 0) // Link media to a place
+            {
+                MediaContainer = _places[lstPlaces.SelectedIndices[0]] as IMediaContainer;
             }
         }
 

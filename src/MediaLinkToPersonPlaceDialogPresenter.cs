@@ -1,3 +1,5 @@
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using FTM.Data;
 using FTM.Data.Sort;
@@ -46,6 +48,16 @@ namespace FTM.UI.Common
                 
                 return sorted;
             }, _cancelSource.Token);
+        }
+
+        /// <summary>
+        /// The tree's places, sorted by name, for the place list.
+        /// </summary>
+        public async Task<List<IPlace>> LoadPlaces()
+        {
+            var dataService = WorkItem.Services.Get<IDataService>();
+            var sorted = await ((FTM.Data.NextDB.IDbManagersProvider)((DataManager)dataService).NextDB).DbPlaceManager.GetSortedByName(ascending: true);
+            return sorted.GetOrderedIDs().Select(id => dataService.Places.Get((PlaceID)id)).ToList();
         }
 
         public void Cancel()

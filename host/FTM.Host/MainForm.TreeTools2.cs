@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
+using FTM.Data;
 using FTM.Shared;
 using FTM.UI.Common;
+using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using MyFamily.Shared.Interfaces;
 
@@ -13,6 +16,32 @@ namespace FTM.Host
 	{
 		private void AddTreeTools2Jobs(ToolStripMenuItem jobs)
 		{
+			AddJob(jobs, "Link media (C9)", () =>
+			{
+				// The tree's first media item, linked to a person by default; the rest of the program links it on MediaLinkMedia.
+				var link = RootWorkItem.WorkItems.AddNew<ControlledWorkItem<MediaLinkToPersonPlaceDialogController>>();
+				link.State["SelectedMedia"] = RootWorkItem.Services.Get<IDataService>().Media.Take(1).ToList();
+				link.State["MediaLinkToPerson"] = true;
+				EventHandler linkMedia = (s, e) =>
+				{
+					var media = (IList<IMedia>)link.State["SelectedMedia"];
+					var owners = link.State["SelectedMediaContainer"] is IMediaContainer owner ? new List<IMediaContainer> { owner } : (IList<IMediaContainer>)link.State["SelectedMediaContainerList"];
+					foreach (IMediaContainer o in owners)
+						foreach (IMedia m in media)
+							((MediaCollection)o.Media).Link(m);
+					ReportStatus("Linked " + string.Join(", ", media.Select(m => m.Filename)) + " to " + string.Join(", ", owners));
+				};
+				RootWorkItem.Commands["MediaLinkMedia"].ExecuteAction += linkMedia;
+				try
+				{
+					link.Run();
+				}
+				finally
+				{
+					RootWorkItem.Commands["MediaLinkMedia"].ExecuteAction -= linkMedia;
+					link.Terminate();
+				}
+			});
 			AddJob(jobs, "Merge duplicate facts (C11)", () =>
 			{
 				// The selected person's facts of the first type they have more than once (else their birth).

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using FTM.Host;
 using FTM.Shared;
@@ -17,8 +18,8 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "File statistics",
 					statistics =>
 					{
-						// Loaded once finalized: the buttons are set then.
-						if (!HostJobs.Find<Button>(statistics, "NavToMostRecent").Enabled)
+						// Loaded once no figure reads "Loading".
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
 							return false;
 						Assert.Equal("7", HostJobs.Find<Label>(statistics, "valuePeopleCount").Text);
 						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueMarriageCount").Text);
