@@ -158,6 +158,51 @@ namespace FTM.Data
 			return id;
 		}
 
+		/// <summary>
+		/// Changes the facts as one change log entry: their type (when a new one is given), their place
+		/// and description moved (the moved value replaces the other, which is cleared) or swapped,
+		/// and their private mark. Gives the number of facts changed; progress hears (done, total).
+		/// </summary>
+		public int ChangeFacts(IList<IFact> facts, IFactType newType, ChangeFactMoveDataAction move, ChangeFactPrivateAction privateAction, Action<int, int> progress = null)
+		{
+			int changed = 0;
+			RunCommand("Change fact data", () =>
+			{
+				for (int i = 0; i < facts.Count; i++)
+				{
+					var row = _db.Row("Fact", (int)facts[i].ID);
+					var values = new Dictionary<string, object>();
+					if (newType != null && Row.L(row, "FactTypeID") != (int)newType.ID)
+						values["FactTypeID"] = (int)newType.ID;
+					string place = facts[i].Place?.DisplayName ?? string.Empty;
+					string text = Row.S(row, "Text") ?? string.Empty;
+					if ((move == ChangeFactMoveDataAction.MovePlaceToDescription && place.Length != 0)
+						|| (move == ChangeFactMoveDataAction.SwapPlaceAndDescription && (place.Length != 0 || text.Length != 0)))
+						values["Text"] = place.Length == 0 ? null : place;
+					if ((move == ChangeFactMoveDataAction.MoveDescriptionToPlace && text.Length != 0)
+						|| (move == ChangeFactMoveDataAction.SwapPlaceAndDescription && (place.Length != 0 || text.Length != 0)))
+						values["PlaceID"] = text.Length == 0 ? null : (object)PlaceId(text);
+					if (move == ChangeFactMoveDataAction.MovePlaceToDescription && place.Length != 0)
+						values["PlaceID"] = null;
+					if (move == ChangeFactMoveDataAction.MoveDescriptionToPlace && text.Length != 0)
+						values["Text"] = null;
+					if (privateAction != ChangeFactPrivateAction.None)
+					{
+						long isPrivate = privateAction == ChangeFactPrivateAction.SetPrivate ? 1 : 0;
+						if (Row.L(row, "Private") != isPrivate)
+							values["Private"] = isPrivate;
+					}
+					if (values.Count != 0)
+					{
+						_db.Update("Fact", (int)facts[i].ID, values);
+						changed++;
+					}
+					progress?.Invoke(i + 1, facts.Count);
+				}
+			});
+			return changed;
+		}
+
 		internal object Owner(OwnerType type, long id)
 			=> type == OwnerType.Person ? (object)People.Get((int)id) : type == OwnerType.Relationship ? Relationships.Get((RelationshipID)(int)id) : null;
 
