@@ -14,8 +14,12 @@ namespace FTM.Host
 	/// <summary>The tree tools C9, C10, C11 and C13 on the Jobs menu, each started the way the full program starts it.</summary>
 	public partial class MainForm
 	{
+		/// <summary>C10, in MainForm.ChangeFactData.cs: left out of the build until ChangeFactData is built.</summary>
+		partial void AddChangeFactDataJob(ToolStripMenuItem jobs);
+
 		private void AddTreeTools2Jobs(ToolStripMenuItem jobs)
 		{
+			AddChangeFactDataJob(jobs);
 			AddJob(jobs, "Link media (C9)", () =>
 			{
 				// The tree's first media item, linked to a person by default; the rest of the program links it on MediaLinkMedia.

@@ -1,0 +1,30 @@
+using System.Windows.Forms;
+using FTM.UI.Common;
+using MyFamily.Shared.Interfaces;
+
+namespace FTM.Host
+{
+	/// <summary>C10 on the Jobs menu: built once ChangeFactData is (it needs PeopleFilterDialog).</summary>
+	public partial class MainForm
+	{
+		partial void AddChangeFactDataJob(ToolStripMenuItem jobs)
+		{
+			AddJob(jobs, "Change fact data (C10)", () =>
+			{
+				// Every birth in the tree, as the program opens it for a fact type.
+				ChangeFactData change = RootWorkItem.Items.AddNew<ChangeFactData>();
+				try
+				{
+					change.LoadFacts(FactTypeID.Birth);
+					RootWorkItem.Workspaces["ModalWindows"].Show(change);
+					ReportStatus("Facts changed: " + change.RecordsChanged);
+				}
+				finally
+				{
+					RootWorkItem.Items.Remove(change);
+					change.Dispose();
+				}
+			});
+		}
+	}
+}
