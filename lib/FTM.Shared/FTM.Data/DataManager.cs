@@ -265,7 +265,7 @@ namespace FTM.Data
 			{
 				var spans = People.Count == 0 ? new List<int>() : _db.Query("SELECT b.SortDate AS B, d.SortDate AS D FROM Fact b JOIN Fact d ON d.PersonID = b.PersonID AND d.FactTypeID = $p1 WHERE b.FactTypeID = $p0 AND b.SortDate > 0 AND d.SortDate > 0", (int)FactTypeID.Birth, (int)FactTypeID.Death)
 					.Select(r => (int)((Row.L(r, "D") - Row.L(r, "B")) / 365.25)).ToList();
-				return spans.Count == 0 ? 0 : spans.Average();
+				return spans.Count == 0 ? double.NaN : spans.Average();
 			}
 		}
 
