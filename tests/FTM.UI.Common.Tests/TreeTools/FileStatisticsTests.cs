@@ -36,5 +36,25 @@ namespace FTM.UI.Common.Tests.TreeTools
 				Assert.Equal("Margaret Smith", ((IPerson)host.RootWorkItem.State["SelectedPerson"]).Name.ToString());
 			}
 		}
+
+		[Fact]
+		public void WithoutBirthsAndDeathsTheLifespanAndBirthsHaveNoDataAndTheirButtonsAreOff()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("DELETE FROM Fact WHERE FactTypeID IN (3, 4)")))
+			{
+				HostJobs.Run(host, "File statistics",
+					statistics =>
+					{
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
+							return false;
+						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text);
+						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueEarliestBirthdate").Text);
+						Assert.False(HostJobs.Find<Button>(statistics, "NavToEarliest").Enabled);
+						Assert.False(HostJobs.Find<Button>(statistics, "NavToMostRecent").Enabled);
+						HostJobs.Find<Button>(statistics, "buttonOK").PerformClick();
+						return true;
+					});
+			}
+		}
 	}
 }
