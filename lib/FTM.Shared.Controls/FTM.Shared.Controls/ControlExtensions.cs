@@ -15,14 +15,15 @@ namespace FTM.Shared.Controls
 			return ReferenceEquals(control.Font, control.Parent.Font) ? null : control.Font;
 		}
 
-		/// <summary>Makes the row at index the only selected and the focused row, and scrolls it into view.</summary>
+		/// <summary>Makes the row the list's one selected and focused row, scrolled into view.</summary>
 		public static void SelectItemByIndex(this ListView list, int index)
 		{
+			if (index < 0 || index >= (list.VirtualMode ? list.VirtualListSize : list.Items.Count))
+				return;
 			list.SelectedIndices.Clear();
-			ListViewItem item = list.Items[index];
-			item.Selected = true;
-			item.Focused = true;
-			item.EnsureVisible();
+			list.SelectedIndices.Add(index);
+			list.Items[index].Focused = true;
+			list.EnsureVisible(index);
 		}
 	}
 }

@@ -10,5 +10,11 @@ namespace FTM.Shared
 			task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted);
 			return task;
 		}
+
+		/// <summary>Lets a task run on without waiting for it; a fault it ends with is observed, not raised.</summary>
+		public static void Forget(this Task task)
+		{
+			task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
+		}
 	}
 }

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Windows.Forms;
 using FTM.Host;
 using FTM.Shared;
@@ -17,8 +18,8 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "File statistics",
 					statistics =>
 					{
-						// Loaded once finalized: the buttons are set then.
-						if (!HostJobs.Find<Button>(statistics, "NavToMostRecent").Enabled)
+						// Loaded once no figure reads "Loading".
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
 							return false;
 						Assert.Equal("7", HostJobs.Find<Label>(statistics, "valuePeopleCount").Text);
 						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueMarriageCount").Text);
@@ -33,6 +34,26 @@ namespace FTM.UI.Common.Tests.TreeTools
 						return true;
 					});
 				Assert.Equal("Margaret Smith", ((IPerson)host.RootWorkItem.State["SelectedPerson"]).Name.ToString());
+			}
+		}
+
+		[Fact]
+		public void WithoutBirthsAndDeathsTheLifespanAndBirthsHaveNoDataAndTheirButtonsAreOff()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("DELETE FROM Fact WHERE FactTypeID IN (3, 4)")))
+			{
+				HostJobs.Run(host, "File statistics",
+					statistics =>
+					{
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
+							return false;
+						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text);
+						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueEarliestBirthdate").Text);
+						Assert.False(HostJobs.Find<Button>(statistics, "NavToEarliest").Enabled);
+						Assert.False(HostJobs.Find<Button>(statistics, "NavToMostRecent").Enabled);
+						HostJobs.Find<Button>(statistics, "buttonOK").PerformClick();
+						return true;
+					});
 			}
 		}
 	}
