@@ -189,7 +189,7 @@ namespace FTM.Data
 			return data;
 		}
 
-		public IList<string> GetSurnames()
+		public List<string> GetSurnames()
 			=> _db.Query("SELECT DISTINCT FamilyName FROM Person WHERE FamilyName <> '' ORDER BY FamilyName").Select(r => (string)r["FamilyName"]).ToList();
 
 		public int SurnameCount => GetSurnames().Count;

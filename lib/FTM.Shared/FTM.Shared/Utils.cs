@@ -23,6 +23,27 @@ namespace FTM.Shared
 		/// <summary>The time's ticks trimmed to whole seconds (the fraction of a second dropped).</summary>
 		public static long GetTrimSecondsTicks(DateTime time) => time.Ticks - time.Ticks % TimeSpan.TicksPerSecond;
 
+		/// <summary>The person's name and life span, as a tooltip or a menu item shows it.</summary>
+		public static string BuildBioString(MyFamily.Shared.Interfaces.IPerson person)
+			=> person == null ? string.Empty : person.ToString("ls");
+
+		/// <summary>
+		/// Whether a person may be attached to the focus person in the role (parent, spouse, child): never the
+		/// person itself; with checkKinship, never a descendant as a parent or an ancestor as a child.
+		/// </summary>
+		public static bool CanAttachPerson(string role, MyFamily.Shared.Interfaces.IKinshipManager kinship, MyFamily.Shared.Interfaces.IPerson focus, MyFamily.Shared.Interfaces.IPerson attach, bool checkKinship)
+		{
+			if (attach == null || (focus != null && attach.ID == focus.ID))
+				return false;
+			if (!checkKinship || kinship == null || focus == null)
+				return true;
+			if ("FMP".IndexOf(role[0]) >= 0)
+				return !kinship.IsAncestor(kinship.CalculateKinship(attach.ID, focus.ID));
+			if ("SDC".IndexOf(role[0]) >= 0)
+				return !kinship.IsAncestor(kinship.CalculateKinship(focus.ID, attach.ID));
+			return true;
+		}
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);

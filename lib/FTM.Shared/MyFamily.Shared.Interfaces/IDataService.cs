@@ -67,7 +67,7 @@ namespace MyFamily.Shared.Interfaces
 		void SetCurrentPerson(PersonID id);
 		void DeletePerson(PersonID id);
 		PersonData DeletePerson(IPerson person);
-		IList<string> GetSurnames();
+		List<string> GetSurnames();
 		int SurnameCount { get; }
 		int MarriageCount { get; }
 		int GetGenerationCount(PersonID id);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using MyFamily.Shared.Interfaces;
 
@@ -26,6 +27,9 @@ namespace MyFamily.Shared
 
 		public NameParseErrorType Reason { get; }
 		public string OriginalNameParsed { get; }
+
+		/// <summary>The name as far as it was parsed.</summary>
+		public IPersonName ParsedName { get; set; }
 	}
 
 	public class NameParseEventArgs : EventArgs
@@ -99,13 +103,47 @@ namespace MyFamily.Shared
 		private static string Join(params string[] parts) => string.Join(" ", parts.Where(p => !string.IsNullOrEmpty(p)));
 	}
 
-	public class PersonNameFormatInfo : IFormatProvider
+	/// <summary>
+	/// Formats person names: a name written with a format info (name.ToString(info)) is formatted by
+	/// InnerFormat; a derived info (a compressed name...) overrides it. Results are kept under the
+	/// key GetCacheKey gives (none by default).
+	/// </summary>
+	public class PersonNameFormatInfo : IFormatProvider, ICustomFormatter
 	{
 		public static readonly PersonNameFormatInfo Default = new PersonNameFormatInfo();
 
-		public PersonNameFormatInfo InnerFormat { get; set; }
+		private readonly Dictionary<string, string> _cache = new Dictionary<string, string>();
 
-		public virtual object GetFormat(Type formatType) => formatType == typeof(PersonNameFormatInfo) ? this : null;
+		public virtual object GetFormat(Type formatType) => formatType == typeof(PersonNameFormatInfo) || formatType == typeof(ICustomFormatter) ? this : null;
+
+		/// <summary>Formats a name, or a person by its name.</summary>
+		public string Format(string format, object arg, IFormatProvider formatProvider)
+		{
+			if (arg is IPerson person)
+				arg = person.Name;
+			string key = GetCacheKey(arg);
+			if (key == null)
+				return InnerFormat(format, arg, this);
+			key = format + "|" + key;
+			if (!_cache.TryGetValue(key, out string text))
+				_cache[key] = text = InnerFormat(format, arg, this);
+			return text;
+		}
+
+		protected virtual string GetCacheKey(object obj) => null;
+
+		protected virtual string InnerFormat(string format, object arg, IFormatProvider formatProvider)
+			=> ((IFormattableEx)arg).ToString(format);
+
+		protected static string CollapseWhitespace(string text)
+			=> string.Join(" ", (text ?? "").Split(new[] { ' ', '\t' }, StringSplitOptions.RemoveEmptyEntries));
+	}
+
+	public static class PersonNameFormatInfoExtensions
+	{
+		/// <summary>The name as the given name format writes it.</summary>
+		public static string ToString(this IFormattableEx value, PersonNameFormatInfo formatInfo)
+			=> formatInfo.Format(null, value, formatInfo);
 	}
 
 	public class PersonFormatInfo : IFormatProvider
@@ -162,7 +200,7 @@ namespace MyFamily.Shared
 			if (name.GivenName.Split(' ').Any(w => _titles.Contains(w.TrimEnd('.').ToLowerInvariant())))
 				reason |= NameParseErrorType.TitleInName;
 			if (reason != NameParseErrorType.None)
-				ParseFailure?.Invoke(this, new NameParseEventArgs(new NameParseError(reason, text)));
+				ParseFailure?.Invoke(this, new NameParseEventArgs(new NameParseError(reason, text) { ParsedName = name }));
 			return name;
 		}
 
