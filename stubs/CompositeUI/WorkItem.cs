@@ -93,7 +93,7 @@ namespace Microsoft.Practices.CompositeUI
 
 		public event EventHandler RunStarted;
 		public event EventHandler Activated;
-		public event EventHandler Deactivating;
+		public event EventHandler<System.ComponentModel.CancelEventArgs> Deactivating;
 		public event EventHandler Deactivated;
 		public event EventHandler Terminated;
 
@@ -132,7 +132,10 @@ namespace Microsoft.Practices.CompositeUI
 		{
 			if (Status != WorkItemStatus.Active)
 				return;
-			Deactivating?.Invoke(this, EventArgs.Empty);
+			var deactivating = new System.ComponentModel.CancelEventArgs();
+			Deactivating?.Invoke(this, deactivating);
+			if (deactivating.Cancel)
+				return;
 			Status = WorkItemStatus.Inactive;
 			Services.Get<IWorkItemActivationService>()?.ChangeStatus(this);
 			Deactivated?.Invoke(this, EventArgs.Empty);
