@@ -41,6 +41,7 @@ namespace FTM.Host
 		public TaskTabView Tasks { get; private set; }
 		public WebLinksTabView WebLinks { get; private set; }
 		public ThumbnailView Photo { get; private set; }
+		public PeopleMiniNavView MiniNav { get; private set; }
 
 		public void Open()
 		{
@@ -55,6 +56,9 @@ namespace FTM.Host
 			Photo = Show<ThumbnailView>("zoneTopRight", "Photo");
 			_root.Workspaces["zoneBottom"].Activate(Facts);
 			WorkItem.Activate();
+			// The mini-navigator follows the selected person, as the index selects it.
+			MiniNav = Show<PeopleMiniNavView>("zoneMiniNav", "Mini-navigator");
+			_root.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create((IPerson)_root.State[StateNames.SelectedPerson], false)), _root, PublicationScope.Global);
 		}
 
 		public void Close()

@@ -1,4 +1,5 @@
 using System.Globalization;
+using System.Linq;
 using System.Windows.Forms;
 using FTM.UI.Common;
 
@@ -24,6 +25,22 @@ namespace FTM.Host
 					ReportStatus(gps.Latitude == null ? "GPS: none" : string.Format(CultureInfo.InvariantCulture, "GPS: {0:0.####}, {1:0.####} ({2})", gps.Latitude, gps.Longitude, gps.Text));
 				}
 			});
+			// The mini-navigator's nodes: child, selected person, spouse, father, mother.
+			AddJob(jobs, "Mini-navigator: click the child node (D5)", () => MiniNavNode(0).PerformClick());
+			AddJob(jobs, "Add person: the father of the selected person (C3)", () =>
+			{
+				// The empty father node of the mini-navigator opens Add person as a father.
+				MiniNavSplitButton father = MiniNavNode(3);
+				if (father.Tag != null)
+					ReportStatus("The selected person has a father: " + father.Text);
+				else
+					father.PerformClick();
+			});
+		}
+
+		private MiniNavSplitButton MiniNavNode(int index)
+		{
+			return People.MiniNav.Controls.OfType<MiniNavSplitButton>().ElementAt(index);
 		}
 	}
 }

@@ -42,6 +42,9 @@ namespace FTM.UI.Common.Tests.TreeTools
 			{
 				driver.Arm();
 				item.PerformClick();
+				// A job that opens its window after an await opens it from the message loop.
+				while (driver.Left != 0 && driver.Failure == null)
+					Application.DoEvents();
 				driver.Stop();
 			}
 			if (driver.Failure != null)

@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using System.Windows.Forms;
+using FTM.Host;
+using FTM.Shared;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.TreeTools
+{
+	/// <summary>The mini-navigator (D5) and Add person (C3) from its empty node.</summary>
+	[Collection("Tree file")]
+	public class MiniNavTests
+	{
+		[Fact]
+		public void ShowsTheFamilyAndAChildNodeSelectsTheChild()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				host.Show(); // a node is clicked on the shown window
+				Assert.Equal(new[] { "William Smith", "John Smith", "Mary Walsh", GlobalStrings.AddFather, GlobalStrings.AddMother }, Nodes(host, "John Smith"));
+				HostJobs.Run(host, "Mini-navigator: click the child node");
+				Assert.Equal(new[] { "Thomas Smith", "William Smith", "Anne Carter", "John Smith", "Mary Walsh" }, Nodes(host, "William Smith"));
+				Assert.Equal("William Smith", host.RootWorkItem.State["SelectedPerson"].ToString());
+			}
+		}
+
+		[Fact]
+		public void TheEmptyFatherNodeAddsAFatherWithTheFamilyName()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				host.Show(); // a node is clicked on the shown window
+				Nodes(host, "John Smith");
+				HostJobs.Run(host, "Add person: the father",
+					dialog =>
+					{
+						Assert.StartsWith("Add Father", dialog.Text);
+						TextBox name = HostJobs.Find<TextBox>(dialog, "textBoxName");
+						name.Focus();
+						name.SelectedText = "Jo"; // typed: the caret follows the text
+						Assert.Equal("Jo Smith", name.Text);
+						Assert.Equal(Sex.Male, HostJobs.Find<ComboBox>(dialog, "comboBoxSex").SelectedItem);
+						dialog.ValidateChildren();
+						HostJobs.Find<Button>(dialog, "buttonOK").PerformClick();
+						return true;
+					});
+				Assert.Equal(new[] { "John Smith", "Jo Smith", GlobalStrings.AddSpouse }, Nodes(host, "Jo Smith").Take(3));
+				IPerson john = host.RootWorkItem.Services.Get<IDataService>().People.Find(p => p.Name.ToString() == "John Smith");
+				Assert.Equal("Jo Smith", john.GetPreferredParents().Primary.Name.ToString());
+			}
+		}
+
+		[Theory]
+		[InlineData("S", "Jo Smith")] // a son and a mother take the family name
+		[InlineData("M", "Jo Smith")]
+		[InlineData("W", "Jo")] // a wife doesn't
+		public void ATypedNameTakesTheFamilyNameAsTheRoleSays(string role, string name)
+		{
+			using (AddPersonDialog dialog = new AddPersonDialog())
+			{
+				dialog.Initialize(Task.FromResult(new List<string>()), role, null, "Smith");
+				dialog.textBoxName.SelectedText = "Jo";
+				Assert.Equal(name, dialog.textBoxName.Text);
+			}
+		}
+
+		/// <summary>The people of the nodes (the text of an empty node) once the mini-navigator shows the focus person: child, focus, spouse, father, mother.</summary>
+		private static string[] Nodes(MainForm host, string focus)
+		{
+			MiniNavSplitButton[] nodes = host.People.MiniNav.Controls.OfType<MiniNavSplitButton>().ToArray();
+			Stopwatch watch = Stopwatch.StartNew();
+			using (new ThisThreadPosts(host))
+			{
+				while ((nodes[1].Tag as IPerson)?.Name.ToString() != focus)
+				{
+					Assert.True(watch.ElapsedMilliseconds < 30000, "the mini-navigator shows " + nodes[1].Text);
+					Application.DoEvents();
+					Thread.Sleep(10);
+				}
+			}
+			return nodes.Select(n => n.Tag is IPerson person ? person.Name.ToString() : n.Text).ToArray();
+		}
+	}
+}
