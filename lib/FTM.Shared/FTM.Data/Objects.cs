@@ -55,7 +55,7 @@ namespace FTM.Data
 
 		public override PlaceID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Place", (int)ID);
-		public override IPlaceName Name { get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; } }
+		public override IPlaceName Name { get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = Row.L(r, "Code") != 0 ? (int)Row.L(r, "Code") : (int?)null, Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; } }
 		public override string DisplayName => Row.S(R, "Name");
 		public override double? Latitude => Row.D(R, "Latitude");
 		public override double? Longitude => Row.D(R, "Longitude");

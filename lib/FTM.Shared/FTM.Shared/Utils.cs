@@ -44,6 +44,10 @@ namespace FTM.Shared
 			return true;
 		}
 
+		/// <summary>Shows the place on a map page in the browser.</summary>
+		public static void OpenBingMapsInBrowser(string place)
+			=> OpenUrlInBrowser("https://www.bing.com/maps?q=" + Uri.EscapeDataString(place ?? string.Empty));
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);

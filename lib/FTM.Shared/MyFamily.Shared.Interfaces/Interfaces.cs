@@ -51,7 +51,7 @@ namespace MyFamily.Shared.Interfaces
 
 	public interface IPlaceName : IFormattableEx
 	{
-		int Code { get; set; }
+		int? Code { get; set; }
 		string Country { get; }
 		string Geo1 { get; }
 		string Geo2 { get; }

@@ -7,35 +7,56 @@ using MyFamily.Shared.Interfaces;
 
 namespace MyFamily.Shared
 {
-	/// <summary>A place name in parts, smallest first: "Boston, Suffolk, Massachusetts, USA". Code is the catalogue entry (0 = none, -1 = ignored).</summary>
+	/// <summary>
+	/// A place name in parts, smallest first: "Boston, Suffolk, Massachusetts, USA". Code is the catalogue entry
+	/// (null = none, -1 = ignored; a catalogue place with a detail of its own, such as a church, has its
+	/// code negated). The detail is Geo4, written before the catalogue name; "CM" writes the catalogue name alone.
+	/// </summary>
 	public class PlaceName : IPlaceName
 	{
 		private readonly string[] _parts;
+		private string _detail;
 
 		public PlaceName(string text)
 		{
 			_parts = (text ?? "").Split(',').Select(p => p.Trim()).Where(p => p.Length > 0).ToArray();
 		}
 
-		public PlaceName(IPlaceName other) : this(other?.ToString())
+		public PlaceName(IPlaceName other) : this(other is PlaceName place ? place.ToString("CM") : other?.ToString())
 		{
-			Code = other?.Code ?? 0;
+			_detail = (other as PlaceName)?._detail;
+			Code = other?.Code;
+			Latitude = (other as PlaceName)?.Latitude;
+			Longitude = (other as PlaceName)?.Longitude;
 		}
 
-		public int Code { get; set; }
+		public int? Code { get; set; }
 		public double? Latitude { get; set; }
 		public double? Longitude { get; set; }
 		public string Country => _parts.Length > 0 ? _parts[_parts.Length - 1] : "";
 		public string Geo1 => Part(1);
 		public string Geo2 => Part(2);
-		public string Geo4 => Part(4);
+
+		public string Geo4
+		{
+			get { return _detail ?? Part(4); }
+			set { _detail = string.IsNullOrWhiteSpace(value) ? null : value.Trim(); }
+		}
 
 		// Geo1 is the largest division below the country, Geo4 the smallest.
 		private string Part(int level) => _parts.Length - 1 - level >= 0 ? _parts[_parts.Length - 1 - level] : "";
 
-		public string ToString(string format, IFormatProvider formatProvider) => string.Join(", ", _parts);
+		public string ToString(string format, IFormatProvider formatProvider)
+		{
+			string name = string.Join(", ", _parts);
+			return format == "CM" || _detail == null ? name : (name.Length == 0 ? _detail : _detail + ", " + name);
+		}
+
 		public string ToString(string format) => ToString(format, null);
 		public override string ToString() => ToString(null, null);
+
+		public override bool Equals(object obj) => obj is IPlaceName other && other.Code == Code && other.ToString() == ToString();
+		public override int GetHashCode() => ToString().GetHashCode();
 	}
 
 	public class PlaceNameFormatInfo
@@ -109,7 +130,7 @@ namespace MyFamily.Shared
 		}
 
 		/// <summary>Places directly inside the parent whose own name matches the pattern ('*' matches any ending).</summary>
-		public List<PlaceName> FindPlacesWithinParent(string pattern, int parentCode)
+		public List<PlaceMatch> FindPlacesWithinParent(string pattern, int parentCode)
 		{
 			string p = (pattern ?? "").Trim().ToLowerInvariant();
 			bool prefix = p.EndsWith("*");
@@ -118,7 +139,7 @@ namespace MyFamily.Shared
 			{
 				string own = x.Name.Split(',')[0].Trim().ToLowerInvariant();
 				return prefix ? own.StartsWith(p) : own == p;
-			}).Select(ToName).ToList();
+			}).Select(x => new PlaceMatch(ToName(x))).ToList();
 		}
 
 		public int GetParentId(int code) => Entries.FirstOrDefault(x => x.Code == code)?.Parent ?? 0;
@@ -131,10 +152,25 @@ namespace MyFamily.Shared
 			return latitude != null && longitude != null;
 		}
 
-		public bool TryParsePlace(string text, out PlaceName place)
+		/// <summary>The catalogue place of the text, if there is one (a place not in the tree: no ID).</summary>
+		public bool TryParsePlace(string text, out IPlace place)
 		{
-			place = (PlaceName)FindMatch(text).Name;
-			return place.Code > 0;
+			var name = (PlaceName)FindMatch(text).Name;
+			place = name.Code > 0 ? new CataloguePlace(name) : null;
+			return place != null;
+		}
+
+		private class CataloguePlace : Place
+		{
+			private readonly PlaceName _name;
+
+			public CataloguePlace(PlaceName name) { _name = name; }
+
+			public override PlaceID ID => PlaceID.None;
+			public override IPlaceName Name => _name;
+			public override string DisplayName => _name.ToString();
+			public override double? Latitude => _name.Latitude;
+			public override double? Longitude => _name.Longitude;
 		}
 	}
 }
