@@ -25,6 +25,22 @@ namespace FTM.Host
 					ReportStatus(gps.Latitude == null ? "GPS: none" : string.Format(CultureInfo.InvariantCulture, "GPS: {0:0.####}, {1:0.####} ({2})", gps.Latitude, gps.Longitude, gps.Text));
 				}
 			});
+			AddJob(jobs, "Place entry (C6)", () =>
+			{
+				// A fact's place box and the multi-place list of a place filter.
+				using (Form form = new Form { Text = "Place entry", Width = 420, Height = 220 })
+				{
+					PlaceNameWithIconControl place = new PlaceNameWithIconControl { Name = "place", Dock = DockStyle.Top };
+					MultiPlaceAuthorityTextBox places = new MultiPlaceAuthorityTextBox { Name = "places", Dock = DockStyle.Fill };
+					Button ok = new Button { Name = "ok", Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+					form.Controls.Add(places);
+					form.Controls.Add(place);
+					form.Controls.Add(ok);
+					if (form.ShowDialog(this) != DialogResult.OK)
+						return;
+					ReportStatus("Place: " + place.PlaceName + " (code " + place.PlaceName?.Code + "); list: " + string.Join("; ", places.PlaceNames));
+				}
+			});
 			// The mini-navigator's nodes: child, selected person, spouse, father, mother.
 			AddJob(jobs, "Mini-navigator: click the child node (D5)", () => MiniNavNode(0).PerformClick());
 			AddJob(jobs, "Add person: the father of the selected person (C3)", () =>

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Linq;
 using System.Windows.Forms;
 
-namespace FTM.Shared.Controls
+namespace FTM.Shared
 {
 	/// <summary>
 	/// A text box that shows its hint (in the hint colour) while it is empty, offers the entries of
