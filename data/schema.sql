@@ -34,6 +34,6 @@ INSERT INTO FactType (ID, Name, Abbreviation, Info) VALUES
  (6, 'Burial', 'Burial', 3), (7, 'Residence', 'Resi', 7), (8, 'Occupation', 'Occu', 7), (9, 'Divorce', 'Div', 11), (10, 'Baptism', 'Bapt', 3),
  (11, 'Reference Number', 'Ref', 4), (12, 'Email', 'Email', 4), (13, 'Social Security Number', 'SSN', 4), (14, 'Education', 'Educ', 7),
  (15, 'Ancestral File Number', 'AFN', 4), (16, 'Changed', 'Chan', 1), (17, 'FamilySearch ID', 'FSID', 4), (18, 'Auto RIN', 'RIN', 4),
- (19, 'Relationship', 'Rela', 4), (20, 'Source Citation', 'Cite', 4);
+ (19, 'Relationship', 'Rela', 4), (20, 'Source Citation', 'Cite', 4), (21, 'Title', 'Titl', 4), (22, 'Nickname', 'Nick', 4);
 CREATE TABLE ContactDetail (ID INTEGER PRIMARY KEY, FamilyName TEXT, GivenName TEXT, NameSuffix TEXT, BirthDate TEXT, Sex TEXT, Notes TEXT, ImageSource INTEGER, PersonID INTEGER, Provider INTEGER NOT NULL DEFAULT 0, ProviderID TEXT, GuestID TEXT, Flag INTEGER NOT NULL DEFAULT 0, InvitationData TEXT, PreferredEmailContactID INTEGER, Thumbnail BLOB);
 CREATE TABLE Contact (ID INTEGER PRIMARY KEY, ContactDetailID INTEGER NOT NULL, InvitationSource TEXT NOT NULL DEFAULT '', InvitationSourceType INTEGER NOT NULL, Status INTEGER NOT NULL DEFAULT 0, Hidden INTEGER NOT NULL DEFAULT 0, AuthorID TEXT, AcceptedModifyDate TEXT, DocViewedDate TEXT);

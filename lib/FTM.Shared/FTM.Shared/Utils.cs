@@ -48,6 +48,13 @@ namespace FTM.Shared
 		public static void OpenBingMapsInBrowser(string place)
 			=> OpenUrlInBrowser("https://www.bing.com/maps?q=" + Uri.EscapeDataString(place ?? string.Empty));
 
+		/// <summary>Whether the program's language is English, or the other language given.</summary>
+		public static bool CurrentLangIsEnglish(string orLanguage)
+		{
+			string language = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			return language == "en" || language == orLanguage;
+		}
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);

@@ -26,6 +26,8 @@ namespace MyFamily.Shared.Interfaces
 		public static readonly FactTypeID AutoRINUnion = 18;
 		public static readonly FactTypeID Relationship = 19;
 		public static readonly FactTypeID SourceCitation = 20;
+		public static readonly FactTypeID Title = 21;
+		public static readonly FactTypeID Nickname = 22;
 	}
 
 	/// <summary>The fact type of new fact values.</summary>
