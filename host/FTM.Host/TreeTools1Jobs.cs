@@ -41,6 +41,24 @@ namespace FTM.Host
 					ReportStatus("Place: " + place.PlaceName + " (code " + place.PlaceName?.Code + "); list: " + string.Join("; ", places.PlaceNames));
 				}
 			});
+			AddJob(jobs, "Person name entry (C7)", () =>
+			{
+				// A person's name box: the typed name is parsed when the box is left; titles and
+				// nicknames in quotes are warned of, allowed or made facts as the settings say.
+				using (Form form = new Form { Text = "Person name", Width = 420, Height = 110 })
+				{
+					PersonNameWithIconControl name = new PersonNameWithIconControl { Name = "name", Dock = DockStyle.Top };
+					// The selected person's name is edited: facts the settings ask for are made on the person.
+					name.Person = RootWorkItem.State["SelectedPerson"] as MyFamily.Shared.Interfaces.IPerson;
+					Button ok = new Button { Name = "ok", Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
+					form.Controls.Add(name);
+					form.Controls.Add(ok);
+					if (form.ShowDialog(this) != DialogResult.OK)
+						return;
+					var fixes = name.FixesToMake ?? new System.Collections.Generic.Dictionary<MyFamily.Shared.Interfaces.FactTypeID, string>();
+					ReportStatus("Name: " + name.PersonName?.ToString("R") + "; facts: " + string.Join(", ", fixes.Select(f => f.Key + " " + f.Value)) + (name.AutoFixesCreated ? " (made)" : ""));
+				}
+			});
 			// The mini-navigator's nodes: child, selected person, spouse, father, mother.
 			AddJob(jobs, "Mini-navigator: click the child node (D5)", () => MiniNavNode(0).PerformClick());
 			AddJob(jobs, "Add person: the father of the selected person (C3)", () =>

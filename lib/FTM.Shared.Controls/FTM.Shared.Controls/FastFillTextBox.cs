@@ -56,6 +56,13 @@ namespace FTM.Shared.Controls
 		public bool LeaveOnEnter { get; set; }
 		public bool ResetTextOnEscape { get; set; }
 
+		/// <summary>Sets the text and makes it the text Escape puts back.</summary>
+		public void ResetText(string text)
+		{
+			Text = text;
+			_textOnEnter = text ?? string.Empty;
+		}
+
 		protected override void OnEnter(EventArgs e)
 		{
 			_textOnEnter = Text;
