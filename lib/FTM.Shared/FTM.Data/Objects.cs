@@ -58,8 +58,8 @@ namespace FTM.Data
 		private Dictionary<string, object> R => _dm.Db.Row("Place", (int)ID);
 		public override IPlaceName Name
 		{
-			get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = (int)Row.L(r, "Code"), Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; }
-			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["Name"] = value.ToString(), ["Code"] = value.Code });
+			get { var r = R; return new PlaceName(Row.S(r, "Name")) { Code = Row.L(r, "Code") != 0 ? (int)Row.L(r, "Code") : (int?)null, Latitude = Row.D(r, "Latitude"), Longitude = Row.D(r, "Longitude") }; }
+			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["Name"] = value.ToString(), ["Code"] = value.Code ?? 0 });
 		}
 		public override string DisplayName
 		{

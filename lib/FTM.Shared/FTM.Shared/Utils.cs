@@ -33,6 +33,38 @@ namespace FTM.Shared
 			}
 		}
 
+		/// <summary>The person's name and life span, as a tooltip or a menu item shows it.</summary>
+		public static string BuildBioString(MyFamily.Shared.Interfaces.IPerson person)
+			=> person == null ? string.Empty : person.ToString("ls");
+
+		/// <summary>
+		/// Whether a person may be attached to the focus person in the role (parent, spouse, child): never the
+		/// person itself; with checkKinship, never a descendant as a parent or an ancestor as a child.
+		/// </summary>
+		public static bool CanAttachPerson(string role, MyFamily.Shared.Interfaces.IKinshipManager kinship, MyFamily.Shared.Interfaces.IPerson focus, MyFamily.Shared.Interfaces.IPerson attach, bool checkKinship)
+		{
+			if (attach == null || (focus != null && attach.ID == focus.ID))
+				return false;
+			if (!checkKinship || kinship == null || focus == null)
+				return true;
+			if ("FMP".IndexOf(role[0]) >= 0)
+				return !kinship.IsAncestor(kinship.CalculateKinship(attach.ID, focus.ID));
+			if ("SDC".IndexOf(role[0]) >= 0)
+				return !kinship.IsAncestor(kinship.CalculateKinship(focus.ID, attach.ID));
+			return true;
+		}
+
+		/// <summary>Shows the place on a map page in the browser.</summary>
+		public static void OpenBingMapsInBrowser(string place)
+			=> OpenUrlInBrowser("https://www.bing.com/maps?q=" + Uri.EscapeDataString(place ?? string.Empty));
+
+		/// <summary>Whether the program's language is English, or the other language given.</summary>
+		public static bool CurrentLangIsEnglish(string orLanguage)
+		{
+			string language = System.Globalization.CultureInfo.CurrentUICulture.TwoLetterISOLanguageName;
+			return language == "en" || language == orLanguage;
+		}
+
 		public static string GetHelpFilePath()
 		{
 			return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, HelpFileName);
