@@ -168,13 +168,13 @@ namespace MyFamily.Shared
 
 		private class CataloguePlace : Place
 		{
-			private readonly PlaceName _name;
+			private PlaceName _name;
 
 			public CataloguePlace(PlaceName name) { _name = name; }
 
 			public override PlaceID ID => PlaceID.None;
-			public override IPlaceName Name => _name;
-			public override string DisplayName => _name.ToString();
+			public override IPlaceName Name { get => _name; set => _name = (PlaceName)value; }
+			public override string DisplayName { get => _name.ToString(); set => _name = new PlaceName(value); }
 			public override double? Latitude => _name.Latitude;
 			public override double? Longitude => _name.Longitude;
 		}
