@@ -24,7 +24,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 					change =>
 					{
 						DataGridView grid = HostJobs.Find<DataGridView>(change, "_dataGrid");
-						if (!grid.Visible)
+						if (!grid.Visible || !HostJobs.Find<Button>(change, "btnUncheckAll").Enabled)
 							return false;
 						Assert.Equal(7, grid.Rows.Count);
 						HostJobs.Find<Button>(change, "btnUncheckAll").PerformClick();
