@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using System.Linq;
+using FTM.Data;
+using FTM.Host;
+using FTM.UI.Common.Tests.TreeTools;
+using MyFamily.Shared.Interfaces;
+using Xunit;
+
+namespace FTM.UI.Common.Tests.People
+{
+	[Collection("Tree file")]
+	public class DeleteSelectedPeopleTests
+	{
+		[Fact]
+		public void EveryoneSelectedIsDeletedButTheLastPersonIsKept()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				IDataService tree = host.RootWorkItem.Services.Get<IDataService>();
+				int count = tree.People.Count;
+				List<IPerson> everyone = Enumerable.Range(1, 500).Select(i => tree.People.Get(i)).Where(p => p != null).ToList();
+				Assert.Equal(count, everyone.Count);
+				// The progress dialog as the host runs it after the people filter (C12).
+				using (var progress = new DeleteSelectedPersonsProgressDialog(everyone, tree, tree.People.Get(((DataManager)tree).HomePerson), null, null))
+				{
+					progress.ShowDialog(host);
+					Assert.Equal(count - 1, progress.DeletedPersonsDatum.Count);
+					Assert.True(progress.HomePersonDeleted);
+				}
+				Assert.Equal(1, tree.People.Count);
+			}
+		}
+	}
+}
