@@ -18,8 +18,8 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "File statistics",
 					statistics =>
 					{
-						// Loaded once no figure reads "Loading".
-						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
+						// Loaded once no figure reads "Loading" and the count is shown.
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)) || HostJobs.Find<Label>(statistics, "valuePeopleCount").Text.Length == 0)
 							return false;
 						Assert.Equal("7", HostJobs.Find<Label>(statistics, "valuePeopleCount").Text);
 						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueMarriageCount").Text);
