@@ -1,6 +1,7 @@
 -- A sample tree: run after schema.sql. Three generations of the Smith and Walsh families.
 INSERT INTO Place (ID, Name, Code, Latitude, Longitude) VALUES
  (1, 'Boston, Suffolk, Massachusetts, USA', 3, 42.36, -71.06), (2, 'Salem, Essex, Massachusetts, USA', 4, 42.52, -70.90), (3, 'Cork, Ireland', 11, 51.90, -8.47);
+UPDATE Place SET DisplayName = Name;
 INSERT INTO Person (ID, Sex, GivenName, FamilyName, NameSuffix, IsDead, PhotoID) VALUES
  (1, 1, 'John', 'Smith', '', 1, 1), (2, 2, 'Mary', 'Walsh', '', 1, NULL),
  (3, 1, 'William', 'Smith', '', 1, NULL), (4, 2, 'Ellen', 'Smith', '', 1, NULL), (5, 2, 'Anne', 'Carter', '', 1, NULL),

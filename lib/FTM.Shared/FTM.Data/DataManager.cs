@@ -136,7 +136,7 @@ namespace FTM.Data
 			if (id != null)
 				return (long)id;
 			var match = (PlaceName)new PlaceAuthority().FindMatch(name).Name;
-			return _db.Insert("Place", new Dictionary<string, object> { ["Name"] = name.Trim(), ["Code"] = match.Code ?? 0, ["Latitude"] = match.Latitude, ["Longitude"] = match.Longitude });
+			return _db.Insert("Place", new Dictionary<string, object> { ["Name"] = name.Trim(), ["DisplayName"] = name.Trim(), ["Code"] = match.Code ?? 0, ["Latitude"] = match.Latitude, ["Longitude"] = match.Longitude });
 		}
 
 		internal long AddFact(string ownerColumn, long ownerId, FactData data)

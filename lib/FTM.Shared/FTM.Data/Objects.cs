@@ -63,8 +63,8 @@ namespace FTM.Data
 		}
 		public override string DisplayName
 		{
-			get => Row.S(R, "Name");
-			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["Name"] = value });
+			get { var r = R; string d = Row.S(r, "DisplayName"); return d.Length > 0 ? d : Row.S(r, "Name"); }
+			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["DisplayName"] = value });
 		}
 		public override double? Latitude => Row.D(R, "Latitude");
 		public override double? Longitude => Row.D(R, "Longitude");

@@ -55,7 +55,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
-		/// <summary>Replace All changes every match in the tree, places first, as one change log entry.</summary>
+		/// <summary>Replace All changes every match in the tree once, places first, as one change log entry.</summary>
 		[Fact]
 		public void ReplaceAllChangesEveryMatchAsOneEntry()
 		{
@@ -75,7 +75,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 								HostJobs.Find<CheckBox>(dialog, "checkBoxFacts").Checked = true;
 								HostJobs.Find<CheckBox>(dialog, "checkBoxSources").Checked = true;
 								HostJobs.Find<ComboBox>(dialog, "comboBoxFind").Text = "Boston";
-								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Beantown";
+								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Bostonia";
 								HostJobs.Find<Button>(dialog, "buttonReplaceAll").PerformClick();
 								started = true;
 							}
@@ -85,9 +85,10 @@ namespace FTM.UI.Common.Tests.TreeTools
 							return true;
 						});
 					FTM.Data.DataManager tree = (FTM.Data.DataManager)host.RootWorkItem.Services.Get<IDataService>();
-					Assert.Equal("Beantown, Suffolk, Massachusetts, USA", tree.Places.Get(1).DisplayName);
-					Assert.Equal("Beantown Parish Registers", tree.MasterSources.Get(1).Title);
-					Assert.Equal("Beantown Parish Registers, vol. 3, p. 41.", tree.Citations.Get(1).Footnote);
+					Assert.Equal("Bostonia, Suffolk, Massachusetts, USA", tree.Places.Get(1).Name.ToString());
+					Assert.Equal("Bostonia, Suffolk, Massachusetts, USA", tree.Places.Get(1).DisplayName);
+					Assert.Equal("Bostonia Parish Registers", tree.MasterSources.Get(1).Title);
+					Assert.Equal("Bostonia Parish Registers, vol. 3, p. 41.", tree.Citations.Get(1).Footnote);
 					Assert.Equal(1L, tree.Db.Scalar("SELECT COUNT(*) FROM MacroCommand WHERE Description LIKE 'Replace all%'"));
 				}
 			}
