@@ -314,12 +314,14 @@ namespace FTM.Data
 			get => Row.S(R, "Description");
 			set => _dm.Db.Update("Media", (int)ID, new Dictionary<string, object> { ["Description"] = value });
 		}
-		public Image Thumbnail => null;
+		public Image Thumbnail => FTM.Shared.ImageUtils.CreateThumbnail(FilePath) as Image;
+
+		private string FilePath => Path.IsPathRooted(Filename) ? Filename : Path.Combine(_dm.MediaDirectory, Filename);
 
 		/// <summary>The image file, relative paths from the tree's media folder; null when it is missing.</summary>
 		public Image GetMediaImage()
 		{
-			string path = Path.IsPathRooted(Filename) ? Filename : Path.Combine(_dm.MediaDirectory, Filename);
+			string path = FilePath;
 			return File.Exists(path) ? Image.FromFile(path) : null;
 		}
 	}
