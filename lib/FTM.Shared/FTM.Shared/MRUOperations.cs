@@ -1,0 +1,9 @@
+namespace FTM.Shared
+{
+	/// <summary>What was done to the most-recently-used list (MRUEventArgs.Operation).</summary>
+	public enum MRUOperations
+	{
+		Add,
+		Remove
+	}
+}
