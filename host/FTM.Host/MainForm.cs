@@ -34,6 +34,7 @@ namespace FTM.Host
 			RootWorkItem = new WorkItem();
 			RootWorkItem.Services.AddNew<WorkItemActivationService, IWorkItemActivationService>();
 			AddMessages();
+			AddVisitedWorkspaces();
 			// The cloud and its sign-in: the local stand-in (accounts under ~/.ftm/cloud); the
 			// connection state follows the machine's network.
 			LocalCloudSyncService cloud = new LocalCloudSyncService();
