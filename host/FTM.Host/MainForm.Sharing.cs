@@ -13,6 +13,7 @@ using FTM.UI.Common.TreeVaulTreeSharingDialog;
 using FTM.UI.Common.TreeVaultInviteGuest;
 using FTM.UI.Common.TreeVaultInviteGuest.Controls;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives;
 using FTM.UI.Common.TreeVaultTreeSetup;
 using MyFamily.Shared.Interfaces;
 using Sync.SMK;
@@ -59,6 +60,8 @@ namespace FTM.Host
 			AddJob(sharing, "Pick contacts (G3)", PickContacts);
 			AddJob(sharing, "Invitation preview (G5)", PreviewInvitation);
 			AddJob(sharing, "Customise the invitation (G5)", CustomizeInvitation);
+			AddJob(sharing, "Invite living relatives (G4)", InviteLivingRelatives);
+			AddJob(sharing, "AlbumWALK gallery (G9)", ShowAlbumWalkGallery);
 			AddJob(sharing, "Tree sharing web page (G8)", () => new TreeVaultTreeSharingDialog(RootWorkItem).ShowDialog());
 			ToolStripMenuItem wizard = new ToolStripMenuItem("Tree setup wizard (G7)");
 			sharing.DropDownItems.Add(wizard);
@@ -81,6 +84,28 @@ namespace FTM.Host
 			InvitationEmailCustomizeViewModel viewModel = new InvitationEmailCustomizeViewModel(sender, guest == null ? null : new EmailAddressViewModel(guest), email, RootWorkItem) { OwnerHandle = Handle };
 			if (new InvitationEmailCustomizeWindow { DataContext = viewModel }.ShowDialog() == true)
 				ReportStatus("Invitation: " + email.Subject + " to " + viewModel.EmailAddress + " from " + email.SenderName);
+		}
+
+		/// <summary>
+		/// The living relatives of the open tree to invite, their addresses from the contact books;
+		/// the people checked and their addresses in the status line.
+		/// </summary>
+		private void InviteLivingRelatives()
+		{
+			ImportedContactCollection contacts = new ImportedContactCollection(RootWorkItem, new Contacter(RootWorkItem), FTM.UI.Common.ContactGrouping.Default);
+			contacts.LoadDefaultContacts();
+			InviteLivingRelativesViewModel viewModel = new InviteLivingRelativesViewModel(RootWorkItem, contacts) { OwnerHandle = Handle };
+			if (new InviteLivingRelativesDialog { DataContext = viewModel }.ShowDialog() == true)
+				ReportStatus("Invite: " + string.Join(", ", viewModel.Persons.Where(p => p.IsChecked).Select(p => p.Name + " <" + p.FormattedEmails + ">")));
+		}
+
+		/// <summary>The AlbumWALK gallery of the signed-in account; the album chosen for import in the status line.</summary>
+		private void ShowAlbumWalkGallery()
+		{
+			FTM.UI.Common.AlbumWalkGallery.AlbumWalkDialogViewModel viewModel = new FTM.UI.Common.AlbumWalkGallery.AlbumWalkDialogViewModel(RootWorkItem);
+			viewModel.Load();
+			if (new FTM.UI.Common.AlbumWalkGallery.AlbumWalkDialog { DataContext = viewModel }.ShowDialog() == true)
+				ReportStatus("AlbumWALK import: " + viewModel.SelectedAlbumItem?.DisplayName + ", " + viewModel.SelectedAlbumItem?.Stories.Count + " stories");
 		}
 
 		/// <summary>The choices the tree setup wizard returns, in the status line.</summary>

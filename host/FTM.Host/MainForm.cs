@@ -93,6 +93,7 @@ namespace FTM.Host
 			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
 			AddPanelJobs(jobs);
 			AddOtherViewJobs(jobs);
+			AddJoinJobs(jobs);
 			AddDataJobs(jobs);
 			AddTreeToolJobs(jobs);
 			AddTreeTools1Jobs(jobs);

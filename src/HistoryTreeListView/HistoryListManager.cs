@@ -132,10 +132,8 @@ namespace FTM.UI.Common.HistoryTreeListView
         {
             if (_historyEntries == null)
                 InitHistoryList();
-            HistoryEntry removeEntry = null;
             // The loop walks backwards so removals do not shift unvisited items. Every match
-            // leaves the cache, but only the last one found, the earliest in the list, goes to
-            // DataManager.
+            // leaves the cache and DataManager.
             for (int i = _historyEntries.Count - 1; i >= 0; i--)
             {
                 HistoryEntry temp = _historyEntries[i];
@@ -143,13 +141,11 @@ namespace FTM.UI.Common.HistoryTreeListView
                 {
                     if (temp.Type.Equals(type))
                     {
-                        removeEntry = temp;
                         _historyEntries.Remove(temp);
+                        DataManager.RemoveHistoryEntry(temp);
                     }
                 }
             }
-            if (removeEntry != null)
-                DataManager.RemoveHistoryEntry(removeEntry);
 
         }
 
