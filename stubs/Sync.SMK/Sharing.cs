@@ -20,7 +20,7 @@ namespace Sync.SMK
 		IDocumentCloudService GetDocument(string syncId);
 
 		/// <summary>What an upload of the tree would store: the tree file's size, its media files' size (bytes) and their count.</summary>
-		(long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(string storage, string mediaDirectory);
+		(long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(FTM.Data.NextDB.FtmStorage storage, string mediaDirectory);
 	}
 
 	public interface IDocumentCloudService
@@ -174,9 +174,9 @@ namespace Sync.SMK
 			}
 		}
 
-		public (long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(string storage, string mediaDirectory)
+		public (long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(FTM.Data.NextDB.FtmStorage storage, string mediaDirectory)
 		{
-			long treeSize = File.Exists(storage) ? new FileInfo(storage).Length : 0;
+			long treeSize = File.Exists(storage.FileName) ? new FileInfo(storage.FileName).Length : 0;
 			var media = Directory.Exists(mediaDirectory) ? new DirectoryInfo(mediaDirectory).GetFiles("*", SearchOption.AllDirectories) : new FileInfo[0];
 			return (treeSize, media.Sum(f => f.Length), media.Length);
 		}

@@ -19,6 +19,18 @@ namespace FTM.Shared.Controls.ImageProcessing
 			return image;
 		}
 
+		/// <summary>A WPF copy of the GDI+ bitmap; null for null.</summary>
+		public static BitmapSource GdiBitmapToImageSource(System.Drawing.Bitmap bitmap)
+		{
+			if (bitmap == null)
+				return null;
+			using (var stream = new MemoryStream())
+			{
+				bitmap.Save(stream, System.Drawing.Imaging.ImageFormat.Png);
+				return BitmapImageFromBytes(stream.ToArray());
+			}
+		}
+
 		/// <summary>A GDI+ copy of the WPF bitmap; null for null.</summary>
 		public static System.Drawing.Bitmap BitmapSourceToBitmap(BitmapSource source)
 		{

@@ -26,12 +26,45 @@ namespace FTM.Data.NextDB
 		IDbRelationshipManager DbRelationshipManager { get; }
 		IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
-		/// <summary>Where the tree is stored: the path of its file.</summary>
-		string Storage { get; }
+		/// <summary>Where the tree is stored: its file and its database managers.</summary>
+		FtmStorage Storage { get; }
 		/// <summary>While suspended, saved lists queued for a refresh are only marked stale (worked out again when read).</summary>
 		void SuspendUpdateOperations();
 		void ResumeUpdateOperations();
 		bool UpdateOperationsSuspended { get; }
+	}
+
+	/// <summary>The tree's storage: its file, and the database managers over it.</summary>
+	public class FtmStorage : IDatabaseManager, ICloudMediaProvider
+	{
+		private readonly DataManager _dm;
+
+		public FtmStorage(DataManager dm) { _dm = dm; }
+
+		public string FileName => _dm.FileName;
+
+		public IDatabaseManager IDatabaseManager() => this;
+
+		public ICloudMediaProvider GetCloudMediaProvider() => this;
+
+		/// <summary>The media whose copy (named by MediaBackuper.ConstructBackupName) is in the folder and not empty.</summary>
+		public IEnumerable<long> GetAllExistedNotEmptyMediaIDs(string directory)
+			=> _dm.Media.Where(m =>
+			{
+				var copy = new System.IO.FileInfo(System.IO.Path.Combine(directory, MediaBackuper.ConstructBackupName(m.Filename, (int)m.ID)));
+				return copy.Exists && copy.Length > 0;
+			}).Select(m => (long)(int)m.ID).ToList();
+	}
+
+	public interface IDatabaseManager
+	{
+		ICloudMediaProvider GetCloudMediaProvider();
+	}
+
+	/// <summary>The tree's media as the cloud sync knows them.</summary>
+	public interface ICloudMediaProvider
+	{
+		IEnumerable<long> GetAllExistedNotEmptyMediaIDs(string directory);
 	}
 
 	/// <summary>The tree's own settings, kept in its Setting table.</summary>
@@ -68,7 +101,7 @@ namespace FTM.Data.NextDB
 			DbRelationshipManager = relationships;
 			DbChildRelationshipManager = new DbChildRelationshipManager(dm.Db, relationships);
 			TreeVaultJournalJournalProvider = new TreeVaultJournalProvider(DbSettingsManager);
-			Storage = dm.FileName;
+			Storage = new FtmStorage(dm);
 		}
 
 		public IDbSettingsManager DbSettingsManager { get; }
@@ -84,7 +117,7 @@ namespace FTM.Data.NextDB
 		public IDbRelationshipManager DbRelationshipManager { get; }
 		public IDbChildRelationshipManager DbChildRelationshipManager { get; }
 		public ITreeVaultJournalProvider TreeVaultJournalJournalProvider { get; }
-		public string Storage { get; }
+		public FtmStorage Storage { get; }
 
 		private int _updatesSuspended;
 		public void SuspendUpdateOperations() => _updatesSuspended++;

@@ -324,7 +324,7 @@ namespace FTM.Data
 		}
 	}
 
-	public class MediaCollection : IMediaCollection, IFtmMediaManager
+	public class MediaCollection : MyFamily.Shared.MediaManager, IMediaCollection, IFtmMediaManager
 	{
 		private readonly DataManager _dm;
 
@@ -344,7 +344,7 @@ namespace FTM.Data
 		private object[] Args => _ownerType == null ? new object[0] : new object[] { (int)_ownerType, _ownerId };
 
 		public int Count => _dm.Db.Query(Select, Args).Count;
-		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
+		public override IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
 		public int CountAll => Count;
 		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()

@@ -16,6 +16,19 @@ namespace FTM.Shared
 
 		public static string TempDirectory => Path.GetTempPath();
 
+		/// <summary>The media folder of a tree: "&lt;tree&gt; Media" beside the tree file.</summary>
+		public static string GetMediaDirectory(string treeFilePath)
+			=> Path.Combine(Path.GetDirectoryName(Path.GetFullPath(treeFilePath)), Path.GetFileNameWithoutExtension(treeFilePath) + " Media");
+
+		/// <summary>Shows the file in its folder (selected, on Windows).</summary>
+		public static void OpenFolderAndSelectFile(string path)
+		{
+			if (System.Environment.OSVersion.Platform == System.PlatformID.Win32NT)
+				System.Diagnostics.Process.Start("explorer.exe", "/select,\"" + path + "\"");
+			else
+				Utils.OpenWithDefaultHandler(Path.GetDirectoryName(Path.GetFullPath(path)));
+		}
+
 		public static string GetFileNameWithoutExtension(string path)
 		{
 			return Path.GetFileNameWithoutExtension(path);

@@ -83,6 +83,10 @@ namespace FTM.Shared
 			OpenWithDefaultHandler(url);
 		}
 
+		/// <summary>The bytes free on the drive of the path; throws when that can't be told.</summary>
+		public static ulong AvailableDiskSpace(string path)
+			=> (ulong)(FTM.Shared.IO.PathExtensions.AvailableDiskSpace(path) ?? throw new IOException("The free space of " + path + " can't be told."));
+
 		/// <summary>The program's folder of user settings (the browsers keep their data in it).</summary>
 		public static string GetAppUserSettingsRootPath()
 		{
