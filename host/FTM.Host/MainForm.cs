@@ -132,6 +132,7 @@ namespace FTM.Host
 				tree = new DataManager(path ?? SampleTreePath);
 			}
 			RootWorkItem.Services.Add<IDataService>(tree);
+			FTM.Shared.FileUtils.FtmTreeDataFilePath = tree.FileName;
 			if (!tree.HomePerson.IsValid && tree.People.Count > 0)
 				tree.HomePerson = tree.People.Find(p => true).ID;
 			RootWorkItem.State["SelectedPerson"] = tree.People.Get(tree.HomePerson);
@@ -154,6 +155,7 @@ namespace FTM.Host
 			People.Close();
 			RootWorkItem.State["SelectedPerson"] = null;
 			RootWorkItem.Services.Remove<IDataService>();
+			FTM.Shared.FileUtils.FtmTreeDataFilePath = null;
 			RootWorkItem.Services.Remove<FTM.Data.NextDB.IFtmDatabaseNext>();
 			(tree as IDisposable)?.Dispose();
 			Text = "Family tree";

@@ -73,6 +73,8 @@ namespace FTM.Host
 					ReportStatus("Token: " + ((FTM.UI.Common.ViewModel.EnterMfaTokenVM)dialog.DataContext).Token);
 			});
 			AddJob(treeVault, "Enable encryption (F8)", () => ReportStatus("Enable encryption: " + new EnableEncryptionWindow().ShowDialog()));
+			AddJob(treeVault, "Failed media downloads (F9)", ShowFailedMediaDownloads);
+			AddJob(treeVault, "TreeVault problem media (F9)", ShowProblemMedia);
 			AddJob(treeVault, "Offers page (F10)", () => new FenberaOffersView().ShowDialog());
 			AddJob(treeVault, "Invite guests intro page (F10)", () =>
 				new InviteGuestIntroView(RootWorkItem.Services.Get<FTM.Connectivity.IConnectionManager>(), "Invite guests").ShowDialog());
@@ -94,6 +96,47 @@ namespace FTM.Host
 				else
 					TreeVaultDbExceptionHelper.HandleUploadSendErrorReport(MessageBoxService, cloud, "host-upload");
 			});
+		}
+
+		/// <summary>
+		/// The failed media downloads popup (F9): the sync engine downloads from the cloud the
+		/// tree's media missing from its media folder, and the popup lists those that failed.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void ShowFailedMediaDownloads()
+		{
+			FTM.Data.DataManager tree = (FTM.Data.DataManager)RootWorkItem.Services.Get<MyFamily.Shared.Interfaces.IDataService>();
+			FTM.Sync.Composite.SyncManager sync = new FTM.Sync.Composite.SyncManager(new LocalCloud().Folder, tree.MediaDirectory);
+			foreach (MyFamily.Shared.Interfaces.IMedia media in tree.Media)
+			{
+				if (!System.IO.File.Exists(System.IO.Path.Combine(tree.MediaDirectory, media.Filename)))
+					sync.DownloadMedia((int)media.ID, media.Filename);
+			}
+			FTM.UI.Common.ProblematicMedia.ViewModels.ProblematicMediaViewModel failed = new FTM.UI.Common.ProblematicMedia.ViewModels.ProblematicMediaViewModel(sync, (MyFamily.Shared.MediaManager)tree.Media);
+			ReportStatus("Failed media downloads: " + failed.MediaItems.Count);
+			new System.Windows.Window
+			{
+				Title = "Failed media downloads",
+				SizeToContent = System.Windows.SizeToContent.WidthAndHeight,
+				Content = new FTM.UI.Common.ProblematicMedia.ProblematicMedia { DataContext = failed }
+			}.ShowDialog();
+		}
+
+		/// <summary>
+		/// The media TreeVault can't take (F9): the stand-in's plan is unpaid and allows no media, so
+		/// these are all the tree's media; the plan can be upgraded.
+		/// </summary>
+		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
+		private void ShowProblemMedia()
+		{
+			FTM.Data.DataManager tree = (FTM.Data.DataManager)RootWorkItem.Services.Get<MyFamily.Shared.Interfaces.IDataService>();
+			System.Collections.Generic.List<long> media = new System.Collections.Generic.List<long>();
+			foreach (MyFamily.Shared.Interfaces.IMedia item in tree.Media)
+				media.Add((int)item.ID);
+			new FTM.UI.Common.TVProblematicMedia.TVProblematicMediaView
+			{
+				DataContext = new FTM.UI.Common.TVProblematicMedia.ViewModels.TVProblematicMediaViewModel(true, (MyFamily.Shared.MediaManager)tree.Media, media, RootWorkItem)
+			}.ShowDialog();
 		}
 
 		/// <summary>The windows of a person's sticky notes, which the notes badge opens (E4).</summary>

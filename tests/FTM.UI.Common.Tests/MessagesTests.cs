@@ -218,7 +218,7 @@ namespace FTM.UI.Common.Tests
 		public void UploadErrorReportIsSentOnAgreementThenSuccessOrFailureIsShown()
 		{
 			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
-			Sync.SMK.LocalCloudSyncService cloud = new Sync.SMK.LocalCloudSyncService(new Sync.SMK.LocalCloud(folder));
+			global::Sync.SMK.LocalCloudSyncService cloud = new global::Sync.SMK.LocalCloudSyncService(new global::Sync.SMK.LocalCloud(folder));
 			cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None).Wait();
 			cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None).Wait();
 

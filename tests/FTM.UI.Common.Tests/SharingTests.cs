@@ -120,7 +120,7 @@ namespace FTM.UI.Common.Tests
 		{
 			using (MainForm host = new MainForm())
 			{
-				var cloud = (Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<Sync.SMK.ICloudSyncService>();
+				var cloud = (global::Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<global::Sync.SMK.ICloudSyncService>();
 				Assert.False(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
 				cloud.SetPaidPlanForTest(true);
 				Assert.True(new TreeShareWindowViewModel(host.RootWorkItem).AddGuestsCommand.CanExecute(null));
@@ -133,9 +133,9 @@ namespace FTM.UI.Common.Tests
 		[Fact]
 		public async Task TheSharingPageGetsTheSignedInSessionsToken()
 		{
-			var cloud = new Sync.SMK.LocalCloudSyncService(new Sync.SMK.LocalCloud(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
+			var cloud = new global::Sync.SMK.LocalCloudSyncService(new global::Sync.SMK.LocalCloud(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
 			var workItem = new Microsoft.Practices.CompositeUI.WorkItem();
-			workItem.Services.Add<Sync.SMK.ICloudSyncManagementService>(cloud);
+			workItem.Services.Add<global::Sync.SMK.ICloudSyncManagementService>(cloud);
 			var page = new FTM.UI.Common.TreeVaulTreeSharingDialog.TreeVaultTreeSharingViewModel(workItem);
 			Assert.Equal(MyFamily.Shared.LocationConfiguration.LocationProvider.Current.TreeVaultTreeSharingURL, page.Url);
 			Assert.Null(page.GetToken());

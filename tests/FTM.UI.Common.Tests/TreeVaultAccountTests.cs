@@ -157,14 +157,14 @@ namespace FTM.UI.Common.Tests
 			var handler = new TreeVaultExceptionHandler(workItem, null, new ExpirationHandler(workItem));
 
 			// Size limit: the plan pages, then the subscription; no retry, the free space did not grow.
-			var full = new HttpApiException(400, "full", new Sync.SMK.FTMCloud.Model.Error(Sync.SMK.FTMCloud.Model.Error.CodeEnum.PlanSizeLimitExceeded, "full"));
+			var full = new HttpApiException(400, "full", new global::Sync.SMK.FTMCloud.Model.Error(global::Sync.SMK.FTMCloud.Model.Error.CodeEnum.PlanSizeLimitExceeded, "full"));
 			Assert.Equal((false, false, false), await handler.ProcessTreeVaultException(full, "doc"));
 			Assert.Equal(new[] { "Plan_View", "Plan_View_Current", "ManageTreeVaultSubscription" }, commands);
 			Assert.Null(box.ViewModel);
 
 			// Expired (as the SSO reports it): the plan pages and the expiry check; still expired, no retry.
 			commands.Clear();
-			var expired = new HttpApiException(403, "expired", new Sync.SMK.SSO.Model.Error(Sync.SMK.SSO.Model.Error.CodeEnum.ExpiredSubscription, "expired"));
+			var expired = new HttpApiException(403, "expired", new global::Sync.SMK.SSO.Model.Error(global::Sync.SMK.SSO.Model.Error.CodeEnum.ExpiredSubscription, "expired"));
 			Assert.False((await handler.ProcessTreeVaultException(expired, "doc")).bRepeat);
 			Assert.Equal(new[] { "Plan_View", "Plan_View_Current" }, commands.Take(2));
 			// Paid meanwhile: the upload is tried again.
@@ -172,7 +172,7 @@ namespace FTM.UI.Common.Tests
 			Assert.True((await handler.ProcessTreeVaultException(expired, "doc")).bRepeat);
 
 			// The cloud database failed: compact and try again is offered (and taken) ...
-			var database = new HttpApiException(500, "db", new Sync.SMK.Services.GeneralClient.ApiErrorContent { Message = "SequelizeDatabaseError", JobId = "job7" });
+			var database = new HttpApiException(500, "db", new global::Sync.SMK.Services.GeneralClient.ApiErrorContent { Message = "SequelizeDatabaseError", JobId = "job7" });
 			Assert.Equal((true, true, false), await handler.ProcessTreeVaultException(database, "doc"));
 			// ... and failing again after the compact, the error report of the job is sent.
 			Assert.False((await handler.ProcessTreeVaultException(database, "doc", bRepeat: true)).bRepeat);

@@ -7,9 +7,9 @@ using FTM.Shared;
 using FTM.Shared.ViewModels;
 using System.Windows.Media;
 using System.Windows.Input;
-using FTM.UI.Interfaces;
 using System.Drawing;
 using FTM.Shared.Controls.ImageProcessing;
+using ImageUtils = FTM.Shared.Controls.ImageProcessing.ImageUtils;
 
 namespace FTM.UI.Common.TVProblematicMedia.ViewModels
 {

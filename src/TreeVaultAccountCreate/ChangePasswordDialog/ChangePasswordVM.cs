@@ -9,8 +9,8 @@ namespace FTM.UI.Common.TreeVaultAccountCreate.ChangePasswordDialog
 	using FTM.Shared.ViewModels;
 	using FTM.UI.Common.TreeVaultAccountCreate.ViewModels;
 	using Newtonsoft.Json;
-	using Sync.SMK;
-	using Sync.SMK.Utils;
+	using global::Sync.SMK;
+	using global::Sync.SMK.Utils;
 
     public class ChangePasswordVM : ViewModelBase, ICanContinue
     {

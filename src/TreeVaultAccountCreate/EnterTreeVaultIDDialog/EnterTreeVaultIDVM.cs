@@ -8,8 +8,8 @@ namespace FTM.UI.Common.TreeVaultAccountCreate.EnterTreeVaultIDDialog
 	using FTM.Shared;
 	using FTM.Shared.Services;
 	using FTM.Shared.ViewModels;
-	using Sync.SMK;
-	using Sync.SMK.Utils;
+	using global::Sync.SMK;
+	using global::Sync.SMK.Utils;
 
 	public class EnterTreeVaultIDVM : ViewModelBase
 	{
