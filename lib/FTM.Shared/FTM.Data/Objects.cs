@@ -303,7 +303,15 @@ namespace FTM.Data
 
 		public MediaID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Media", (int)ID);
-		public string Filename => Row.S(R, "Filename");
+		/// <summary>The path of the media file; a name stored relative is in the tree's media folder.</summary>
+		public string Filename
+		{
+			get
+			{
+				string name = Row.S(R, "Filename");
+				return name == null || Path.IsPathRooted(name) ? name : Path.Combine(_dm.MediaDirectory, name);
+			}
+		}
 		public string Caption
 		{
 			get => Row.S(R, "Caption");
