@@ -33,7 +33,7 @@ namespace FTM.Host
 					foreach (IMediaContainer o in owners)
 						foreach (IMedia m in media)
 							((MediaCollection)o.Media).Link(m);
-					ReportStatus("Linked " + string.Join(", ", media.Select(m => m.Filename)) + " to " + string.Join(", ", owners));
+					ReportStatus("Linked " + string.Join(", ", media.Select(m => System.IO.Path.GetFileName(m.Filename))) + " to " + string.Join(", ", owners));
 				};
 				RootWorkItem.Commands["MediaLinkMedia"].ExecuteAction += linkMedia;
 				try
