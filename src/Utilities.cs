@@ -7,7 +7,7 @@ using System.Windows.Media;
 using FTM.Data.NextDB;
 using FTM.Shared;
 using FTM.Shared.Services;
-using Sync.SMK;
+using FTM.Sync.Manager;
 using FTM.UI.Common;
 using MyFamily.Shared.Interfaces;
 using Microsoft.Practices.CompositeUI;

@@ -303,7 +303,15 @@ namespace FTM.Data
 
 		public MediaID ID { get; }
 		private Dictionary<string, object> R => _dm.Db.Row("Media", (int)ID);
-		public string Filename => Row.S(R, "Filename");
+		/// <summary>The path of the media file; a name stored relative is in the tree's media folder.</summary>
+		public string Filename
+		{
+			get
+			{
+				string name = Row.S(R, "Filename");
+				return name == null || Path.IsPathRooted(name) ? name : Path.Combine(_dm.MediaDirectory, name);
+			}
+		}
 		public string Caption
 		{
 			get => Row.S(R, "Caption");
@@ -326,7 +334,7 @@ namespace FTM.Data
 		}
 	}
 
-	public class MediaCollection : IMediaCollection, IFtmMediaManager
+	public class MediaCollection : MyFamily.Shared.MediaManager, IMediaCollection, IFtmMediaManager
 	{
 		private readonly DataManager _dm;
 
@@ -346,7 +354,7 @@ namespace FTM.Data
 		private object[] Args => _ownerType == null ? new object[0] : new object[] { (int)_ownerType, _ownerId };
 
 		public int Count => _dm.Db.Query(Select, Args).Count;
-		public IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
+		public override IMedia Get(MediaID id) => _dm.Db.Row("Media", (int)id) == null ? null : new FtmMedia(_dm, id);
 		public int CountAll => Count;
 		public bool HasImages => this.Any(m => FTM.Shared.ImageUtils.IsImage(m.Filename));
 		public IEnumerator<IMedia> GetEnumerator()
