@@ -26,7 +26,7 @@ INSERT INTO Note (OwnerType, OwnerID, Type, Text) VALUES (0, 1, 1, 'Came from Co
 INSERT INTO Task (OwnerType, OwnerID, Text, Priority, CreateDate, DueDate, IsComplete, Categories) VALUES
  (0, 1, 'Find the ship John Smith arrived on', 1, '2024-01-10', '2024-06-30', 0, 'Immigration'), (0, 2, 'Order Mary Walsh''s death record', 2, '2024-01-10', NULL, 1, 'Records');
 INSERT INTO WebLink (OwnerType, OwnerID, Name, URL) VALUES (0, 1, 'Cork emigration lists', 'https://example.org/cork-emigration');
-INSERT INTO Setting (Name, Value) VALUES ('HomePerson', '1');
+INSERT INTO Setting (Name, Value) VALUES ('HomePerson', '1'), ('Categories.Media', 'Portraits' || char(10) || 'Records');
 INSERT INTO DynamicFilter (ID, Name, Type, DynamicType, ResultSetIsReady) VALUES (1, 'Smiths born in Boston', 1, 0, 0);
 INSERT INTO DynamicFilterItem (FilterID, Json, Sql, OperationID, IncludeID, IsInclude, OrderNum) VALUES
  (1, '{"Type":"FamilyName","Value":"Smith"}', 'SELECT ID FROM Person WHERE FamilyName = ''Smith''', 0, 0, 1, 0),
