@@ -85,8 +85,12 @@ namespace FTM.Host
 			_menu.Items.Add(jobs);
 			AddJob(jobs, "Edit categories (A1)", () =>
 			{
+				// The command reads and answers in the active work item's state (the people workspace's
+				// while a tree is open); the media workspace fires it for the media categories.
+				WorkItem active = ((WorkItemActivationService)RootWorkItem.Services.Get<IWorkItemActivationService>()).ActiveWorkItem;
+				active.State["CategoryType"] = active.State["CategoryType"] ?? "Media";
 				RootWorkItem.Commands["CategoyEditCategories"].Execute();
-				ReportStatus("Categories: " + string.Join(", ", (RootWorkItem.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
+				ReportStatus("Categories: " + string.Join(", ", (active.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
 			});
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);

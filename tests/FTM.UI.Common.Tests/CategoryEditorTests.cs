@@ -134,5 +134,25 @@ namespace FTM.UI.Common.Tests
 			}
 			File.Delete(path);
 		}
+
+		[Fact]
+		public void HostMenuItemEditsTheMediaCategoriesWhileThePeopleWorkspaceIsActive()
+		{
+			using (MainForm host = TreeTools.HostJobs.OpenSample())
+			{
+				IList<string> listed = null;
+				TreeTools.HostJobs.Run(host, "Edit categories", form =>
+				{
+					CheckedListBox list = TreeTools.HostJobs.Find<CheckedListBox>(form, "lstCategories");
+					listed = list.Items.Cast<string>().ToList();
+					list.SetItemChecked(1, true);
+					TreeTools.HostJobs.Find<Button>(form, "btnOK").PerformClick();
+					return true;
+				});
+				Assert.Equal(new[] { "Portraits", "Records" }, listed);
+				Assert.Equal("Categories: Records", host.StatusText);
+				host.CloseTree();
+			}
+		}
 	}
 }
