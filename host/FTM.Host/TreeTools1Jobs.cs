@@ -49,7 +49,9 @@ namespace FTM.Host
 				{
 					PersonNameWithIconControl name = new PersonNameWithIconControl { Name = "name", Dock = DockStyle.Top };
 					// The selected person's name is edited: facts the settings ask for are made on the person.
-					name.Person = RootWorkItem.State["SelectedPerson"] as MyFamily.Shared.Interfaces.IPerson;
+					MyFamily.Shared.Interfaces.IPerson person = RootWorkItem.State["SelectedPerson"] as MyFamily.Shared.Interfaces.IPerson;
+					name.Person = person;
+					name.PersonName = person?.Name;
 					Button ok = new Button { Name = "ok", Text = "OK", Dock = DockStyle.Bottom, DialogResult = DialogResult.OK };
 					form.Controls.Add(name);
 					form.Controls.Add(ok);
