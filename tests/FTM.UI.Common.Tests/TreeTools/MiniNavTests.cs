@@ -55,6 +55,36 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
+		[Fact]
+		public void ThePickerAttachesAnExistingPersonAsTheFather()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("INSERT INTO Person (ID, Sex, GivenName, FamilyName) VALUES (8, 1, 'Tom', 'Lee')")))
+			{
+				host.Show(); // a node is clicked on the shown window
+				Nodes(host, "John Smith");
+				HostJobs.Run(host, "Add person: the father",
+					dialog =>
+					{
+						HostJobs.Find<Button>(dialog, "buttonSelectPerson").PerformClick();
+						Assert.Equal("Tom Lee", HostJobs.Find<TextBox>(dialog, "textBoxName").Text);
+						HostJobs.Find<Button>(dialog, "buttonOK").PerformClick();
+						return true;
+					},
+					picker =>
+					{
+						ListView people = HostJobs.Find<ListView>(picker, "lstPeople");
+						if (people.VirtualListSize == 0)
+							return false; // the people load after an await
+						HostJobs.Find<TextBox>(picker, "txtFind").Text = "Lee";
+						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+						return true;
+					});
+				MyFamily.Shared.PersonManager people = host.RootWorkItem.Services.Get<IDataService>().People;
+				Assert.Equal(8, people.Count);
+				Assert.Equal("Tom Lee", people.Find(p => p.Name.ToString() == "John Smith").GetPreferredParents().Primary.Name.ToString());
+			}
+		}
+
 		[Theory]
 		[InlineData("S", "Jo Smith")] // a son and a mother take the family name
 		[InlineData("M", "Jo Smith")]

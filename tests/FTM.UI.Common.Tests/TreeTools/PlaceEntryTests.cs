@@ -42,6 +42,41 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
+		[Fact]
+		public void UpAndDownMovePartsBetweenPlaceAndDetailAndAcceptKeepsTheDetail()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				HostJobs.Run(host, "Place entry",
+					form =>
+					{
+						Button ok = HostJobs.Find<Button>(form, "ok");
+						Control place = HostJobs.Find<Control>(form, "place");
+						Type(HostJobs.Find<TextBox>(place, "textBox"), "St Mary's Church, Boston, Massachusetts", ok);
+						HostJobs.Find<Button>(place, "btnIcon").PerformClick();
+						ok.PerformClick();
+						return true;
+					},
+					dialog =>
+					{
+						TextBox placeName = HostJobs.Find<TextBox>(dialog, "textBoxPlaceName");
+						TextBox detail = HostJobs.Find<TextBox>(dialog, "textBoxPlaceNameDetail");
+						Button up = HostJobs.Find<Button>(dialog, "buttonUp");
+						up.PerformClick();
+						up.PerformClick();
+						Assert.Equal("St Mary's Church, Boston", detail.Text);
+						Assert.Equal("Massachusetts", placeName.Text);
+						HostJobs.Find<Button>(dialog, "buttonDown").PerformClick();
+						Assert.Equal("St Mary's Church", detail.Text);
+						Assert.Equal("Boston, Massachusetts", placeName.Text);
+						HostJobs.Find<ListBox>(dialog, "listBoxPlaceNames").SelectedItem = "Boston, Suffolk, Massachusetts, USA";
+						HostJobs.Find<Button>(dialog, "buttonAccept").PerformClick();
+						return true;
+					});
+				Assert.Equal("Place: St Mary's Church, Boston, Suffolk, Massachusetts, USA (code -3); list: ", host.StatusText);
+			}
+		}
+
 		private static void Type(TextBox box, string text, Control next)
 		{
 			box.Focus();
