@@ -1,5 +1,7 @@
+using System.Linq;
 using System.Windows;
 using System.Windows.Media;
+using FTM.UI.Common.PeopleFilterDialogWPF.Helpers;
 
 namespace FTM.UI.Extensions
 {
@@ -18,21 +20,7 @@ namespace FTM.UI.Extensions
 
 		/// <summary>The first descendant of the type, depth first in child order; null when there is none.</summary>
 		public static T FirstChildOfType<T>(this DependencyObject parent) where T : DependencyObject
-		{
-			if (parent == null)
-				return null;
-			int count = VisualTreeHelper.GetChildrenCount(parent);
-			for (int i = 0; i < count; i++)
-			{
-				DependencyObject child = VisualTreeHelper.GetChild(parent, i);
-				if (child is T found)
-					return found;
-				T descendant = child.FirstChildOfType<T>();
-				if (descendant != null)
-					return descendant;
-			}
-			return null;
-		}
+			=> parent == null ? null : UITreeSearches.FindVisualChildren<T>(parent).FirstOrDefault();
 
 		private static DependencyObject Parent(DependencyObject element)
 		{

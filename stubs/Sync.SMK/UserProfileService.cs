@@ -66,9 +66,6 @@ namespace Sync.SMK
 			_paid = paid;
 		}
 
-		/// <summary>The storage of the free plan every account has here: 5 GB, in KB.</summary>
-		public const double PlanSizeKb = 5 * 1024 * 1024;
-
 		public ISubscriptionService SubscriptionService { get; } = new LocalSubscriptionService();
 
 		private LocalAccount Account => _cloud.Find(_email);
@@ -104,10 +101,11 @@ namespace Sync.SMK
 			{
 				DocumentsDBSize = account.DocumentsDBSize,
 				DocumentsMediaSize = account.DocumentsMediaSize,
-				PlanSize = PlanSizeKb
+				PlanSize = HardLimitInKb
 			});
 		}
 
+		/// <summary>The storage of the plan every account has here: 5 GB, in KB.</summary>
 		public const long HardLimitInKb = 5L * 1024 * 1024;
 
 		public const long SoftLimitInKb = HardLimitInKb * 9 / 10;

@@ -12,9 +12,6 @@ namespace FTM.Shared
 		}
 
 		/// <summary>Lets a task run on without waiting for it; a fault it ends with is observed, not raised.</summary>
-		public static void Forget(this Task task)
-		{
-			task.ContinueWith(t => t.Exception, TaskContinuationOptions.OnlyOnFaulted | TaskContinuationOptions.ExecuteSynchronously);
-		}
+		public static void Forget(this Task task) => task.IgnoreExceptions();
 	}
 }
