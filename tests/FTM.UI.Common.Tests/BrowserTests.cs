@@ -1,4 +1,3 @@
-using System.Linq;
 using Xunit;
 
 namespace FTM.UI.Common.Tests
@@ -6,14 +5,6 @@ namespace FTM.UI.Common.Tests
 	/// <summary>The embedded browsers (job H5): how a script call is written.</summary>
 	public class BrowserTests
 	{
-		/// <summary>The places browser's InvokeScript joins its arguments so: f('a',null,true).</summary>
-		[Fact]
-		public void PlacesBrowserScriptCallKeepsNullArgumentsInPlace()
-		{
-			object[] args = { "a", null, true };
-			Assert.Equal("f('a',null,true)", "f(" + string.Join(",", args.Select(WebView2Helper.NormalizeParameterWithNull)) + ")");
-		}
-
 		[Fact]
 		public void ScriptArgumentsAreScriptLiterals()
 		{

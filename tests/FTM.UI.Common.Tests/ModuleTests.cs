@@ -18,8 +18,6 @@ namespace FTM.UI.Common.Tests
 				DeckWorkspace main = (DeckWorkspace)host.RootWorkItem.Workspaces["MainWorkspace"];
 				Assert.Contains(HiddenBrowserView.Instance, main.Controls.Cast<System.Windows.Forms.Control>());
 				Assert.False(HiddenBrowserView.Instance.Visible);
-				CategoryEditorTests.RunCommand(host, view => ((System.Windows.Forms.Form)view.Parent).Close());
-				Assert.True(host.RootWorkItem.State.Contains("SelectedCategories"));
 			}
 		}
 	

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using FTM.Shared;
 using Xunit;
@@ -17,8 +19,12 @@ namespace FTM.UI.Common.Tests
 					form.Controls.Add(tab);
 					Settings.Default.UseSystemColors = false;
 					Settings.Default.ColorScheme = (int)ColorScheme.Fenbera;
+					// The Starter edition offers the languages whose folders stand beside the program
+					// (here the test host's); Mono has no culture 1034 (Spanish), so it is left out.
+					((System.Collections.Generic.List<int>)typeof(ProgramSettingsGeneralTab).GetField("_lcids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab)).Remove(1034);
 					tab.GeneralTabInit();
 					Assert.False(tab._generalTabGeneralAreaChanged);
+					Assert.Contains("Deutsch - German", people.Find<ComboBox>(tab, "cbLanguage").Items.Cast<string>());
 
 					people.Find<ComboBox>(tab, "comboBoxColorScheme").SelectedIndex = (int)ColorScheme.Classic;
 					Assert.True(tab._generalTabGeneralAreaChanged);

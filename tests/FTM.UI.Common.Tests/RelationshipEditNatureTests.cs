@@ -30,7 +30,7 @@ namespace FTM.UI.Common.Tests
 			{
 				RelationTypeDescription spouses = viewModel.RelationshipsTypes.First().NestedItems.First(t => t.RNature == RelationshipNature.Spouse);
 				viewModel.SelectRelationshipTypeCommand.Execute(spouses);
-				WaitFor(() => spouses.IsChecked);
+				WaitFor(() => spouses.IsChecked && !viewModel.IsDataProcessing);
 				Assert.Equal(2, viewModel.Relationships.Count);
 
 				viewModel.Relationships.First(r => r.RelationshipId == 1).IsChecked = true;

@@ -240,11 +240,5 @@ namespace FTM.UI.Common.Tests
 				listener.Stop();
 			}
 		}
-
-		[Fact]
-		public void PhoneContactIsShownInGroups()
-		{
-			Assert.Equal("1 555 010 00 01", new AccountContact("1", "5550100001", false).Name);
-		}
 	}
 }

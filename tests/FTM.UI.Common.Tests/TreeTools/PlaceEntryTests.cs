@@ -7,8 +7,12 @@ namespace FTM.UI.Common.Tests.TreeTools
 	[Collection("Tree file")]
 	public class PlaceEntryTests
 	{
+		/// <summary>
+		/// The Starter edition (no installer record here) has no place editor: the icon stays under
+		/// the box, an unknown place is kept as typed, and the list takes only known places.
+		/// </summary>
 		[Fact]
-		public void AnUnknownPlaceIsResolvedInTheDialogAndTheListTakesOnlyKnownPlaces()
+		public void StarterEditionKeepsAnUnknownPlaceAsTypedAndTheListTakesOnlyKnownPlaces()
 		{
 			using (MainForm host = HostJobs.OpenSample())
 			{
@@ -17,20 +21,13 @@ namespace FTM.UI.Common.Tests.TreeTools
 					{
 						Button ok = HostJobs.Find<Button>(form, "ok");
 						Control place = HostJobs.Find<Control>(form, "place");
-						Type(HostJobs.Find<TextBox>(place, "textBox"), "Bostn, Massachusetts", ok);
-						HostJobs.Find<Button>(place, "btnIcon").PerformClick();
+						TextBox box = HostJobs.Find<TextBox>(place, "textBox");
+						Type(box, "Bostn, Massachusetts", ok);
+						Assert.Equal(HostJobs.Find<Button>(place, "btnIcon").Right, box.Right);
 						Control places = HostJobs.Find<Control>(form, "places");
 						Type(HostJobs.Find<TextBox>(places, "textBox"), "cork, ireland", ok);
 						Type(HostJobs.Find<TextBox>(places, "textBox"), "Nowhere", ok);
 						ok.PerformClick();
-						return true;
-					},
-					dialog =>
-					{
-						ListBox candidates = HostJobs.Find<ListBox>(dialog, "listBoxPlaceNames");
-						candidates.SelectedItem = "Boston, Suffolk, Massachusetts, USA";
-						HostJobs.Find<TextBox>(dialog, "textBoxPlaceNameDetail").Text = "St Mary's Church";
-						HostJobs.Find<Button>(dialog, "buttonAccept").PerformClick();
 						return true;
 					},
 					notAPlace =>
@@ -38,42 +35,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						notAPlace.Close();
 						return true;
 					});
-				Assert.Equal("Place: St Mary's Church, Boston, Suffolk, Massachusetts, USA (code -3); list: Cork, Ireland", host.StatusText);
-			}
-		}
-
-		[Fact]
-		public void UpAndDownMovePartsBetweenPlaceAndDetailAndAcceptKeepsTheDetail()
-		{
-			using (MainForm host = HostJobs.OpenSample())
-			{
-				HostJobs.Run(host, "Place entry",
-					form =>
-					{
-						Button ok = HostJobs.Find<Button>(form, "ok");
-						Control place = HostJobs.Find<Control>(form, "place");
-						Type(HostJobs.Find<TextBox>(place, "textBox"), "St Mary's Church, Boston, Massachusetts", ok);
-						HostJobs.Find<Button>(place, "btnIcon").PerformClick();
-						ok.PerformClick();
-						return true;
-					},
-					dialog =>
-					{
-						TextBox placeName = HostJobs.Find<TextBox>(dialog, "textBoxPlaceName");
-						TextBox detail = HostJobs.Find<TextBox>(dialog, "textBoxPlaceNameDetail");
-						Button up = HostJobs.Find<Button>(dialog, "buttonUp");
-						up.PerformClick();
-						up.PerformClick();
-						Assert.Equal("St Mary's Church, Boston", detail.Text);
-						Assert.Equal("Massachusetts", placeName.Text);
-						HostJobs.Find<Button>(dialog, "buttonDown").PerformClick();
-						Assert.Equal("St Mary's Church", detail.Text);
-						Assert.Equal("Boston, Massachusetts", placeName.Text);
-						HostJobs.Find<ListBox>(dialog, "listBoxPlaceNames").SelectedItem = "Boston, Suffolk, Massachusetts, USA";
-						HostJobs.Find<Button>(dialog, "buttonAccept").PerformClick();
-						return true;
-					});
-				Assert.Equal("Place: St Mary's Church, Boston, Suffolk, Massachusetts, USA (code -3); list: ", host.StatusText);
+				Assert.Equal("Place: Bostn, Massachusetts (code ); list: Cork, Ireland", host.StatusText);
 			}
 		}
 
