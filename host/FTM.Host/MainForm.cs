@@ -49,7 +49,7 @@ namespace FTM.Host
 			RootWorkItem.Workspaces.Add(new WindowWorkspace(this), "ModalWindows");
 			// The people zones sit in the collection view's workspaces: the index at the left, the
 			// mini-navigator and the buttons above, the fact list and tabs in the middle.
-			CollectionView peopleWorkspace = RootWorkItem.SmartParts.AddNew<CollectionView>();
+			CollectionView peopleWorkspace = RootWorkItem.SmartParts.AddNew<PeopleCollectionView>();
 			AddDeck("zoneCenter", peopleWorkspace.deckWorkspaceLeft, DockStyle.Fill);
 			AddDeck("zoneMiniNav", peopleWorkspace.deckWorkspaceTopCenter, DockStyle.Fill);
 			AddDeck("zoneButtons", peopleWorkspace.deckWorkspaceTopRight, DockStyle.Fill);
@@ -95,7 +95,7 @@ namespace FTM.Host
 			});
 			AddMessageJobs(jobs);
 			AddTreeVaultJobs(jobs);
-			AddJob(jobs, "Hover card (D12)", () => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2))));
+			AddJob(jobs, "Hover card (D12)", OfSelectedPerson(() => People.ShowHoverCard(PointToScreen(new Point(ClientSize.Width / 2, ClientSize.Height / 2)))));
 			AddPanelJobs(jobs);
 			AddOtherViewJobs(jobs);
 			AddJoinJobs(jobs);
@@ -205,6 +205,18 @@ namespace FTM.Host
 					ReportFailure(ex);
 				}
 			});
+		}
+
+		/// <summary>A job on the selected person; where there is none (an empty tree), the status line says so.</summary>
+		private Action OfSelectedPerson(Action job)
+		{
+			return () =>
+			{
+				if (RootWorkItem.State["SelectedPerson"] == null)
+					ReportStatus("No person is selected");
+				else
+					job();
+			};
 		}
 
 		public void ReportStatus(string text)

@@ -96,6 +96,10 @@ namespace FTM.Host
 			card.Controls.Add(new StaticFactDatePlace(person.Birth) { Name = "birthLine" });
 			card.Controls.Add(familySearch);
 			ToolStripDropDown dropDown = new ToolStripDropDown();
+			// The drop-down doesn't size the card it hosts: the card is sized beforehand, in the
+			// drop-down's font (its panels scale to it).
+			card.Font = dropDown.Font;
+			card.Size = card.PreferredSize;
 			dropDown.Items.Add(new ToolStripControlHost(card));
 			dropDown.Show(location);
 			return dropDown;

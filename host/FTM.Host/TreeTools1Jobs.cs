@@ -62,7 +62,7 @@ namespace FTM.Host
 				}
 			});
 			// The mini-navigator's nodes: child, selected person, spouse, father, mother.
-			AddJob(jobs, "Mini-navigator: click the child node (D5)", () => MiniNavNode(0).PerformClick());
+			AddJob(jobs, "Mini-navigator: click the child node (D5)", OfSelectedPerson(() => MiniNavNode(0).PerformClick()));
 			AddJob(jobs, "Add person: the father of the selected person (C3)", () =>
 			{
 				// The empty father node of the mini-navigator opens Add person as a father.

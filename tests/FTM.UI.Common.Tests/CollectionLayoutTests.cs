@@ -23,12 +23,13 @@ namespace FTM.UI.Common.Tests
 				frame.splitContainer1.MoveSplitter(20);
 				Assert.Equal(distance + 20, frame.splitContainer1.SplitterDistance);
 
-				// Ctrl+PgDn switches to the person tab.
+				// Ctrl+PgDn switches to the person tab: the person view runs.
 				Settings.Default.ShowPersonTab = false;
 				Message key = Message.Create(frame.Handle, 0x100, (System.IntPtr)(int)Keys.Next, System.IntPtr.Zero);
 				typeof(CollectionView).GetMethod("ProcessCmdKey", BindingFlags.Instance | BindingFlags.NonPublic)
 					.Invoke(frame, new object[] { key, Keys.Control | Keys.PageDown });
 				Assert.True(Settings.Default.ShowPersonTab);
+				Assert.Equal("View: People_ViewPerson", people.Host.StatusText);
 			}
 		}
 

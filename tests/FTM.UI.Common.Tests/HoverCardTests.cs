@@ -1,7 +1,10 @@
 using System.Drawing;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
+using FTM.Host;
 using FTM.Shared;
+using FTM.UI.Common.Tests.TreeTools;
 using Xunit;
 
 namespace FTM.UI.Common.Tests
@@ -15,6 +18,7 @@ namespace FTM.UI.Common.Tests
 			using (ToolStripDropDown card = people.Host.People.ShowHoverCard(new Point(100, 100)))
 			{
 				Control content = ((ToolStripControlHost)card.Items[0]).Control;
+				Assert.Equal(content.PreferredSize, content.Size);
 				PedigreeHoverInfoControl info = content.Controls.OfType<PedigreeHoverInfoControl>().Single();
 				Assert.Equal("Born:", info.labelBirth.Text);
 				Assert.StartsWith("12 Mar 1820 ", info.labelBirthDate.Text);
@@ -25,6 +29,21 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal("Birth:", people.Find<Label>(birthLine, "lblFactType").Text);
 				Assert.Equal("12 Mar 1820", people.Find<Label>(birthLine, "lblFactDate").Text);
 				Assert.NotEqual("", people.Find<Label>(birthLine, "lblFactPlace").Text);
+			}
+		}
+
+		[Fact]
+		public void OnAnEmptyTreeTheCardAndTheMiniNavigatorSayNoPersonIsSelected()
+		{
+			using (MainForm host = new MainForm())
+			{
+				host.OpenTree(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm"));
+				foreach (string job in new[] { "Hover card", "Mini-navigator" })
+				{
+					host.ReportStatus("");
+					HostJobs.Run(host, job);
+					Assert.Equal("No person is selected", host.StatusText);
+				}
 			}
 		}
 	}
