@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using DevExpress.XtraPrinting;
 using FTM.Shared;
 using FTM.UI.Common;
+using ICSharpCode.SharpZipLib.Zip;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using MyFamily.Shared.Interfaces;
@@ -17,13 +18,13 @@ namespace FTM.Host
 		private void AddFindRestoreExportJobs(ToolStripMenuItem jobs)
 		{
 			// What the rest of the program does for these jobs: closing the open tree (the restore
-			// closes it first), opening and deleting tree files, and the backup dialog.
+			// closes it first), opening and deleting tree files, and the backup.
 			RootWorkItem.Commands["CloseFtmDatabase"].ExecuteAction += (s, e) =>
 			{
 				CloseTree();
 				RootWorkItem.State["CommandExecutionResult"] = true;
 			};
-			RootWorkItem.Commands["BackupFtmDatabase"].ExecuteAction += (s, e) => ReportStatus("Command BackupFtmDatabase");
+			RootWorkItem.Commands["BackupFtmDatabase"].ExecuteAction += (s, e) => BackupTree();
 			RootWorkItem.Items.Add(new TreeFiles(this));
 
 			AddJob(jobs, "Find and replace (C14)", () =>
@@ -52,6 +53,23 @@ namespace FTM.Host
 			});
 			AddJob(jobs, "Export to RTF (C17)", () => RTFExporter.ExportToRtf(PeopleDocument(), Handle, false));
 			AddJob(jobs, "Send as RTF by e-mail (C17)", () => RTFExporter.ExportToRtf(PeopleDocument(), Handle, true));
+		}
+
+		/// <summary>
+		/// The backup the library asks for before it changes the tree (a roll back, E2): a .ftmb zip
+		/// of the open tree beside it, named after it, as Restore a backup reads it.
+		/// </summary>
+		private void BackupTree()
+		{
+			string tree = RootWorkItem.Services.Get<IDataService>().FileName;
+			string backup = Path.ChangeExtension(tree, ".ftmb");
+			using (ZipOutputStream zip = new ZipOutputStream(File.Create(backup)))
+			using (FileStream file = new FileStream(tree, FileMode.Open, FileAccess.Read, FileShare.ReadWrite))
+			{
+				zip.PutNextEntry(new ZipEntry(Path.GetFileName(tree)));
+				file.CopyTo(zip);
+			}
+			ReportStatus("Backed up to " + backup);
 		}
 
 		/// <summary>A report of the open tree, as a report view hands its printing system: a line a person.</summary>

@@ -43,6 +43,23 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
+		/// <summary>The backup the library asks for before a roll back (E2): a .ftmb beside the tree, which Restore a backup reads.</summary>
+		[Fact]
+		public void TheBackupBeforeARollBackIsOneRestoreReads()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				IDataService tree = host.RootWorkItem.Services.Get<IDataService>();
+				int people = tree.People.Count;
+				host.RootWorkItem.Commands["BackupFtmDatabase"].Execute();
+				host.RootWorkItem.State["RestoreFileName"] = Path.ChangeExtension(tree.FileName, ".ftmb");
+				string target = Path.ChangeExtension(tree.FileName, ".restored.ftm");
+				HostJobs.Run(host, "Restore a backup", save => RtfExportTests.Save(save, target));
+				Assert.Equal("Open tree: " + target, host.StatusText);
+				Assert.Equal(people, host.RootWorkItem.Services.Get<IDataService>().People.Count);
+			}
+		}
+
 		private static bool EnterPassword(Form dialog, string password, bool wrongBefore)
 		{
 			Assert.Equal(wrongBefore, HostJobs.Find<Label>(dialog, "labelWrongInputMessage").Visible);
