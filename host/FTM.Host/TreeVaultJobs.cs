@@ -15,6 +15,10 @@ using FTM.UI.Common.TreeVaultAccountManagerDialog;
 using FTM.UI.Common.TVLoginDialog;
 using Microsoft.Practices.CompositeUI;
 using FTM.UI.Common.TreeVaultAccountCreate.ChangePasswordDialog;
+using FTM.UI.Common.TreeVaultAccountCreate.EnterTreeVaultIDDialog;
+using FTM.UI.Common.ViewModel;
+using FTM.Shared;
+using Microsoft.Practices.CompositeUI.EventBroker;
 using FTM.UI.PlanModule.Views.SyncUI.TreeVaultAccountCreate;
 using Sync.SMK;
 
@@ -28,9 +32,13 @@ namespace FTM.Host
 	{
 		private void AddTreeVaultJobs(ToolStripMenuItem jobs)
 		{
-			// The commands the library runs for the account (subscription, registration, the cloud
-			// dashboard, unlinking a deleted tree) belong to the full program.
-			foreach (string command in new[] { "ManageTreeVaultSubscription", "RegisterTreeVault", "ManageTreeVault", "CloudSync", "OpenTreeDashBoard", "UnlinkTree" })
+			// The commands the library runs for the account's pages open the account manager on
+			// that page; the others (registration, the cloud dashboard, unlinking a deleted tree)
+			// belong to the full program.
+			RootWorkItem.Commands["ManageTreeVaultSubscription"].ExecuteAction += (s, e) => ShowAccountManager(TreeVaultManagerView.Subscription);
+			RootWorkItem.Commands["ManageTreeVault"].ExecuteAction += (s, e) => ShowAccountManager(TreeVaultManagerView.Account);
+			RootWorkItem.EventTopics["ShowUrlOnManageTreeVaultWindow"].AddSubscription(this, nameof(OnShowUrlOnManageTreeVaultWindow), RootWorkItem, ThreadOption.UserInterface);
+			foreach (string command in new[] { "RegisterTreeVault", "CloudSync", "OpenTreeDashBoard", "UnlinkTree" })
 			{
 				string name = command;
 				RootWorkItem.Commands[name].ExecuteAction += (s, e) => ReportStatus("Command: " + name);
@@ -56,8 +64,20 @@ namespace FTM.Host
 			AddJob(treeVault, "Account settings in Options (F3, D13)", () => ShowOptions(true));
 			AddJob(treeVault, "Change password (F4)", () =>
 				new ChangePasswordDlg { DataContext = new ChangePasswordVM(cloud, MessageBoxService, cloud.UserEmail) }.ShowDialog());
+			AddJob(treeVault, "Forgot password by TreeVault ID (F4)", () =>
+			{
+				using (TreeVaultVM service = new TreeVaultVM(RootWorkItem, null, null) { OwnerHandle = Handle })
+					new EnterTreeVaultIDDlg { DataContext = new EnterTreeVaultIDVM(service) }.ShowDialog();
+			});
 			AddJob(treeVault, "Create an account (F5)", () =>
 				new CreateTreeVaultAccountDlg { DataContext = new CreateTreeVaultAccountVM(cloud) }.ShowDialog());
+			AddJob(treeVault, "Choose a storage plan (F5)", () =>
+			{
+				CreateTreeVaultAccountVM account = new CreateTreeVaultAccountVM(cloud);
+				account.CurrentPage = account.StoragePlanVM;
+				new ChooseStoragePlanDlg { DataContext = account }.ShowDialog();
+				ReportStatus("Storage plan: " + (account.ChosenPlan?.ToString() ?? "none"));
+			});
 			AddJob(treeVault, "Account options (F6)", () =>
 				new AccountOptionsWindow { DataContext = new AccountOptionsVM(cloud, MessageBoxService, cloud.UserEmail) }.ShowDialog());
 			AddJob(treeVault, "OAuth sign-in (F7)", () =>
@@ -137,6 +157,26 @@ namespace FTM.Host
 			{
 				DataContext = new FTM.UI.Common.TVProblematicMedia.ViewModels.TVProblematicMediaViewModel(true, (MyFamily.Shared.MediaManager)tree.Media, media, RootWorkItem)
 			}.ShowDialog();
+		}
+
+		/// <summary>The account manager window on the page the library asks for; where it can't open, the failure is reported.</summary>
+		private void ShowAccountManager(TreeVaultManagerView page)
+		{
+			Action show = () => new TreeVaultAccountManager(RootWorkItem, page, RootWorkItem.Services.Get<ICloudSyncService>().UserEmail).ShowDialog();
+			try
+			{
+				show();
+			}
+			catch (Exception ex)
+			{
+				ReportFailure(ex);
+			}
+		}
+
+		/// <summary>The TreeVault problem media's Upgrade (F9) asks for a page of the account manager.</summary>
+		private void OnShowUrlOnManageTreeVaultWindow(object sender, EventArgs<TreeVaultManagerView> e)
+		{
+			ShowAccountManager(e.Data);
 		}
 
 		/// <summary>The windows of a person's sticky notes, which the notes badge opens (E4).</summary>
