@@ -1,8 +1,11 @@
+using System.Runtime.InteropServices;
+using System.Runtime.InteropServices.ComTypes;
 using System.Windows.Forms;
 using FTM.Connectivity;
 using FTM.UI.Common;
 using FTM.UI.Common.DoubleProgressDialog;
 using FTM.UI.Common.HistoricalWeatherDialog;
+using FTM.UnsafeNativeMethods;
 using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
@@ -42,17 +45,33 @@ namespace FTM.Host
 			});
 			AddJob(views, "Download a file (H6)...", () =>
 			{
-				// The download goes through urlmon, Windows' URL binder: where it is missing, the
-				// failure is reported in the status line.
+				// A browser hands the download to the download manager as a URL moniker of urlmon,
+				// Windows' URL binder, and a bind context: where urlmon is missing, the failure is
+				// reported in the status line.
 				using (OpenFileDialog source = new OpenFileDialog())
 				{
 					if (source.ShowDialog(this) != DialogResult.OK)
 						return;
-					string target = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetFileName(source.FileName));
-					int result = MyDownloadManager.URLDownloadToFile(null, new System.Uri(source.FileName).AbsoluteUri, target, 0, System.IntPtr.Zero);
-					ReportStatus(result == 0 ? "Downloaded to " + target : "Download failed: 0x" + result.ToString("X8"));
+					MyDownloadManager manager = new MyDownloadManager();
+					manager.ManageDownload += (s, e) => ReportStatus("Download of " + e.Resource);
+					manager.DownloadStarted += (s, e) => ReportStatus("Downloading " + e.Filename);
+					manager.DownloadProgress += (s, e) => ReportStatus("Downloaded " + e.ProgressPercentage + "%");
+					manager.DownloadCancelled += (s, e) => ReportStatus("Download cancelled");
+					manager.DownloadComplete += (s, e) =>
+					{
+						ReportStatus(e.Success ? "Download complete" : "Download failed");
+						manager.Dispose();
+					};
+					IMoniker url = CreateURLMoniker(null, new System.Uri(source.FileName).AbsoluteUri);
+					((IDownloadManager)manager).Download(url, CreateBindCtx(0), 0, 0, System.IntPtr.Zero, null, null, 0);
 				}
 			});
 		}
+
+		[DllImport("urlmon.dll", CharSet = CharSet.Unicode, PreserveSig = false)]
+		private static extern IMoniker CreateURLMoniker(IMoniker context, string url);
+
+		[DllImport("ole32.dll", PreserveSig = false)]
+		private static extern IBindCtx CreateBindCtx(uint reserved);
 	}
 }
