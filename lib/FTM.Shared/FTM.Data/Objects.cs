@@ -66,15 +66,15 @@ namespace FTM.Data
 			get { var r = R; string d = Row.S(r, "DisplayName"); return d.Length > 0 ? d : Row.S(r, "Name"); }
 			set => _dm.Db.Update("Place", (int)ID, new Dictionary<string, object> { ["DisplayName"] = value });
 		}
-		public override double? Latitude => Row.D(R, "Latitude");
-		public override double? Longitude => Row.D(R, "Longitude");
+		public override double? Latitude => Row.D(R, "Latitude") * Math.PI / 180;
+		public override double? Longitude => Row.D(R, "Longitude") * Math.PI / 180;
 		public override bool Equals(object obj) => obj is FtmPlace p && p.ID == ID;
 		public override int GetHashCode() => (int)ID;
 		public override string ToString() => DisplayName;
 		public IMediaCollection Media => new MediaCollection(_dm, OwnerType.Place, (int)ID);
 	}
 
-	public class FtmFact : IFact, IMediaContainer
+	public class FtmFact : IFact, IMediaContainer, ICitationContainer, INoteContainer
 	{
 		private readonly DataManager _dm;
 
@@ -103,6 +103,8 @@ namespace FTM.Data
 		internal void SetPlace(string name)
 			=> _dm.Db.Update("Fact", (int)ID, new Dictionary<string, object> { ["PlaceID"] = _dm.PlaceId(name) is long p && p != 0 ? (object)p : null });
 		public IMediaCollection Media => new MediaCollection(_dm, OwnerType.Fact, (int)ID);
+		public IList<ICitation> Citations => _dm.GetCitations(OwnerType.Fact, (int)ID);
+		public IList<INote> Notes => _dm.GetNotes(OwnerType.Fact, (int)ID);
 		public object Owner
 		{
 			get
@@ -287,6 +289,7 @@ namespace FTM.Data
 				.OrderBy(c => c.Person.Birth?.Date?.SortValue ?? int.MaxValue).ToList();
 
 		public string GetAutoReferenceNumber() => ((int)ID).ToString();
+		public override string ToString() => string.Join(" and ", new[] { Primary, Secondary }.Where(p => p != null));
 		public override bool Equals(object obj) => obj is FtmRelationship r && r.ID == ID;
 		public override int GetHashCode() => (int)ID;
 	}

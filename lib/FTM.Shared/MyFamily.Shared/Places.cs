@@ -175,8 +175,8 @@ namespace MyFamily.Shared
 			public override PlaceID ID => PlaceID.None;
 			public override IPlaceName Name { get => _name; set => _name = (PlaceName)value; }
 			public override string DisplayName { get => _name.ToString(); set => _name = new PlaceName(value); }
-			public override double? Latitude => _name.Latitude;
-			public override double? Longitude => _name.Longitude;
+			public override double? Latitude => _name.Latitude * Math.PI / 180;
+			public override double? Longitude => _name.Longitude * Math.PI / 180;
 		}
 	}
 }
@@ -189,6 +189,7 @@ namespace MyFamily.Shared
 		public abstract PlaceID ID { get; }
 		public abstract IPlaceName Name { get; set; }
 		public abstract string DisplayName { get; set; }
+		/// <summary>In radians (the tree and the catalogue keep degrees).</summary>
 		public abstract double? Latitude { get; }
 		public abstract double? Longitude { get; }
 	}

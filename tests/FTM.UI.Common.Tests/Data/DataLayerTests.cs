@@ -29,6 +29,22 @@ namespace FTM.UI.Common.Tests.Data
 			}
 		}
 
+		/// <summary>What the fact list (D7), the mini-navigator's children menu (D5) and the weather view (H3, radians) read.</summary>
+		[Fact]
+		public void FactsCountTheirCitationsCouplesAreNamedAndPlacesGiveRadians()
+		{
+			using (var dm = DataManager.CreateSample(NewPath()))
+			{
+				IRelationship union = dm.People.Get(dm.HomePerson).GetPreferredRelationship();
+				IFact marriage = union.Facts.GetPreferred(FactTypeID.Marriage);
+				Assert.Equal(new[] { 1, 0 }, new[] { ((ICitationContainer)marriage).Citations.Count, ((INoteContainer)marriage).Notes.Count });
+				Assert.Equal("John Smith and Mary Walsh", union.ToString());
+				IPlace cork = dm.People.Get(dm.HomePerson).Birth.Place;
+				Assert.Equal(new[] { 51.9, -8.47 }, new[] { cork.Latitude.Value, cork.Longitude.Value }.Select(r => Math.Round(r * 180 / Math.PI, 6)));
+				Assert.True(new PlaceAuthority().TryParsePlace("Cork, Ireland", out IPlace catalogued) && catalogued.Latitude == cork.Latitude);
+			}
+		}
+
 		[Fact]
 		public void NewPersonAndFactSurviveReopening()
 		{
