@@ -86,6 +86,8 @@ namespace FTM.Data.DB.SQLite
 				case FilterType.AllFields:
 					if (GetInt(json, "FactType") == (int)FactTypeID.Sex)
 						return "SELECT ID FROM Person WHERE Sex " + (Criteria(json) == FilterCriteria.Filter_NotEqual ? "<> " : "= ") + P(GetInt(json, "PredefinedValue", GetInt(json, "Value")));
+					if (GetInt(json, "FactType") == (int)FactTypeID.Name)
+						return TextCriterion(json, "SELECT ID FROM Person p", "SELECT ID, TRIM(GivenName || ' ' || FamilyName || ' ' || NameSuffix) AS V FROM Person");
 					return FactCriterion(json, GetInt(json, "FactType"), (FilterFactTypeInfo)GetInt(json, "FactTypeInfo", (int)FilterFactTypeInfo.AnyData));
 				case FilterType.FactType:
 					return FactCriterion(json, 0, (FilterFactTypeInfo)GetInt(json, "FactTypeInfo", (int)FilterFactTypeInfo.AnyData));

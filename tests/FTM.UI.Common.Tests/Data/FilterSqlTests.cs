@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using FTM.Data;
 using FTM.Data.DB.SQLite;
+using FTM.People.Collection;
 using MyFamily.Shared;
 using MyFamily.Shared.Interfaces;
 using Xunit;
@@ -50,6 +51,10 @@ namespace FTM.UI.Common.Tests.Data
 				ancestors.DescendantsGenerations = 0;
 				Assert.Equal(new[] { 1, 2, 3, 5, 6 }, Run(dm, ancestors));
 				Assert.DoesNotContain("salem", (string)new SQLGenerator(dm).GenerateSQL(salem).Split('\n')[0]);
+
+				// Vital facts > Name > Contains "smith", as the picker builds it: names are the person's own.
+				var byName = new PeopleFilterInOutDialogPresenter { DataService = dm }.BuildFactFilterParams(dm.FactTypes.Get(FactTypeID.Name), FilterPart.Filter_Value, FactTypeInfo.Description, FilterCriteria.Filter_Contains, "smith", null, false, false);
+				Assert.Equal(new[] { 1, 3, 4, 6, 7 }, Run(dm, byName.Json));
 			}
 		}
 	}
