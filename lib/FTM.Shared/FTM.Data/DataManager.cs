@@ -249,18 +249,15 @@ namespace FTM.Data
 
 		public int MarriageCount => Convert.ToInt32(_db.Scalar("SELECT COUNT(*) FROM Fact WHERE FactTypeID = $p0", (int)FactTypeID.Marriage));
 
-		/// <summary>Generations of the person's ancestors, the person included.</summary>
+		/// <summary>Generations through the person: the longest line of their ancestors and of their descendants, the person once.</summary>
 		public int GetGenerationCount(PersonID id)
 		{
 			IPerson person = People.Get(id);
-			if (person == null)
-				return 0;
-			int best = 0;
-			foreach (var parents in person.GetParents())
-				foreach (var p in new[] { parents.Primary, parents.Secondary }.Where(p => p != null))
-					best = Math.Max(best, GetGenerationCount(p.ID));
-			return best + 1;
+			return person == null ? 0 : Line(person, p => p.GetParents().SelectMany(r => new[] { r.Primary, r.Secondary })) + Line(person, p => p.GetChildren().Select(c => c.Person)) - 1;
 		}
+
+		private static int Line(IPerson person, Func<IPerson, IEnumerable<IPerson>> next)
+			=> 1 + next(person).Where(p => p != null).Select(p => Line(p, next)).DefaultIfEmpty(0).Max();
 
 		/// <summary>The person born first (the last), by the sort date of their birth; null when no birth is dated.</summary>
 		public IPerson EarliestBirthDate => BirthPerson("ASC");

@@ -27,6 +27,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						Assert.Equal("3", HostJobs.Find<Label>(statistics, "valuePlacesCount").Text);
 						Assert.Equal("13", HostJobs.Find<Label>(statistics, "valueFactCount").Text);
 						Assert.Equal("2", HostJobs.Find<Label>(statistics, "valueCitationsCount").Text);
+						Assert.Equal("3", HostJobs.Find<Label>(statistics, "valueGenerations").Text); // through the home person, the eldest
 						Assert.Equal("John Smith", HostJobs.Find<Label>(statistics, "valueEarliestBirthdate").Text);
 						Assert.Equal("Margaret Smith", HostJobs.Find<Label>(statistics, "valueMostRecentBirthdate").Text);
 						Assert.NotEqual(GlobalStrings.Loading, HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text);
