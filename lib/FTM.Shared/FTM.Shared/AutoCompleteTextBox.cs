@@ -125,12 +125,6 @@ namespace FTM.Shared
 				e.Handled = true;
 				return;
 			}
-			if (_list.Visible && e.KeyCode == Keys.Return && _list.SelectedIndex >= 0)
-			{
-				Pick();
-				e.Handled = e.SuppressKeyPress = true;
-				return;
-			}
 			if (_list.Visible && e.KeyCode == Keys.Escape)
 			{
 				HideList();
@@ -138,6 +132,14 @@ namespace FTM.Shared
 				return;
 			}
 			base.OnKeyDown(e);
+		}
+
+		/// <summary>Enter takes the highlighted entry before the key goes on (to a subclass's or the form's handling).</summary>
+		protected override bool ProcessCmdKey(ref Message msg, Keys keyData)
+		{
+			if (_list.Visible && keyData == Keys.Return && _list.SelectedIndex >= 0)
+				Pick();
+			return base.ProcessCmdKey(ref msg, keyData);
 		}
 
 		private void ShowList()

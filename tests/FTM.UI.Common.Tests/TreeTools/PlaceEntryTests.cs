@@ -1,3 +1,5 @@
+using System;
+using System.Reflection;
 using System.Windows.Forms;
 using FTM.Host;
 using Xunit;
@@ -75,6 +77,36 @@ namespace FTM.UI.Common.Tests.TreeTools
 					});
 				Assert.Equal("Place: St Mary's Church, Boston, Suffolk, Massachusetts, USA (code -3); list: ", host.StatusText);
 			}
+		}
+
+		[Fact]
+		public void EnterTakesTheHighlightedSuggestionBeforeLeavingTheBox()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				HostJobs.Run(host, "Place entry",
+					form =>
+					{
+						TextBox box = HostJobs.Find<TextBox>(HostJobs.Find<Control>(form, "places"), "textBox");
+						box.Focus();
+						box.Text = "Sal";
+						Press(box, Keys.Down);
+						Press(box, Keys.Return);
+						Assert.Equal("Salem, Essex, Massachusetts, USA", box.Text);
+						HostJobs.Find<Button>(form, "ok").Focus(); // the Tab the box sends
+						HostJobs.Find<Button>(form, "ok").PerformClick();
+						return true;
+					});
+				Assert.EndsWith("list: Salem, Essex, Massachusetts, USA", host.StatusText);
+			}
+		}
+
+		/// <summary>A key pressed in the box, delivered as the message loop delivers it.</summary>
+		private static void Press(Control box, Keys key)
+		{
+			Message down = Message.Create(box.Handle, 0x100, (IntPtr)key, IntPtr.Zero);
+			if (box.PreProcessControlMessage(ref down) != PreProcessControlState.MessageProcessed)
+				typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(box, new object[] { down });
 		}
 
 		private static void Type(TextBox box, string text, Control next)
