@@ -24,6 +24,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						FlowLayoutPanel cards = HostJobs.Find<FlowLayoutPanel>(selectFamily, "flowLayoutPanelRelationships");
 						Assert.Equal(families.Length, cards.Controls.Count);
 						Button ok = HostJobs.Find<Button>(selectFamily, "buttonOK");
+						Assert.False(ok.Enabled);
 						SelectFamilyPanel last = (SelectFamilyPanel)cards.Controls[cards.Controls.Count - 1];
 						typeof(Control).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(last.labelMother, new object[] { EventArgs.Empty });
 						ok.PerformClick();
