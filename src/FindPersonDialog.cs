@@ -134,10 +134,10 @@ namespace FTM.UI.Common
 			_people = await _dataService.People.GetSortedBySortOrder(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending, MyFamily.Shared.PersonFormatInfo.Default);
 			lstPeople.VirtualListSize = _people.Count;
 			lblCount.Text = string.Format("{0}: {1}", FTM.Shared.GlobalStrings.Person, _people.Count);
-			if (PersonSelected != null)
-				Select(_people.IndexOf(PersonSelected.ID));
-			else if (!string.IsNullOrEmpty(FindText))
+			if (!string.IsNullOrEmpty(FindText))
 				txtFind.Text = FindText;
+			else if (PersonSelected != null)
+				Select(_people.IndexOf(PersonSelected.ID));
 			Cursor = Cursors.Default;
 			txtFind.Focus();
 		}

@@ -14,7 +14,7 @@ namespace FTM.UI.Common
 
 		public IPerson Person { get; set; }
 
-		/// <summary>Text put in the find box when no Person is given.</summary>
+		/// <summary>Text put in the find box; its first match is selected instead of Person.</summary>
 		public string FindText { get; set; }
 
 		/// <summary>The window title; the picker's own title when empty.</summary>

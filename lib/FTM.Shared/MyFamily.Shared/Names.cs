@@ -78,7 +78,7 @@ namespace MyFamily.Shared
 		public static bool IsEmptyOrUnknown(string name)
 			=> string.IsNullOrWhiteSpace(name) || IsEmptyOrUnknown(new PersonName(name));
 
-		/// <summary>"R": the stored form "Given /Family/ Suffix"; "L": "Family, Given"; otherwise "Given Family Suffix".</summary>
+		/// <summary>"R": the stored form "Given /Family/ Suffix"; "L" (or "LFM"): "Family, Given"; otherwise "Given Family Suffix".</summary>
 		public string ToString(string format, IFormatProvider formatProvider)
 		{
 			if (formatProvider?.GetFormat(typeof(PersonNameFormatInfo)) is PersonNameFormatInfo info)
@@ -88,6 +88,7 @@ namespace MyFamily.Shared
 				case "R":
 					return Join(GivenName, FamilyName.Length > 0 ? "/" + FamilyName + "/" : "", NameSuffix);
 				case "L":
+				case "LFM":
 				case "ls":
 					return FamilyName.Length > 0 ? FamilyName + ", " + Join(GivenName, NameSuffix) : Join(GivenName, NameSuffix);
 				case "S":

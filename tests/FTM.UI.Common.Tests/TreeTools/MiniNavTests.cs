@@ -65,6 +65,11 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "Add person: the father",
 					dialog =>
 					{
+						TextBox name = HostJobs.Find<TextBox>(dialog, "textBoxName");
+						name.Focus();
+						name.SelectedText = "Tom"; // "Tom Smith": the family name is suggested
+						name.Text = "Tom Lee";
+						dialog.ValidateChildren();
 						HostJobs.Find<Button>(dialog, "buttonSelectPerson").PerformClick();
 						Assert.Equal("Tom Lee", HostJobs.Find<TextBox>(dialog, "textBoxName").Text);
 						HostJobs.Find<Button>(dialog, "buttonOK").PerformClick();
@@ -75,7 +80,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						ListView people = HostJobs.Find<ListView>(picker, "lstPeople");
 						if (people.VirtualListSize == 0)
 							return false; // the people load after an await
-						HostJobs.Find<TextBox>(picker, "txtFind").Text = "Lee";
+						Assert.Equal("Lee, Tom", HostJobs.Find<TextBox>(picker, "txtFind").Text); // the typed name, found
 						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
 						return true;
 					});
