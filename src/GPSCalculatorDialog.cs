@@ -50,7 +50,7 @@ namespace FTM.UI.Common
             this.CancelButton = cancel;
             foreach (Control c in new Control[] { this.latDeg, this.latMin, this.latSec, this.latDir, this.lonDeg, this.lonMin, this.lonSec, this.lonDir })
             {
-                c.TextChanged += (s, e) => this.lblResult.Text = this.ValidString;
+                c.TextChanged += (s, e) => this.lblResult.Text = this.BuildString();
             }
 
             this.FormClosing += (s, e) => this.ValidString = this.BuildString();

@@ -34,6 +34,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						HostJobs.Find<ComboBox>(calculator, "latDir").SelectedIndex = 1;
 						HostJobs.Find<NumericUpDown>(calculator, "lonDeg").Value = 151;
 						HostJobs.Find<NumericUpDown>(calculator, "lonMin").Value = 12;
+						Assert.Equal("33° 52' 0\" S, 151° 12' 0\" E", HostJobs.Find<Label>(calculator, "lblResult").Text);
 						HostJobs.Find<Button>(calculator, "btnOK").PerformClick();
 						return true;
 					});
