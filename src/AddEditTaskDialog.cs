@@ -11,8 +11,9 @@ namespace FTM.UI.Common
 {
 	/// <summary>
 	/// Adds or edits a task: its text, priority (0 high, 1 medium, 2 low), due date, completion and
-	/// categories. The categories are typed separated by commas, or picked with the category
-	/// editor, which the module's CategoyEditCategories command runs on the given work item.
+	/// categories. The categories are typed separated by commas, or picked from the tree's task
+	/// categories with the category editor, which the module's CategoyEditCategories command runs
+	/// on the given work item.
 	/// </summary>
 	public class AddEditTaskDialog : Form
 	{
@@ -61,6 +62,7 @@ namespace FTM.UI.Common
 			txtCategories.Name = "txtCategories";
 			btnCategories.SetBounds(332, 169, 76, 23);
 			btnCategories.Text = "Edit...";
+			btnCategories.Name = "btnCategories";
 			btnCategories.Click += btnCategories_Click;
 			btnOK.SetBounds(252, 215, 75, 23);
 			btnOK.Text = "OK";
@@ -137,8 +139,12 @@ namespace FTM.UI.Common
 
 		private void btnCategories_Click(object sender, EventArgs e)
 		{
-			_workItem.State["SelectedCategories"] = null;
+			// The editor lists the task categories with the task's own ticked; the caller's kind is kept.
+			object categoryType = _workItem.State["CategoryType"];
+			_workItem.State["CategoryType"] = "Task";
+			_workItem.State["SelectedCategories"] = CategoryList;
 			_workItem.RootWorkItem.Commands["CategoyEditCategories"].Execute();
+			_workItem.State["CategoryType"] = categoryType;
 			IList<string> selected = _workItem.State["SelectedCategories"] as IList<string>;
 			if (selected != null)
 				CategoryList = new List<string>(selected);

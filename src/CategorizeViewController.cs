@@ -31,9 +31,10 @@ namespace FTM.UI.Common
 		public Func<IList<String>> GetSelectedCategoriesFunc { get; private set; }
 
 		/// <summary>
-		/// Shows the editor modally over the tree's categories of the state's CategoryType. On OK
-		/// the normal flow writes the edits to the tree and sets SelectedCategories; the alternate
-		/// flow leaves both to CategoryApplyActions and GetSelectedCategoriesFunc.
+		/// Shows the editor modally over the tree's categories of the state's CategoryType, those of
+		/// the caller's SelectedCategories ticked. On OK the normal flow writes the edits to the tree
+		/// and sets SelectedCategories; the alternate flow leaves both to CategoryApplyActions and
+		/// GetSelectedCategoriesFunc.
 		/// </summary>
 		public override void Run()
 		{
@@ -44,6 +45,7 @@ namespace FTM.UI.Common
 
 			_view = WorkItem.Items.AddNew<CategorizeView>();
 			_view.Categories = original;
+			_view.CheckedCategories = WorkItem.Parent.State["SelectedCategories"] as IList<string>;
 			WorkItem.Workspaces["ModalWindows"].Show(_view);
 			bool ok = (_view.Parent as Form).DialogResult == DialogResult.OK;
 			IList<string> edited = _view.Categories;

@@ -87,10 +87,12 @@ namespace FTM.Host
 			AddJob(jobs, "Edit categories (A1)", () =>
 			{
 				// The command reads and answers in the active work item's state (the people workspace's
-				// while a tree is open); the media workspace fires it for the media categories.
+				// while a tree is open); the media workspace fires it for the media categories, so Media is their kind for this run alone.
 				WorkItem active = ((WorkItemActivationService)RootWorkItem.Services.Get<IWorkItemActivationService>()).ActiveWorkItem;
-				active.State["CategoryType"] = active.State["CategoryType"] ?? "Media";
+				object categoryType = active.State["CategoryType"];
+				active.State["CategoryType"] = categoryType ?? "Media";
 				RootWorkItem.Commands["CategoyEditCategories"].Execute();
+				active.State["CategoryType"] = categoryType;
 				ReportStatus("Categories: " + string.Join(", ", (active.State["SelectedCategories"] as System.Collections.Generic.IList<string>) ?? new string[0]));
 			});
 			AddMessageJobs(jobs);

@@ -16,8 +16,8 @@ namespace FTM.UI.Common.Tests
 	{
 		private static string NewPath() => Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");
 
-		/// <summary>Runs the command; the editor's window, once open, is worked by the given action.</summary>
-		internal static void RunCommand(MainForm host, Action<Control> user)
+		/// <summary>Runs the command (or the job that runs it); the editor's window, once open, is worked by the given action.</summary>
+		internal static void RunCommand(MainForm host, Action<Control> user, Action job = null)
 		{
 			Timer timer = new Timer { Interval = 50 };
 			timer.Tick += (s, e) =>
@@ -31,7 +31,7 @@ namespace FTM.UI.Common.Tests
 			timer.Start();
 			try
 			{
-				host.RootWorkItem.Commands["CategoyEditCategories"].Execute();
+				(job ?? host.RootWorkItem.Commands["CategoyEditCategories"].Execute)();
 			}
 			finally
 			{
@@ -151,6 +151,7 @@ namespace FTM.UI.Common.Tests
 				});
 				Assert.Equal(new[] { "Portraits", "Records" }, listed);
 				Assert.Equal("Categories: Records", host.StatusText);
+				Assert.Null(((WorkItemActivationService)host.RootWorkItem.Services.Get<IWorkItemActivationService>()).ActiveWorkItem.State["CategoryType"]);
 				host.CloseTree();
 			}
 		}

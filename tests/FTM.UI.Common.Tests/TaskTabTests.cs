@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,23 +14,35 @@ namespace FTM.UI.Common.Tests
 		[Fact]
 		public void AddCompleteAndSortTasksOfTheSelectedPerson()
 		{
-			using (PeopleHost people = new PeopleHost())
+			using (PeopleHost people = new PeopleHost(tree => tree.GetCategories("Task").Add("Court")))
 			{
 				TaskTabView view = people.Host.People.Tasks;
 				ListView list = people.Find<ListView>(view, "lstTasks");
 				ToolStrip strip = people.Find<ToolStrip>(view, "toolStrip");
 				Assert.Equal(new[] { "Find the ship John Smith arrived on" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 
+				List<string> listed = null, ticked = null;
 				PeopleHost.Answer<AddEditTaskDialog>(() => PeopleHost.Item<ToolStripButton>(strip, "tsbAdd").PerformClick(), dialog =>
 				{
 					people.Find<TextBox>(dialog, "txtText").Text = "Find his naturalization papers";
 					people.Find<ComboBox>(dialog, "cbPriority").SelectedIndex = 0;
-					people.Find<TextBox>(dialog, "txtCategories").Text = "Immigration, Court";
+					people.Find<TextBox>(dialog, "txtCategories").Text = "Court";
+					// Edit... lists the task categories with the task's own ticked; the user adds Immigration.
+					CategoryEditorTests.RunCommand(people.Host, editor =>
+					{
+						listed = people.Find<CheckedListBox>(editor, "lstCategories").Items.Cast<string>().ToList();
+						ticked = people.Find<CheckedListBox>(editor, "lstCategories").CheckedItems.Cast<string>().ToList();
+						people.Find<TextBox>(editor, "txtName").Text = "Immigration";
+						people.Find<Button>(editor, "btnAdd").PerformClick();
+						people.Find<Button>(editor, "btnOK").PerformClick();
+					}, people.Find<Button>(dialog, "btnCategories").PerformClick);
 					dialog.DialogResult = DialogResult.OK;
 				});
+				Assert.Equal(new[] { "Court" }, listed);
+				Assert.Equal(new[] { "Court" }, ticked);
 				ITask added = ((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last();
 				Assert.Equal("Find his naturalization papers", added.Text);
-				Assert.Equal(new[] { "Immigration", "Court" }, added.Categories);
+				Assert.Equal(new[] { "Court", "Immigration" }, added.Categories);
 				Assert.Equal(2, list.Items.Count);
 
 				// A tick in the check box column of the new task completes it.
