@@ -21,7 +21,7 @@ namespace FTM.UI.Common.PeopleCollection
 {
 	/// <summary>
 	/// The presenter of the people index. It keeps the rows of the list shown (everyone, a saved
-	/// list's people, the bookmarks or this session's history) in the chosen sort, and selects a
+	/// list's people, the bookmarks or the people visited) in the chosen sort, and selects a
 	/// person everywhere through the "PersonSelected" event. Indexes it takes and gives are person
 	/// rows: the view adds its group header rows itself.
 	/// </summary>
@@ -39,7 +39,6 @@ namespace FTM.UI.Common.PeopleCollection
 		private List<string> _names = new List<string>();
 		private List<int> _years = new List<int>();
 		private PersonID _selected;
-		private readonly List<PersonID> _history = new List<PersonID>();
 		private readonly List<IPerson> _mru = new List<IPerson>();
 
 		[EventPublication("PersonSelected", PublicationScope.Global)]
@@ -65,6 +64,8 @@ namespace FTM.UI.Common.PeopleCollection
 
 		private IDataService DataService => _dataService ?? (_dataService = WorkItem?.RootWorkItem?.Services.Get<IDataService>());
 
+		private IHistoryListService History => WorkItem?.RootWorkItem?.Services.Get<IHistoryListService>();
+
 		private string NameFormat => _sortOrder == PersonSortOrder.GivenName ? "G" : "L";
 
 		protected override void OnViewSet()
@@ -88,7 +89,7 @@ namespace FTM.UI.Common.PeopleCollection
 			Reload();
 		}
 
-		/// <summary>Index shows everyone (or the applied filter's people), Bookmark the bookmarks, History this session's selections.</summary>
+		/// <summary>Index shows everyone (or the applied filter's people), Bookmark the bookmarks, History the people visited (the history list service's).</summary>
 		public void SetListType(PersonListDisplayType listType, bool refresh)
 		{
 			if (listType == PersonListDisplayType.Filter || listType == PersonListDisplayType.Index)
@@ -132,7 +133,7 @@ namespace FTM.UI.Common.PeopleCollection
 				case PersonListDisplayType.Bookmark:
 					return GetBookmarks();
 				case PersonListDisplayType.History:
-					return _history.Select(id => (int)id);
+					return History?.GetHistoryList(HistoryEntryType.Person).Select(e => e.ID) ?? new int[0];
 				default:
 					return _filterApplied && Filter?.FilteredList != null ? Filter.FilteredList : null;
 			}
@@ -233,6 +234,8 @@ namespace FTM.UI.Common.PeopleCollection
 			var person = GetPersonInfo(index).Person;
 			if (person == null)
 				return string.Empty;
+			if (_listType == PersonListDisplayType.History)
+				return History?.RetrieveHistoryTooltip(person.ID, HistoryEntryType.Person) ?? string.Empty;
 			string birth = person.Birth?.Date?.ToString() ?? string.Empty;
 			string death = person.Death?.Date?.ToString() ?? string.Empty;
 			return person.ToString("G") + (birth.Length + death.Length > 0 ? Environment.NewLine + birth + " - " + death : string.Empty);
@@ -247,7 +250,7 @@ namespace FTM.UI.Common.PeopleCollection
 			SelectPerson(GetPersonInfo(index).Person);
 		}
 
-		/// <summary>Selects the person everywhere: the tree's current person, the history, the recent persons and the "PersonSelected" event.</summary>
+		/// <summary>Selects the person everywhere: the tree's current person, a visit in the history, the recent persons and the "PersonSelected" event.</summary>
 		public void SelectPerson(IPerson person)
 		{
 			if (person == null)
@@ -256,8 +259,7 @@ namespace FTM.UI.Common.PeopleCollection
 			DataService?.SetCurrentPerson(person.ID);
 			if (WorkItem?.RootWorkItem != null)
 				WorkItem.RootWorkItem.State["SelectedPerson"] = person;
-			_history.Remove(person.ID);
-			_history.Insert(0, person.ID);
+			History?.AddHistoryEntry(new HistoryEntry(person.ID, person.Name.ToString(), string.Empty, HistoryEntryType.Person, DateTime.Now));
 			_mru.RemoveAll(p => p.ID == person.ID);
 			_mru.Insert(0, person);
 			if (_mru.Count > MruSize)

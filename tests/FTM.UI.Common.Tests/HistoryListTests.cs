@@ -2,8 +2,10 @@ using System;
 using System.IO;
 using System.Linq;
 using FTM.Data;
+using FTM.Host;
 using FTM.Shared;
 using FTM.UI.Common.HistoryTreeListView;
+using FTM.UI.Common.PeopleCollection;
 using MyFamily.Shared.Interfaces;
 using Xunit;
 
@@ -57,6 +59,18 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(new[] { 2 }, history.GetHistoryList(HistoryEntryType.Workarea).Select(e => e.ID));
 				history.HandleGlobalRefresh(this, EventArgs.Empty);
 				Assert.Equal(new[] { 2 }, history.GetHistoryList(HistoryEntryType.Workarea).Select(e => e.ID));
+			}
+		}
+
+		/// <summary>The index records the visit; its History view (which lists the service's visits) needs WPF, as its filters hold WPF brushes.</summary>
+		[Fact]
+		public void APersonSelectedInTheIndexIsAVisitOfTheHistoryList()
+		{
+			using (MainForm host = TreeTools.HostJobs.OpenSample())
+			{
+				IPerson mary = host.RootWorkItem.Services.Get<IDataService>().People.Find(p => p.Name.ToString() == "Mary Walsh");
+				host.People.WorkItem.Items.AddNew<PeopleCollectionListViewPresenter>().SelectPerson(mary);
+				Assert.Equal(new[] { (int)mary.ID }, host.RootWorkItem.Services.Get<IHistoryListService>().GetHistoryList(HistoryEntryType.Person).Select(e => e.ID));
 			}
 		}
 	}
