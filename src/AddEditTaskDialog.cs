@@ -139,13 +139,15 @@ namespace FTM.UI.Common
 
 		private void btnCategories_Click(object sender, EventArgs e)
 		{
-			// The editor lists the task categories with the task's own ticked; the caller's kind is kept.
+			// The editor lists the task categories with the task's own ticked; the work item's kind is
+			// kept, and the task's categories don't stay in its state.
 			object categoryType = _workItem.State["CategoryType"];
 			_workItem.State["CategoryType"] = "Task";
 			_workItem.State["SelectedCategories"] = CategoryList;
 			_workItem.RootWorkItem.Commands["CategoyEditCategories"].Execute();
 			_workItem.State["CategoryType"] = categoryType;
 			IList<string> selected = _workItem.State["SelectedCategories"] as IList<string>;
+			_workItem.State["SelectedCategories"] = null;
 			if (selected != null)
 				CategoryList = new List<string>(selected);
 		}

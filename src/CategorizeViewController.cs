@@ -31,10 +31,10 @@ namespace FTM.UI.Common
 		public Func<IList<String>> GetSelectedCategoriesFunc { get; private set; }
 
 		/// <summary>
-		/// Shows the editor modally over the tree's categories of the state's CategoryType, those of
-		/// the caller's SelectedCategories ticked. On OK the normal flow writes the edits to the tree
-		/// and sets SelectedCategories; the alternate flow leaves both to CategoryApplyActions and
-		/// GetSelectedCategoriesFunc.
+		/// Shows the editor modally over the tree's categories of the state's CategoryType and the
+		/// caller's SelectedCategories (its own), those ticked. On OK the normal flow writes the edits
+		/// (a new own category too) to the tree and sets SelectedCategories; the alternate flow leaves
+		/// both to CategoryApplyActions and GetSelectedCategoriesFunc.
 		/// </summary>
 		public override void Run()
 		{
@@ -44,8 +44,9 @@ namespace FTM.UI.Common
 			IList<string> original = categories.ToList();
 
 			_view = WorkItem.Items.AddNew<CategorizeView>();
-			_view.Categories = original;
-			_view.CheckedCategories = WorkItem.Parent.State["SelectedCategories"] as IList<string>;
+			IList<string> own = WorkItem.Parent.State["SelectedCategories"] as IList<string> ?? new List<string>();
+			_view.Categories = original.Union(own).ToList();
+			_view.CheckedCategories = own;
 			WorkItem.Workspaces["ModalWindows"].Show(_view);
 			bool ok = (_view.Parent as Form).DialogResult == DialogResult.OK;
 			IList<string> edited = _view.Categories;

@@ -26,8 +26,8 @@ namespace FTM.UI.Common.Tests
 				{
 					people.Find<TextBox>(dialog, "txtText").Text = "Find his naturalization papers";
 					people.Find<ComboBox>(dialog, "cbPriority").SelectedIndex = 0;
-					people.Find<TextBox>(dialog, "txtCategories").Text = "Court";
-					// Edit... lists the task categories with the task's own ticked; the user adds Immigration.
+					people.Find<TextBox>(dialog, "txtCategories").Text = "Census";
+					// Edit... lists the tree's task categories and the task's own, those ticked; the user adds Immigration.
 					CategoryEditorTests.RunCommand(people.Host, editor =>
 					{
 						listed = people.Find<CheckedListBox>(editor, "lstCategories").Items.Cast<string>().ToList();
@@ -38,11 +38,12 @@ namespace FTM.UI.Common.Tests
 					}, people.Find<Button>(dialog, "btnCategories").PerformClick);
 					dialog.DialogResult = DialogResult.OK;
 				});
-				Assert.Equal(new[] { "Court" }, listed);
-				Assert.Equal(new[] { "Court" }, ticked);
+				Assert.Equal(new[] { "Court", "Census" }, listed);
+				Assert.Equal(new[] { "Census" }, ticked);
+				Assert.Null(people.Host.People.WorkItem.State["CategoryType"] ?? people.Host.People.WorkItem.State["SelectedCategories"]); // nothing left for the next editor run
 				ITask added = ((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last();
 				Assert.Equal("Find his naturalization papers", added.Text);
-				Assert.Equal(new[] { "Court", "Immigration" }, added.Categories);
+				Assert.Equal(new[] { "Census", "Immigration" }, added.Categories);
 				Assert.Equal(2, list.Items.Count);
 
 				// A tick in the check box column of the new task completes it.
