@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -13,23 +14,36 @@ namespace FTM.UI.Common.Tests
 		[Fact]
 		public void AddCompleteAndSortTasksOfTheSelectedPerson()
 		{
-			using (PeopleHost people = new PeopleHost())
+			using (PeopleHost people = new PeopleHost(tree => tree.GetCategories("Task").Add("Court")))
 			{
 				TaskTabView view = people.Host.People.Tasks;
 				ListView list = people.Find<ListView>(view, "lstTasks");
 				ToolStrip strip = people.Find<ToolStrip>(view, "toolStrip");
 				Assert.Equal(new[] { "Find the ship John Smith arrived on" }, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 
+				List<string> listed = null, ticked = null;
 				PeopleHost.Answer<AddEditTaskDialog>(() => PeopleHost.Item<ToolStripButton>(strip, "tsbAdd").PerformClick(), dialog =>
 				{
 					people.Find<TextBox>(dialog, "txtText").Text = "Find his naturalization papers";
 					people.Find<ComboBox>(dialog, "cbPriority").SelectedIndex = 0;
-					people.Find<TextBox>(dialog, "txtCategories").Text = "Immigration, Court";
+					people.Find<TextBox>(dialog, "txtCategories").Text = "Census";
+					// Edit... lists the tree's task categories and the task's own, those ticked; the user adds Immigration.
+					CategoryEditorTests.RunCommand(people.Host, editor =>
+					{
+						listed = people.Find<CheckedListBox>(editor, "lstCategories").Items.Cast<string>().ToList();
+						ticked = people.Find<CheckedListBox>(editor, "lstCategories").CheckedItems.Cast<string>().ToList();
+						people.Find<TextBox>(editor, "txtName").Text = "Immigration";
+						people.Find<Button>(editor, "btnAdd").PerformClick();
+						people.Find<Button>(editor, "btnOK").PerformClick();
+					}, people.Find<Button>(dialog, "btnCategories").PerformClick);
 					dialog.DialogResult = DialogResult.OK;
 				});
+				Assert.Equal(new[] { "Court", "Census" }, listed);
+				Assert.Equal(new[] { "Census" }, ticked);
+				Assert.Null(people.Host.People.WorkItem.State["CategoryType"] ?? people.Host.People.WorkItem.State["SelectedCategories"]); // nothing left for the next editor run
 				ITask added = ((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last();
 				Assert.Equal("Find his naturalization papers", added.Text);
-				Assert.Equal(new[] { "Immigration", "Court" }, added.Categories);
+				Assert.Equal(new[] { "Census", "Immigration" }, added.Categories);
 				Assert.Equal(2, list.Items.Count);
 
 				// A tick in the check box column of the new task completes it.
