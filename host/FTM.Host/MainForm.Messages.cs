@@ -50,8 +50,10 @@ namespace FTM.Host
 			_statusPanel.SetBounds(0, _menu.Bottom, ClientSize.Width, _statusPanel.Height);
 			Controls.Add(_statusPanel);
 			// The banner's queue works on its own thread and marshals to the panel's thread: the
-			// hidden panel's window is made here, on the UI thread.
-			IntPtr handle = _statusPanel.Handle;
+			// hidden panel's window is made here, on the UI thread, once the main window's is (made
+			// first, else Mono puts the panel under a hidden parent).
+			IntPtr handle = Handle;
+			handle = _statusPanel.Handle;
 		}
 
 		private void AddMessageJobs(ToolStripMenuItem jobs)

@@ -223,6 +223,7 @@ namespace FTM.Host
 			CloseTree();
 			foreach (System.Configuration.ApplicationSettingsBase settings in _module.Settings)
 				settings.Save();
+			FTM.Shared.Settings.Default.Save();
 			RootWorkItem.Terminate();
 			base.OnFormClosed(e);
 		}

@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Windows.Forms;
 using FTM.Shared;
 using FTM.UI.Common;
@@ -14,7 +15,11 @@ namespace FTM.Host
 			Application.SetCompatibleTextRenderingDefault(false);
 			SplashForm splash = new SplashForm();
 			FTMApplicationContext.Instance.SplashWindow = new WeakReference(splash);
-			splash.Show();
+			// The splash runs its own message loop on its own thread: it draws and shows its status
+			// lines while this thread builds the main window and opens the tree.
+			Thread splashThread = new Thread(() => Application.Run(splash));
+			splashThread.SetApartmentState(ApartmentState.STA);
+			splashThread.Start();
 			splash.EnqueueStatusText("Loading the library...");
 			using (MainForm form = new MainForm())
 			{
@@ -23,8 +28,10 @@ namespace FTM.Host
 				form.OpenTree(args.Length > 0 ? args[0] : null);
 				form.Shown += (s, e) =>
 				{
+					// The queued lines are shown before its worker ends; then it closes on its thread.
 					splash.AllowToClose();
-					splash.Close();
+					splash.SplashClosedWaitHandle.WaitOne();
+					splash.Invoke((Action)splash.Close);
 				};
 				Application.Run(form);
 			}

@@ -66,6 +66,26 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public void ClosingTheHostSavesTheSharedSettings()
+		{
+			bool info = Settings.Default.DisplayInformationalStatus;
+			try
+			{
+				MainForm host = new MainForm();
+				host.Show();
+				Settings.Default.DisplayInformationalStatus = !info;
+				host.Close();
+				Settings.Default.Reload();
+				Assert.Equal(!info, Settings.Default.DisplayInformationalStatus);
+			}
+			finally
+			{
+				Settings.Default.DisplayInformationalStatus = info;
+				Settings.Default.Save();
+			}
+		}
+
+		[Fact]
 		public void StartWorkspaceIsTheSettingsViewWithATreeAndPlanWithout()
 		{
 			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
