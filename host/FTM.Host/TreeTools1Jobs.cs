@@ -45,7 +45,7 @@ namespace FTM.Host
 			{
 				// A person's name box: the typed name is parsed when the box is left; titles and
 				// nicknames in quotes are warned of, allowed or made facts as the settings say.
-				using (Form form = new Form { Text = "Person name", Width = 420, Height = 110 })
+				using (Form form = new KeyGuardForm(ReportFailure) { Text = "Person name", Width = 420, Height = 110 })
 				{
 					PersonNameWithIconControl name = new PersonNameWithIconControl { Name = "name", Dock = DockStyle.Top };
 					// The selected person's name is edited: facts the settings ask for are made on the person.
@@ -72,6 +72,34 @@ namespace FTM.Host
 				else
 					father.PerformClick();
 			});
+		}
+
+		/// <summary>
+		/// A job's form whose Tab and Enter handlers may fail (a WPF dialog that can't load): Mono
+		/// runs them outside its message loop's guard, and a failure let out of a dialog's loop ends
+		/// the program's loop too. It is reported, as a job's failure is.
+		/// </summary>
+		private class KeyGuardForm : Form
+		{
+			private readonly System.Action<System.Exception> _report;
+
+			public KeyGuardForm(System.Action<System.Exception> report)
+			{
+				_report = report;
+			}
+
+			protected override bool ProcessDialogKey(Keys keyData)
+			{
+				try
+				{
+					return base.ProcessDialogKey(keyData);
+				}
+				catch (System.Exception ex)
+				{
+					_report(ex);
+					return true;
+				}
+			}
 		}
 
 		private MiniNavSplitButton MiniNavNode(int index)
