@@ -28,9 +28,10 @@ namespace FTM.Host
 
 			AddJob(jobs, "Find and replace (C14)", () =>
 			{
-				// The find and replace lists are kept while the program runs.
+				// The find and replace lists are kept while the program runs; the options start as
+				// the dialog's designer ticks them.
 				if (RootWorkItem.Services.Get<FindAndReplaceViewModel>() == null)
-					RootWorkItem.Services.AddNew<FindAndReplaceViewModel>();
+					RootWorkItem.Services.Add(new FindAndReplaceViewModel { FindWholeWordsOnly = true, IncludeFacts = true, IncludeMedia = true, IncludeNotes = true, IncludePlaces = true, IncludeSources = true, IncludeTasks = true });
 				using (FindAndReplaceDialog dialog = RootWorkItem.SmartParts.AddNew<FindAndReplaceDialog>())
 				{
 					try

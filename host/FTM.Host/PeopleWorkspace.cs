@@ -35,6 +35,13 @@ namespace FTM.Host
 			foreach (string name in ProgramCommands)
 				root.Commands[name].ExecuteAction += (s, e) => _report("Command " + name + " for " + _root.State[StateNames.SelectedPerson]);
 			AddToolbarCommands();
+			// The person view shows the person its caller put in the state (Find and replace's Go
+			// To), as selecting him does.
+			root.Commands["People_ViewPerson"].ExecuteAction += (s, e) =>
+			{
+				if (WorkItem != null && _root.State[StateNames.SelectedPerson] is IPerson person)
+					_root.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(person, false)), _root, PublicationScope.Global);
+			};
 		}
 
 		public WorkItem WorkItem { get; private set; }
@@ -130,10 +137,23 @@ namespace FTM.Host
 			if (e?.Data?.Item1 == null)
 				return;
 			_root.State["SelectedPerson"] = e.Data.Item1;
-			ShowFacts(e.Data.Item1);
-			Tasks.DisplayTasks(e.Data.Item1 as ITaskContainer);
-			WebLinks.DisplayLinks(e.Data.Item1 as IWebLinkContainer);
-			Photo.UpdatePersonMedia(e.Data.Item1.Photo);
+			ShowPerson(e.Data.Item1);
+		}
+
+		/// <summary>A change made elsewhere (a merge, a replace) redraws the panels of the selected person.</summary>
+		[EventSubscription("GlobalRefresh", ThreadOption.UserInterface)]
+		public void OnGlobalRefresh(object sender, EventArgs e)
+		{
+			if (_root.State[StateNames.SelectedPerson] is IPerson person)
+				ShowPerson(person);
+		}
+
+		private void ShowPerson(IPerson person)
+		{
+			ShowFacts(person);
+			Tasks.DisplayTasks(person as ITaskContainer);
+			WebLinks.DisplayLinks(person as IWebLinkContainer);
+			Photo.UpdatePersonMedia(person.Photo);
 		}
 
 		[EventSubscription("Publish_TaskListReport", ThreadOption.UserInterface)]

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Windows.Forms;
@@ -25,7 +26,10 @@ namespace FTM.UI.Common.Tests.TreeTools
 						switch (state)
 						{
 							case 0:
-								HostJobs.Find<CheckBox>(dialog, "checkBoxFacts").Checked = true;
+								// Facts are ticked as the dialog starts; the names are in facts alone.
+								Assert.True(HostJobs.Find<CheckBox>(dialog, "checkBoxFacts").Checked);
+								HostJobs.Find<CheckBox>(dialog, "checkBoxSources").Checked = false;
+								HostJobs.Find<CheckBox>(dialog, "checkBoxTasks").Checked = false;
 								HostJobs.Find<CheckBox>(dialog, "checkBoxWildcards").Checked = true;
 								HostJobs.Find<ComboBox>(dialog, "comboBoxFind").Text = "W?ls*";
 								find.PerformClick();
@@ -51,6 +55,8 @@ namespace FTM.UI.Common.Tests.TreeTools
 				IPerson mary = host.RootWorkItem.Services.Get<IDataService>().People.Get(2);
 				Assert.Equal("Mary Brown", mary.Name.ToString());
 				Assert.Equal(mary, host.RootWorkItem.State["SelectedPerson"]);
+				ListView facts = HostJobs.Find<ListView>(host.People.Facts, "listEventGrid");
+				Assert.Contains("Shared with John Smith", facts.Groups.Cast<ListViewGroup>().Select(g => g.Header));
 				Assert.Equal("View: People_ViewPerson", host.StatusText);
 			}
 		}

@@ -39,6 +39,9 @@ namespace FTM.UI.Common.Tests.TreeTools
 				Assert.StartsWith("Salem", birth.Place.DisplayName);
 				Assert.Equal("at sea", birth.Text);
 				Assert.Equal("Merged: " + birth, host.StatusText);
+				// The fact list is redrawn on the merge's GlobalRefresh: one birth.
+				ListView list = HostJobs.Find<ListView>(host.People.Facts, "listEventGrid");
+				Assert.Single(list.Items.Cast<ListViewItem>(), i => i.SubItems[0].Text == "Birth");
 				// The deleted fact's citation now belongs to the merged one.
 				Assert.Equal(1L, ((FTM.Data.DataManager)host.RootWorkItem.Services.Get<IDataService>()).Db.Scalar("SELECT COUNT(*) FROM CitationLink WHERE OwnerType = 1 AND OwnerID = $p0", (int)birth.ID));
 			}
