@@ -15,7 +15,8 @@ namespace FTM.Host
 				ChangeFactData change = RootWorkItem.Items.AddNew<ChangeFactData>();
 				try
 				{
-					change.LoadFacts(FactTypeID.Birth);
+					// Its loader thread adds the rows through the grid's window: it starts once the dialog has one.
+					change.Load += (s, e) => change.LoadFacts(FactTypeID.Birth);
 					RootWorkItem.Workspaces["ModalWindows"].Show(change);
 					ReportStatus("Facts changed: " + change.RecordsChanged);
 				}
