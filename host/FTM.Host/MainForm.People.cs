@@ -1,12 +1,15 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
 using FTM.Data;
+using FTM.Shared;
 using FTM.Shared.Services;
 using FTM.UI.Common;
 using FTM.UI.Common.PeopleCollection;
 using FTM.UI.Common.PeopleCollection.Views.PeopleCollectionListView;
 using Hints;
+using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.SmartParts;
 using MyFamily.Shared.Interfaces;
 
@@ -55,12 +58,29 @@ namespace FTM.Host
 				{
 					if (dialog.ShowDialog(this) != DialogResult.OK || dialog.SelectedPersons() == null || dialog.SelectedPersons().Count == 0)
 						return;
-					List<IPerson> persons = dialog.SelectedPersons().ToList();
-					using (DeleteSelectedPersonsProgressDialog progress = new DeleteSelectedPersonsProgressDialog(persons, tree, tree.People.Get(((DataManager)tree).HomePerson), null, null))
-						progress.ShowDialog(this);
-					ReportStatus("Deleted " + persons.Count + " people");
+					DeletePeople(dialog.SelectedPersons().ToList());
 				}
 			});
+		}
+
+		/// <summary>
+		/// Deletes the people as the progress dialog does it. The home person deleted, the tree's
+		/// first person is its home, as on opening; a selected person who is gone gives way to the
+		/// home person.
+		/// </summary>
+		public void DeletePeople(List<IPerson> persons)
+		{
+			DataManager tree = (DataManager)RootWorkItem.Services.Get<IDataService>();
+			IPerson selected = (IPerson)RootWorkItem.State["SelectedPerson"];
+			using (DeleteSelectedPersonsProgressDialog progress = new DeleteSelectedPersonsProgressDialog(persons, tree, tree.People.Get(tree.HomePerson), null, null))
+			{
+				progress.ShowDialog(this);
+				if (progress.HomePersonDeleted)
+					tree.HomePerson = tree.People.Find(p => true).ID;
+			}
+			if (selected != null && tree.People.Get(selected.ID) == null)
+				RootWorkItem.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(tree.People.Get(tree.HomePerson), false)), RootWorkItem, PublicationScope.Global);
+			ReportStatus("Deleted " + persons.Count + " people");
 		}
 	}
 }

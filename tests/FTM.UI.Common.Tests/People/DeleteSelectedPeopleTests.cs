@@ -30,5 +30,21 @@ namespace FTM.UI.Common.Tests.People
 				Assert.Equal(1, tree.People.Count);
 			}
 		}
+
+		[Fact]
+		public void DeletingTheSelectedHomePersonSelectsTheTreesNewHomePerson()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				// John Smith, the home person, is selected; the job's picker is WPF-bound, so the
+				// deletion it hands on is run here.
+				host.DeletePeople(new List<IPerson> { tree.People.Get(1) });
+				Assert.Null(tree.People.Get(1));
+				IPerson home = tree.People.Get(tree.HomePerson);
+				Assert.NotNull(home);
+				Assert.Equal(home, host.RootWorkItem.State["SelectedPerson"]);
+			}
+		}
 	}
 }
