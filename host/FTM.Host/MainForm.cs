@@ -35,9 +35,10 @@ namespace FTM.Host
 			RootWorkItem.Services.AddNew<WorkItemActivationService, IWorkItemActivationService>();
 			AddMessages();
 			AddVisitedWorkspaces();
-			// The cloud and its sign-in: the local stand-in (accounts under ~/.ftm/cloud); the
-			// connection state follows the machine's network.
+			// The cloud and its sign-in: the local stand-in (accounts under ~/.ftm/cloud), its errors
+			// shown in the program's message boxes; the connection state follows the machine's network.
 			LocalCloudSyncService cloud = new LocalCloudSyncService();
+			global::Sync.SMK.Utils.ExceptionToUserMessageAdapter.MessageBoxService = RootWorkItem.Services.Get<FTM.Shared.Services.IFTMMessageBoxService>();
 			RootWorkItem.Services.Add<ICloudSyncService>(cloud);
 			RootWorkItem.Services.Add<ICloudSyncManagementService>(cloud);
 			RootWorkItem.Services.Add<IConnectionManager>(new ConnectionManager());

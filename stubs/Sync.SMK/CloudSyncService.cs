@@ -1,8 +1,8 @@
 // Stand-in for Sync.SMK's cloud service: sign-in, profile and the cloud pages, plain and local.
 // An account registered through SSORegisterAsync can sign in with its password; a wrong
-// password fails with the SSO IncorrectPassword error (HTTP 400), an unknown e-mail with
-// UserNotFound (HTTP 400). Sign-in state is in memory. The cloud pages are addresses on this
-// machine (PagesBaseUrl, http://127.0.0.1:4780/ by default). An error report is kept as a file in
+// password or an unknown e-mail fails with the SSO IncorrectPassword error (HTTP 400). Sign-in
+// state is in memory. The cloud pages are addresses under LocationProvider's base address on this
+// machine. An error report is kept as a file in
 // the cloud folder's errorlogs. A sign-in gives a new session token (kept in memory), renewed by
 // UpdateSessionToken and dropped at sign-out. No network.
 using System;
@@ -106,13 +106,13 @@ namespace Sync.SMK
 		private string _sessionToken;
 		private bool _paidPlanForTest;
 
-		public LocalCloudSyncService(LocalCloud cloud = null, string pagesBaseUrl = null)
+		public LocalCloudSyncService(LocalCloud cloud = null)
 		{
 			_cloud = cloud ?? new LocalCloud();
-			PagesBaseUrl = pagesBaseUrl ?? "http://127.0.0.1:4780/";
 		}
 
-		public string PagesBaseUrl { get; }
+		/// <summary>The cloud pages' base address, LocationProvider's.</summary>
+		public string PagesBaseUrl => MyFamily.Shared.LocationConfiguration.LocationProvider.Current.BaseUri.ToString();
 
 		public LocalCloud Cloud => _cloud;
 
@@ -150,11 +150,7 @@ namespace Sync.SMK
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();
 			var account = _cloud.Find(email);
-			if (account == null)
-			{
-				throw new HttpApiException(400, "User not found", new Error(Error.CodeEnum.UserNotFound, "User not found"));
-			}
-			if (!LocalCloud.CheckPassword(account, password))
+			if (account == null || !LocalCloud.CheckPassword(account, password))
 			{
 				throw new HttpApiException(400, "Incorrect password", new Error(Error.CodeEnum.IncorrectPassword, "Incorrect password"));
 			}

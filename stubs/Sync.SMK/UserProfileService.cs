@@ -99,8 +99,8 @@ namespace Sync.SMK
 			var account = Account;
 			return Task.FromResult(account == null ? null : new UserSize
 			{
-				DocumentsDBSize = account.DocumentsDBSize,
-				DocumentsMediaSize = account.DocumentsMediaSize,
+				DocumentsDBSize = account.DocumentsDBSize / 1024,
+				DocumentsMediaSize = account.DocumentsMediaSize / 1024,
 				PlanSize = HardLimitInKb
 			});
 		}

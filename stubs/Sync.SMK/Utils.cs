@@ -1,9 +1,14 @@
 // Stand-in for Sync.SMK.Utils: the cloud client's error helpers. Process writes the error to
-// the trace; it shows no window.
+// the trace and shows its message in the program's message box (with Get Assistance where the
+// caller gives it).
 using System;
 using System.Diagnostics;
 using System.Net;
 using System.Security.Authentication;
+using FTM.Shared;
+using FTM.Shared.Helpers;
+using FTM.Shared.Services;
+using FTM.Shared.Services.MessageBoxService;
 using Sync.SMK.Services.GeneralClient;
 
 namespace Sync.SMK.Utils
@@ -24,14 +29,24 @@ namespace Sync.SMK.Utils
 			return IsServerUnavailableFromException(exception);
 		}
 
+		/// <summary>The message box service errors are shown through; the host sets the program's.</summary>
+		public static IFTMMessageBoxService MessageBoxService { get; set; }
+
 		public static void Process(this Exception exception, Action<object, EventArgs> getAssistance = null)
 		{
 			Trace.WriteLine("TreeVault: " + exception);
+			if (MessageBoxService == null)
+			{
+				return;
+			}
+			var ok = MessageBoxPredefinedButtonInfoFactory.CreateOk();
+			var buttons = getAssistance == null ? new[] { ok } : new[] { MessageBoxButtonFactory.CreateClosingFirstButton(GlobalStrings.GetSyncAssistance, (box, index) => getAssistance(box, EventArgs.Empty)), ok };
+			MessageBoxService.CreateStandardDialog(GlobalStrings.TreeVaultCloud, exception.Message, null, Image.Error, buttons, ok, IntPtr.Zero).ShowDialog();
 		}
 
 		public static void Process(Exception exception, object logService)
 		{
-			Trace.WriteLine("TreeVault: " + exception);
+			Process(exception);
 		}
 
 		/// <summary>Whether the exception, or one it wraps, is a cloud error with this code (and this message, where given).</summary>

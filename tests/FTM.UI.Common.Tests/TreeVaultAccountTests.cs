@@ -242,6 +242,64 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
+		public async Task ACloudErrorsMessageIsShownToTheUser()
+		{
+			var (_, cloud) = await SignedIn();
+			var box = new MessagesTests.FakeMessageBoxService(0);
+			var previous = global::Sync.SMK.Utils.ExceptionToUserMessageAdapter.MessageBoxService;
+			global::Sync.SMK.Utils.ExceptionToUserMessageAdapter.MessageBoxService = box;
+			try
+			{
+				// Change password (F4) with a wrong current password, as its view model reports it.
+				var error = await Assert.ThrowsAsync<HttpApiException>(() => cloud.SSOGetUserProfileService().ChangePasswordAsync("wrong", "secret456", "secret456", CancellationToken.None));
+				global::Sync.SMK.Utils.ExceptionToUserMessageAdapter.Process(error);
+				Assert.Equal(error.Message, Header(box));
+			}
+			finally
+			{
+				global::Sync.SMK.Utils.ExceptionToUserMessageAdapter.MessageBoxService = previous;
+			}
+		}
+
+		[Fact]
+		public async Task AnUnknownEmailFailsSignInAsTheErrorShownBesideThePassword()
+		{
+			var (_, cloud) = await SignedIn();
+			var error = await Assert.ThrowsAsync<HttpApiException>(() => cloud.SSOLoginAsync("bob@example.org", "secret123", CancellationToken.None));
+			Assert.Equal(global::Sync.SMK.SSO.Model.Error.CodeEnum.IncorrectPassword, ((global::Sync.SMK.SSO.Model.Error)error.ErrorContent).Code);
+		}
+
+		[Fact]
+		public async Task TheUsedSizeIsInKbForTheSettingsPageAndTheWizard()
+		{
+			var (_, cloud) = await SignedIn();
+			var account = cloud.Cloud.Find("ann@example.org");
+			account.DocumentsDBSize = 3 << 20;
+			account.DocumentsMediaSize = 1 << 20;
+			cloud.Cloud.Save(account);
+			var size = await cloud.GetUserProfileService().GetUserSizeAsync();
+			var (used, _, hard) = await cloud.GetUserProfileService().GetUserSizeInKbAsync(TimeSpan.Zero);
+			Assert.Equal(4096, used);
+			Assert.Equal(used, size.DocumentsDBSize + size.DocumentsMediaSize);
+			Assert.Equal(hard, size.PlanSize);
+		}
+
+		[Fact]
+		public void TheCloudPagesAreUnderTheLocationProvidersBase()
+		{
+			var previous = MyFamily.Shared.LocationConfiguration.LocationProvider.Current;
+			try
+			{
+				MyFamily.Shared.LocationConfiguration.LocationProvider.Current = new MyFamily.Shared.LocationConfiguration.LocationProvider(new Uri("http://localhost:4999/pages/"));
+				Assert.Equal("http://localhost:4999/pages/plan-management", new LocalCloudSyncService().GetPlanManagementUrl());
+			}
+			finally
+			{
+				MyFamily.Shared.LocationConfiguration.LocationProvider.Current = previous;
+			}
+		}
+
+		[Fact]
 		public void PhoneContactIsShownInGroups()
 		{
 			Assert.Equal("1 555 010 00 01", new AccountContact("1", "5550100001", false).Name);
