@@ -71,11 +71,28 @@ namespace FTM.Host
 			AddJob(wizard, "Invite guests", () => ReportWizard(TreeSetupWizard.InviteGuests(RootWorkItem)));
 		}
 
+		/// <summary>A menu item that runs a job that awaits; a job that fails is reported in the status line.</summary>
+		private void AddJob(ToolStripMenuItem menu, string text, Func<Task> job)
+		{
+			AddJob(menu, text, (Action)(async () =>
+			{
+				try
+				{
+					await job();
+				}
+				catch (Exception ex)
+				{
+					ReportFailure(ex);
+				}
+			}));
+		}
+
 		/// <summary>
 		/// The invitation of the first guest kept in the tree, sent by the home person, in the
-		/// customise window (its preview shows the HTML); the invitation in the status line.
+		/// customise window (its preview shows the HTML); the invitation is sent through the sharing
+		/// service.
 		/// </summary>
-		private void CustomizeInvitation()
+		private async Task CustomizeInvitation()
 		{
 			IDataService tree = RootWorkItem.Services.Get<IDataService>();
 			IPerson sender = tree.People.Get(((DataManager)tree).HomePerson);
@@ -83,7 +100,7 @@ namespace FTM.Host
 			InvitationEmail email = new InvitationEmail(Path.GetFileNameWithoutExtension(tree.FileName), guest, sender);
 			InvitationEmailCustomizeViewModel viewModel = new InvitationEmailCustomizeViewModel(sender, guest == null ? null : new EmailAddressViewModel(guest), email, RootWorkItem) { OwnerHandle = Handle };
 			if (new InvitationEmailCustomizeWindow { DataContext = viewModel }.ShowDialog() == true)
-				ReportStatus("Invitation: " + email.Subject + " to " + viewModel.EmailAddress + " from " + email.SenderName);
+				await Invite(new PersonalizedInvitation { Email = viewModel.EmailAddress, Title = email.Subject, Salutation = email.Salutation, Message = email.PersonalMessage, Signature = email.Signature });
 		}
 
 		/// <summary>
@@ -108,23 +125,70 @@ namespace FTM.Host
 				ReportStatus("AlbumWALK import: " + viewModel.SelectedAlbumItem?.DisplayName + ", " + viewModel.SelectedAlbumItem?.Stories.Count + " stories");
 		}
 
-		/// <summary>The choices the tree setup wizard returns, in the status line.</summary>
+		/// <summary>The choices the tree setup wizard returns, in the status line; an upload chosen is done.</summary>
 		private void ReportWizard(TreeSetupWizardState state)
 		{
 			ReportStatus("Tree setup: create " + (state.CreateAntennaTree?.ToString() ?? "-") + ", media " + (state.IncludeMedia?.ToString() ?? "-") + ", guests " + (state.GuestListAction?.ToString() ?? "-"));
+			if (state.CreateAntennaTree == true)
+				UploadTree();
 		}
 
-		/// <summary>The invitation dialog as the share window opens it; the addresses sent in the status line.</summary>
-		private void SendInvitation()
+		/// <summary>
+		/// The upload as the cloud stand-in does it: the open tree is put in the local cloud for the
+		/// signed-in account, its sync id kept in the tree, and the watcher announces it.
+		/// </summary>
+		public void UploadTree()
+		{
+			LocalCloudSyncService cloud = (LocalCloudSyncService)RootWorkItem.Services.Get<ICloudSyncService>();
+			DataManager tree = (DataManager)RootWorkItem.Services.Get<IDataService>();
+			if (!cloud.IsLoggedIn)
+			{
+				ReportStatus("Upload: no one is signed in to TreeVault");
+				return;
+			}
+			string syncId = (tree.NextDB.TreeVaultJournalJournalProvider.SyncId ?? Guid.NewGuid()).ToString();
+			tree.NextDB.DbSettingsManager.Set(TreeVaultJournalProvider.SyncIdSetting, syncId);
+			cloud.Cloud.AddDocument(cloud.UserEmail, syncId, Path.GetFileNameWithoutExtension(tree.FileName));
+			((TreeVaultFileWatcher)RootWorkItem.Services.Get<IExistenceOriginalFileWatcher>()).Announce();
+		}
+
+		/// <summary>
+		/// The invitation dialog as the share window opens it; each address is invited through the
+		/// sharing service, and those sent in the status line.
+		/// </summary>
+		private async Task SendInvitation()
 		{
 			SendInvitationEmailViewModel viewModel = new SendInvitationEmailViewModel(RootWorkItem) { OwnerHandle = Handle };
 			if (new SendInvitationEmailDialog { DataContext = viewModel }.ShowDialog() == true)
-				ReportStatus("Invitation: " + viewModel.Subject + " to " + string.Join(", ", viewModel.Emails.Where(e => e != null).Select(e => e.Email)));
+				await Invite(viewModel.Emails.Where(e => !string.IsNullOrEmpty(e?.Email)).Select(e => new PersonalizedInvitation { Email = e.Email, Alias = e.Name, Title = viewModel.Subject, Message = viewModel.PersonalMessage }).ToArray());
 		}
 
-		/// <summary>The share window of the open tree; its result (stopped, done, cancelled) in the status line.</summary>
-		private void ShareTree()
+		/// <summary>Sends the invitations through the sharing service; the addresses sent, or its failure, in the status line.</summary>
+		private async Task Invite(params PersonalizedInvitation[] invitations)
 		{
+			ITreeVaultSharingService sharing = RootWorkItem.Services.Get<ITreeVaultSharingService>();
+			var sent = new System.Collections.Generic.List<string>();
+			foreach (PersonalizedInvitation invitation in invitations)
+			{
+				if (await sharing.SendInvitation(invitation))
+					sent.Add(invitation.Email);
+			}
+			ReportStatus(sent.Count == invitations.Length ? "Invitation sent to " + string.Join(", ", sent) : "Invitation not sent to " + string.Join(", ", invitations.Select(i => i.Email).Except(sent)));
+		}
+
+		/// <summary>
+		/// The share window of the shared open tree; its result (stopped, done, cancelled) in the
+		/// status line. For a tree not shared, the status line says so.
+		/// </summary>
+		private async Task ShareTree()
+		{
+			ITreeVaultSharingService sharing = RootWorkItem.Services.Get<ITreeVaultSharingService>();
+			await ((TreeVaultSharingService)sharing).Refresh(true);
+			if (sharing.TreeInfo == null)
+			{
+				ReportStatus("Tree sharing: the tree is not shared in TreeVault (or no one is signed in)");
+				return;
+			}
 			bool? result = new TreeShareWindow { DataContext = new TreeShareWindowViewModel(RootWorkItem) { Handle = Handle } }.ShowDialog();
 			ReportStatus("Tree sharing: " + (result == true ? "stopped" : result == false ? "done" : "cancelled"));
 		}
@@ -151,7 +215,7 @@ namespace FTM.Host
 		/// <summary>
 		/// Watches whether the open tree's original is in TreeVault: it is when the tree's TreeVault
 		/// journal names a document of the signed-in account in the cloud. The state is read when
-		/// asked; a change of sign-in or of the open tree is announced.
+		/// asked; a change of sign-in or an upload is announced.
 		/// </summary>
 		internal class TreeVaultFileWatcher : IExistenceOriginalFileWatcher
 		{
@@ -160,8 +224,11 @@ namespace FTM.Host
 			public TreeVaultFileWatcher(MainForm host)
 			{
 				_host = host;
-				Cloud.LoginStateChanged += (s, e) => OriginalFileStatusChanged?.Invoke(this, OriginalFileStatus);
+				Cloud.LoginStateChanged += (s, e) => Announce();
 			}
+
+			/// <summary>Announces the state of the open tree's original.</summary>
+			public void Announce() => OriginalFileStatusChanged?.Invoke(this, OriginalFileStatus);
 
 			private ICloudSyncService Cloud => _host.RootWorkItem.Services.Get<ICloudSyncService>();
 

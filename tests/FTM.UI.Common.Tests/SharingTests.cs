@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using FTM.Host;
+using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
 using MyFamily.Shared.Contacts;
@@ -44,6 +45,59 @@ namespace FTM.UI.Common.Tests
 				host.CloseTree();
 			}
 			File.Delete(path);
+		}
+
+		// The wizard, the invitation dialog and the share window are WPF (followed through the
+		// code), and so is the tree's card the sharing service lists the guests with: the chain
+		// below them, the host's upload and the service's invitations and stop, is run here.
+		[Fact]
+		public void AnUploadedTreeIsSharedWithTheGuestsInvitedUntilSharingStops()
+		{
+			string path = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm");
+			string before = Environment.GetEnvironmentVariable("FTM_CLOUD");
+			Environment.SetEnvironmentVariable("FTM_CLOUD", Path.Combine(Path.GetTempPath(), Path.GetRandomFileName()));
+			SynchronizationContext.SetSynchronizationContext(new System.Windows.Forms.WindowsFormsSynchronizationContext());
+			try
+			{
+				using (MainForm host = new MainForm())
+				using (new ThisThreadPosts(host))
+				{
+					host.OpenTree(path);
+					var cloud = (global::Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<global::Sync.SMK.ICloudSyncService>();
+					TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+					Pump(cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None));
+					Pump(cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None));
+					host.UploadTree();
+					var document = cloud.Documents.GetDocument(host.RootWorkItem.Services.Get<IExistenceOriginalFileWatcher>().OriginalFileSyncId);
+
+					Pump(sharing.Refresh(true));
+					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "bob@example.org" })));
+					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "cy@example.org" })));
+					Assert.Equal(new[] { "bob@example.org", "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
+					Assert.True(Pump(sharing.StopSharing("bob@example.org")));
+					Assert.Equal(new[] { "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
+					host.CloseTree();
+				}
+			}
+			finally
+			{
+				Environment.SetEnvironmentVariable("FTM_CLOUD", before);
+				File.Delete(path);
+			}
+		}
+
+		/// <summary>Runs this thread's messages until the task (whose awaits come back here) ends.</summary>
+		private static T Pump<T>(Task<T> task)
+		{
+			Pump((Task)task);
+			return task.Result;
+		}
+
+		private static void Pump(Task task)
+		{
+			while (!task.IsCompleted)
+				System.Windows.Forms.Application.DoEvents();
+			task.GetAwaiter().GetResult();
 		}
 
 		[Fact]
