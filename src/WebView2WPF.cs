@@ -36,6 +36,8 @@ namespace FTM.UI.Common
             CoreWebView2InitializationCompleted += WebView2WPF_CoreWebView2InitializationCompleted;
             NavigationStarting += WebView2WPF_NavigationStarting;
             NavigationCompleted += WebView2WPF_NavigationCompleted;
+            // Starts the engine (it waits for the control's window); Initialized follows.
+            EnsureCoreWebView2Async();
         }
 
         public bool AllowZoom { get; set; } = true;
