@@ -189,6 +189,12 @@ namespace FTM.Host
 				ReportStatus("Tree sharing: the tree is not shared in TreeVault (or no one is signed in)");
 				return;
 			}
+			ShowShareWindow();
+		}
+
+		/// <summary>The share window (WPF, apart so the check above runs where WPF doesn't load).</summary>
+		private void ShowShareWindow()
+		{
 			bool? result = new TreeShareWindow { DataContext = new TreeShareWindowViewModel(RootWorkItem) { Handle = Handle } }.ShowDialog();
 			ReportStatus("Tree sharing: " + (result == true ? "stopped" : result == false ? "done" : "cancelled"));
 		}
