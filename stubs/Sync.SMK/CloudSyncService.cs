@@ -2,9 +2,9 @@
 // An account registered through SSORegisterAsync can sign in with its password; a wrong
 // password or an unknown e-mail fails with the SSO IncorrectPassword error (HTTP 400). Sign-in
 // state is in memory. The cloud pages are addresses under LocationProvider's base address on this
-// machine. An error report is kept as a file in
-// the cloud folder's errorlogs. A sign-in gives a new session token (kept in memory), renewed by
-// UpdateSessionToken and dropped at sign-out. No network.
+// machine. An error report is kept as a file in the cloud folder's errorlogs. A sign-in gives a
+// new session token (kept in memory), renewed by UpdateSessionToken and dropped at sign-out. No
+// network.
 using System;
 using System.Runtime.InteropServices;
 using System.Security;
