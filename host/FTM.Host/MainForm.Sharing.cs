@@ -148,7 +148,7 @@ namespace FTM.Host
 			}
 			string syncId = (tree.NextDB.TreeVaultJournalJournalProvider.SyncId ?? Guid.NewGuid()).ToString();
 			tree.NextDB.DbSettingsManager.Set(TreeVaultJournalProvider.SyncIdSetting, syncId);
-			cloud.Cloud.AddDocument(cloud.UserEmail, syncId, Path.GetFileNameWithoutExtension(tree.FileName));
+			cloud.Cloud.AddDocument(cloud.UserEmail, syncId, Path.GetFileNameWithoutExtension(tree.FileName), new FileInfo(tree.FileName).Length);
 			((TreeVaultFileWatcher)RootWorkItem.Services.Get<IExistenceOriginalFileWatcher>()).Announce();
 		}
 

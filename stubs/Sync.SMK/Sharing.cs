@@ -115,6 +115,8 @@ namespace Sync.SMK
 		public DateTime CreationDate { get; set; } = DateTime.UtcNow;
 		public DateTime ModifyDate { get; set; } = DateTime.UtcNow;
 		public List<ViewerDocumentSharing> Viewers { get; } = new List<ViewerDocumentSharing>();
+		/// <summary>The size of the tree file uploaded (bytes).</summary>
+		public long TreeSize { get; set; }
 
 		internal LocalDocumentCloudService Service { get; set; }
 	}
@@ -125,14 +127,28 @@ namespace Sync.SMK
 
 		internal static Dictionary<string, LocalDocument> Of(LocalCloud cloud) => Stores.GetOrCreateValue(cloud);
 
-		/// <summary>Puts a tree of the owner into the local cloud (as an upload would) and returns it.</summary>
-		public static LocalDocument AddDocument(this LocalCloud cloud, string owner, string syncId, string docName)
+		/// <summary>
+		/// Puts a tree of the owner into the local cloud (as an upload would) and returns it: the
+		/// owner's tree of that id is kept with its guests; the id of another owner's tree is refused.
+		/// The account's trees' size is the sum of their tree files' sizes.
+		/// </summary>
+		public static LocalDocument AddDocument(this LocalCloud cloud, string owner, string syncId, string docName, long treeSize)
 		{
 			var store = Of(cloud);
 			lock (store)
 			{
-				var doc = new LocalDocument { SyncId = syncId, Owner = owner, DocName = docName };
-				store[syncId] = doc;
+				if (!store.TryGetValue(syncId, out var doc))
+				{
+					store[syncId] = doc = new LocalDocument { SyncId = syncId, Owner = owner, DocName = docName };
+				}
+				else if (!string.Equals(doc.Owner, owner, StringComparison.OrdinalIgnoreCase))
+				{
+					throw new HttpApiException(403, "The tree belongs to another account");
+				}
+				doc.TreeSize = treeSize;
+				var account = cloud.Find(owner);
+				account.DocumentsDBSize = store.Values.Where(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase)).Sum(d => d.TreeSize);
+				cloud.Save(account);
 				return doc;
 			}
 		}

@@ -74,8 +74,21 @@ namespace FTM.UI.Common.Tests
 					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "bob@example.org" })));
 					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "cy@example.org" })));
 					Assert.Equal(new[] { "bob@example.org", "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
+
+					// Uploaded again, the tree keeps its guests, and the used size is the tree file's.
+					host.UploadTree();
+					long size = new FileInfo(path).Length;
+					Assert.Equal(2, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Count);
+					Assert.Equal(size / 1024, Pump(cloud.GetUserProfileService().GetUserSizeInKbAsync(TimeSpan.Zero)).UsedSize);
 					Assert.True(Pump(sharing.StopSharing("bob@example.org")));
 					Assert.Equal(new[] { "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
+
+					// Another account's upload of the tree doesn't take it over.
+					Pump(cloud.SSOLogoutAsync());
+					Pump(cloud.SSORegisterAsync("dan@example.org", "Dan", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None));
+					Pump(cloud.SSOLoginAsync("dan@example.org", "secret123", CancellationToken.None));
+					Assert.Throws<global::Sync.SMK.Services.GeneralClient.HttpApiException>(() => host.UploadTree());
+					Assert.Equal("ann@example.org", Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).OwnerName);
 					host.CloseTree();
 				}
 			}
