@@ -105,15 +105,15 @@ namespace FTM.Host
 
 		/// <summary>
 		/// The living relatives of the open tree to invite, their addresses from the contact books;
-		/// the people checked and their addresses in the status line.
+		/// the addresses of the people checked are invited, each with the person's name.
 		/// </summary>
-		private void InviteLivingRelatives()
+		private async Task InviteLivingRelatives()
 		{
 			ImportedContactCollection contacts = new ImportedContactCollection(RootWorkItem, new Contacter(RootWorkItem), FTM.UI.Common.ContactGrouping.Default);
 			contacts.LoadDefaultContacts();
 			InviteLivingRelativesViewModel viewModel = new InviteLivingRelativesViewModel(RootWorkItem, contacts) { OwnerHandle = Handle };
 			if (new InviteLivingRelativesDialog { DataContext = viewModel }.ShowDialog() == true)
-				ReportStatus("Invite: " + string.Join(", ", viewModel.Persons.Where(p => p.IsChecked).Select(p => p.Name + " <" + p.FormattedEmails + ">")));
+				await Invite(viewModel.Persons.Where(p => p.IsChecked).SelectMany(p => p.Emails.Where(e => !string.IsNullOrEmpty(e?.Email)).Select(e => new PersonalizedInvitation { Email = e.Email, Alias = p.Name })).ToArray());
 		}
 
 		/// <summary>The AlbumWALK gallery of the signed-in account; the album chosen for import in the status line.</summary>
@@ -125,12 +125,20 @@ namespace FTM.Host
 				ReportStatus("AlbumWALK import: " + viewModel.SelectedAlbumItem?.DisplayName + ", " + viewModel.SelectedAlbumItem?.Stories.Count + " stories");
 		}
 
-		/// <summary>The choices the tree setup wizard returns, in the status line; an upload chosen is done.</summary>
-		private void ReportWizard(TreeSetupWizardState state)
+		/// <summary>
+		/// The choices the tree setup wizard returns, in the status line; an upload chosen is done,
+		/// and the guests are chosen: addresses entered in the invitation dialog, or the living
+		/// relatives; with the current list the tree's guests stay as they are.
+		/// </summary>
+		public async Task ReportWizard(TreeSetupWizardState state)
 		{
 			ReportStatus("Tree setup: create " + (state.CreateAntennaTree?.ToString() ?? "-") + ", media " + (state.IncludeMedia?.ToString() ?? "-") + ", guests " + (state.GuestListAction?.ToString() ?? "-"));
 			if (state.CreateAntennaTree == true)
 				UploadTree();
+			if (state.GuestListAction == GuestListActions.EnterEmails)
+				await SendInvitation();
+			else if (state.GuestListAction == GuestListActions.Generate)
+				await InviteLivingRelatives();
 		}
 
 		/// <summary>
@@ -163,9 +171,18 @@ namespace FTM.Host
 				await Invite(viewModel.Emails.Where(e => !string.IsNullOrEmpty(e?.Email)).Select(e => new PersonalizedInvitation { Email = e.Email, Alias = e.Name, Title = viewModel.Subject, Message = viewModel.PersonalMessage }).ToArray());
 		}
 
-		/// <summary>Sends the invitations through the sharing service; the addresses sent, or its failure, in the status line.</summary>
-		private async Task Invite(params PersonalizedInvitation[] invitations)
+		/// <summary>
+		/// Sends the invitations through the sharing service; the addresses sent, or its failure, in
+		/// the status line. While the TreeVault subscription is expired nothing is sent (the share
+		/// window's Add guests is disabled then), and the status line says so.
+		/// </summary>
+		public async Task Invite(params PersonalizedInvitation[] invitations)
 		{
+			if (RootWorkItem.Services.Get<ICloudSyncService>()?.IsSubscriptionExpired ?? false)
+			{
+				ReportStatus("Invitation not sent: the TreeVault subscription has expired");
+				return;
+			}
 			ITreeVaultSharingService sharing = RootWorkItem.Services.Get<ITreeVaultSharingService>();
 			var sent = new System.Collections.Generic.List<string>();
 			foreach (PersonalizedInvitation invitation in invitations)

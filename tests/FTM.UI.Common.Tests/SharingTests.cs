@@ -7,6 +7,7 @@ using FTM.Host;
 using FTM.Shared.TreeVault;
 using FTM.UI.Common.Services;
 using FTM.UI.Common.TreeVaultInviteGuest.ViewModels;
+using FTM.UI.Common.TreeVaultTreeSetup;
 using MyFamily.Shared.Contacts;
 using MyFamily.Shared.Interfaces;
 using Xunit;
@@ -49,7 +50,7 @@ namespace FTM.UI.Common.Tests
 
 		// The wizard, the invitation dialog and the share window are WPF (followed through the
 		// code), and so is the tree's card the sharing service lists the guests with: the chain
-		// below them, the host's upload and the service's invitations and stop, is run here.
+		// below them, the host's upload and invitations and the service's stop, is run here.
 		[Fact]
 		public void AnUploadedTreeIsSharedWithTheGuestsInvitedUntilSharingStops()
 		{
@@ -70,9 +71,15 @@ namespace FTM.UI.Common.Tests
 					host.UploadTree();
 					var document = cloud.Documents.GetDocument(host.RootWorkItem.Services.Get<IExistenceOriginalFileWatcher>().OriginalFileSyncId);
 
-					Pump(sharing.Refresh(true));
-					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "bob@example.org" })));
-					Assert.True(Pump(sharing.SendInvitation(new global::Sync.SMK.PersonalizedInvitation { Email = "cy@example.org" })));
+					// The unpaid plan invites no one; a paid one (set here) invites.
+					var bob = new global::Sync.SMK.PersonalizedInvitation { Email = "bob@example.org" };
+					var cy = new global::Sync.SMK.PersonalizedInvitation { Email = "cy@example.org" };
+					Pump(host.Invite(bob, cy));
+					Assert.Equal("Invitation not sent: the TreeVault subscription has expired", host.StatusText);
+					Assert.Empty(Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers);
+					cloud.SetPaidPlanForTest(true);
+					Pump(host.Invite(bob, cy));
+					Assert.Equal("Invitation sent to bob@example.org, cy@example.org", host.StatusText);
 					Assert.Equal(new[] { "bob@example.org", "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
 
 					// Uploaded again, the tree keeps its guests, and the used size is the tree file's.
@@ -96,6 +103,20 @@ namespace FTM.UI.Common.Tests
 			{
 				Environment.SetEnvironmentVariable("FTM_CLOUD", before);
 				File.Delete(path);
+			}
+		}
+
+		// The wizard and the dialogs its guest choices open are WPF (followed through the code): the
+		// host's answer to each choice is run here, where the view model of the dialog it opens
+		// can't load.
+		[Fact]
+		public void TheWizardsGuestChoiceOpensItsDialogOrKeepsTheTreesGuests()
+		{
+			using (MainForm host = new MainForm())
+			{
+				Assert.Contains(".SendInvitationEmailViewModel:", host.ReportWizard(new TreeSetupWizardState { GuestListAction = GuestListActions.EnterEmails }).Exception.InnerException.Message);
+				Assert.Contains(".InviteLivingRelativesViewModel:", host.ReportWizard(new TreeSetupWizardState { GuestListAction = GuestListActions.Generate }).Exception.InnerException.Message);
+				Assert.Null(host.ReportWizard(new TreeSetupWizardState { GuestListAction = GuestListActions.UseCurrent }).Exception);
 			}
 		}
 
