@@ -80,7 +80,7 @@ namespace FTM.Host
 			PrintingSystemBase document = new PrintingSystemBase();
 			document.ExportOptions.PrintPreview.DefaultFileName = "People";
 			document.ExportOptions.Email.Subject = "People of " + Path.GetFileNameWithoutExtension(tree.FileName);
-			document.Pages.Add(string.Join("\n", tree.Db.Query("SELECT ID FROM Person ORDER BY FamilyName, GivenName").Select(r => tree.People.Get((int)(long)r["ID"]).ToString("ls"))));
+			document.Pages.Add(string.Join("\n", tree.Db.Query("SELECT ID FROM Person ORDER BY FamilyName, GivenName").Select(r => Utils.BuildBioString(tree.People.Get((int)(long)r["ID"])))));
 			return document;
 		}
 

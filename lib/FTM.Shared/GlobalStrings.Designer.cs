@@ -1479,7 +1479,7 @@ namespace FTM.Shared {
         }
         
         /// <summary>
-        ///   Looks up a localized string similar to Found in the &lt;b&gt;{0}&lt;/b&gt; fact of &lt;b&gt;{1}&lt;/b&gt; {2}.
+        ///   Looks up a localized string similar to Found in the &lt;b&gt;{0}&lt;/b&gt; fact of &lt;b&gt;{1}&lt;/b&gt; ({2}).
         /// </summary>
         public static string FindReplaceFactNameWhereFound {
             get {

@@ -237,13 +237,13 @@ namespace FTM.Data
 		public int GetUnreadStickyNoteCount() => _dm.StickyNoteManager.GetUnreadStickyNoteCount(ID);
 		public void RemoveStickyNote(IStickyNote note) => _dm.StickyNoteManager.RemoveStickyNote(note);
 
-		/// <summary>"ls": "Family, Given (birth-death)"; other formats as PersonName.</summary>
+		/// <summary>"ls": the life span "birth-death" (empty with neither year); other formats as PersonName.</summary>
 		public string ToString(string format)
 		{
 			if (format == "ls")
 			{
 				string life = Birth?.Date?.Year + "-" + Death?.Date?.Year;
-				return Name.ToString("L") + (life == "-" ? "" : " (" + life + ")");
+				return life == "-" ? "" : life;
 			}
 			return Name.ToString(format);
 		}

@@ -35,7 +35,12 @@ namespace FTM.Shared
 
 		/// <summary>The person's name and life span, as a tooltip or a menu item shows it.</summary>
 		public static string BuildBioString(MyFamily.Shared.Interfaces.IPerson person)
-			=> person == null ? string.Empty : person.ToString("ls");
+		{
+			if (person == null)
+				return string.Empty;
+			string life = person.ToString("ls");
+			return person.Name.ToString("L") + (life.Length == 0 ? "" : " (" + life + ")");
+		}
 
 		/// <summary>
 		/// Whether a person may be attached to the focus person in the role (parent, spouse, child): never the

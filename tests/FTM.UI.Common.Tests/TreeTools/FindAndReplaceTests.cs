@@ -39,6 +39,9 @@ namespace FTM.UI.Common.Tests.TreeTools
 								// The match shown: Mary Walsh's name, which can be replaced.
 								if (!replace.Enabled)
 									return false;
+								// Where it was found: the owner's name and life span.
+								object found = typeof(FindAndReplaceDialog).GetField("_currentResult", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+								Assert.EndsWith("<b>Mary Walsh</b> (1825-1900)", (string)found.GetType().GetMethod("WhereFound").Invoke(found, null));
 								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Brown";
 								replace.PerformClick();
 								state = 2;
