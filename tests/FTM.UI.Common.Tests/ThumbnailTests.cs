@@ -31,5 +31,21 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal("Command AddNewPicture for Mary Walsh", people.Host.StatusText);
 			}
 		}
+
+		/// <summary>A photo file that can't be read as an image: the tree opens with the silhouette in its place.</summary>
+		[Fact]
+		public void AnUnreadablePhotoShowsTheSilhouette()
+		{
+			using (PeopleHost people = new PeopleHost(tree =>
+			{
+				Directory.CreateDirectory(tree.MediaDirectory);
+				File.WriteAllText(Path.Combine(tree.MediaDirectory, "john-smith.jpg"), "not an image");
+			}))
+			{
+				PictureBox picture = people.Find<PictureBox>(people.Host.People.Photo, "pictureBox");
+				Assert.Equal(GlobalResources.male_blue.Size, picture.Image.Size);
+				Assert.Equal(GlobalResources.male_blue.GetPixel(0, 0), ((Bitmap)picture.Image).GetPixel(0, 0));
+			}
+		}
 	}
 }

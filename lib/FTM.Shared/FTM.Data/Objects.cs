@@ -329,11 +329,18 @@ namespace FTM.Data
 
 		private string FilePath => Path.IsPathRooted(Filename) ? Filename : Path.Combine(_dm.MediaDirectory, Filename);
 
-		/// <summary>The image file, relative paths from the tree's media folder; null when it is missing.</summary>
+		/// <summary>The image file, relative paths from the tree's media folder; null when it is missing or can't be read as an image.</summary>
 		public Image GetMediaImage()
 		{
 			string path = FilePath;
-			return File.Exists(path) ? Image.FromFile(path) : null;
+			try
+			{
+				return File.Exists(path) ? Image.FromFile(path) : null;
+			}
+			catch (OutOfMemoryException)
+			{
+				return null;
+			}
 		}
 	}
 
