@@ -48,10 +48,13 @@ namespace FTM.UI.Common
             this.Controls.Add(cancel);
             this.AcceptButton = ok;
             this.CancelButton = cancel;
-            foreach (Control c in new Control[] { this.latDeg, this.latMin, this.latSec, this.latDir, this.lonDeg, this.lonMin, this.lonSec, this.lonDir })
+            foreach (NumericUpDown n in new[] { this.latDeg, this.latMin, this.latSec, this.lonDeg, this.lonMin, this.lonSec })
             {
-                c.TextChanged += (s, e) => this.lblResult.Text = this.BuildString();
+                n.ValueChanged += (s, e) => this.lblResult.Text = this.BuildString();
             }
+
+            this.latDir.SelectedIndexChanged += (s, e) => this.lblResult.Text = this.BuildString();
+            this.lonDir.SelectedIndexChanged += (s, e) => this.lblResult.Text = this.BuildString();
 
             this.FormClosing += (s, e) => this.ValidString = this.BuildString();
         }

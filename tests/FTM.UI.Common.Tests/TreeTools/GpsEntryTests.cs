@@ -1,3 +1,5 @@
+using System;
+using System.Linq;
 using System.Windows.Forms;
 using FTM.Host;
 using Xunit;
@@ -29,8 +31,9 @@ namespace FTM.UI.Common.Tests.TreeTools
 					calculator =>
 					{
 						Assert.Equal("near the church", HostJobs.Find<Label>(calculator, "lblInvalid").Text);
-						HostJobs.Find<NumericUpDown>(calculator, "latDeg").Value = 33;
-						HostJobs.Find<NumericUpDown>(calculator, "latMin").Value = 52;
+						Type(HostJobs.Find<NumericUpDown>(calculator, "latDeg"), "33");
+						Type(HostJobs.Find<NumericUpDown>(calculator, "latMin"), "52");
+						HostJobs.Find<ComboBox>(calculator, "latDir").Focus(); // leaving the box commits what was typed
 						HostJobs.Find<ComboBox>(calculator, "latDir").SelectedIndex = 1;
 						HostJobs.Find<NumericUpDown>(calculator, "lonDeg").Value = 151;
 						HostJobs.Find<NumericUpDown>(calculator, "lonMin").Value = 12;
@@ -39,6 +42,19 @@ namespace FTM.UI.Common.Tests.TreeTools
 						return true;
 					});
 				Assert.Equal("GPS: -33.8667, 151.2 (33° 52' 0\" S, 151° 12' 0\" E)", host.StatusText);
+			}
+		}
+
+		/// <summary>Types into the spinner's box as a user does, a key (WM_CHAR) at a time: Backspace clears it, then the text.</summary>
+		private static void Type(NumericUpDown spinner, string text)
+		{
+			TextBox box = spinner.Controls.OfType<TextBox>().Single();
+			box.Focus();
+			box.SelectAll();
+			foreach (char key in "\b" + text)
+			{
+				Message typed = Message.Create(box.Handle, 0x0102, (IntPtr)key, IntPtr.Zero);
+				box.WindowTarget.OnMessage(ref typed);
 			}
 		}
 
