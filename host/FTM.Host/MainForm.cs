@@ -163,6 +163,7 @@ namespace FTM.Host
 			RootWorkItem.EventTopics["FtmDatabaseClosing"].Fire(this, EventArgs.Empty, RootWorkItem, PublicationScope.Global);
 			People.Close();
 			RootWorkItem.State["SelectedPerson"] = null;
+			RootWorkItem.State["PersonMru"] = null;
 			RootWorkItem.Services.Remove<IDataService>();
 			FTM.Shared.FileUtils.FtmTreeDataFilePath = null;
 			RootWorkItem.Services.Remove<FTM.Data.NextDB.IFtmDatabaseNext>();

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Windows.Forms;
 using FTM.Shared;
 using FTM.UI.Common;
+using FTM.UI.Common.PeopleCollection;
 using Microsoft.Practices.CompositeUI;
 using Microsoft.Practices.CompositeUI.EventBroker;
 using Microsoft.Practices.CompositeUI.SmartParts;
@@ -134,14 +135,26 @@ namespace FTM.Host
 			return view;
 		}
 
-		/// <summary>A person selected anywhere becomes the selected person of every panel.</summary>
+		/// <summary>
+		/// A person selected anywhere becomes the selected person of every panel, the newest of the
+		/// recent people (the one list, "PersonMru", that the index and the mini-navigator read) and
+		/// a visit of the history list.
+		/// </summary>
 		[EventSubscription("PersonSelected", ThreadOption.UserInterface)]
 		public void OnPersonSelected(object sender, EventArgs<Tuple<IPerson, bool>> e)
 		{
-			if (e?.Data?.Item1 == null)
+			IPerson person = e?.Data?.Item1;
+			if (person == null)
 				return;
-			_root.State["SelectedPerson"] = e.Data.Item1;
-			ShowPerson(e.Data.Item1);
+			_root.State["SelectedPerson"] = person;
+			List<IPerson> mru = _root.State["PersonMru"] as List<IPerson> ?? new List<IPerson>();
+			mru.RemoveAll(p => p.ID == person.ID);
+			mru.Insert(0, person);
+			if (mru.Count > PeopleCollectionListViewPresenter.MruSize)
+				mru.RemoveAt(mru.Count - 1);
+			_root.State["PersonMru"] = mru;
+			_root.Services.Get<IHistoryListService>()?.AddHistoryEntry(new HistoryEntry(person.ID, person.Name.ToString(), string.Empty, HistoryEntryType.Person, DateTime.Now));
+			ShowPerson(person);
 		}
 
 		/// <summary>A change made elsewhere (a merge, a replace) redraws the panels of the selected person.</summary>

@@ -28,7 +28,7 @@ namespace FTM.UI.Common.PeopleCollection
 	public class PeopleCollectionListViewPresenter : Presenter<IPeopleCollectionListView>, IPeopleFilterSupport
 	{
 		public const string BookmarksSetting = "Bookmarks";
-		private const int MruSize = 10;
+		public const int MruSize = 10;
 
 		private IDataService _dataService;
 		private FiltersVM _filters;
@@ -39,7 +39,6 @@ namespace FTM.UI.Common.PeopleCollection
 		private List<string> _names = new List<string>();
 		private List<int> _years = new List<int>();
 		private PersonID _selected;
-		private readonly List<IPerson> _mru = new List<IPerson>();
 
 		[EventPublication("PersonSelected", PublicationScope.Global)]
 		public event EventHandler<EventArgs<Tuple<IPerson, bool>>> PersonSelected;
@@ -60,7 +59,8 @@ namespace FTM.UI.Common.PeopleCollection
 
 		public int CountItems => _rows.Count;
 
-		public IEnumerable<IPerson> PersonMru => _mru;
+		/// <summary>The recent persons, newest first: the program's one list, the root state's "PersonMru".</summary>
+		public IEnumerable<IPerson> PersonMru => WorkItem?.RootWorkItem?.State["PersonMru"] as List<IPerson> ?? new List<IPerson>();
 
 		private IDataService DataService => _dataService ?? (_dataService = WorkItem?.RootWorkItem?.Services.Get<IDataService>());
 
@@ -250,7 +250,7 @@ namespace FTM.UI.Common.PeopleCollection
 			SelectPerson(GetPersonInfo(index).Person);
 		}
 
-		/// <summary>Selects the person everywhere: the tree's current person, a visit in the history, the recent persons and the "PersonSelected" event.</summary>
+		/// <summary>Selects the person everywhere: the tree's current person and the "PersonSelected" event (the program records the visit and the recent persons of every selection).</summary>
 		public void SelectPerson(IPerson person)
 		{
 			if (person == null)
@@ -259,19 +259,14 @@ namespace FTM.UI.Common.PeopleCollection
 			DataService?.SetCurrentPerson(person.ID);
 			if (WorkItem?.RootWorkItem != null)
 				WorkItem.RootWorkItem.State["SelectedPerson"] = person;
-			History?.AddHistoryEntry(new HistoryEntry(person.ID, person.Name.ToString(), string.Empty, HistoryEntryType.Person, DateTime.Now));
-			_mru.RemoveAll(p => p.ID == person.ID);
-			_mru.Insert(0, person);
-			if (_mru.Count > MruSize)
-				_mru.RemoveAt(_mru.Count - 1);
-			View?.UpdatePersonMru();
 			PersonSelected?.Invoke(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(person, false)));
 		}
 
-		/// <summary>A person selected elsewhere is selected in the list too.</summary>
+		/// <summary>A person selected elsewhere is selected in the list too; any selection is in the recent persons.</summary>
 		[EventSubscription("PersonSelected", ThreadOption.UserInterface)]
 		public void OnPersonSelected(object sender, EventArgs<Tuple<IPerson, bool>> e)
 		{
+			View?.UpdatePersonMru();
 			if (sender == this || e?.Data?.Item1 == null)
 				return;
 			_selected = e.Data.Item1.ID;

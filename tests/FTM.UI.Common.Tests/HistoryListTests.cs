@@ -62,7 +62,7 @@ namespace FTM.UI.Common.Tests
 			}
 		}
 
-		/// <summary>The index records the visit; its History view (which lists the service's visits) needs WPF, as its filters hold WPF brushes.</summary>
+		/// <summary>A selection in the index is a visit, as the home person shown when the tree opens is; the index's History view (which lists the service's visits) needs WPF, as its filters hold WPF brushes.</summary>
 		[Fact]
 		public void APersonSelectedInTheIndexIsAVisitOfTheHistoryList()
 		{
@@ -70,7 +70,7 @@ namespace FTM.UI.Common.Tests
 			{
 				IPerson mary = host.RootWorkItem.Services.Get<IDataService>().People.Find(p => p.Name.ToString() == "Mary Walsh");
 				host.People.WorkItem.Items.AddNew<PeopleCollectionListViewPresenter>().SelectPerson(mary);
-				Assert.Equal(new[] { (int)mary.ID }, host.RootWorkItem.Services.Get<IHistoryListService>().GetHistoryList(HistoryEntryType.Person).Select(e => e.ID));
+				Assert.Equal(new[] { 1, (int)mary.ID }, host.RootWorkItem.Services.Get<IHistoryListService>().GetHistoryList(HistoryEntryType.Person).Select(e => e.ID));
 			}
 		}
 	}

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
@@ -87,6 +88,30 @@ namespace FTM.UI.Common.Tests.TreeTools
 				MyFamily.Shared.PersonManager people = host.RootWorkItem.Services.Get<IDataService>().People;
 				Assert.Equal(8, people.Count);
 				Assert.Equal("Tom Lee", people.Find(p => p.Name.ToString() == "John Smith").GetPreferredParents().Primary.Name.ToString());
+			}
+		}
+
+		/// <summary>The recent-people button lists each person selected, newest first; a click selects him. Each selection is a visit of the History table.</summary>
+		[Fact]
+		public void TheRecentPeopleAreTheSelectionsNewestFirstAndEachIsAVisit()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				host.Show(); // a node is clicked on the shown window
+				Nodes(host, "John Smith");
+				HostJobs.Run(host, "Mini-navigator: click the child node");
+				Nodes(host, "William Smith");
+				host.People.MiniNav.Controls.OfType<MiniNavSplitButton>().ElementAt(4).PerformClick(); // his mother
+				Nodes(host, "Mary Walsh");
+				Control button = HostJobs.Find<Control>(host.People.MiniNav, "buttonFind");
+				button.ContextMenuStrip.Show(button, Point.Empty);
+				ToolStripItem[] recent = button.ContextMenuStrip.Items.Cast<ToolStripItem>().ToArray();
+				Assert.Equal(new[] { "Mary Walsh", "William Smith", "John Smith" }, recent.Select(i => i.Tag.ToString()));
+				Assert.All(recent, i => Assert.StartsWith(i.Tag + " (", i.Text));
+				Assert.Equal(new[] { 1, 3, 2 }, host.RootWorkItem.Services.Get<IDataService>().GetAllHistory().Select(e => e.ID));
+				recent[1].PerformClick();
+				Nodes(host, "William Smith");
+				Assert.Equal("William Smith", host.RootWorkItem.State["SelectedPerson"].ToString());
 			}
 		}
 
