@@ -104,11 +104,11 @@ namespace FTM.Host
 			card.Controls.Add(new StaticFactDatePlace(person.Birth) { Name = "birthLine" });
 			card.Controls.Add(familySearch);
 			ToolStripDropDown dropDown = new ToolStripDropDown();
-			// The drop-down doesn't size the card it hosts: the card is sized beforehand, in the
-			// drop-down's font (its panels scale to it).
-			card.Font = dropDown.Font;
+			// The drop-down doesn't size the card it hosts: the card is sized beforehand, and keeps
+			// its controls' own font (the drop-down gives its hosts its own, unless one is set).
 			card.Size = card.PreferredSize;
-			dropDown.Items.Add(new ToolStripControlHost(card));
+			dropDown.Items.Add(new ToolStripControlHost(card) { Font = card.Font });
+			dropDown.Closed += (s, e) => dropDown.Dispose();
 			dropDown.Show(location);
 			return dropDown;
 		}

@@ -29,6 +29,16 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal("Birth:", people.Find<Label>(birthLine, "lblFactType").Text);
 				Assert.Equal("12 Mar 1820", people.Find<Label>(birthLine, "lblFactDate").Text);
 				Assert.NotEqual("", people.Find<Label>(birthLine, "lblFactPlace").Text);
+
+				// In the controls' own font, each line in full; closed, the card is disposed.
+				Assert.Equal(Control.DefaultFont, birthLine.Font);
+				foreach (Label label in info.Controls[0].Controls.OfType<Label>().Concat(birthLine.Controls.OfType<Label>()))
+				{
+					Assert.True(label.Width >= label.PreferredWidth && label.Height >= label.PreferredHeight, label.Name + " is clipped");
+					Assert.True(label.Parent.ClientRectangle.Contains(label.Bounds) && label.Parent.Parent.ClientRectangle.Contains(label.Parent.Bounds), label.Name + " is cut off");
+				}
+				card.Close();
+				Assert.True(card.IsDisposed);
 			}
 		}
 
