@@ -63,7 +63,7 @@ namespace FTM.Host
 			});
 			// The mini-navigator's nodes: child, selected person, spouse, father, mother.
 			AddJob(jobs, "Mini-navigator: click the child node (D5)", OfSelectedPerson(() => MiniNavNode(0).PerformClick()));
-			AddJob(jobs, "Add person: the father of the selected person (C3)", () =>
+			AddJob(jobs, "Add person: the father of the selected person (C3)", OfSelectedPerson(() =>
 			{
 				// The empty father node of the mini-navigator opens Add person as a father.
 				MiniNavSplitButton father = MiniNavNode(3);
@@ -71,7 +71,7 @@ namespace FTM.Host
 					ReportStatus("The selected person has a father: " + father.Text);
 				else
 					father.PerformClick();
-			});
+			}));
 		}
 
 		/// <summary>

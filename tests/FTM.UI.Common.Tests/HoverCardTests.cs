@@ -43,12 +43,12 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
-		public void OnAnEmptyTreeTheCardAndTheMiniNavigatorSayNoPersonIsSelected()
+		public void OnAnEmptyTreeTheCardTheMiniNavigatorAndAddFatherSayNoPersonIsSelected()
 		{
 			using (MainForm host = new MainForm())
 			{
 				host.OpenTree(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm"));
-				foreach (string job in new[] { "Hover card", "Mini-navigator" })
+				foreach (string job in new[] { "Hover card", "Mini-navigator", "Add person: the father" })
 				{
 					host.ReportStatus("");
 					HostJobs.Run(host, job);
