@@ -76,7 +76,7 @@ namespace FTM.Host
 			{
 				progress.ShowDialog(this);
 				if (progress.HomePersonDeleted)
-					tree.HomePerson = tree.People.Find(p => true).ID;
+					tree.HomePerson = tree.People.Find(p => true)?.ID ?? PersonID.None;
 			}
 			if (selected != null && tree.People.Get(selected.ID) == null)
 				RootWorkItem.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(tree.People.Get(tree.HomePerson), false)), RootWorkItem, PublicationScope.Global);

@@ -46,5 +46,18 @@ namespace FTM.UI.Common.Tests.People
 				Assert.Equal(home, host.RootWorkItem.State["SelectedPerson"]);
 			}
 		}
+
+		[Fact]
+		public void WithEveryoneDeletedTheTreeHasNoHomePerson()
+		{
+			// The dialog keeps a tree's last person; here deleting the home person takes everyone with him.
+			using (MainForm host = HostJobs.OpenSample(t => t.Db.Execute("CREATE TRIGGER everyone AFTER DELETE ON Person BEGIN DELETE FROM Person; END")))
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				host.DeletePeople(new List<IPerson> { tree.People.Get(tree.HomePerson) });
+				Assert.Equal(0, tree.People.Count);
+				Assert.False(tree.HomePerson.IsValid);
+			}
+		}
 	}
 }
