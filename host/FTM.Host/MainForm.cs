@@ -173,7 +173,7 @@ namespace FTM.Host
 
 		public string StatusText
 		{
-			get { return _status.Text; }
+			get { return _status.Text.Replace("&&", "&"); }
 		}
 
 		private DeckWorkspace AddDeck(string name, Control parent, DockStyle dock, int extent = 0)
@@ -223,9 +223,10 @@ namespace FTM.Host
 			};
 		}
 
+		/// <summary>Shows the text as given: an '&amp;' is no mnemonic here.</summary>
 		public void ReportStatus(string text)
 		{
-			_status.Text = text;
+			_status.Text = text.Replace("&", "&&");
 		}
 
 		public void ReportFailure(Exception ex)

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using System.Reflection;
+using System.Text.RegularExpressions;
 using System.Windows.Forms;
 using FTM.Host;
 using MyFamily.Shared.Interfaces;
@@ -31,7 +32,10 @@ namespace FTM.UI.Common.Tests.TreeTools
 						return true;
 					});
 				IRelationship picked = families.Last();
-				Assert.Equal("Family: " + picked.Primary?.Name + " & " + picked.Secondary?.Name, host.StatusText);
+				string family = "Family: " + picked.Primary?.Name + " & " + picked.Secondary?.Name;
+				Assert.Equal(family, host.StatusText);
+				// As the status line shows it: a lone '&' marks a mnemonic, "&&" is an '&'.
+				Assert.Equal(family, Regex.Replace(host.Controls.OfType<StatusStrip>().Single().Items[0].Text, "&(.)", "$1"));
 			}
 		}
 	}
