@@ -85,6 +85,9 @@ namespace FTM.UI.Common
             // The designer bound to the view-model type. This binds the find and replace text, the
             // options and both MRU lists to this instance.
             bindingSource.DataSource = _vm;
+            // Mono's BindingSource drops the MRU lists' DataMember set while bindingSource had no type yet.
+            findMruBindingSource.DataMember = "FindMru";
+            replaceMruBindingSource.DataMember = "ReplaceMru";
             CollapseForm();
             buttonFind.Tag = FindMode.Find;
             helpProvider.HelpNamespace = Utils.GetHelpFilePath();

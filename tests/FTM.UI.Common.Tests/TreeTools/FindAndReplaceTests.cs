@@ -39,6 +39,10 @@ namespace FTM.UI.Common.Tests.TreeTools
 								// The match shown: Mary Walsh's name, which can be replaced.
 								if (!replace.Enabled)
 									return false;
+								// "Find what" keeps the text found, and its drop-down lists it.
+								ComboBox findWhat = HostJobs.Find<ComboBox>(dialog, "comboBoxFind");
+								Assert.Equal("W?ls*", findWhat.Text);
+								Assert.Equal(new[] { "W?ls*" }, findWhat.Items.Cast<object>().Select(i => findWhat.GetItemText(i)));
 								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Brown";
 								replace.PerformClick();
 								state = 2;
