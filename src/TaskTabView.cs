@@ -1126,6 +1126,7 @@ namespace FTM.UI.Common
 			this.lstTasks.KeyDown += new System.Windows.Forms.KeyEventHandler(this.lstTasks_KeyDown);
 			this.lstTasks.KeyUp += new System.Windows.Forms.KeyEventHandler(this.lstTasks_KeyUp);
 			this.lstTasks.MouseClick += new System.Windows.Forms.MouseEventHandler(this.lstTasks_MouseClick);
+			this.lstTasks.MouseDown += new System.Windows.Forms.MouseEventHandler(this.lstTasks_MouseClick);
 			// 
 			// colCheckbox
 			// 

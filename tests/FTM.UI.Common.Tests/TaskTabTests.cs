@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Drawing;
 using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
@@ -46,11 +48,15 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(new[] { "Census", "Immigration" }, added.Categories);
 				Assert.Equal(2, list.Items.Count);
 
-				// A tick in the check box column of the new task completes it.
+				// A click on the check box of the new task completes it: the pointer on the box, pressed and
+				// released in Mono's list of items, which ticks the box and raises no MouseClick.
 				ListViewItem row = list.Items.Cast<ListViewItem>().Single(i => i.Tag is ITask t && t.ID == added.ID);
-				typeof(Control).GetMethod("OnMouseClick", BindingFlags.Instance | BindingFlags.NonPublic)
-					.Invoke(list, new object[] { new MouseEventArgs(MouseButtons.Left, 1, row.Bounds.X + 4, row.Bounds.Y + 4, 0) });
-				row.Checked = true;
+				Control items = (Control)typeof(ListView).GetField("item_control", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+				Cursor.Position = list.PointToScreen(new Point(row.Bounds.X + 6, row.Bounds.Y + row.Bounds.Height / 2));
+				Point box = items.PointToClient(Cursor.Position);
+				foreach (int message in new[] { 0x0201, 0x0202 }) // WM_LBUTTONDOWN, WM_LBUTTONUP
+					typeof(Control).GetMethod("WndProc", BindingFlags.Instance | BindingFlags.NonPublic)
+						.Invoke(items, new object[] { Message.Create(items.Handle, message, (IntPtr)(message == 0x0201 ? 1 : 0), (IntPtr)((box.Y << 16) | box.X)) });
 				Assert.True(((ITaskContainer)people.Host.RootWorkItem.State["SelectedPerson"]).Tasks.GetAll().Last().IsComplete);
 
 				// By text, and a new view of the reopened tree sorts by the same column.
