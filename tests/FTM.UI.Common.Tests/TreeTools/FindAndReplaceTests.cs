@@ -42,6 +42,10 @@ namespace FTM.UI.Common.Tests.TreeTools
 								// Where it was found: the owner's name and life span.
 								object found = typeof(FindAndReplaceDialog).GetField("_currentResult", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
 								Assert.EndsWith("<b>Mary Walsh</b> (1825-1900)", (string)found.GetType().GetMethod("WhereFound").Invoke(found, null));
+								// "Find what" keeps the text found, and its drop-down lists it.
+								ComboBox findWhat = HostJobs.Find<ComboBox>(dialog, "comboBoxFind");
+								Assert.Equal("W?ls*", findWhat.Text);
+								Assert.Equal(new[] { "W?ls*" }, findWhat.Items.Cast<object>().Select(i => findWhat.GetItemText(i)));
 								HostJobs.Find<ComboBox>(dialog, "comboBoxReplaceWith").Text = "Brown";
 								replace.PerformClick();
 								state = 2;
