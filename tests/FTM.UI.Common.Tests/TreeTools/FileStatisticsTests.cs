@@ -46,7 +46,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 				HostJobs.Run(host, "File statistics",
 					statistics =>
 					{
-						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)))
+						if (statistics.Controls.OfType<Label>().Any(l => l.Text.Contains(GlobalStrings.Loading)) || HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text.Length == 0)
 							return false;
 						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueAverageLifespan").Text);
 						Assert.Equal(GlobalStrings.NoDataAvailable, HostJobs.Find<Label>(statistics, "valueEarliestBirthdate").Text);
