@@ -1,3 +1,5 @@
+using System.Linq;
+
 // The program has one open tree and one UI thread at a time (CommandManager.Current, the WinForms
 // forms): its tests run one after another.
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
@@ -15,6 +17,12 @@ namespace FTM.UI.Common.Tests
 		internal static void Initialize()
 		{
 			System.Threading.ThreadPool.SetMinThreads(64, 64);
+			// Each run starts from the settings' defaults, as on a new machine: the hosts the tests
+			// close save the settings the tests change (a sort column, a language).
+			foreach (System.Configuration.ApplicationSettingsBase settings in new Module(null).Settings.Append(FTM.Shared.Settings.Default))
+				foreach (System.Configuration.SettingsProperty property in settings.Properties)
+					if (!property.IsReadOnly)
+						settings[property.Name] = new System.Configuration.SettingsPropertyValue(property).PropertyValue;
 		}
 	}
 }
