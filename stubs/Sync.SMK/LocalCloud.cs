@@ -1,6 +1,7 @@
-// Stand-in for the TreeVault cloud's account store: the accounts registered through the
-// stand-in, kept in a JSON file under the user's folder (~/.ftm/cloud/accounts.json; the folder
-// is $FTM_CLOUD where set). No network. A password is kept as a salted SHA-256 hash.
+// Stand-in for the TreeVault cloud's store: the accounts registered through the stand-in, kept in
+// a JSON file under the user's folder (~/.ftm/cloud/accounts.json; the folder is $FTM_CLOUD where
+// set), and beside them the trees uploaded with their guests (documents.json). No network. A
+// password is kept as a salted SHA-256 hash.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -64,7 +65,7 @@ namespace Sync.SMK
 		{
 			lock (_lock)
 			{
-				return Load().FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
+				return Load<LocalAccount>(_path).FirstOrDefault(a => string.Equals(a.Email, email, StringComparison.OrdinalIgnoreCase));
 			}
 		}
 
@@ -72,10 +73,32 @@ namespace Sync.SMK
 		{
 			lock (_lock)
 			{
-				var all = Load().Where(a => !string.Equals(a.Email, account.Email, StringComparison.OrdinalIgnoreCase)).ToList();
+				var all = Load<LocalAccount>(_path).Where(a => !string.Equals(a.Email, account.Email, StringComparison.OrdinalIgnoreCase)).ToList();
 				all.Add(account);
-				Directory.CreateDirectory(Path.GetDirectoryName(_path));
-				File.WriteAllText(_path, JsonConvert.SerializeObject(all, Formatting.Indented));
+				Write(_path, all);
+			}
+		}
+
+		private string DocumentsPath => Path.Combine(Folder, "documents.json");
+
+		/// <summary>The trees in the cloud and their guests (documents.json).</summary>
+		public List<LocalDocument> Documents()
+		{
+			lock (_lock)
+			{
+				return Load<LocalDocument>(DocumentsPath);
+			}
+		}
+
+		/// <summary>Runs the change on the trees in the cloud and keeps them.</summary>
+		public T ChangeDocuments<T>(Func<List<LocalDocument>, T> change)
+		{
+			lock (_lock)
+			{
+				var all = Load<LocalDocument>(DocumentsPath);
+				T result = change(all);
+				Write(DocumentsPath, all);
+				return result;
 			}
 		}
 
@@ -109,13 +132,19 @@ namespace Sync.SMK
 			}
 		}
 
-		private List<LocalAccount> Load()
+		private static List<T> Load<T>(string path)
 		{
-			if (!File.Exists(_path))
+			if (!File.Exists(path))
 			{
-				return new List<LocalAccount>();
+				return new List<T>();
 			}
-			return JsonConvert.DeserializeObject<List<LocalAccount>>(File.ReadAllText(_path)) ?? new List<LocalAccount>();
+			return JsonConvert.DeserializeObject<List<T>>(File.ReadAllText(path)) ?? new List<T>();
+		}
+
+		private static void Write<T>(string path, List<T> all)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(path));
+			File.WriteAllText(path, JsonConvert.SerializeObject(all, Formatting.Indented));
 		}
 	}
 }

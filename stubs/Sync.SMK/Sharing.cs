@@ -1,6 +1,7 @@
 // Stand-in for Sync.SMK's sharing of a tree uploaded to TreeVault: the signed-in account's
-// documents and the guests each is shared with, kept in memory for the LocalCloud (no network,
-// no mail is sent). Sharing with a guest records the guest as a viewer; stopping removes them.
+// documents and the guests each is shared with, kept in the cloud folder beside the accounts
+// (LocalCloud's documents.json; no network, no mail is sent). Sharing with a guest records the
+// guest as a viewer; stopping removes them.
 // The cloud's state reporter stays online and raises no events by itself.
 using System;
 using System.Collections.Generic;
@@ -117,15 +118,23 @@ namespace Sync.SMK
 		public List<ViewerDocumentSharing> Viewers { get; } = new List<ViewerDocumentSharing>();
 		/// <summary>The size of the tree file uploaded (bytes).</summary>
 		public long TreeSize { get; set; }
-
-		internal LocalDocumentCloudService Service { get; set; }
 	}
 
 	public static class LocalCloudDocuments
 	{
-		private static readonly ConditionalWeakTable<LocalCloud, Dictionary<string, LocalDocument>> Stores = new ConditionalWeakTable<LocalCloud, Dictionary<string, LocalDocument>>();
+		private static readonly ConditionalWeakTable<LocalCloud, Dictionary<string, LocalDocumentCloudService>> Services = new ConditionalWeakTable<LocalCloud, Dictionary<string, LocalDocumentCloudService>>();
 
-		internal static Dictionary<string, LocalDocument> Of(LocalCloud cloud) => Stores.GetOrCreateValue(cloud);
+		/// <summary>One service a document, so all its users hear its sharing operations.</summary>
+		internal static LocalDocumentCloudService ServiceOf(LocalCloud cloud, string syncId)
+		{
+			var services = Services.GetOrCreateValue(cloud);
+			lock (services)
+			{
+				if (!services.TryGetValue(syncId, out var service))
+					services[syncId] = service = new LocalDocumentCloudService(cloud, syncId);
+				return service;
+			}
+		}
 
 		/// <summary>
 		/// Puts a tree of the owner into the local cloud (as an upload would) and returns it: the
@@ -134,34 +143,39 @@ namespace Sync.SMK
 		/// </summary>
 		public static LocalDocument AddDocument(this LocalCloud cloud, string owner, string syncId, string docName, long treeSize)
 		{
-			var store = Of(cloud);
-			lock (store)
+			return cloud.ChangeDocuments(store =>
 			{
-				if (!store.TryGetValue(syncId, out var doc))
+				var doc = store.FirstOrDefault(d => d.SyncId == syncId);
+				if (doc == null)
 				{
-					store[syncId] = doc = new LocalDocument { SyncId = syncId, Owner = owner, DocName = docName };
+					store.Add(doc = new LocalDocument { SyncId = syncId, Owner = owner, DocName = docName });
 				}
 				else if (!string.Equals(doc.Owner, owner, StringComparison.OrdinalIgnoreCase))
 				{
 					throw new HttpApiException(403, "The tree belongs to another account");
 				}
 				doc.TreeSize = treeSize;
-				var account = cloud.Find(owner);
-				account.DocumentsDBSize = store.Values.Where(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase)).Sum(d => d.TreeSize);
-				cloud.Save(account);
+				SetUsedSize(cloud, owner, store);
 				return doc;
-			}
+			});
 		}
 
-		/// <summary>Deletes the owner's trees from the local cloud.</summary>
+		/// <summary>Deletes the owner's trees from the local cloud; the account's trees' size is then none.</summary>
 		public static void RemoveDocuments(this LocalCloud cloud, string owner)
 		{
-			var store = Of(cloud);
-			lock (store)
+			cloud.ChangeDocuments(store =>
 			{
-				foreach (var doc in store.Values.Where(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase)).ToList())
-					store.Remove(doc.SyncId);
-			}
+				int removed = store.RemoveAll(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase));
+				SetUsedSize(cloud, owner, store);
+				return removed;
+			});
+		}
+
+		private static void SetUsedSize(LocalCloud cloud, string owner, List<LocalDocument> store)
+		{
+			var account = cloud.Find(owner);
+			account.DocumentsDBSize = store.Where(d => string.Equals(d.Owner, owner, StringComparison.OrdinalIgnoreCase)).Sum(d => d.TreeSize);
+			cloud.Save(account);
 		}
 	}
 
@@ -176,18 +190,14 @@ namespace Sync.SMK
 			_owner = owner;
 		}
 
-		/// <summary>One service a document, so all its users hear its sharing operations.</summary>
 		public IDocumentCloudService GetDocument(string syncId)
 		{
 			if (string.IsNullOrEmpty(syncId))
 				return null;
-			var store = LocalCloudDocuments.Of(_cloud);
-			lock (store)
-			{
-				if (!store.TryGetValue(syncId, out var doc) || !string.Equals(doc.Owner, _owner, StringComparison.OrdinalIgnoreCase))
-					return null;
-				return doc.Service ?? (doc.Service = new LocalDocumentCloudService(store, syncId));
-			}
+			var doc = _cloud.Documents().FirstOrDefault(d => d.SyncId == syncId);
+			if (doc == null || !string.Equals(doc.Owner, _owner, StringComparison.OrdinalIgnoreCase))
+				return null;
+			return LocalCloudDocuments.ServiceOf(_cloud, syncId);
 		}
 
 		public (long TreeSize, long MediaSize, int MediaCount) CalculateTreeSize(FTM.Data.NextDB.FtmStorage storage, string mediaDirectory)
@@ -200,11 +210,11 @@ namespace Sync.SMK
 
 	public class LocalDocumentCloudService : IDocumentCloudService
 	{
-		private readonly Dictionary<string, LocalDocument> _store;
+		private readonly LocalCloud _cloud;
 
-		public LocalDocumentCloudService(Dictionary<string, LocalDocument> store, string syncId)
+		public LocalDocumentCloudService(LocalCloud cloud, string syncId)
 		{
-			_store = store;
+			_cloud = cloud;
 			Id = syncId;
 		}
 
@@ -263,36 +273,35 @@ namespace Sync.SMK
 		{
 			await Task.Yield();
 			cancellationToken.ThrowIfCancellationRequested();
-			lock (_store)
+			var doc = _cloud.Documents().FirstOrDefault(d => d.SyncId == Id);
+			if (doc == null)
 			{
-				if (!_store.TryGetValue(Id, out var doc))
-				{
-					throw new HttpApiException(404, "Document not found");
-				}
-				return new SharedDocumentInfoResponse
-				{
-					SyncId = doc.SyncId,
-					DocName = doc.DocName,
-					CreationDate = doc.CreationDate,
-					ModifyDate = doc.ModifyDate,
-					OwnerName = doc.Owner,
-					Viewers = doc.Viewers.Select(v => v.Copy()).ToList()
-				};
+				throw new HttpApiException(404, "Document not found");
 			}
+			return new SharedDocumentInfoResponse
+			{
+				SyncId = doc.SyncId,
+				DocName = doc.DocName,
+				CreationDate = doc.CreationDate,
+				ModifyDate = doc.ModifyDate,
+				OwnerName = doc.Owner,
+				Viewers = doc.Viewers.Select(v => v.Copy()).ToList()
+			};
 		}
 
 		private bool Change(Action<LocalDocument> change)
 		{
-			lock (_store)
+			return _cloud.ChangeDocuments(store =>
 			{
-				if (!_store.TryGetValue(Id, out var doc))
+				var doc = store.FirstOrDefault(d => d.SyncId == Id);
+				if (doc == null)
 				{
 					return false;
 				}
 				change(doc);
 				doc.ModifyDate = DateTime.UtcNow;
 				return true;
-			}
+			});
 		}
 	}
 }

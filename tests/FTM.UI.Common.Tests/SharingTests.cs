@@ -65,7 +65,6 @@ namespace FTM.UI.Common.Tests
 				{
 					host.OpenTree(path);
 					var cloud = (global::Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<global::Sync.SMK.ICloudSyncService>();
-					TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
 					Pump(cloud.SSORegisterAsync("ann@example.org", "Ann", "Lee", "secret123", new DateTime(1970, 1, 1), "US", "AR", "", "en", CancellationToken.None));
 					Pump(cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None));
 					host.UploadTree();
@@ -80,6 +79,22 @@ namespace FTM.UI.Common.Tests
 					cloud.SetPaidPlanForTest(true);
 					Pump(host.Invite(bob, cy));
 					Assert.Equal("Invitation sent to bob@example.org, cy@example.org", host.StatusText);
+					Assert.Equal(new[] { "bob@example.org", "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
+					host.CloseTree();
+				}
+
+				// A restart: a second host on the same cloud folder and tree finds the tree in the cloud
+				// (the sharing service's uploaded original is the open tree) with its two guests, and
+				// the chain goes on there.
+				using (MainForm host = new MainForm())
+				using (new ThisThreadPosts(host))
+				{
+					host.OpenTree(path);
+					var cloud = (global::Sync.SMK.LocalCloudSyncService)host.RootWorkItem.Services.Get<global::Sync.SMK.ICloudSyncService>();
+					TreeVaultSharingService sharing = (TreeVaultSharingService)host.RootWorkItem.Services.Get<ITreeVaultSharingService>();
+					Pump(cloud.SSOLoginAsync("ann@example.org", "secret123", CancellationToken.None));
+					Assert.True(sharing.IsOriginalUploadedTVFileOpenNow);
+					var document = cloud.Documents.GetDocument(host.RootWorkItem.Services.Get<IExistenceOriginalFileWatcher>().OriginalFileSyncId);
 					Assert.Equal(new[] { "bob@example.org", "cy@example.org" }, Pump(document.GetDocumentSharingInfoAsync(CancellationToken.None)).Viewers.Select(v => v.Email));
 
 					// Uploaded again, the tree keeps its guests, and the used size is the tree file's.
