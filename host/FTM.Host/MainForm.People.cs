@@ -28,21 +28,21 @@ namespace FTM.Host
 			RootWorkItem.Services.Add<IHintService>(new NoHintService());
 			ToolStripMenuItem people = new ToolStripMenuItem("&People");
 			jobs.DropDownItems.Add(people);
-			AddJob(people, "People index (D1, D2)", () =>
+			AddJob(people, "People index (D1, D2)", OfSelectedPerson(() =>
 			{
 				// The index pane in the people workspace's left zone; its presenter works on the open tree.
 				PeopleCollectionListView index = People.WorkItem.SmartParts.AddNew<PeopleCollectionListView>();
 				RootWorkItem.Workspaces["zoneCenter"].Show(index, new SmartPartInfo { Title = "Index" });
 				ReportStatus("People index shown");
-			});
-			AddJob(people, "People filter (D3)...", () =>
+			}));
+			AddJob(people, "People filter (D3)...", OfSelectedPerson(() =>
 			{
 				// The index's Filter button: a new list, filtered in the dialog and applied to the index.
 				PeopleCollectionListViewPresenter presenter = People.WorkItem.Items.AddNew<PeopleCollectionListViewPresenter>();
 				FilterItem filter = new ChangedFilterItem("Untitled", new List<int>(), 0);
 				bool found = presenter.FilterPersonList(true, ref filter, false, out bool cancelled);
 				ReportStatus(cancelled ? "People filter cancelled" : "People filter: " + (found ? filter.FilteredList.Count : 0) + " people");
-			});
+			}));
 			AddJob(people, "People filter, WPF (D4)...", () =>
 			{
 				// The WPF dialog built as its model, view model and view; Apply saves the filter.
@@ -72,15 +72,17 @@ namespace FTM.Host
 		{
 			DataManager tree = (DataManager)RootWorkItem.Services.Get<IDataService>();
 			IPerson selected = (IPerson)RootWorkItem.State["SelectedPerson"];
+			int deleted;
 			using (DeleteSelectedPersonsProgressDialog progress = new DeleteSelectedPersonsProgressDialog(persons, tree, tree.People.Get(tree.HomePerson), null, null))
 			{
 				progress.ShowDialog(this);
+				deleted = progress.DeletedPersonsDatum.Count;
 				if (progress.HomePersonDeleted)
 					tree.HomePerson = tree.People.Find(p => true)?.ID ?? PersonID.None;
 			}
 			if (selected != null && tree.People.Get(selected.ID) == null)
 				RootWorkItem.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(tree.People.Get(tree.HomePerson), false)), RootWorkItem, PublicationScope.Global);
-			ReportStatus("Deleted " + persons.Count + " people");
+			ReportStatus("Deleted " + deleted + " people");
 		}
 	}
 }

@@ -43,12 +43,12 @@ namespace FTM.UI.Common.Tests
 		}
 
 		[Fact]
-		public void OnAnEmptyTreeTheCardTheMiniNavigatorAndAddFatherSayNoPersonIsSelected()
+		public void OnAnEmptyTreeTheCardTheMiniNavigatorAddFatherAndThePeopleIndexAndFilterSayNoPersonIsSelected()
 		{
 			using (MainForm host = new MainForm())
 			{
 				host.OpenTree(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".ftm"));
-				foreach (string job in new[] { "Hover card", "Mini-navigator", "Add person: the father" })
+				foreach (string job in new[] { "Hover card", "Mini-navigator", "Add person: the father", "People index", "People filter (D3)" })
 				{
 					host.ReportStatus("");
 					HostJobs.Run(host, job);

@@ -219,7 +219,11 @@ namespace FTM.Data
 		internal IList<INote> GetNotes(OwnerType type, long id)
 			=> _db.Query("SELECT * FROM Note WHERE OwnerType = $p0 AND OwnerID = $p1 ORDER BY ID", (int)type, id).Select(r => (INote)new FtmNote(this, (int)Row.L(r, "ID"))).ToList();
 
-		/// <summary>Deletes the person, their facts and their places as a child or partner, as one change log entry.</summary>
+		/// <summary>
+		/// Deletes the person, their facts, their places as a child or partner, what they own (tasks, notes, web,
+		/// media and citation links, sticky notes, history visits) and a family left with neither partner (with
+		/// its facts and its children's links to it), as one change log entry.
+		/// </summary>
 		public void DeletePerson(PersonID id)
 		{
 			RunCommand("Delete person " + People.Get(id)?.Name, () =>
@@ -228,8 +232,23 @@ namespace FTM.Data
 					_db.Delete("Fact", (long)r["ID"]);
 				foreach (var r in _db.Query("SELECT ID FROM ChildRelationship WHERE PersonID = $p0", (int)id))
 					_db.Delete("ChildRelationship", (long)r["ID"]);
-				foreach (var r in _db.Query("SELECT ID, Person1ID FROM Relationship WHERE Person1ID = $p0 OR Person2ID = $p0", (int)id))
-					_db.Update("Relationship", (long)r["ID"], new Dictionary<string, object> { [Row.L(r, "Person1ID") == (int)id ? "Person1ID" : "Person2ID"] = null });
+				foreach (string table in new[] { "Task", "Note", "WebLink", "MediaLink", "CitationLink" })
+					foreach (var r in _db.Query("SELECT ID FROM " + table + " WHERE OwnerType = $p0 AND OwnerID = $p1", (int)OwnerType.Person, (int)id))
+						_db.Delete(table, (long)r["ID"]);
+				foreach (var r in _db.Query("SELECT ID FROM StickyNote WHERE PersonID = $p0", (int)id))
+					_db.Delete("StickyNote", (long)r["ID"]);
+				foreach (var r in _db.Query("SELECT ID FROM History WHERE RecordID = $p0 AND Type = $p1", (int)id, (int)HistoryEntryType.Person))
+					_db.Delete("History", (long)r["ID"]);
+				foreach (var r in _db.Query("SELECT ID, Person1ID, Person2ID FROM Relationship WHERE Person1ID = $p0 OR Person2ID = $p0", (int)id))
+					if (r[Row.L(r, "Person1ID") == (int)id ? "Person2ID" : "Person1ID"] == null)
+					{
+						foreach (string table in new[] { "Fact", "ChildRelationship" })
+							foreach (var c in _db.Query("SELECT ID FROM " + table + " WHERE RelationshipID = $p0", (long)r["ID"]))
+								_db.Delete(table, (long)c["ID"]);
+						_db.Delete("Relationship", (long)r["ID"]);
+					}
+					else
+						_db.Update("Relationship", (long)r["ID"], new Dictionary<string, object> { [Row.L(r, "Person1ID") == (int)id ? "Person1ID" : "Person2ID"] = null });
 				_db.Delete("Person", (int)id);
 			}, CommandOwner.Person, (int)id, CommandOperationType.Delete);
 		}

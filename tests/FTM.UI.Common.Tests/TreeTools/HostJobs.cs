@@ -32,11 +32,11 @@ namespace FTM.UI.Common.Tests.TreeTools
 			return (T)form.Controls.Find(name, true).Single();
 		}
 
-		/// <summary>Clicks the Jobs menu item whose text starts with the given text while the steps drive the windows it opens.</summary>
+		/// <summary>Clicks the Jobs menu item (or one of its submenus' items) whose text starts with the given text while the steps drive the windows it opens.</summary>
 		public static void Run(MainForm host, string job, params Func<Form, bool>[] steps)
 		{
 			ToolStripMenuItem jobs = host.MainMenuStrip.Items.Cast<ToolStripMenuItem>().Single(i => i.Text == "&Jobs");
-			ToolStripItem item = jobs.DropDownItems.Cast<ToolStripItem>().Single(i => i.Text.StartsWith(job));
+			ToolStripItem item = Items(jobs).Single(i => i.Text.StartsWith(job));
 			Driver driver = new Driver(steps);
 			using (new ThisThreadPosts(host))
 			{
@@ -54,6 +54,9 @@ namespace FTM.UI.Common.Tests.TreeTools
 			if (driver.Left != 0)
 				throw new Exception(driver.Left + " steps did not run");
 		}
+
+		private static IEnumerable<ToolStripItem> Items(ToolStripMenuItem menu)
+			=> menu.DropDownItems.Cast<ToolStripItem>().SelectMany(i => i is ToolStripMenuItem sub && sub.HasDropDownItems ? Items(sub) : new[] { i });
 
 		private class Driver
 		{
