@@ -37,8 +37,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 						Assert.True(HostJobs.Find<Button>(change, "btnOk").Enabled);
 						HostJobs.Find<Button>(change, "btnOk").PerformClick();
 						return true;
-					},
-					progress => true);
+					});
 				Assert.Equal("Facts changed: 1", host.StatusText);
 				IDataService tree = host.RootWorkItem.Services.Get<IDataService>();
 				Assert.True(tree.People.Get(3).Birth.IsPrivate);
