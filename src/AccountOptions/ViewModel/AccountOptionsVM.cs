@@ -97,11 +97,14 @@ namespace FTM.UI.Common.AccountOptions.ViewModel
             {
                 // nothing to do
             }
-            catch (System.Exception)
+            catch (System.Exception ex)
             {
+                IsEnabledView = true;
+                MessageBox.Show(window, ex.Message);
+                return;
             }
 
-            // The dialog closes with a true result even when a save failed or was cancelled.
+            // The dialog closes with a true result even when a save was cancelled.
             IsEnabledView = false;
             window.DialogResult = true;
         }
