@@ -123,7 +123,7 @@ namespace FTM.UI.Common.AccountOptions.ViewModel {
 
 			var result = dlg.ShowDialog();
 			if (result == true) {
-				ContactList.Add(newContact);
+				ContactList?.Add(newContact);
 				_notifyDataReload?.Invoke();
 			}
 		}
@@ -257,8 +257,9 @@ namespace FTM.UI.Common.AccountOptions.ViewModel {
 				// including when the profile is missing.
 				IsTwoFactorAuthentication = result?.Mfa?.Enabled == true;
 			} catch (Exception e) {
-				// If an exception is thrown the view remains disabled, since re-enabling happens
-				// only after a completed request.
+				// If an exception is thrown the view is enabled again before the error is
+				// processed.
+				_accountOptions.IsEnabledView = true;
 				e.Process();
 			}
 		}
