@@ -116,6 +116,7 @@ namespace FTM.UI.Common
         {
             WorkItem = workItem;
             InitializeComponent();
+            components.Add(new DisposerComponent(OnDispose));
             _hiddenMenu = new HiddenMenuManager(this);
             toolTip2.SetToolTip(buttonSelectPerson, GlobalStrings.AddPersonTooltipText);
 
@@ -230,9 +231,10 @@ namespace FTM.UI.Common
             {
                 if (Settings.Default.DisplayFastFieldsForNames && !_role.Equals("C"))
                 {
-                    // Suggestions are built only when none exist or no prefix was recorded. Later
-                    // events reuse the set built from the first prefix.
-                    if (_data == null || _data.Count == 0 || string.IsNullOrEmpty(_autoCompleteStart))
+                    // Suggestions are built when none exist, no prefix was recorded, or the prefix
+                    // no longer extends the recorded one. Otherwise the existing set is reused.
+                    if (_data == null || _data.Count == 0 || string.IsNullOrEmpty(_autoCompleteStart)
+                        || !e.Data.FillPart.StartsWith(_autoCompleteStart, StringComparison.OrdinalIgnoreCase))
                     {
                         _autoCompleteStart = e.Data.FillPart;
                         _data = new AutoCompleteStringCollection();
