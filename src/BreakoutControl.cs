@@ -147,6 +147,7 @@ namespace FTM.UI.Common
                         g.DrawLine(_rowShadowPens[r], _blocks[r][c].Left + 1, _blocks[r][c].Bottom - 1, _blocks[r][c].Right - 1, _blocks[r][c].Bottom - 1);
                         finished = false;
                     }
+                g.Dispose();
             }
             catch
             {
@@ -191,6 +192,7 @@ namespace FTM.UI.Common
                 g.DrawString(string.Format(Shared.GlobalStrings.Speed, (int)Math.Abs(_ballDirection.Y)), _font, Brushes.DarkGray, ClientRectangle.Width - width - 10, ClientRectangle.Height - 15);
                 // paint
                 e.Graphics.DrawImage(_bitmap, 0, 0);
+                g.Dispose();
                 // Moves one pixel diagonally per step, |X| steps per frame. At speed 6 the ball
                 // moves 6 px on each axis every frame.
                 for (int i = 0; i < Math.Abs(_ballDirection.X); i++)
