@@ -601,6 +601,8 @@ namespace FTM.UI.Common
                         // Reset on every run, so a type chosen in an earlier run is not applied
                         // when the type change is off.
                         _newFactType = null;
+                        _threadMoveAction = ChangeFactMoveDataAction.None;
+                        _threadPrivateAction = ChangeFactPrivateAction.None;
                         if (chkChangePrivateStatus.Checked)
                         {
                             // Index 1 sets not private; any other index, normally 0, sets private.
@@ -877,12 +879,10 @@ namespace FTM.UI.Common
             if (e.Column == colDate)
             {
                 Cursor = Cursors.WaitCursor; //Show user that sort is taking a long time
-                // Each sort of the date column flips the direction and re-sorts all rows with
-                // DateRowComparer. A sort given an IComparer does not raise SortCompare, so this
-                // does not recurse.
-                _colDateSortOrder = _colDateSortOrder == SortOrder.Ascending ? SortOrder.Descending : SortOrder.Ascending;
-                _dataGrid.Sort(new DateRowComparer(_colDateSortOrder));
-                colDate.HeaderCell.SortGlyphDirection = _colDateSortOrder;
+                // Each pair of date rows is compared by their facts with DateRowComparer; the grid
+                // applies the direction chosen by the header click.
+                e.SortResult = new DateRowComparer(SortOrder.Ascending).Compare(_dataGrid.Rows[e.RowIndex1], _dataGrid.Rows[e.RowIndex2]);
+                e.Handled = true;
                 Cursor = Cursors.Default;
             }
             else
