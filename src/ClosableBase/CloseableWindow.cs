@@ -133,10 +133,17 @@ namespace FTM.UI.Common.ClosableBase
 														UnsubscribeFromEvents();
 
 														// DialogResult is assigned only while the window is
-														// visible.
+														// visible and shown as a dialog.
 														if (IsVisible)
 														{
-															DialogResult = eventArgs.Data;
+															try
+															{
+																DialogResult = eventArgs.Data;
+															}
+															catch (InvalidOperationException)
+															{
+																// Shown modeless; there is no dialog result to set.
+															}
 														}
 
 														// Close is queued to run after the current handler
