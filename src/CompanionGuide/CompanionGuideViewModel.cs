@@ -142,7 +142,14 @@ namespace FTM.UI.Common.CompanionGuide
         {
             var ct = cts.Token;
 
-            await UpdateCGLookup(ct);
+            try
+            {
+                await UpdateCGLookup(ct);
+            }
+            catch (OperationCanceledException)
+            {
+                // The task was cancelled before it started; handled below as a close.
+            }
 
             // The dialog was closed while the lookup ran, so no action is reported and the close
             // result is false.
