@@ -61,6 +61,7 @@ namespace FTM.UI.Common
                 throw new ArgumentNullException("arg");
             }
 
+            _format = format;
             if (_format == null) {
                 _format = "G";
             }
