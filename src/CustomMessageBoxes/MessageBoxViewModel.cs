@@ -30,8 +30,8 @@ namespace FTM.UI.Common.CustomMessageBoxes
         public IMessageBox MessageBox
         {
             get { return this._messageBox; }
-            // Forwards the box to Buttons so their view models get built. Buttons must be assigned
-            // before the box is attached, because setting Buttons later does not forward it.
+            // Forwards the box to Buttons so their view models get built. Buttons assigned
+            // after the box is attached receive it from the Buttons setter.
             set
             {
                 this._messageBox = value;
@@ -66,11 +66,17 @@ namespace FTM.UI.Common.CustomMessageBoxes
         public IMessageBoxButtonsViewModel Buttons
         {
             get { return this._buttons; }
-            // Replacing Buttons after the box is attached leaves the new buttons without a box,
-            // and so without button view models.
+            // Replacing Buttons after the box is attached passes the box on to the new buttons,
+            // so their button view models get built.
             set
             {
                 this._buttons = value;
+                var messageBoxContextRequired = value as IMessageBoxContextRequired;
+                if (this._messageBox != null && messageBoxContextRequired != null)
+                {
+                    messageBoxContextRequired.MessageBox = this._messageBox;
+                }
+
                 this.RaisePropertyChanged(nameof(this.Buttons));
             }
         }
