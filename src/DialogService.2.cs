@@ -188,10 +188,10 @@ namespace FTM.UI.Common
         {
             var window = (Window)sender;
             
-            if (e.OldValue != null)
+            if (e.OldValue is IDialogViewModel oldViewModel)
             {
-                // The cast throws if the old data context is not an IDialogViewModel.
-                RemoveViewModelHandlers((IDialogViewModel)e.OldValue);
+                // Only an old data context that is an IDialogViewModel has handlers to remove.
+                RemoveViewModelHandlers(oldViewModel);
             }
 
             if (window.DataContext is IDialogViewModel viewModel)
