@@ -274,9 +274,9 @@ namespace FTM.UI.Common
             var window = (Window)sender;
             // The old view model is detached before the new one is registered, so it no longer
             // reaches this window.
-            if (e.OldValue != null)
+            if (e.OldValue is IDialogViewModel oldViewModel)
             {
-                RemoveViewModelHandlers((IDialogViewModel)e.OldValue);
+                RemoveViewModelHandlers(oldViewModel);
             }
 
             if (window.DataContext is IDialogViewModel viewModel)
