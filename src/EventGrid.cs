@@ -458,6 +458,7 @@ namespace FTM.UI.Common
 			{
 				IPerson Person = _factContainer as IPerson;
 
+				listEventGrid.ShowGroups = true;
 				listEventGrid.Groups.Clear();
 				ListViewGroup Header = listEventGrid.Groups.Add("PersInfo", GlobalStrings.PersonalInformation);
 				Header.Tag = Person;
