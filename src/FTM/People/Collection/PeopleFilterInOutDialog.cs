@@ -277,6 +277,7 @@ namespace FTM.People.Collection {
                 if (cbxRelChildNature.Visible) { cbxRelChildNature.SelectedItem = (RelationshipNature)(short)_intValue; }
                 else if (cbxRelUnionNature.Visible) { cbxRelUnionNature.SelectedItem = (RelationshipNature)(short)_intValue; }
                 else if (cbxRelStatus.Visible) { cbxRelStatus.SelectedItem = (RelationshipStatus)(short)_intValue; }
+                else if (_factTypeList != null && (int)_factTypeList[__FactType].ID == (int)WellknownFactTypeID.FactType_Sex) { __Sex = _intValue; __SearchValue = cbxSex.Text; }
             } catch { }
             try {
                 _secondaryFacts = (bool)_json.IncludeAlternateFacts;
@@ -291,6 +292,12 @@ namespace FTM.People.Collection {
             cbxFactTypes.Items.Clear();
             foreach (IFactType factType in factTypeList) {
                 cbxFactTypes.Items.Add(factType.ToString());
+            }
+            // A sorted combo orders items by display text, so the list is put in the same order
+            // to keep a combo index valid as a list index.
+            if (cbxFactTypes.Sorted) {
+                List<IFactType> pool = new List<IFactType>(factTypeList);
+                _factTypeList = cbxFactTypes.Items.Cast<string>().Select(s => { IFactType ft = pool.First(f => f.ToString() == s); pool.Remove(ft); return ft; }).ToList();
             }
             // Selecting index 0 fires cbxFactType_SelectedIndexChanged, which rebuilds the part
             // and condition combos in turn. The list must not be empty, or this assignment throws.
