@@ -91,6 +91,7 @@ namespace FTM.UI.Common
 		public void DisplayHeaderTextError(string text, int? historicalRecordsCount)
 		{
 			_connectionError = true;
+			_historicalRecordCount = historicalRecordsCount;
 			historicalRecordsPanel.Visible = _historicalRecordCount != null;
 
 			if (!string.IsNullOrWhiteSpace(text))
