@@ -83,9 +83,11 @@ public partial class FenberaOffersView : Window, IFenberaOffersWebView
 
     private void LearnMore_OnClick(object sender, RoutedEventArgs e)
     {
-        if (!string.IsNullOrEmpty(_learnMoreUrl))
+        if (!string.IsNullOrEmpty(_learnMoreUrl)
+            && Uri.TryCreate(_learnMoreUrl, UriKind.Absolute, out var learnMoreUri)
+            && (learnMoreUri.Scheme == Uri.UriSchemeHttp || learnMoreUri.Scheme == Uri.UriSchemeHttps))
         {
-            Process.Start(_learnMoreUrl);
+            Process.Start(learnMoreUri.AbsoluteUri);
         }
     }
 
