@@ -114,11 +114,11 @@ namespace FTM.UI.Common
 
         #endregion
         /// <summary>
-        /// Created once per presenter and never replaced. The token is only handed to StartNew, so
+        /// Replaced on activation once it has been cancelled. The token is only handed to StartNew, so
         /// it can stop LoadAllStatistics from starting, but it never interrupts loaders that are
         /// already running.
         /// </summary>
-        private readonly CancellationTokenSource _fileInfoTokenSource = new CancellationTokenSource();
+        private CancellationTokenSource _fileInfoTokenSource = new CancellationTokenSource();
 
         /// <summary>
         /// Keeps the data service for the background loaders. When no file is set, nothing is shown
@@ -155,6 +155,11 @@ namespace FTM.UI.Common
         /// </summary>
         public void Activating(string fileName)
         {
+            if (this._fileInfoTokenSource.IsCancellationRequested)
+            {
+                this._fileInfoTokenSource.Dispose();
+                this._fileInfoTokenSource = new CancellationTokenSource();
+            }
             this._currentFtmFile = fileName;
             this._personCount = -1;
             this._marriageCount = -1;
