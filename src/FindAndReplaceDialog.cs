@@ -977,6 +977,12 @@ namespace FTM.UI.Common
                     resetFindButton();
                     buttonReplaceAll_Click(this, new EventArgs());
                 }
+                else
+                {
+                    _replaceAllSecondTimeThru = false;
+                    numReplaced = 0;
+                    _needSecondRun = false;
+                }
             }
             else
             {
