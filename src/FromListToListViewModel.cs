@@ -162,7 +162,7 @@ namespace FTM.UI.Common
 
 		private void SelectSearchItem()
 		{
-			if (SearchProcessFunc == null || string.IsNullOrEmpty(SearchText)) return;
+			if (FromView == null || SearchProcessFunc == null || string.IsNullOrEmpty(SearchText)) return;
 			
 			var idx = -1;
 			var i = 0;
