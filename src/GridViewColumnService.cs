@@ -62,9 +62,9 @@ namespace FTM.UI.Common
         private static void SetMinWidth(GridViewColumn column)
         {
             var minWidth = (double) column.GetValue(MinWidthProperty);
-            // A NaN width, meaning auto size, is also replaced by the minimum, so such a column
-            // gets a fixed width.
-            if (column.Width < minWidth || double.IsNaN(column.Width))
+            // A NaN width, meaning auto size, is left alone, so such a column keeps sizing to
+            // its content.
+            if (column.Width < minWidth)
             {
                 // SetCurrentValue changes the value without replacing a binding or local value on
                 // Width.
