@@ -229,6 +229,7 @@ namespace FTM.UI.Common
       // A colour with a value but no matching preset is treated as the custom colour.
       if (color.HasValue && singleColor == SingleColors.Undefiend)
       {
+        GroupSingleColor = SingleColors.Undefiend;
         CustomColorSelectorContext.IsChecked = true;
         CustomColorSelectorContext[0] = new SolidColorBrush(color.Value.ColorCast());
       }
@@ -325,7 +326,7 @@ namespace FTM.UI.Common
       }
       else
       {
-        if (GroupSingleColor != c)
+        if (GroupSingleColor != c || CustomColorSelectorContext.IsChecked)
         {
           GroupSingleColor = c;
           GroupColorSelected(c.GetSingleColorNullableValue());
@@ -348,6 +349,7 @@ namespace FTM.UI.Common
     {
       ClearAll();
       GroupSingleColor = SingleColors.Undefiend;
+      HasAnySelected = false;
       // Null is reported through the single-colour event even in multi-selection.
       GroupColorSelected(null);
     }
