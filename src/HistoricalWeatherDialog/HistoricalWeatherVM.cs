@@ -188,7 +188,7 @@ namespace FTM.UI.Common.HistoricalWeatherDialog
 			{
 				return;
 			}
-			if (_connectionManager.ConnectionState != ConnectionState.Online)
+			if (_connectionManager?.ConnectionState != ConnectionState.Online)
 			{
 				NoConnectionTreeVaultState = NoConnectionTreeVaultState.Offline;
 			}
