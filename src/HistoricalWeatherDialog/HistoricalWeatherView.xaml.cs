@@ -385,7 +385,7 @@ namespace FTM.UI.Common.HistoricalWeatherDialog
             // After a bad request, later errors keep the ServiceUnavailable state.
             if (!_isBadRequest)
             {
-                if (_connectionManager.ConnectionState != ConnectionState.Connected)
+                if (_connectionManager?.ConnectionState != ConnectionState.Connected)
                 {
                     NoConnectionTreeVaultState = FTM.UI.Common.TreeVaultAccountManagerDialog.NoConnectionTreeVaultState.Offline;
                 }
