@@ -500,12 +500,14 @@ namespace FTM.UI.Common.HistoryTreeListView.Controls
         }
 
         /// <summary>
-        /// An index outside 0..Count-1 appends the node. The row goes at rowIndex + index + 1,
-        /// counted just past the parent's row.
+        /// An index outside 0..Count-1 appends the node. The row goes past the parent's row at
+        /// rowIndex, after the earlier siblings and their visible rows.
         /// </summary>
         internal void InsertNewNode(TreeItem parent, IHistoryItem tag, int rowIndex, int index)
         {
             TreeItem node = new TreeItem(this, tag);
+            node.PropertyChanged += ChildOnPropertyChanged;
+            node.HasChildren = HasChildren(node);
             if (index >= 0 && index < parent.Children.Count)
             {
                 parent.Children.Insert(index, node);
@@ -516,7 +518,7 @@ namespace FTM.UI.Common.HistoryTreeListView.Controls
                 parent.Children.Add(node);
             }
 
-            TreeRows.Insert(rowIndex + index + 1, node);
+            TreeRows.Insert(rowIndex + 1 + parent.Children.Take(index).Sum(sibling => 1 + sibling.AllVisibleChildren.Count()), node);
         }
 
         /// <summary>
