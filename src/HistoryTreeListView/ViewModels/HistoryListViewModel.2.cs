@@ -89,8 +89,8 @@ namespace FTM.UI.Common.HistoryTreeListView.ViewModels
 
         public void OnDatabaseClosed()
         {
-            // Dropping the tree also unsubscribes from it through the setter; SelectedItem must
-            // not be set afterwards, since its setter uses TreeHistory without a null check.
+            // Dropping the tree also unsubscribes from it through the setter; the SelectedItem
+            // setter skips the tree while it is null.
             TreeHistory = null;
         }
 
@@ -268,7 +268,8 @@ namespace FTM.UI.Common.HistoryTreeListView.ViewModels
                 if (_selectedItem != value)
                 {
                     _selectedItem = value;
-                    TreeHistory.CurrentSelectedItem = value;
+                    if (TreeHistory != null)
+                        TreeHistory.CurrentSelectedItem = value;
                     RaisePropertyChanged(nameof(SelectedItem));
                 }
             }
