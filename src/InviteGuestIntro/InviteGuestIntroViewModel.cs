@@ -122,7 +122,7 @@ namespace FTM.UI.Common.InviteGuestIntro
 
             if (!_isBadRequest)
             {
-                if (_connectionManager.ConnectionState != ConnectionState.Connected)
+                if (_connectionManager?.ConnectionState != ConnectionState.Connected)
                 {
                     NoConnectionTreeVaultState = NoConnectionTreeVaultState.Offline;
                 }
