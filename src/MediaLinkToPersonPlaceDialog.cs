@@ -196,7 +196,7 @@ namespace FTM.UI.Common
 
             // Selects the last person linked if that person is still in the list, otherwise the
             // first row. Adding the index raises SelectedIndexChanged, which fills the facts.
-            if (_sortedPeopleList?.Count != 0)
+            if (_sortedPeopleList?.Count > 0)
             {
                 var selectIndex = 0;
                 var person = _presenter.LastPersonLinked;
@@ -601,7 +601,7 @@ namespace FTM.UI.Common
         /// <param name="e"></param>
         private void lstFacts_SelectedIndexChanged(object sender, EventArgs e)
         {
-            if(rbtnLinkFact.Enabled)
+            if(rbtnLinkFact.Checked)
             {
                 btnOK.Enabled = (lstFacts.SelectedIndices.Count > 0);
             }
