@@ -258,6 +258,7 @@ namespace FTM.UI.Common
 					if (Cancelled && _binding != null)
 					{
 						this._binding.Abort();
+						this._binding = null;
 						if (DownloadCancelled != null)
 						{
 							DownloadCancelled(this, new EventArgs());
@@ -344,8 +345,20 @@ namespace FTM.UI.Common
 					do
 					{
 
-						_stream.Read(buff, (int)dwSize, pbytesRead);
-						cbRead = (uint)Marshal.ReadInt32(pbytesRead);
+						try
+						{
+							_stream.Read(buff, (int)dwSize, pbytesRead);
+							cbRead = (uint)Marshal.ReadInt32(pbytesRead);
+						}
+						catch (COMException ex)
+						{
+							// E_PENDING: no more data yet; the rest arrives with a later notification.
+							if (ex.ErrorCode != unchecked((int)0x8000000A))
+							{
+								throw;
+							}
+							cbRead = 0;
+						}
 						buff[cbRead] = 0;
 
 						_dwTotalRead += cbRead;
@@ -367,9 +380,10 @@ namespace FTM.UI.Common
 				_stream = null;
 			}
 
-			if (Cancelled)
+			if (Cancelled && _binding != null)
 			{
 				_binding.Abort();
+				_binding = null;
 				if (DownloadCancelled != null)
 				{
 					DownloadCancelled(this, new EventArgs());
