@@ -907,8 +907,8 @@ namespace FTM.UI.Common.PeopleCollection {
                 var index = (lstPeople.SelectedIndices.Count == 0) ? 0 : lstPeople.SelectedIndices[0];
 
                 var pressArrowKey = false;
-                // Here index is a row index that can land on a header row. SelectPerson still
-                // receives it as it stands.
+                // Here index is a row index that can land on a header row. SelectPerson
+                // receives the person index for that row.
                 if (e.KeyValue == (int)Keys.Down && index < lstPeople.VirtualListSize - 1) {
                     pressArrowKey = true;
                     index++;
@@ -920,7 +920,7 @@ namespace FTM.UI.Common.PeopleCollection {
                 if (pressArrowKey) {
                     txtFind.Text = string.Empty;
                     SelectListViewItem(index);
-                    _presenter.SelectPerson(index);
+                    _presenter.SelectPerson(GetPersonIndex(index));
                 }
                 else {
                     _delayTimer2.Stop();
