@@ -875,7 +875,7 @@ namespace FTM.UI.Common.PeopleCollection
 				{
 					txtFind.Text = string.Empty;
 					SelectListViewItem(pos);
-					_presenter.SelectPerson(pos);
+					_presenter.SelectPerson(GetPersonIndex(pos));
 				}
 				else
 				{
