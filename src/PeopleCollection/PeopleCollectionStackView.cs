@@ -42,7 +42,7 @@ namespace FTM.UI.Common.PeopleCollection
                 {
                     ((ToolStripButton)item).Checked = false;
                 }
-                else
+                else if (item is System.Windows.Forms.ToolStripButton)
                 {
                     ((ToolStripButton)item).Checked = true;
                 }
