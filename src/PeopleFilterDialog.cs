@@ -259,7 +259,7 @@ namespace FTM.UI.Common
 
             if (personListTask == null)
             {
-                PersonList = null;
+                _personList = null;
             }
 
             if (filteredpersonListTask == null)
@@ -835,11 +835,14 @@ namespace FTM.UI.Common
             {
                 ViewModel.AddItem(new PeopleCollection.DynamicFilterItemVM(Presenter.DataService, 0, JsonConvert.SerializeObject(json),
                     _generator.GenerateSQL(json), 0, 0, false, 0, _invalidatingTablesGenerator.GetInvalidatingTables(json)));
-                IEnumerable<int> exludeResult = excludeList.Select(id => (int)id);
-                // This goes through the FilterList setter, which also resets the filtered view and
-                // its selection once the update finishes.
-                FilterList = _filterList.Except(exludeResult).ToList();
-                UpdateFilterModel();
+                if (excludeList != null)
+                {
+                    IEnumerable<int> exludeResult = excludeList.Select(id => (int)id);
+                    // This goes through the FilterList setter, which also resets the filtered view and
+                    // its selection once the update finishes.
+                    FilterList = _filterList.Except(exludeResult).ToList();
+                    UpdateFilterModel();
+                }
             }
         }
 
@@ -875,6 +878,7 @@ namespace FTM.UI.Common
             // Clears in place and removes every rule, but adds no exclusion rule.
             _filterList.Clear();
             ViewModel.RemoveAllItems();
+            UpdateFilterModel();
             UpdateFilterList().ContinueWith(t =>
                     Cursor = Cursors.Default, _taskCancelationToken.Token, TaskContinuationOptions.None,
                     TaskScheduler.FromCurrentSynchronizationContext()).IgnoreExceptions();
