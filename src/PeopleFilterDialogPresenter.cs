@@ -120,7 +120,7 @@ namespace FTM.UI.Common
                     currentGen <= _ancestorMaxGen)
                 {
                     _ancestorsProcessed.Add((int)person.ID);
-                    if (includeSelf)
+                    if (includeSelf && !ancestors.Contains(person))
                     {
                         ancestors.Add(person);
                     }
@@ -264,7 +264,7 @@ namespace FTM.UI.Common
                     currentGen <= _decendantMaxGen)
                 {
                     _descendantsProcessed.Add((int)person.ID);
-                    if (includeSelf)
+                    if (includeSelf && !descendants.Contains(person))
                     {
                         descendants.Add(person);
                     }
