@@ -48,33 +48,40 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
                 {
                     // Registered with handledEventsToo so drag deltas are seen even after the
                     // header marks them handled.
+                    x.RemoveHandler(Thumb.DragDeltaEvent, handler);
                     x.AddHandler(Thumb.DragDeltaEvent, handler, true);
                     return x;
                 })
                 .ToList();
             columns = (AssociatedObject.View as GridView).Columns;
             scrollColumn = columns.Last();
+            if (scrollViewer != null) scrollViewer.ScrollChanged -= OnScrollChanged;
             scrollViewer = UITreeSearches.FindVisualChildren<ScrollViewer>(AssociatedObject).FirstOrDefault();
-            scrollViewer.ScrollChanged += (s, a) =>
-                 {
-                     VerticalScrollBarVisibilty = scrollViewer.ComputedVerticalScrollBarVisibility;
-                 };
+            scrollViewer.ScrollChanged += OnScrollChanged;
             VerticalScrollBarVisibilty = scrollViewer.ComputedVerticalScrollBarVisibility;
-            AssociatedObject.SizeChanged += (s, a) =>
-                 {
-                     // Only the change in list width is passed to the fill column, e.g. growing
-                     // from 500 to 600 widens it by 100.
-                     UpdateColumnSize(Column, a.NewSize.Width - a.PreviousSize.Width);
-                 };
+            AssociatedObject.SizeChanged -= OnSizeChanged;
+            AssociatedObject.SizeChanged += OnSizeChanged;
             // Initial fill: the fill column takes whatever width the columns do not already use.
             UpdateColumnSize(Column, ActualSize - WidthAllColumn());
+        }
+
+        private void OnScrollChanged(object s, ScrollChangedEventArgs a)
+        {
+            VerticalScrollBarVisibilty = scrollViewer.ComputedVerticalScrollBarVisibility;
+        }
+
+        private void OnSizeChanged(object s, SizeChangedEventArgs a)
+        {
+            // Only the change in list width is passed to the fill column, e.g. growing
+            // from 500 to 600 widens it by 100.
+            UpdateColumnSize(Column, a.NewSize.Width - a.PreviousSize.Width);
         }
 
         private void OnMouseDoubleClick(object sender, MouseButtonEventArgs e)
         {
             // Swallows double clicks inside header grids, which stops the gripper's double-click
             // auto-size from breaking the fill layout.
-            if (UITreeSearches.FindVisualParent<Grid>(e.OriginalSource as DependencyObject) != null)
+            if (UITreeSearches.FindVisualParent<GridViewColumnHeader>(e.OriginalSource as DependencyObject) != null)
             {
                 e.Handled = true;
             }
