@@ -2,6 +2,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
 {
     using System.Windows;
     using System.Windows.Controls;
+    using System.Windows.Controls.Primitives;
     using System.Windows.Input;
     using System.Windows.Interactivity;
 
@@ -35,11 +36,31 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
         protected override void OnAttached()
         {
             this.AssociatedObject.SelectionChanged += this.OnSelectionChanged;
+            this.AssociatedObject.ItemContainerGenerator.StatusChanged += this.OnGeneratorStatusChanged;
         }
 
         protected override void OnDetaching()
         {
             this.AssociatedObject.SelectionChanged -= this.OnSelectionChanged;
+            this.AssociatedObject.ItemContainerGenerator.StatusChanged -= this.OnGeneratorStatusChanged;
+        }
+
+        private void OnGeneratorStatusChanged(object sender, System.EventArgs e)
+        {
+            if (this.AssociatedObject.ItemContainerGenerator.Status != GeneratorStatus.ContainersGenerated)
+            {
+                return;
+            }
+
+            foreach (var item in this.AssociatedObject.SelectedItems)
+            {
+                var obj = this.AssociatedObject.ItemContainerGenerator.ContainerFromItem(item) as ListViewItem;
+                if (obj != null)
+                {
+                    obj.PreviewMouseDoubleClick -= this.OnItemMouseDoubleClick;
+                    obj.PreviewMouseDoubleClick += this.OnItemMouseDoubleClick;
+                }
+            }
         }
 
         /// <summary>
@@ -51,7 +72,8 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
             foreach (var item in e.AddedItems)
             {
                 // ContainerFromItem returns null for an item whose container is not generated, for
-                // example one virtualized out of view; such an item gets no handler.
+                // example one virtualized out of view; such an item gets its handler when its
+                // container is generated.
                 var obj = this.AssociatedObject.ItemContainerGenerator.ContainerFromItem(item) as ListViewItem;
                 if (obj != null)
                 {
