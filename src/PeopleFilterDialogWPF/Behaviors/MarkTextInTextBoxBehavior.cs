@@ -85,7 +85,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
 
         /// <summary>
         /// Clears the hint so the user starts typing into an empty box; the flag stays set until a
-        /// key is pressed.
+        /// key is pressed or text arrives.
         /// </summary>
         private void OnGotKeyboardFocus(object sender, KeyboardFocusChangedEventArgs e)
         {
@@ -118,12 +118,17 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Behaviors
         }
 
         /// <summary>
-        /// Setting the hint text itself is not empty, so this only turns the hint style on when
-        /// text is cleared, never off.
+        /// Setting the hint text itself is not empty, so this turns the hint style on when text is
+        /// cleared, and off when other text arrives in the focused box without a key press.
         /// </summary>
         private void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             this.UpdateMarkTextByEmptyString();
+
+            if (this.AssociatedObject.IsKeyboardFocused && !string.IsNullOrEmpty(this.AssociatedObject.Text) && this.AssociatedObject.Text != this.MarkText)
+            {
+                this.IsMarkTextVisible = false;
+            }
         }
 
         private void UpdateMarkTextByEmptyString()
