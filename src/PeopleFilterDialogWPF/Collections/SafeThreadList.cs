@@ -42,11 +42,10 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Collections
         {
             lock (sync)
             {
-                // Removes only the first match; for a value type the default value is never null,
-                // so the null check only skips reference types with no match.
-                var removedItem = list.FirstOrDefault(predicate);
-                if (removedItem == null) return;
-                list.Remove(removedItem);
+                // Removes only the first match; a negative index means no element matched.
+                var removedIndex = list.FindIndex(x => predicate(x));
+                if (removedIndex < 0) return;
+                list.RemoveAt(removedIndex);
             }
         }
 
