@@ -22,11 +22,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
         }
 
         /// <summary>
-        /// Hashing uses the item's own GetHashCode, independent of cmp. A null item throws here.
+        /// All items share one hash, so that cmp alone decides equality.
         /// </summary>
         public int GetHashCode(T obj)
         {
-            return obj.GetHashCode();
+            return 0;
         }
 
 
