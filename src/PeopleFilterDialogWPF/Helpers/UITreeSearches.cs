@@ -44,8 +44,8 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
 
                     if (cd.GetType() != childType)
                     {
-                        // Only elements of a different type are searched into, so a match by type
-                        // whose name differs ends the search down that branch.
+                        // Elements of a different type are searched into; a match by type whose
+                        // name differs is searched into by the branch below.
                         child = FindChild(cd, childName, childType);
                         if (child != null)
                         {
@@ -57,6 +57,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Helpers
                         if (cd is FrameworkElement fe && (fe.Name == childName))
                         {
                             child = cd;
+                            break;
+                        }
+                        child = FindChild(cd, childName, childType);
+                        if (child != null)
+                        {
                             break;
                         }
                     }
