@@ -1,4 +1,5 @@
 using System;
+using System.Threading;
 using System.Threading.Tasks;
 using FTM.UI.Common.PeopleFilterDialogWPF.FiltersEventArgs;
 using FTM.UI.Common.PeopleFilterDialogWPF.Models.Interface;
@@ -13,6 +14,10 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
         public event EventHandler<ValidateDataErrorsChangedEventArgs> ErrorsChanged = delegate { };
 
         private DateAuthority _authority;
+
+        private readonly object _parseLock = new object();
+
+        private int _latestRequest;
 
         public ValueModel()
         {
@@ -37,6 +42,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
         /// </summary>
         public async void ValidateDateValue(string val)
         {
+            var request = Interlocked.Increment(ref _latestRequest);
             if (string.IsNullOrEmpty(val))
             {
                 OnErrorsChanged(val, string.Empty);
@@ -49,14 +55,19 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
 
                 // The handler is attached only for this parse and detached in finally, so a later
                 // parse cannot write into this Result.
+                Monitor.Enter(_parseLock);
                 _authority.ParseFailure += r.OnParseFailure;
                 try
                 {
-                    DateValue = _authority.ParseDate(val);
+                    var date = _authority.ParseDate(val);
+                    if (request == Volatile.Read(ref _latestRequest))
+                    {
+                        DateValue = date;
+                    }
 
                     // A value that parses as a range is reported as an error, and the message
                     // shows the range end.
-                    var range = DateValue as IRange<IDate>;
+                    var range = date as IRange<IDate>;
                     if (range != null)
                     {
                         r.ErrorMessage = string.Format(GlobalStrings.PeopleFilter_DoubleDate, range.End);
@@ -71,6 +82,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Models
                 finally
                 {
                     _authority.ParseFailure -= r.OnParseFailure;
+                    Monitor.Exit(_parseLock);
                 }
 
                 return r;
