@@ -67,7 +67,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
                        // The continuation runs on the captured UI context, so subscribers are
                        // raised on the calling thread.
                        OnServiceInitilized();
-                   }, cancellationToken,
+                   }, CancellationToken.None,
                    TaskContinuationOptions.None,
                    TaskScheduler.FromCurrentSynchronizationContext());
             }
