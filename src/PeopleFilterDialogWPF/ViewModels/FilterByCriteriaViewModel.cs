@@ -295,13 +295,13 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
 
                 this.selectedFilterOperation = value;
 
-                // OK is re-evaluated only for a non-null operation, because OKButtonCanExecute
-                // dereferences SelectedFilterOperation.
+                // OK is re-evaluated for every operation; with no operation it is disabled.
                 if (this.selectedFilterOperation != null)
                 {
                     IsEnableMatchValues = this.selectedFilterOperation.IsRelativeOperatorsEnabled;
-                    this.OKCommand.RaiseCanExecuteChanged();
                 }
+
+                this.OKCommand.RaiseCanExecuteChanged();
 
                 // Value validation depends on the operation, so it is redone even when the new
                 // operation is null.
@@ -490,6 +490,11 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
             // OK is possible when an editable text box holds a value, when a predefined list is
             // shown, or when the text box is shown but disabled because no value is needed. In
             // every case the value must have no validation errors.
+            if (this.SelectedFilterOperation == null)
+            {
+                return false;
+            }
+
             bool _valueCanExecute = this.SelectedFilterOperation.IsTextVisible
                  && this.SelectedFilterOperation.IsTextEnabled
                  && !string.IsNullOrEmpty(this.ValueVM.Value);

@@ -64,9 +64,9 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
             }
         }
 
-        private bool IsDateValidation => viewModel.SelectedFilterOperation.IsDateValue;
+        private bool IsDateValidation => viewModel.SelectedFilterOperation?.IsDateValue == true;
 
-        private bool IsNumberValidation => viewModel.SelectedFilterOperation.IsNumberValue;
+        private bool IsNumberValidation => viewModel.SelectedFilterOperation?.IsNumberValue == true;
 
         private void OnModelErrorsChanged(object sender, ValidateDataErrorsChangedEventArgs e)
         {
