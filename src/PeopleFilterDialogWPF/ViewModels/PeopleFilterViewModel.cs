@@ -319,8 +319,10 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.ViewModels
             RaisePropertyChanged(nameof(PersonsFiltered));
             CommandExcludeAll.RaiseCanExecuteChanged();
             CommandFilterOut.RaiseCanExecuteChanged();
-            // The loading flag is cleared last, after the new list and counts are in place.
+            // The loading flag is cleared after the new list and counts are in place, then the
+            // commands are re-queried.
             IsFilteredPersonLoading = false;
+            UpdateStateFilterButtons();
         }
 
         private void OnResetPeopleList(object sender, PersonsListArgs e)
