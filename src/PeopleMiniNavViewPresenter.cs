@@ -212,7 +212,7 @@ namespace FTM.UI.Common
       {
          // The current union is read before _familyInfo is replaced. The panel can then stay on
          // the same couple when the new focus person is one of its partners.
-         var union = _familyInfo.Union;
+         var union = _familyInfo?.Union;
 
          _familyInfo = new MyFamily.Shared.FamilyInfo {FocusPerson = person};
 
@@ -406,8 +406,8 @@ namespace FTM.UI.Common
             return null;
          }
 
-         // The result is the first entry of GetChildren(true), or null when there is no union or
-         // no children.
+         // The result is the first child of GetChildren(true) on a path to the home person, else
+         // the first entry, or null when there is no union or no children.
          var children = parents.GetChildren(true);
 
             MyFamily.Shared.Interfaces.IPerson returnValue = children.Count > 0 ? children[0].Person : null;
@@ -415,7 +415,7 @@ namespace FTM.UI.Common
          {
             if (!await IsPathToHomePersonAsync(child.Person))
             {
-               break;
+               continue;
             }
             returnValue = child.Person;
             break;
@@ -715,8 +715,9 @@ namespace FTM.UI.Common
          }
 
          // This presenter publishes SelectedPersonInfo itself and calls this handler directly with
-         // itself as sender. Both return here, so only other publishers' families are processed.
-         if (sender == this)
+         // itself as sender. Only its own publication of the cached family returns here, so direct
+         // calls with a newly built family are processed.
+         if (sender == this && ReferenceEquals(e.Data, _familyInfo))
          {
             return;
          }
