@@ -455,7 +455,7 @@ namespace FTM.UI.Common
                     // reset the values
                     ResetValues();
                     textBox.Focus();
-                    textBox.SelectionStart = _origValue.Length;
+                    textBox.SelectionStart = textBox.Text.Length;
                 }
                 else
                 {
@@ -755,7 +755,7 @@ namespace FTM.UI.Common
                 }
                 else
                 {
-                    textBox.Text = pneVM.PersonName.ToString();
+                    textBox.Text = pneVM.PersonName != null ? pneVM.PersonName.ToString() : string.Empty;
                     this.TextChangedHandler();
                 }
 
