@@ -146,11 +146,17 @@ namespace FTM.UI.Common.ProblematicMedia.ViewModels
 		}
 
         /// <summary>
-        /// This runs on the thread that raises the event. It matches rows on the local Id, not on
+        /// This runs on the dispatcher thread. It matches rows on the local Id, not on
         /// FtmMediaId.
         /// </summary>
         private void _syncManager_SyncMediaItemsLocalyRemoved(object sender, EventArgs<System.Collections.Generic.IEnumerable<int>> e)
         {
+            if (!_dispatcher.CheckAccess())
+            {
+                _dispatcher.InvokeAsync(() => { _syncManager_SyncMediaItemsLocalyRemoved(sender, e); });
+                return;
+            }
+
             foreach (var mediaId in e.Data)
             {
                 var item = MediaItems.FirstOrDefault(x => x.Id == mediaId);
