@@ -1053,6 +1053,7 @@ namespace FTM.UI.Common
             cbLanguage.FormattingEnabled = true;
             cbLanguage.Name = "cbLanguage";
             helpProvider.SetShowHelp(cbLanguage, (bool)resources.GetObject("cbLanguage.ShowHelp"));
+            cbLanguage.SelectedIndexChanged += new EventHandler(cbLanguage_SelectedIndexChanged);
             // 
             // label3
             // 
