@@ -195,14 +195,14 @@ namespace FTM.UI.Common
                 for (int i = 0; i < 100; i++)
                 {
                     Point pt;
-                    if (rand.Next(2) == 2)
+                    if (rand.Next(2) == 1)
                     {   // move the black spot to a random position on the current row
                         // The +10 puts each click inside its cell rather than on a border.
-                        pt = new Point((_blackRow * _pieceSize) + 10, rand.Next(_piecesPerSide) * _pieceSize + 10);
+                        pt = new Point(rand.Next(_piecesPerSide) * _pieceSize + 10, (_blackRow * _pieceSize) + 10);
                     }
                     else
                     {   // move the black spot to a random position on the current column
-                        pt = new Point(rand.Next(_piecesPerSide) * _pieceSize + 10, (_blackCol * _pieceSize) + 10);
+                        pt = new Point((_blackCol * _pieceSize) + 10, rand.Next(_piecesPerSide) * _pieceSize + 10);
                     }
                     // fake a mouse click at the position
                     MouseEventArgs e1 = new MouseEventArgs(MouseButtons.Left, 1, pt.X, pt.Y, 0);
