@@ -379,12 +379,13 @@ namespace FTM.UI.Common {
 
             // Clicking the preset that is already selected toggles it off and clears the colour.
             if (// Block to execute if color is choosen
-                GroupQuadColor != selectedGroupQuadColor)
+                GroupQuadColor != selectedGroupQuadColor || CustomColorSelectorContext.IsChecked)
             {
                 // Set GroupQuadColor before unchecking the custom colours. The preset button is
                 // then already checked when the custom selector's IsChecked handler runs, so that
                 // handler neither reports four empty colours nor re-checks None.
                 GroupQuadColor = selectedGroupQuadColor;
+                radioButton.IsChecked = true;
                 var quadColor = ColorCodingUtil.GetQuadColorValue(selectedGroupQuadColor);
                 // Listeners get the preset's four colours, or null if the preset has no colour
                 // value.
