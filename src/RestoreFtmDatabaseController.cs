@@ -118,6 +118,8 @@ namespace FTM.UI.Common
 				// An autobackup keeps the tree name stored inside the archive; any other backup is
 				// named after the backup file.
 				var restoreFromAutobackup = fromFile.ToLower().EndsWith("_autobackup.ftmb");
+				_restoreError = false;
+				_cancelRestore = false;
 				GetZipFileInfo(fromFile, out string filename, out _backupRealSize, out _backupCompressedSize);
 				// Set when the password dialog was cancelled or the archive could not be read.
 				if(_restoreError || _cancelRestore) return;
