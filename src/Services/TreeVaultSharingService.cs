@@ -1606,7 +1606,8 @@ namespace FTM.UI.Common.Services
         // The lookup is keyed by the lower-cased viewer e-mail, so both TryGetValue calls below
         // find a viewer whatever casing the cloud returned.
         var keysToAdd = viewers.Where(x => !string.IsNullOrEmpty(x.Email))
-          .ToDictionary(x => x.Email.ToLowerInvariant(), x => x);
+          .GroupBy(x => x.Email.ToLowerInvariant())
+          .ToDictionary(g => g.Key, g => g.First());
 
         // These are viewer e-mails with no local Person or Mail source. A viewer without an e-mail
         // maps to an empty string and is skipped by the check below.
