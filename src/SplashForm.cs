@@ -153,6 +153,7 @@ namespace FTM.UI.Common {
 			RunWorkerCompletedEventArgs e) {
 			// Both this handler and OnFormClosed set the event. A manual-reset event stays set, so
 			// either order releases waiters.
+			this.Close();
 			this.splashClosedEvent.Set();
 		}
 

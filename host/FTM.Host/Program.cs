@@ -31,7 +31,6 @@ namespace FTM.Host
 					// The queued lines are shown before its worker ends; then it closes on its thread.
 					splash.AllowToClose();
 					splash.SplashClosedWaitHandle.WaitOne();
-					splash.Invoke((Action)splash.Close);
 				};
 				Application.Run(form);
 			}
