@@ -119,6 +119,8 @@ namespace FTM.UI.Common {
 					clsTextBox.SelectionLength = _txtSelectLength;
 				}
 
+				m_clsFocusedControl.Focus();
+
 				// Cleared so a later mouse-up does not restore a stale selection.
 				m_clsFocusedControl = null;
 			}
