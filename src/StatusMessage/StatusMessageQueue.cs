@@ -13,6 +13,7 @@ namespace FTM.UI.Common.StatusMessage
         private readonly StatusMessageDisplayController _displayController;
         private readonly TimeSpan _delayBetweenMessages = TimeSpan.FromMilliseconds(100);
         private readonly Queue<FtmStatusMessage> _messageQueue = new Queue<FtmStatusMessage>();
+        private readonly object _queueLock = new object();
         
         private FtmStatusMessage _message;
         private Task _processQueueTask;
@@ -25,31 +26,43 @@ namespace FTM.UI.Common.StatusMessage
 
         public void ShowMessage(FtmStatusMessage message)
         {
-            // At most one unsent-changes message is shown or queued at a time.
-            if (message is IFtmTreeVaultChangesNotUploadedMessage && 
-                (_message is IFtmTreeVaultChangesNotUploadedMessage || _messageQueue.Any(m => m is IFtmTreeVaultChangesNotUploadedMessage)))
+            lock (_queueLock)
             {
-                return; // no need to display such a message if it's already displaying or in the queue
-            }
+                // At most one unsent-changes message is shown or queued at a time.
+                if (message is IFtmTreeVaultChangesNotUploadedMessage && 
+                    (_message is IFtmTreeVaultChangesNotUploadedMessage || _messageQueue.Any(m => m is IFtmTreeVaultChangesNotUploadedMessage)))
+                {
+                    return; // no need to display such a message if it's already displaying or in the queue
+                }
             
-            _messageQueue.Enqueue(message);
+                _messageQueue.Enqueue(message);
 
-            // Starts a worker only when none has run yet or the last one ended; otherwise the
-            // running loop picks up the new item.
-            if (_processQueueTask?.IsCompleted != false)
-            {
-                _processQueueTask = Task.Run(() => ProcessQueue());
+                // Starts a worker only when none has run yet or the last one ended; otherwise the
+                // running loop picks up the new item.
+                if (_processQueueTask?.IsCompleted != false)
+                {
+                    _processQueueTask = Task.Run(() => ProcessQueue());
+                }
             }
         }
 
         private async Task ProcessQueue()
         {
             // The queue is read here on a pool thread and written by ShowMessage on the caller's
-            // thread without a lock.
-            while (_messageQueue.Any())
+            // thread, both under _queueLock.
+            while (true)
             {
-                FtmStatusMessage message = _messageQueue.Dequeue();
-                _message = message;
+                FtmStatusMessage message;
+                lock (_queueLock)
+                {
+                    if (!_messageQueue.Any())
+                    {
+                        _processQueueTask = null;
+                        break;
+                    }
+                    message = _messageQueue.Dequeue();
+                    _message = message;
+                }
                 try
                 {
                     await _displayController.DisplayMessage(message, _cancellationTokenSource.Token);
