@@ -117,6 +117,9 @@ namespace FTM.UI.Common.StickyNotes
                 AdjustHeightToContent();
                 // The fitted size becomes the size that RestoreSizeToDefault returns to.
                 _initialSize = new Size(Width, Height);
+                // The refit raised SizeChanged, which set the flag. Clearing it keeps automatic
+                // fitting on.
+                _resizedByUser = false;
             }
         }
 
