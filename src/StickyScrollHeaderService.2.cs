@@ -1,6 +1,7 @@
 using FTM.UI.Common.PeopleFilterDialogWPF.Helpers;
 using System;
 using System.Linq;
+using System.Runtime.CompilerServices;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -24,6 +25,9 @@ namespace FTM.UI.Common
         {
             obj.SetValue(AttachToControlProperty, value);
         }
+
+        private static readonly ConditionalWeakTable<FrameworkElement, Tuple<ScrollChangedEventHandler, RequestBringIntoViewEventHandler>> Handlers =
+            new ConditionalWeakTable<FrameworkElement, Tuple<ScrollChangedEventHandler, RequestBringIntoViewEventHandler>>();
 
         public static readonly DependencyProperty AttachToControlProperty =
             DependencyProperty.RegisterAttached("AttachToControl",
@@ -50,13 +54,16 @@ namespace FTM.UI.Common
                 var oldParent = e.OldValue as FrameworkElement;
                 if (oldParent != null)
                 {
-                    // Handlers are local functions captured per call, so removing them here only
-                    // detaches a delegate equal to this call's own local function, not the one
-                    // added by an earlier change.
+                    // Handlers are local functions captured per call, so the delegates added by
+                    // the earlier change are kept per target control and detached here.
                     var sv = oldParent.FindVisualParent<ScrollViewer>();
                     var oldScp = sv.FindVisualChildren<ScrollContentPresenter>().First();
-                    sv.ScrollChanged -= OnScrollChanged;
-                    oldScp.RequestBringIntoView -= OnRequestBringIntoView;
+                    if (Handlers.TryGetValue(targetControl, out var oldHandlers))
+                    {
+                        sv.ScrollChanged -= oldHandlers.Item1;
+                        oldScp.RequestBringIntoView -= oldHandlers.Item2;
+                        Handlers.Remove(targetControl);
+                    }
                 }
 
                 var newParent = e.NewValue as FrameworkElement;
@@ -66,13 +73,12 @@ namespace FTM.UI.Common
                     var sv = newParent.FindVisualParent<ScrollViewer>();
                     scp = sv.FindVisualChildren<ScrollContentPresenter>().First();
 
-                    // Removing before adding keeps one subscription if the same delegate is
-                    // attached twice.
-                    sv.ScrollChanged -= OnScrollChanged;
-                    sv.ScrollChanged += OnScrollChanged;
+                    var newHandlers = Tuple.Create<ScrollChangedEventHandler, RequestBringIntoViewEventHandler>(OnScrollChanged, OnRequestBringIntoView);
+                    Handlers.Remove(targetControl);
+                    Handlers.Add(targetControl, newHandlers);
 
-                    scp.RequestBringIntoView -= OnRequestBringIntoView;
-                    scp.RequestBringIntoView += OnRequestBringIntoView;
+                    sv.ScrollChanged += newHandlers.Item1;
+                    scp.RequestBringIntoView += newHandlers.Item2;
                 }
 
                 void OnScrollChanged(object sender, ScrollChangedEventArgs sce)
