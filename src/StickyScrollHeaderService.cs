@@ -1,3 +1,4 @@
+using System;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
@@ -23,6 +24,9 @@ namespace FTM.UI.Common
         {
             obj.SetValue(AttachToControlProperty, value);
         }
+
+        private static readonly DependencyProperty StickyHandlersProperty =
+            DependencyProperty.RegisterAttached("StickyHandlers", typeof(Tuple<ScrollChangedEventHandler, RequestBringIntoViewEventHandler>), typeof(StickyScrollHeaderService), new PropertyMetadata(null));
 
         public static readonly DependencyProperty AttachToControlProperty =
             DependencyProperty.RegisterAttached("AttachToControl", typeof(FrameworkElement), typeof(StickyScrollHeaderService), new PropertyMetadata(null, (s, e) =>
@@ -51,8 +55,13 @@ namespace FTM.UI.Common
                             // further.
                             var oldScp = oldScrollViewer.FindVisualChildren<ScrollContentPresenter>().First();
 
-                            oldScrollViewer.ScrollChanged -= ScrollViewerScrollChanged;
-                            oldScp.RequestBringIntoView -= ScpRequestBringIntoView;
+                            var oldHandlers = targetControl.GetValue(StickyHandlersProperty) as Tuple<ScrollChangedEventHandler, RequestBringIntoViewEventHandler>;
+                            if (oldHandlers != null)
+                            {
+                                oldScrollViewer.ScrollChanged -= oldHandlers.Item1;
+                                oldScp.RequestBringIntoView -= oldHandlers.Item2;
+                                targetControl.ClearValue(StickyHandlersProperty);
+                            }
                         }
                     }
 
@@ -64,10 +73,11 @@ namespace FTM.UI.Common
                         if (scrollViewer != null)
                         {
                             scp = scrollViewer.FindVisualChildren<ScrollContentPresenter>().First();
-                            scrollViewer.ScrollChanged -= ScrollViewerScrollChanged;
-                            scrollViewer.ScrollChanged += ScrollViewerScrollChanged;
-                            scp.RequestBringIntoView -= ScpRequestBringIntoView;
-                            scp.RequestBringIntoView += ScpRequestBringIntoView;
+                            ScrollChangedEventHandler scrollHandler = ScrollViewerScrollChanged;
+                            RequestBringIntoViewEventHandler bringHandler = ScpRequestBringIntoView;
+                            scrollViewer.ScrollChanged += scrollHandler;
+                            scp.RequestBringIntoView += bringHandler;
+                            targetControl.SetValue(StickyHandlersProperty, Tuple.Create(scrollHandler, bringHandler));
                         }
                     }
 
