@@ -326,6 +326,7 @@ namespace FTM.UI.Common.TVProblematicMedia.ViewModels
 				// zip media
 				using (ZipOutputStream zipFile = new ICSharpCode.SharpZipLib.Zip.ZipOutputStream(File.Create(_destFileName)))
 				{
+					HashSet<string> usedEntryNames = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 					foreach (var medio in _mediaItemsToBackup)
 					{
 						if (_cancelBackup)
@@ -334,9 +335,12 @@ namespace FTM.UI.Common.TVProblematicMedia.ViewModels
 						string filename = medio.Filename;
 						if (File.Exists(filename))
 						{
-							// Entry names are relative to each file's own folder, so two media
-							// with the same name in different folders give duplicate entry names.
+							// Entry names are relative to each file's own folder; when a name is
+							// already taken, parent folders are included until it is unique.
 							string zipFromDir = Path.GetDirectoryName(filename);
+							while (usedEntryNames.Contains(filename.Substring(zipFromDir.Length + 1)) && Path.GetDirectoryName(zipFromDir) != null)
+								zipFromDir = Path.GetDirectoryName(zipFromDir).TrimEnd(Path.DirectorySeparatorChar);
+							usedEntryNames.Add(filename.Substring(zipFromDir.Length + 1));
 							if (!_cancelBackup)
 							{
 								AddFile(zipFile, filename, zipFromDir);
