@@ -76,8 +76,8 @@ namespace FTM.UI.Common
 				this.lstTasks.HeaderStyle = this.isDetailed ? ColumnHeaderStyle.Clickable : ColumnHeaderStyle.None;
 				this.lstTasks.ShowGroups = this.tsbGroup.Checked;
 
-				this.tsbShowAll.Checked = this.isDetailed;
-				this.tsbShowUncomplete.Checked = !this.isDetailed;
+				this.tsbShowAll.Checked = this.showComplete;
+				this.tsbShowUncomplete.Checked = !this.showComplete;
 
 				this.tsbDeleteAllComplete.Visible = this.isDetailed;
 				this.tsbGroup.Visible = this.isDetailed;
@@ -450,7 +450,7 @@ namespace FTM.UI.Common
 			{
 				ITask task = this.lstTasks.SelectedItems[0].Tag as ITask;
 
-				if (MessageBox.Show(string.Format(GlobalStrings.DeleteTaskConfirmation, task.Text),
+				if (MessageBox.Show(string.Format(GlobalStrings.DeleteTaskConfirmation, RtfUtils.RtfToText(task.Text, stripSubText: true)),
 					GlobalStrings.DeleteTaskTitle, MessageBoxButtons.YesNo, MessageBoxIcon.Question) == DialogResult.Yes)
 				{
 					this.viewPresenter.RemoveTask(task);
