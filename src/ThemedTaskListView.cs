@@ -74,8 +74,8 @@ namespace FTM.UI.Common
 
             if (e.Item != null)
             {
-                // Sub-item colours follow the Focused state flag rather than selection.
-                if ((e.ItemState & ListViewItemStates.Focused) == ListViewItemStates.Focused)
+                // Sub-item colours follow selection, as item drawing does.
+                if (e.Item.Selected)
                 {
                     args.BackColor = ThemedBackColor;
                     args.ForeColor = ThemedForeColor;
