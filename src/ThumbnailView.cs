@@ -166,7 +166,7 @@ namespace FTM.UI.Common
 							// Landscape crop fills the box height and centres horizontally. A
 							// 300x200 image in a 100x100 box is drawn 150 wide at x = -25, so 25
 							// px is clipped on each side.
-							var croppedsize = new Size(Convert.ToInt32(pictureBox.Width / rationFactor), pictureBox.Height);
+							var croppedsize = new Size(Convert.ToInt32(pictureBox.Height / rationFactor), pictureBox.Height);
 							var adjustedXPos = (croppedsize.Width - pictureBox.Width) / 2;
 
 							pictureRectangle = new Rectangle(new Point(-adjustedXPos, 0), croppedsize);
@@ -192,7 +192,7 @@ namespace FTM.UI.Common
 						{
 							// Portrait fit pillarboxes the image. A 200x300 image in a 100x100 box
 							// is drawn 67 wide, and adjustedXPos is -16, so x = 16.
-							var croppedsize = new Size(Convert.ToInt32(pictureBox.Width / rationFactor), pictureBox.Height);
+							var croppedsize = new Size(Convert.ToInt32(pictureBox.Height / rationFactor), pictureBox.Height);
 							var adjustedXPos = (croppedsize.Width - pictureBox.Width) / 2;
 
 							pictureRectangle = new Rectangle(new Point(-adjustedXPos, 0), croppedsize);
