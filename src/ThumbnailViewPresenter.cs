@@ -93,7 +93,7 @@ namespace FTM.UI.Common
 
 		internal void LinkAndAddPhoto()
 		{
-			if (DataService.Media.Count > 0 && WorkItem.Commands[CommandNames.LinkToExistingPicture].Status == Microsoft.Practices.CompositeUI.Commands.CommandStatus.Disabled)
+			if (DataService.Media.Count > 0 && WorkItem.Commands[CommandNames.AddOrLinkToExistingPicture].Status == Microsoft.Practices.CompositeUI.Commands.CommandStatus.Disabled)
 			{
 				WorkItem.Commands[CommandNames.AddOrLinkToExistingPicture].Status = Microsoft.Practices.CompositeUI.Commands.CommandStatus.Enabled;
 			}
