@@ -110,7 +110,7 @@ namespace FTM.UI.Common
             {
                InternalRenderer.DrawButtonBackground(new ToolStripItemRenderEventArgs(e.Graphics, this));
 
-               if ((DisplayStyle & ToolStripItemDisplayStyle.Image) == ToolStripItemDisplayStyle.Image)
+               if ((DisplayStyle & ToolStripItemDisplayStyle.Image) == ToolStripItemDisplayStyle.Image && Image != null)
                {
                   // The image is drawn 6 px from the left edge and centred vertically.
                   var args = new ToolStripItemImageRenderEventArgs(e.Graphics, this,
