@@ -13,6 +13,7 @@ namespace FTM.UI.Common {
 		#endregion
 		public TreeLines() {
 			InitializeComponent();
+			InitializeCode();
 		}
 		/// <summary>
 		/// Adds the control to the container so it is disposed along with the container.
@@ -21,6 +22,7 @@ namespace FTM.UI.Common {
 			container.Add(this);
 
 			InitializeComponent();
+			InitializeCode();
 		}
 
 		void InitializeCode() {
