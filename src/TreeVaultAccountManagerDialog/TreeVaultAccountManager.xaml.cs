@@ -135,9 +135,9 @@ namespace FTM.UI.Common.TreeVaultAccountManagerDialog
             {
                 this.Cursor = Cursors.Wait;
 
-                // The view model is set only for an absolute URL while the window is still loaded.
+                // The view model is set only for an absolute URL while the window is still open.
                 // If the window closed first, nothing is set.
-                if (Uri.TryCreate(await receiveUrlTask, UriKind.Absolute, out var url) && this.IsLoaded)
+                if (Uri.TryCreate(await receiveUrlTask, UriKind.Absolute, out var url) && Browser != null)
                 {
                     this.DataContext = new TreeVaultAccountManagerViewModel(Browser, url, connectionManager);
                 }
