@@ -153,13 +153,13 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.Controls
                 case Key.Enter:
                     // A single hint is taken on Enter even with nothing highlighted. Handling
                     // Enter keeps it from reaching the box or the window.
-                    if (_hintSelector.Items.Count == 1)
+                    if (_hintPopup.IsOpen && _hintSelector.Items.Count == 1)
                     {
                         SetSelectedItemToText(_hintSelector.Items[0]);
                         ClosePopup();
                         e.Handled = true;
                     }
-                    else if (_hintSelector.SelectedIndex >= 0)
+                    else if (_hintPopup.IsOpen && _hintSelector.SelectedIndex >= 0)
                     {
                         SetSelectedItemToText(null);
                         ClosePopup();
