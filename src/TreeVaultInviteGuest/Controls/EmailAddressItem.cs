@@ -74,8 +74,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.Controls
                               this.ParentSelector.SelectionChanged += OnParentSelectionChanged;
 
                           };
-            // The binding is kept and reused. Each new view-model content re-points its Source, so
-            // IsEditMode stays two-way with whatever model is shown.
+            // The binding is kept in a field. Each new view-model content gets a fresh binding with
+            // it as Source, so IsEditMode stays two-way with whatever model is shown.
             _isEditModeBinding = new Binding("IsEditMode") { Mode = BindingMode.TwoWay };
         }
 
@@ -186,7 +186,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.Controls
                 if (!(newContent is IEmailAddressViewModel))
                     return;
 
-                _isEditModeBinding.Source = newContent;
+                _isEditModeBinding = new Binding("IsEditMode") { Mode = BindingMode.TwoWay, Source = newContent };
                 this.SetBinding(IsEditModeProperty, _isEditModeBinding);
             }
             catch
