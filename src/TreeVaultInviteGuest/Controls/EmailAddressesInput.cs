@@ -846,7 +846,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.Controls
     private void RemoveItemByIndex(int index)
     {
       // Count > 1 means at least one real email exists besides the placeholder.
-      if (Items.Count > 1 && Items.Count > index)
+      if (Items.Count > 1 && Items.Count > index && index >= 0)
       {
         var editableItemsSource = Items as IEditableCollectionView;
         if (editableItemsSource != null && editableItemsSource.CanRemove)
