@@ -156,9 +156,9 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.Controls
                     return 0;
 
                 // The comparison is exact and case-sensitive against FirstGroup.
-                if (groupX.Equals(FirstGroup))
+                if (groupX.Equals(FirstGroup) && !groupY.Equals(FirstGroup))
                     return -1;
-                if (groupY.Equals(FirstGroup))
+                if (groupY.Equals(FirstGroup) && !groupX.Equals(FirstGroup))
                     return 1;
 
                 // Convert.ToString turns a null value or a missing sort property into an empty
