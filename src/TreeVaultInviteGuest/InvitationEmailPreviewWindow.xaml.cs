@@ -93,8 +93,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest
                                 // The container is created at the end of the shortened run, and
                                 // the trailing run is created at the container's end, so the
                                 // original order is kept.
-                                var inlineUI = new InlineUIContainer(inlineUIElement, tracker.ContentEnd) { BaselineAlignment = BaselineAlignment.Center };
-                                var trackerAfterInline = new Run(postTextBegin, inlineUI.ContentEnd);
+                                var inlineUI = new InlineUIContainer(inlineUIElement, tracker.ElementEnd) { BaselineAlignment = BaselineAlignment.Center };
+                                var trackerAfterInline = new Run(postTextBegin, inlineUI.ElementEnd);
                             }
                         }
                     }
