@@ -121,7 +121,19 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 
         public string PersonPhone { get { return Get<string>(); } set { Set(value); } }
 
-        public IDate PersonBirthdate { get { return Get<IDate>(); } set { Set(value); } }
+        public IDate PersonBirthdate
+        {
+            get { return Get<IDate>(); }
+            set
+            {
+                if (Set(value))
+                {
+                    RaisePropertyChanged(nameof(PersonAge));
+                    RaisePropertyChanged(nameof(PersonAgeString));
+                    RaisePropertyChanged(nameof(FormattedBirthdate));
+                }
+            }
+        }
 
         public StatusEnum Status
         {
@@ -145,7 +157,17 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
 
         public bool IsAlive { get { return Get<bool>(); } set { Set(value); } }
 
-        public bool InvitationSent { get { return Get<bool>(); } set { Set(value); } }
+        public bool InvitationSent
+        {
+            get { return Get<bool>(); }
+            set
+            {
+                if (Set(value))
+                {
+                    RaisePropertyChanged(nameof(StatusMessage));
+                }
+            }
+        }
         public bool IsBusy { get { return Get<bool>(); } set { Set(value); } }
         public bool IsOwner { get { return Get<bool>(); } private set { Set(value); } }
         public bool Hidden { get { return Get<bool>(); } set { Set(value); } }

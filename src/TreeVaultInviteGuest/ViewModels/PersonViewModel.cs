@@ -40,7 +40,11 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
         public IDate PersonBirthdate
         {
             get => Get<IDate>(nameof(PersonBirthdate));
-            set => Set(value, nameof(PersonBirthdate));
+            set
+            {
+                if (Set(value, nameof(PersonBirthdate)))
+                    RaisePropertyChanged(nameof(PersonAge));
+            }
         }
 
         public StatusEnum Status
