@@ -606,7 +606,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels
                 if (contacts.OfType<IContact>().Any())
                 {
                     // go through all contacts and create viewmodels
-                    foreach (var contact in contacts.OfType<IContact>().OrderBy(x => x.Name.DisplayName))
+                    foreach (var contact in contacts.OfType<IContact>().OrderBy(x => x.Name?.DisplayName))
                     {
                         var hasEmail = false;
                         if (contact.EmailAddresses?.Any() ?? false)
