@@ -32,9 +32,9 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
 
             Emails = new ObservableCollection<IEmailAddressViewModel>();
 
-            // Every add or remove reported through this view refreshes FormattedEmails and hooks
+            // Every add or remove in the collection refreshes FormattedEmails and hooks
             // or unhooks the item handlers.
-            CollectionViewSource.GetDefaultView(Emails).CollectionChanged += Emails_CollectionChanged;
+            Emails.CollectionChanged += Emails_CollectionChanged;
 
             MenuItems = new ObservableCollection<InviteGuestMenuItemViewModel>
             {

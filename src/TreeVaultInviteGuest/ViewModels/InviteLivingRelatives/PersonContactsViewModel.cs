@@ -32,9 +32,8 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
         {
             _person = person;
             Emails = new ObservableCollection<IEmailAddressViewModel>();
-            // Subscribing through the default collection view, not the collection itself, so
-            // changes are seen as the view reports them.
-            CollectionViewSource.GetDefaultView(Emails).CollectionChanged += Emails_CollectionChanged;
+            // Subscribing to the collection itself, so every add or remove is seen.
+            Emails.CollectionChanged += Emails_CollectionChanged;
             MenuItems = new ObservableCollection<InviteGuestMenuItemViewModel>(new[]
             {
                 new InviteGuestMenuItemViewModel(GlobalStrings.Edit, OnEditMenuItemClick),
