@@ -240,6 +240,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
 
       // Removing detaches the item's handlers through Persons_CollectionChanged.
       Persons.Remove(SelectedPerson);
+      UpdateValidationMessage();
       ContinueCommand.RaiseCanExecuteChanged();
     }
 

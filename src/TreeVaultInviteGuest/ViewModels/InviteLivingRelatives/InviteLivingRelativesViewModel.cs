@@ -205,6 +205,7 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
 
 			Persons.Remove(SelectedPerson);
 
+			UpdateValidationMessage();
 			ContinueCommand.RaiseCanExecuteChanged();
 		}
 
@@ -464,10 +465,10 @@ namespace FTM.UI.Common.TreeVaultInviteGuest.ViewModels.InviteLivingRelatives
 			{
 				if (Persons.Where(p => p.IsChecked).SelectMany(x => x.Emails.Where(e => e != null).Select(contact => contact.Email)).Where(email => !string.IsNullOrEmpty(email)).Any())
 				{
-					return Persons.Any(p => p.IsChecked && p.NewEmail != null ? EmailValidationRule.IsEmailAddressValid(p.NewEmail) : false);
+					return true;
 				}
 
-				return true;
+				return Persons.Any(p => p.IsChecked && p.NewEmail != null ? EmailValidationRule.IsEmailAddressValid(p.NewEmail) : false);
 			}
 		}
 
