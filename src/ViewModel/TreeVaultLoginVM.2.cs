@@ -251,9 +251,10 @@ namespace FTM.UI.Common.ViewModel
                         throw new WebException(GlobalStrings.CertificateValidationFailed,
                             WebExceptionStatus.TrustFailure);
                     }
-                    catch (Exception cloudEx) when (!(cloudEx is HttpApiException apiEx) ||
+                    catch (Exception cloudEx) when (!(cloudEx is OperationCanceledException) &&
+                                                    (!(cloudEx is HttpApiException apiEx) ||
                                                     !((apiEx.ErrorCode == 400) ||
-                                                      apiEx.IsServerUnavailableFromException()))
+                                                      apiEx.IsServerUnavailableFromException())))
                     {
                         // NoConnServerMessageBox always returns false, so the loop runs once in
                         // practice.
