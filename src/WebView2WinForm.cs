@@ -819,8 +819,8 @@ getFtmSelection();
             var selection = await CoreWebView2.ExecuteScriptAsync(getSelectionScript);
             if (!string.IsNullOrEmpty(selection))
             {
-                retString = selection.Replace("\\t", "\t").Replace("\\n", "\n").TrimStart('\"').TrimEnd('\"');
-                if (retString.ToLower().Equals("null"))
+                retString = JsonConvert.DeserializeObject<string>(selection);
+                if (retString == null || retString.ToLower().Equals("null"))
                 {
                     return null;
                 }
