@@ -10,7 +10,7 @@ namespace FTM.UI.Common.WpfUtils
     {
  
         public static readonly DependencyProperty WatermarkProperty =
-        DependencyProperty.RegisterAttached("Watermark", typeof(UIElement),
+        DependencyProperty.RegisterAttached("Watermark", typeof(object),
         typeof(WatermarkService),
         new FrameworkPropertyMetadata((object)null, OnWatermarkChanged));
  
