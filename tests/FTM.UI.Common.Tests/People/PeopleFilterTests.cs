@@ -93,5 +93,37 @@ namespace FTM.UI.Common.Tests.People
 				Assert.Equal(new[] { 3, 5, 6, 7 }, found.Select(id => (int)id).OrderBy(id => id));
 			}
 		}
+
+		/// <summary>
+		/// A saved "sex is Female" rule of the all-facts list reopens on Sex and Female, and OK keeps
+		/// its code; a fact type named with an accent sorts into the list by its letter.
+		/// </summary>
+		[Fact]
+		public void EditingASexRuleReopensItsFactAndSex()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("INSERT INTO FactType (ID, Name, Abbreviation, Info) VALUES (23, '\u00c9migration', 'Emig', 3)")))
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				IFtmPersonSortedList everyone = tree.People.GetSortedBySortOrder(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending, PersonFormatInfo.Default).Result;
+				dynamic rule = new ExpandoObject();
+				rule.Type = (int)FilterType.AllFields;
+				rule.FactType = (int)FactTypeID.Sex;
+				rule.Conditions = (int)FilterCriteria.Filter_Equal;
+				rule.Value = "1";
+				rule.PredefinedValue = 1;
+				rule.MatchAll = false;
+				IList<PersonID> found = null;
+				PeopleHost.Answer<PeopleFilterInOutDialog>(
+					() => presenter.FilterInOut(true, everyone, rule, out found),
+					picker =>
+					{
+						Assert.Equal("Sex", HostJobs.Find<ComboBox>(picker, "cbxFactTypes").Text);
+						Assert.Equal(SexFormatInfo.Format(Sex.Female), HostJobs.Find<ComboBox>(picker, "cbxSex").Text);
+						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+					});
+				Assert.Equal("1", (string)rule.Value);
+			}
+		}
 	}
 }
