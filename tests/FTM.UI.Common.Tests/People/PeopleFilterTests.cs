@@ -125,5 +125,18 @@ namespace FTM.UI.Common.Tests.People
 				Assert.Equal("1", (string)rule.Value);
 			}
 		}
+
+		/// <summary>Thomas's ancestors two generations up, with their children: each one once, though a parent is also reached as a spouse and as a child.</summary>
+		[Fact]
+		public void AncestorsWithTheirChildrenListEachPersonOnce()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				List<IPerson> found = presenter.GetAncestors(tree.People.Get(6), 2, true, true, 1);
+				Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, found.Select(p => (int)p.ID).OrderBy(id => id));
+			}
+		}
 	}
 }
