@@ -8,6 +8,7 @@ using System.Threading.Tasks;
 using System.Windows.Forms;
 using FTM.Host;
 using FTM.Shared;
+using Microsoft.Practices.CompositeUI.EventBroker;
 using MyFamily.Shared.Interfaces;
 using Xunit;
 
@@ -112,6 +113,20 @@ namespace FTM.UI.Common.Tests.TreeTools
 				recent[1].PerformClick();
 				Nodes(host, "William Smith");
 				Assert.Equal("William Smith", host.RootWorkItem.State["SelectedPerson"].ToString());
+			}
+		}
+
+		/// <summary>A couple's child node shows the child on the home person's line, not the first child.</summary>
+		[Fact]
+		public void TheChildNodeIsTheChildOnTheHomePersonsLine()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("UPDATE Setting SET Value = '4' WHERE Name = 'HomePerson'")))
+			{
+				host.Show(); // the people workspace is active
+				Nodes(host, "Ellen Smith");
+				IPerson john = host.RootWorkItem.Services.Get<IDataService>().People.Get(1);
+				host.RootWorkItem.EventTopics["PersonSelected"].Fire(this, new EventArgs<Tuple<IPerson, bool>>(Tuple.Create(john, false)), host.RootWorkItem, PublicationScope.Global);
+				Assert.Equal("Ellen Smith", Nodes(host, "John Smith")[0]);
 			}
 		}
 
