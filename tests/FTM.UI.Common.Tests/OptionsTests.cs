@@ -34,5 +34,42 @@ namespace FTM.UI.Common.Tests
 				}
 			}
 		}
+
+		/// <summary>Another language picked (Starter) says a restart is needed, marks the tab changed and is saved.</summary>
+		[Fact]
+		public void APickedLanguageIsSaved()
+		{
+			using (PeopleHost people = new PeopleHost())
+			{
+				ProgramSettingsGeneralTab tab = people.Host.RootWorkItem.Items.AddNew<ProgramSettingsGeneralTab>();
+				using (Form form = new Form())
+				{
+					form.Controls.Add(tab);
+					((System.Collections.Generic.List<int>)typeof(ProgramSettingsGeneralTab).GetField("_lcids", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(tab)).Remove(1034);
+					Settings.Default.LanguageLCID = 1031;
+					tab.GeneralTabInit();
+					ComboBox language = people.Find<ComboBox>(tab, "cbLanguage");
+					bool told = false;
+					using (Timer message = new Timer { Interval = 50 })
+					{
+						message.Tick += (s, e) =>
+						{
+							Form box = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal && f.Visible);
+							if (box == null)
+								return;
+							message.Stop();
+							told = true;
+							box.Close();
+						};
+						message.Start();
+						language.SelectedIndex = language.Items.IndexOf("Polski - Polish");
+					}
+					Assert.True(told);
+					Assert.True(tab._generalTabGeneralAreaChanged);
+					tab.GeneralTabSave();
+					Assert.Equal(1045, Settings.Default.LanguageLCID);
+				}
+			}
+		}
 	}
 }
