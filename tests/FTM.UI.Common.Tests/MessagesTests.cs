@@ -50,6 +50,22 @@ namespace FTM.UI.Common.Tests
 			}
 		}
 
+		/// <summary>After AllowToClose the splash closes itself (on its thread) before it signals that it closed.</summary>
+		[Fact]
+		public void SplashClosesItselfAfterAllowToClose()
+		{
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+			using (SplashForm splash = new SplashForm())
+			using (new ThisThreadPosts(splash))
+			{
+				splash.Show();
+				splash.EnqueueStatusText("Loading");
+				splash.AllowToClose();
+				PumpUntil(() => splash.SplashClosedWaitHandle.WaitOne(0));
+				Assert.True(splash.IsFormClosed);
+			}
+		}
+
 		[Fact]
 		public void OpeningATreeShowsTheBannerAndSwitchesToTheStartWorkspace()
 		{
