@@ -70,5 +70,19 @@ namespace FTM.UI.Common.Tests
 				Assert.Equal(byText, list.Items.Cast<ListViewItem>().Select(i => i.SubItems[1].Text));
 			}
 		}
+
+		/// <summary>The short list shows completed tasks too, and so does its printout.</summary>
+		[Fact]
+		public void TheShortListPrintsTheCompletedTasksItShows()
+		{
+			using (PeopleHost people = new PeopleHost())
+			{
+				TaskTabView view = people.Host.People.Tasks;
+				view.IsDetailed = false;
+				people.Find<ListView>(view, "lstTasks").Items[0].Selected = true;
+				PeopleHost.Item<ToolStripButton>(people.Find<ToolStrip>(view, "toolStrip"), "tsbPrint").PerformClick();
+				Assert.EndsWith(", with completed tasks", people.Host.StatusText);
+			}
+		}
 	}
 }
