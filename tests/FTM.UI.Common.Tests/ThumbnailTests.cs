@@ -1,5 +1,6 @@
 using System.Drawing;
 using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 using FTM.Shared;
 using Xunit;
@@ -29,6 +30,36 @@ namespace FTM.UI.Common.Tests
 				ToolStripItem add = picture.ContextMenuStrip.Items["newMenuItem"];
 				add.PerformClick();
 				Assert.Equal("Command AddNewPicture for Mary Walsh", people.Host.StatusText);
+			}
+		}
+
+		/// <summary>A landscape photo, cropped, fills the box's height and keeps its shape: each third of it is drawn half the height wide.</summary>
+		[Fact]
+		public void ACroppedLandscapePhotoKeepsItsShape()
+		{
+			using (PeopleHost people = new PeopleHost(tree =>
+			{
+				Directory.CreateDirectory(tree.MediaDirectory);
+				using (Bitmap landscape = new Bitmap(60, 40))
+				{
+					using (Graphics g = Graphics.FromImage(landscape))
+					{
+						g.Clear(Color.Red);
+						g.FillRectangle(Brushes.Lime, 20, 0, 20, 40);
+					}
+					landscape.Save(Path.Combine(tree.MediaDirectory, "john-smith.jpg"));
+				}
+			}))
+			{
+				PictureBox picture = people.Find<PictureBox>(people.Host.People.Photo, "pictureBox");
+				picture.Dock = DockStyle.None;
+				picture.Size = new Size(100, 120);
+				using (Bitmap drawn = new Bitmap(100, 120))
+				{
+					picture.DrawToBitmap(drawn, new Rectangle(0, 0, 100, 120));
+					int middle = Enumerable.Range(0, 100).Count(x => drawn.GetPixel(x, 60).ToArgb() == Color.Lime.ToArgb());
+					Assert.InRange(middle, 58, 62);
+				}
 			}
 		}
 
