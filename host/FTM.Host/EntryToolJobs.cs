@@ -8,7 +8,7 @@ namespace FTM.Host
 	/// <summary>The entry tools (C3, C6-C8) and the mini-navigator's jobs on the Jobs menu.</summary>
 	public partial class MainForm
 	{
-		private void AddTreeTools1Jobs(ToolStripMenuItem jobs)
+		private void AddEntryToolJobs(ToolStripMenuItem jobs)
 		{
 			AddJob(jobs, "GPS entry (C8)", () =>
 			{

@@ -17,7 +17,7 @@ namespace FTM.Host
 		/// <summary>C10, in MainForm.ChangeFactData.cs: left out of the build until ChangeFactData is built.</summary>
 		partial void AddChangeFactDataJob(ToolStripMenuItem jobs);
 
-		private void AddTreeTools2Jobs(ToolStripMenuItem jobs)
+		private void AddRecordToolJobs(ToolStripMenuItem jobs)
 		{
 			AddChangeFactDataJob(jobs);
 			AddJob(jobs, "Link media (C9)", () =>

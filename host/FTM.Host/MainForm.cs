@@ -104,8 +104,8 @@ namespace FTM.Host
 			AddJoinJobs(jobs);
 			AddDataJobs(jobs);
 			AddTreeToolJobs(jobs);
-			AddTreeTools1Jobs(jobs);
-			AddTreeTools2Jobs(jobs);
+			AddEntryToolJobs(jobs);
+			AddRecordToolJobs(jobs);
 			AddFindRestoreExportJobs(jobs);
 			AddSharingJobs(jobs);
 			AddPeopleJobs(jobs);
