@@ -5,7 +5,7 @@ using FTM.UI.Common;
 
 namespace FTM.Host
 {
-	/// <summary>The entry tools (C3, C6-C8) and the mini-navigator's jobs on the Jobs menu.</summary>
+	/// <summary>The entry tools and the mini-navigator's jobs on the Jobs menu.</summary>
 	public partial class MainForm
 	{
 		private void AddEntryToolJobs(ToolStripMenuItem jobs)

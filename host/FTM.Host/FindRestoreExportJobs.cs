@@ -12,7 +12,7 @@ using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
 {
-	/// <summary>Find and replace (C14), restoring a backup (C15) and export to RTF or e-mail (C17) on the Jobs menu.</summary>
+	/// <summary>Find and replace, restoring a backup and export to RTF or e-mail on the Jobs menu.</summary>
 	public partial class MainForm
 	{
 		private void AddFindRestoreExportJobs(ToolStripMenuItem jobs)
@@ -57,7 +57,7 @@ namespace FTM.Host
 		}
 
 		/// <summary>
-		/// The backup the library asks for before it changes the tree (a roll back, E2): a .ftmb zip
+		/// The backup the library asks for before it changes the tree (a roll back): a .ftmb zip
 		/// of the open tree beside it, named after it, as Restore a backup reads it.
 		/// </summary>
 		private void BackupTree()

@@ -4,7 +4,7 @@ using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
 {
-	/// <summary>C10 on the Jobs menu: built once ChangeFactData is (it needs PeopleFilterDialog).</summary>
+	/// <summary>Change fact data on the Jobs menu: built once ChangeFactData is (it needs PeopleFilterDialog).</summary>
 	public partial class MainForm
 	{
 		partial void AddChangeFactDataJob(ToolStripMenuItem jobs)

@@ -16,7 +16,7 @@ namespace FTM.Host
 {
 	/// <summary>
 	/// The tree's own jobs: the open tree's commands registered for the library, the change log panel
-	/// (E1) and Manage relationships (H2), as the full program opens them. Both are WPF: where WPF
+	/// and Manage relationships, as the full program opens them. Both are WPF: where WPF
 	/// can't run, the failure is reported in the status line. The panel's view model is kept as an
 	/// object and used in methods of its own, so that this form loads where WPF doesn't.
 	/// </summary>

@@ -12,8 +12,8 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Host
 {
 	/// <summary>
-	/// The history list service of the open tree (E3), registered while the tree is open, and the
-	/// person node of the tree view (H1) in Other views. The node is WPF: where WPF can't run, the
+	/// The history list service of the open tree, registered while the tree is open, and the
+	/// person node of the tree view in Other views. The node is WPF: where WPF can't run, the
 	/// failure is reported in the status line.
 	/// </summary>
 	public partial class MainForm

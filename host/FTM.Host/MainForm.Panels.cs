@@ -2,7 +2,7 @@ using System.Windows.Forms;
 
 namespace FTM.Host
 {
-	/// <summary>The people toolbar (D6) of the Jobs menu: shows it above the index again where it is not shown.</summary>
+	/// <summary>The people toolbar of the Jobs menu: shows it above the index again where it is not shown.</summary>
 	public partial class MainForm
 	{
 		private void AddPanelJobs(ToolStripMenuItem jobs)

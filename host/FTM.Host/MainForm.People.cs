@@ -16,8 +16,8 @@ using MyFamily.Shared.Interfaces;
 namespace FTM.Host
 {
 	/// <summary>
-	/// The people index, its saved lists and the people filter (D1-D3), and deleting the people the
-	/// filter picks (C12), run the way the full program runs them. The index pane and the filter
+	/// The people index, its saved lists and the people filter, and deleting the people the
+	/// filter picks, run the way the full program runs them. The index pane and the filter
 	/// host WPF parts: where WPF can't run, the failure is reported in the status line.
 	/// </summary>
 	public partial class MainForm

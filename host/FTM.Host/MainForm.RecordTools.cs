@@ -11,10 +11,10 @@ using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
 {
-	/// <summary>The tree tools C9, C10, C11 and C13 on the Jobs menu, each started the way the full program starts it.</summary>
+	/// <summary>The tree tools Link media, Change fact data, Merge duplicate facts and File statistics on the Jobs menu, each started the way the full program starts it.</summary>
 	public partial class MainForm
 	{
-		/// <summary>C10, in MainForm.ChangeFactData.cs: left out of the build until ChangeFactData is built.</summary>
+		/// <summary>Change fact data, in MainForm.ChangeFactData.cs: left out of the build until ChangeFactData is built.</summary>
 		partial void AddChangeFactDataJob(ToolStripMenuItem jobs);
 
 		private void AddRecordToolJobs(ToolStripMenuItem jobs)

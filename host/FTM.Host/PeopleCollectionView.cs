@@ -3,7 +3,7 @@ using Microsoft.Practices.CompositeUI;
 
 namespace FTM.Host
 {
-	/// <summary>The people workspace's frame (D11): its Person tab runs the person view, as the start workspace does.</summary>
+	/// <summary>The people workspace's frame: its Person tab runs the person view, as the start workspace does.</summary>
 	public class PeopleCollectionView : CollectionView
 	{
 		[ServiceDependency]

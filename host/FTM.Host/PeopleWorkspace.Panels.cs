@@ -12,7 +12,7 @@ using ZoneNames = FTM.UI.Common.Constants.ZoneNames;
 namespace FTM.Host
 {
 	/// <summary>
-	/// The people toolbar (D6) above the index: add a relative, delete, colour coding, print and
+	/// The people toolbar above the index: add a relative, delete, colour coding, print and
 	/// share. Its colour coding popup is WPF: where WPF can't load, the toolbar can't either, and
 	/// the failure is reported in the status line.
 	/// </summary>

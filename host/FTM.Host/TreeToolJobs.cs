@@ -5,7 +5,7 @@ using MyFamily.Shared.Interfaces;
 
 namespace FTM.Host
 {
-	/// <summary>The tree tools (C1-C18) on the Jobs menu, each started the way the full program starts it.</summary>
+	/// <summary>The tree tools on the Jobs menu, each started the way the full program starts it.</summary>
 	public partial class MainForm
 	{
 		private void AddTreeToolJobs(ToolStripMenuItem jobs)

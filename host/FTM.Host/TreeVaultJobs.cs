@@ -119,7 +119,7 @@ namespace FTM.Host
 		}
 
 		/// <summary>
-		/// The failed media downloads popup (F9): the sync engine downloads from the cloud the
+		/// The failed media downloads popup: the sync engine downloads from the cloud the
 		/// tree's media missing from its media folder, and the popup lists those that failed.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -143,7 +143,7 @@ namespace FTM.Host
 		}
 
 		/// <summary>
-		/// The media TreeVault can't take (F9): the stand-in's plan is unpaid and allows no media, so
+		/// The media TreeVault can't take: the stand-in's plan is unpaid and allows no media, so
 		/// these are all the tree's media; the plan can be upgraded.
 		/// </summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
@@ -173,13 +173,13 @@ namespace FTM.Host
 			}
 		}
 
-		/// <summary>The TreeVault problem media's Upgrade (F9) asks for a page of the account manager.</summary>
+		/// <summary>The TreeVault problem media's Upgrade asks for a page of the account manager.</summary>
 		private void OnShowUrlOnManageTreeVaultWindow(object sender, EventArgs<TreeVaultManagerView> e)
 		{
 			ShowAccountManager(e.Data);
 		}
 
-		/// <summary>The windows of a person's sticky notes, which the notes badge opens (E4).</summary>
+		/// <summary>The windows of a person's sticky notes, which the notes badge opens.</summary>
 		[System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.NoInlining)]
 		private void AddStickyNoteWindows()
 		{
@@ -205,7 +205,7 @@ namespace FTM.Host
 			}
 		}
 
-		/// <summary>The Options dialog (D13) in a work item of its own, on its TreeVault tab where asked.</summary>
+		/// <summary>The Options dialog in a work item of its own, on its TreeVault tab where asked.</summary>
 		private void ShowOptions(bool treeVaultTab)
 		{
 			// Its TreeVault tab holds a WPF control in an ElementHost: where WPF doesn't load, the

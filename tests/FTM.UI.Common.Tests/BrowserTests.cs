@@ -2,7 +2,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>The embedded browsers (job H5): how a script call is written.</summary>
+	/// <summary>The embedded browsers: how a script call is written.</summary>
 	public class BrowserTests
 	{
 		[Fact]

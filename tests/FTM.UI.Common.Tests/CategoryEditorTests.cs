@@ -11,7 +11,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>The category editor (job A1) as the host's menu item runs it: ModuleController's CategoyEditCategories command.</summary>
+	/// <summary>The category editor as the host's menu item runs it: ModuleController's CategoyEditCategories command.</summary>
 	public class CategoryEditorTests
 	{
 		private static string NewPath() => Path.Combine(Path.GetTempPath(), "tree-" + Guid.NewGuid().ToString("N") + ".ftm");

@@ -12,7 +12,7 @@ using Xunit;
 namespace FTM.UI.Common.Tests
 {
 	/// <summary>
-	/// The change log panel (E1) below its window: ChangeLogViewModel holds the WPF history list
+	/// The change log panel below its window: ChangeLogViewModel holds the WPF history list
 	/// (its Visibility members don't load under Mono), so its list is built here as it builds it.
 	/// </summary>
 	[Collection("Tree file")]

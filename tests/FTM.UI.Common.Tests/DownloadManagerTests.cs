@@ -9,7 +9,7 @@ using Xunit;
 namespace FTM.UI.Common.Tests
 {
 	/// <summary>
-	/// The download manager (job H6), called as urlmon calls a bind status callback while it binds
+	/// The download manager, called as urlmon calls a bind status callback while it binds
 	/// a local file URL (urlmon itself is Windows' own and isn't here).
 	/// </summary>
 	public class DownloadManagerTests

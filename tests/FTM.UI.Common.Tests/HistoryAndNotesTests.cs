@@ -12,7 +12,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>Change log rollback (E2) below its window.</summary>
+	/// <summary>Change log rollback below its window.</summary>
 	[Collection("Tree file")]
 	public class HistoryAndNotesTests
 	{

@@ -11,7 +11,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>The history list service (E3) over a tree file, as the host registers it.</summary>
+	/// <summary>The history list service over a tree file, as the host registers it.</summary>
 	[Collection("Tree file")]
 	public class HistoryListTests
 	{

@@ -21,7 +21,7 @@ namespace FTM.UI.Common.Tests
 {
 	/// <summary>
 	/// The splash, the start workspace, message boxes, the status banner, progress and the date
-	/// entry dialog (jobs A2, A3 and B1-B7).
+	/// entry dialog.
 	/// </summary>
 	public class MessagesTests
 	{

@@ -9,7 +9,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>Manage relationships (H2) below its window, on the sample tree (two married couples).</summary>
+	/// <summary>Manage relationships below its window, on the sample tree (two married couples).</summary>
 	[Collection("Tree file")]
 	public class RelationshipEditNatureTests
 	{

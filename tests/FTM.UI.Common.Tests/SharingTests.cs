@@ -230,7 +230,7 @@ namespace FTM.UI.Common.Tests
 			}
 		}
 
-		// The sharing page (G8) is a WebView2 window (followed through the code): its scripting
+		// The sharing page is a WebView2 window (followed through the code): its scripting
 		// object, the view model the page calls, is run here; its token renewal answers through
 		// a WPF dispatcher (Mono's lacks Invoke) and is followed through the code.
 		[Fact]

@@ -19,7 +19,7 @@ namespace FTM.UI.Common.Tests
 {
 	public class TreeVaultAccountTests
 	{
-		// TreeVaultLoginVM (F1) holds WPF types (RelayCommand<Window>), which don't load under Mono:
+		// TreeVaultLoginVM holds WPF types (RelayCommand<Window>), which don't load under Mono:
 		// its sign-in is followed through the code, not run here.
 		private static async Task<(WorkItem, LocalCloudSyncService)> SignedIn()
 		{

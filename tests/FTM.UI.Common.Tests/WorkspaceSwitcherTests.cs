@@ -5,7 +5,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests
 {
-	/// <summary>The start workspace "last used" (job A3): the view last run is kept in the tree.</summary>
+	/// <summary>The start workspace "last used": the view last run is kept in the tree.</summary>
 	public class WorkspaceSwitcherTests
 	{
 		[Fact]

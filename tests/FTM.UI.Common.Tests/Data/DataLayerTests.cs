@@ -29,7 +29,7 @@ namespace FTM.UI.Common.Tests.Data
 			}
 		}
 
-		/// <summary>What the fact list (D7), the mini-navigator's children menu (D5) and the weather view (H3, radians) read.</summary>
+		/// <summary>What the fact list, the mini-navigator's children menu and the weather view (radians) read.</summary>
 		[Fact]
 		public void FactsCountTheirCitationsCouplesAreNamedAndPlacesGiveRadians()
 		{

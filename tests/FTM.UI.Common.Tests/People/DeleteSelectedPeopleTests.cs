@@ -22,7 +22,7 @@ namespace FTM.UI.Common.Tests.People
 				int count = tree.People.Count;
 				List<IPerson> everyone = Enumerable.Range(1, 500).Select(i => tree.People.Get(i)).Where(p => p != null).ToList();
 				Assert.Equal(count, everyone.Count);
-				// The progress dialog as the host runs it after the people filter (C12).
+				// The progress dialog as the host runs it after the people filter.
 				using (var progress = new DeleteSelectedPersonsProgressDialog(everyone, tree, tree.People.Get(((DataManager)tree).HomePerson), null, null))
 				{
 					progress.ShowDialog(host);

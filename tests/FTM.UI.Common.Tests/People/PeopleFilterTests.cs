@@ -19,7 +19,7 @@ namespace FTM.UI.Common.Tests.People
 	public class PeopleFilterTests
 	{
 		/// <summary>
-		/// D3: filter in by a fact, as the people filter opens its picker: a malformed date is
+		/// Filter in by a fact, as the people filter opens its picker: a malformed date is
 		/// rejected with a message and keeps the picker open; a good one gives the people born before.
 		/// </summary>
 		[Fact]

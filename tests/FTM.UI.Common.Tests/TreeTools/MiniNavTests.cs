@@ -14,7 +14,7 @@ using Xunit;
 
 namespace FTM.UI.Common.Tests.TreeTools
 {
-	/// <summary>The mini-navigator (D5) and Add person (C3) from its empty node.</summary>
+	/// <summary>The mini-navigator and Add person from its empty node.</summary>
 	[Collection("Tree file")]
 	public class MiniNavTests
 	{

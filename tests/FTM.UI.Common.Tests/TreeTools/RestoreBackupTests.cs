@@ -43,7 +43,7 @@ namespace FTM.UI.Common.Tests.TreeTools
 			}
 		}
 
-		/// <summary>The backup the library asks for before a roll back (E2): a .ftmb beside the tree, which Restore a backup reads.</summary>
+		/// <summary>The backup the library asks for before a roll back: a .ftmb beside the tree, which Restore a backup reads.</summary>
 		[Fact]
 		public void TheBackupBeforeARollBackIsOneRestoreReads()
 		{
