@@ -14,7 +14,7 @@ namespace FTM.Host
 	/// <summary>The tree tools Link media, Change fact data, Merge duplicate facts and File statistics on the Jobs menu, each started the way the full program starts it.</summary>
 	public partial class MainForm
 	{
-		/// <summary>Change fact data, in MainForm.ChangeFactData.cs: left out of the build until ChangeFactData is built.</summary>
+		/// <summary>Change fact data, in MainForm.ChangeFactData.cs.</summary>
 		partial void AddChangeFactDataJob(ToolStripMenuItem jobs);
 
 		private void AddRecordToolJobs(ToolStripMenuItem jobs)
