@@ -21,7 +21,7 @@ namespace FTM.UI.Common.Tests
 {
 	/// <summary>
 	/// The splash, the start workspace, message boxes, the status banner, progress and the date
-	/// entry dialog (jobs A2, A3 and B1-B7).
+	/// entry dialog.
 	/// </summary>
 	public class MessagesTests
 	{
@@ -46,6 +46,22 @@ namespace FTM.UI.Common.Tests
 				Assert.False(splash.IsFormClosed);
 				splash.AllowToClose();
 				splash.Close();
+				Assert.True(splash.IsFormClosed);
+			}
+		}
+
+		/// <summary>After AllowToClose the splash closes itself (on its thread) before it signals that it closed.</summary>
+		[Fact]
+		public void SplashClosesItselfAfterAllowToClose()
+		{
+			System.Threading.SynchronizationContext.SetSynchronizationContext(new WindowsFormsSynchronizationContext());
+			using (SplashForm splash = new SplashForm())
+			using (new ThisThreadPosts(splash))
+			{
+				splash.Show();
+				splash.EnqueueStatusText("Loading");
+				splash.AllowToClose();
+				PumpUntil(() => splash.SplashClosedWaitHandle.WaitOne(0));
 				Assert.True(splash.IsFormClosed);
 			}
 		}

@@ -19,7 +19,7 @@ namespace FTM.UI.Common.Tests.People
 	public class PeopleFilterTests
 	{
 		/// <summary>
-		/// D3: filter in by a fact, as the people filter opens its picker: a malformed date is
+		/// Filter in by a fact, as the people filter opens its picker: a malformed date is
 		/// rejected with a message and keeps the picker open; a good one gives the people born before.
 		/// </summary>
 		[Fact]
@@ -91,6 +91,51 @@ namespace FTM.UI.Common.Tests.People
 						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
 					});
 				Assert.Equal(new[] { 3, 5, 6, 7 }, found.Select(id => (int)id).OrderBy(id => id));
+			}
+		}
+
+		/// <summary>
+		/// A saved "sex is Female" rule of the all-facts list reopens on Sex and Female, and OK keeps
+		/// its code; a fact type named with an accent sorts into the list by its letter.
+		/// </summary>
+		[Fact]
+		public void EditingASexRuleReopensItsFactAndSex()
+		{
+			using (MainForm host = HostJobs.OpenSample(tree => tree.Db.Execute("INSERT INTO FactType (ID, Name, Abbreviation, Info) VALUES (23, '\u00c9migration', 'Emig', 3)")))
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				IFtmPersonSortedList everyone = tree.People.GetSortedBySortOrder(FtmPersonSortOrder.LastNameFirst, FtmSortDirection.Ascending, PersonFormatInfo.Default).Result;
+				dynamic rule = new ExpandoObject();
+				rule.Type = (int)FilterType.AllFields;
+				rule.FactType = (int)FactTypeID.Sex;
+				rule.Conditions = (int)FilterCriteria.Filter_Equal;
+				rule.Value = "1";
+				rule.PredefinedValue = 1;
+				rule.MatchAll = false;
+				IList<PersonID> found = null;
+				PeopleHost.Answer<PeopleFilterInOutDialog>(
+					() => presenter.FilterInOut(true, everyone, rule, out found),
+					picker =>
+					{
+						Assert.Equal("Sex", HostJobs.Find<ComboBox>(picker, "cbxFactTypes").Text);
+						Assert.Equal(SexFormatInfo.Format(Sex.Female), HostJobs.Find<ComboBox>(picker, "cbxSex").Text);
+						HostJobs.Find<Button>(picker, "btnOK").PerformClick();
+					});
+				Assert.Equal("1", (string)rule.Value);
+			}
+		}
+
+		/// <summary>Thomas's ancestors two generations up, with their children: each one once, though a parent is also reached as a spouse and as a child.</summary>
+		[Fact]
+		public void AncestorsWithTheirChildrenListEachPersonOnce()
+		{
+			using (MainForm host = HostJobs.OpenSample())
+			{
+				DataManager tree = (DataManager)host.RootWorkItem.Services.Get<IDataService>();
+				PeopleFilterDialogPresenter presenter = host.RootWorkItem.Items.AddNew<PeopleFilterDialogPresenter>();
+				List<IPerson> found = presenter.GetAncestors(tree.People.Get(6), 2, true, true, 1);
+				Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, found.Select(p => (int)p.ID).OrderBy(id => id));
 			}
 		}
 	}

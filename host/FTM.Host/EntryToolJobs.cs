@@ -5,10 +5,10 @@ using FTM.UI.Common;
 
 namespace FTM.Host
 {
-	/// <summary>The entry tools (C3, C6-C8) and the mini-navigator's jobs on the Jobs menu.</summary>
+	/// <summary>The entry tools and the mini-navigator's jobs on the Jobs menu.</summary>
 	public partial class MainForm
 	{
-		private void AddTreeTools1Jobs(ToolStripMenuItem jobs)
+		private void AddEntryToolJobs(ToolStripMenuItem jobs)
 		{
 			AddJob(jobs, "GPS entry (C8)", () =>
 			{
