@@ -273,9 +273,9 @@ namespace FTM.UI.Common
           CustomColorSelectorContext.IsChecked = true;
           CustomColorSelectorContext[0] = new SolidColorBrush(currentColor.Value.ColorCast());
         }
-        else
+        else if (currentColor.HasValue)
         {
-          // color list
+          // color list (a null entry has no colour to check)
           _groupColorRadioButtons[singleColor].Button.IsChecked = true;
           // Tuples are values, so the entry must be reassigned to change the flag.
           _groupColorRadioButtons[singleColor] = (_groupColorRadioButtons[singleColor].Button, true);

@@ -441,8 +441,8 @@ namespace FTM.Shared
 		[global::System.Configuration.DefaultSettingValueAttribute("")]
 		public string SCldPD
 		{
-			get { return ((string)(this["SCldPD"])); }
-			set { this["SCldPD"] = value; }
+			get { return Unprotect((string)(this["SCldPD"])); }
+			set { this["SCldPD"] = Protect(value); }
 		}
 
 		[global::System.Configuration.UserScopedSettingAttribute()]

@@ -1,6 +1,8 @@
 using System;
 using System.Configuration;
 using System.Diagnostics;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace FTM.Shared
 {
@@ -50,6 +52,29 @@ namespace FTM.Shared
 			{
 				Trace.TraceWarning("Settings could not be saved: {0}", ex.Message);
 				return false;
+			}
+		}
+
+		/// <summary>
+		/// A saved password as the settings file keeps it: encrypted for the current user, so the
+		/// file holds no plain text.
+		/// </summary>
+		private static string Protect(string value)
+			=> string.IsNullOrEmpty(value) ? value
+				: Convert.ToBase64String(ProtectedData.Protect(Encoding.UTF8.GetBytes(value), null, DataProtectionScope.CurrentUser));
+
+		/// <summary>The saved password again; one this user can't decrypt reads as none.</summary>
+		private static string Unprotect(string value)
+		{
+			if (string.IsNullOrEmpty(value))
+				return value;
+			try
+			{
+				return Encoding.UTF8.GetString(ProtectedData.Unprotect(Convert.FromBase64String(value), null, DataProtectionScope.CurrentUser));
+			}
+			catch (Exception ex) when (ex is CryptographicException || ex is FormatException)
+			{
+				return string.Empty;
 			}
 		}
 	}

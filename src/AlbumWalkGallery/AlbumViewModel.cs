@@ -88,9 +88,9 @@ namespace FTM.UI.Common.AlbumWalkGallery
                     if (FilenameWithoutExtension == null) return;
 
                     // "Grandma Rose 3.jpg" gives name "Grandma Rose" and index 3. "Trip to
-                    // Bath.jpg" gives name "Trip to" and index 0.
+                    // Bath.jpg" gives name "Trip to Bath" and index 0.
                     var parts = FilenameWithoutExtension.Split(' ');
-                    if (parts.Length <= 1)
+                    if (parts.Length <= 1 || !int.TryParse(parts.Last(), out var n))
                     {
                         UserEnteredName = FilenameWithoutExtension;
                         StoryIndexInAlbum = 0;
@@ -98,7 +98,7 @@ namespace FTM.UI.Common.AlbumWalkGallery
                     else
                     {
                         UserEnteredName = string.Join(" ", parts.Take(parts.Length - 1));
-                        StoryIndexInAlbum = int.TryParse(parts.Last(), out var n) ? n : 0;
+                        StoryIndexInAlbum = n;
                     }
                 }
                 catch

@@ -72,8 +72,13 @@ namespace FTM.UI.Common.Converters
                 return DependencyProperty.UnsetValue;
             }
 
-            // Checked so that RadioButton-style binding writes back the parameter only when it is
-            // true. Note that this path returns the parameter even when value is false.
+            // A RadioButton-style binding writes back the parameter only when it is checked: the
+            // button being unchecked leaves the newly picked value alone.
+            if (!true.Equals(value))
+            {
+                return Binding.DoNothing;
+            }
+
             if (parameter.GetType() == targetType)
             {
                 return parameter;

@@ -89,14 +89,16 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog
         {
             var rel = _relMgr.Get(Id);
             rel.Nature = nature;
-            _additionalProcessor.SaveChanges(rel);
+            if (_additionalProcessor != null) _additionalProcessor.SaveChanges(rel);
+            else rel.Save();
         }
 
         public override void ApplyNewStatus(int status)
         {
             var rel = _relMgr.Get(Id);
             rel.Status = status;
-            _additionalProcessor.SaveChanges(rel);
+            if (_additionalProcessor != null) _additionalProcessor.SaveChanges(rel);
+            else rel.Save();
         }
 
         public override void ResetCachedValue()

@@ -112,7 +112,8 @@ namespace FTM.UI.Common.RelationshipEditNatureDialog {
             rel.Nature2 = nature;
          }
 
-         _additionalProcessor.SaveChanges( rel );
+         if ( _additionalProcessor != null ) _additionalProcessor.SaveChanges( rel );
+         else rel.Save();
       }
       public override void ApplyNewStatus( int status ) { }
 

@@ -145,6 +145,17 @@ namespace FTM.UI.Common.Tests
 			Assert.Equal("123456", code.VerificationCode);
 		}
 
+		/// <summary>A new account's password is saved for the next sign-in encrypted, not as text in the settings file.</summary>
+		[Fact]
+		public async Task ARegisteredPasswordIsSavedEncrypted()
+		{
+			var cloud = new LocalCloudSyncService(new LocalCloud(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())));
+			var credentials = new EnterCredentialsVM { FirstName = "Ann", LastName = "Lee", Email = "ann@example.org", Password = "secret123", BirthYear = 1970, BirthMonth = 1, BirthDay = 1 };
+			Assert.True((await new AgreementControlVM().Register(cloud, credentials)).Item1);
+			Assert.DoesNotContain("secret123", (string)FTM.Shared.Settings.Default["SCldPD"]);
+			Assert.Equal("secret123", FTM.Shared.Settings.Default.SCldPD);
+		}
+
 		[Fact]
 		public async Task UploadErrorsChooseTheirDialogCommandsAndRetry()
 		{

@@ -121,7 +121,7 @@ namespace FTM.UI.Common.PeopleFilterDialogWPF.Services
                                     new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceInfo,FilterType.SourceInfo, 12, false, false, true, true),
                                     new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SourceNote,FilterType.SourceNote, 11, false, false, true, true),
                                     new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_SpouseCount, FilterType.ManyPersons_SpouseCount, 13, false, false, false, true),
-                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_ChildRelNature, FilterType.UnionRelNature, 14, false, false, false, true),
+                                    new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_ChildRelNature, FilterType.ChildRelNature, 14, false, false, false, true),
                                     new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_RelStatus, FilterType.Family_Status, 15, false, false, false, true),
                                     new FactTypeUIDecorator(GlobalStrings.PeopleFilter_OtherList_UnionRelNature, FilterType.UnionRelNature, 16, false, false, false, true)
                                 }.ToList<IFactTypeUIDecorator>();

@@ -138,5 +138,13 @@ namespace FTM.UI.Common.Tests.People
 				Assert.Equal(new[] { 1, 2, 3, 4, 5, 6, 7 }, found.Select(p => (int)p.ID).OrderBy(id => id));
 			}
 		}
+
+		/// <summary>The WPF filter's "Other" list filters its child relationship choice by the child's tie, not the couple's.</summary>
+		[Fact]
+		public void TheOtherListsChildRelationshipChoiceFiltersByTheChildsTie()
+		{
+			var others = new FTM.UI.Common.PeopleFilterDialogWPF.Services.FiltersService(null).LoadFilters(FTM.UI.Common.PeopleFilterDialogWPF.Enums.FilterGroups.Other);
+			Assert.Equal(FilterType.ChildRelNature, others.Single(f => f.Label == GlobalStrings.PeopleFilter_OtherList_ChildRelNature).FilterType);
+		}
 	}
 }
